@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using DotNetNuke.Entities.Modules;
+using System.Web.UI;
+using EvriRen.Utils;
+using EvriRen.Modules.LanraVexNews.Categories;
+using EvriRen.Modules.LanraVexNews.Library.Core.Factories;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+using System.Data;
+using Localization = EvriRen.Modules.LanraVexNews.Library.Support.Localization;
+using DotNetNuke.Data;
+using System.Web.UI.WebControls;
+using EvriRen.Modules.LanraVexNews.Library.Core.Filters;
+using DotNetNuke.Common.Utilities;
+using System.Web.Services;
+using EvriRen.Modules.LanraVexNews.Documents;
+using System.Data.SqlClient;
+using DotNetNuke.Security.Roles;
+using DotNetNuke.Security.Commenting;
+using DotNetNuke.Framework;
+using EvriRen.Signals;
+using EvriRen.Utils.Compression;
+using System.Linq.Expressions;
+using DotNetNuke.Entities.Tabs;
+using DotNetNuke.Entities.Portals;
+using DotNetNuke.Services.FileSystem;
+using DotNetNuke.Services.Exceptions;
+using EvriRen.Modules.LanraVexNews.Library.Support;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    public partial class ViewLanraVexNews : Library.Core.NewsBase
+    {
+        #region
+
+        private static DateTime GetDateUploaded(ArticleDocumentShortData a)
+        {
+            return a.DateUploaded;
+        }
+
+        private static string GetTitle(ArticleDocumentShortData a)
+        {
+            return a.Title;
+        }
+
+        private static string GetDocumentTitle(ArticleDocumentShortData a)
+        {
+            return a.Title;
+        }
+
+        private static bool IsNamedMethod(MethodInfo a)
+        {
+            return a.Name.Equals(StringTable.StringLookup.tTVXHnELMg(119540));
+        }
+
+        #endregion
+
+        #region Methods
+
+        [Serializable]
+        private sealed class ListContentCacheData
+        {
+            public int AllContentCount { get; set; }
+            public int NumberOfListArticles { get; set; }
+            public bool IncludeAddThis { get; set; }
+            public string AddThisProfileId { get; set; }
+            public bool InitContactForm { get; set; }
+            public bool InitAuthorFullInfo { get; set; }
+            public bool InitHtmlComments { get; set; }
+            public bool IncludeGravityGalleryInList { get; set; }
+            public bool InitSecondaryList { get; set; }
+            public string CachedContent { get; set; }
+            public string CachedPaging { get; set; }
+        }
+
+        #endregion
+
+        #region
+
+        private sealed class CommentItem
+        {
+            private string customFieldId;
+            private string customFieldValue;
+
+            public string CustomFieldID
+            {
+                get { return customFieldId; }
+                set { customFieldId = value; }
+            }
+            public string CustomFieldValue
+            {
+                get { return customFieldValue; }
+                set { customFieldValue = value; }
+            }
+        }
+
+        private struct ArticleTitleSource
+        {
+            private string key;
+            private string value;
+
+            public ArticleTitleSource(string a, string e)
+            {
+                this = default(ArticleTitleSource);
+                this.Key = a;
+                this.Value = e;
+            }
+
+            public string Key
+            {
+                get { return key; }
+                set { key = value; }
+            }
+            public string Value
+            {
+                get { return value; }
+                set { this.value = value; }
+            }
+        }
+
+        [Serializable]
+        private class FilterArticleByIdCache
+        {
+            public bool ArticleExists { get; set; }
+            public int ArticleID { get; set; }
+            public int? RecurringID { get; set; }
+        }
+        #endregion
+
+        #region
+
+        private sealed class TemplateGroupScope
+        {
+            public int _TemplateGroupID;
+        }
+        private sealed class CustomFieldContext
+        {
+            public TemplateGroupScope GroupScope;
+            public DataRow field;
+
+            public bool MatchesGroupRowLower(string str)
+            {
+                return str.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
+            }
+            public bool MatchesGroupRow(string str)
+            {
+                return str.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
+            }
+        }
+        private sealed class LabelFieldContext
+        {
+            public TemplateGroupScope GroupScope;
+            public DataRow field;
+
+            public bool MatchesKey(ArticleTitleSource l)
+            {
+                return l.Key == GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_custom_";
+            }
+        }
+        #endregion
+
+        #region
+
+        private sealed class SearchTermFilter
+        {
+            public string urlSearchTerm;
+
+            public bool MatchesSearchTerm(string l)
+            {
+                return string.Equals(l, urlSearchTerm, StringComparison.InvariantCultureIgnoreCase);
+            }
+        }
+
+        #endregion
+
+        #region
+        private sealed class CustomFieldKeyFilter
+        {
+            public string[] key_cfid;
+
+            public bool ContainsCustomFieldKey(string item)
+            {
+                return item.Contains(@"custom_" + key_cfid[1]);
+            }
+        }
+        private sealed class CategoryFilter
+        {
+            public List<string> categoryIds;
+
+            public bool MatchesCategory(Article.Category a)
+            {
+                ViewLanraVexNews.CategoryFilter.CategoryClosure e = new ViewLanraVexNews.CategoryFilter.CategoryClosure();
+                e.Owner = this;
+                e.Category = a;
+                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(e.MatchesId));
+            }
+
+            private sealed class CategoryClosure
+            {
+                public ViewLanraVexNews.CategoryFilter Owner;
+                public Article.Category Category;
+
+                public bool MatchesId(string a)
+                {
+                    return a == Category.Id.ToString();
+                }
+            }
+        }
+        private sealed class CategoryIdFilter
+        {
+            public List<string> categoryIds;
+
+            public bool MatchesCategoryId(Article.Category a)
+            {
+                ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure e = new ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure();
+                e.Owner = this;
+                e.Category = a;
+                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(e.MatchesId));
+            }
+
+            private sealed class CategoryIdClosure
+            {
+                public ViewLanraVexNews.CategoryIdFilter Owner;
+                public Article.Category Category;
+
+                public bool MatchesId(string a)
+                {
+                    return a == Category.Id.ToString();
+                }
+            }
+        }
+
+        #endregion
+
+        #region
+
+        private sealed class LocaleFilter
+        {
+            public KeyValuePair<string, DotNetNuke.Services.Localization.Locale> locale;
+
+            public bool MatchesLocale(Article.Localization x)
+            {
+                return x.LocaleCode == locale.Key;
+            }
+            public bool MatchesLocaleKey(Article.Localization x)
+            {
+                return x.LocaleCode == locale.Key;
+            }
+        }
+        private sealed class LocaleKeyFilter
+        {
+            public KeyValuePair<string, DotNetNuke.Services.Localization.Locale> locale;
+
+            public bool MatchesArticleLocale(Article.Localization x)
+            {
+                return x.LocaleCode == locale.Key;
+            }
+            public bool MatchesArticleLocaleKey(Article.Localization x)
+            {
+                return x.LocaleCode == locale.Key;
+            }
+        }
+
+        #endregion
+        #region
+        private sealed class CategoryFilter2
+        {
+            public List<int> categoryList;
+
+            public bool MatchesCategoryList(Article.Category x)
+            {
+                ViewLanraVexNews.CategoryFilter2.CategoryListClosure e = new ViewLanraVexNews.CategoryFilter2.CategoryListClosure();
+                e.Owner = this;
+                e.Category = x;
+                return Enumerable.Any<int>(this.categoryList, new Func<int, bool>(e.MatchesId));
+            }
+
+            private sealed class CategoryListClosure
+            {
+                public ViewLanraVexNews.CategoryFilter2 Owner;
+                public Article.Category Category;
+
+                public bool MatchesId(int a)
+                {
+                    return a == Category.Id;
+                }
+            }
+        }
+        private sealed class CatalogCategoryFilter
+        {
+            public CatalogCategory category;
+
+            public bool MatchesCatalogId(EvriRen.Modules.LanraVexNews.Categories.Category x)
+            {
+                return x.CategoryID == category.CategoryID;
+            }
+            public bool MatchesCatalogCategoryId(EvriRen.Modules.LanraVexNews.Categories.Category x)
+            {
+                return x.CategoryID == category.CategoryID;
+            }
+        }
+
+        #endregion
+    }
+}

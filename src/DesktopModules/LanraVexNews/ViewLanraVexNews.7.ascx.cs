@@ -1,0 +1,228 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.SessionState;
+using DotNetNuke.Common.Utilities;
+using DotNetNuke.Entities.Portals;
+using DotNetNuke.Services.FileSystem;
+using DotNetNuke.Services.Localization;
+using DotNetNuke.Services.Search.Entities;
+using DotNetNuke.Services.Social.Messaging;
+using DotNetNuke.Services.Social.Messaging.Internal;
+using DotNetNuke.Services.Tokens;
+using EvriRen.Modules.LanraVexNews.BusinessLogic.Permissions;
+using EvriRen.Modules.LanraVexNews.BusinessLogic.Utils;
+using EvriRen.Modules.LanraVexNews.DataProvider.SqlDataProvider;
+using EvriRen.Modules.LanraVexNews.FrameworkHelpers;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+using EvriRen.Modules.LanraVexNews.Library.Entities;
+using EvriRen.Modules.LanraVexNews.Library.FrameworkHelpers;
+using EvriRen.Modules.LanraVexNews.LinkManager;
+using EvriRen.Modules.LanraVexNews.UI.List;
+using EvriRen.Modules.LanraVexNews.UI.WebControls;
+
+#endregion
+
+namespace EvriRen.Modules.LanraVexNews
+{
+	public partial class ViewLanraVexNews : NewsBase
+	{
+		#region Private methods
+
+		#region "SocialTokenizing"
+		private string HandleSocialTokenizing(string template, List<Article> data, string retval)
+		{
+			ContentStartIndex = template.IndexOf("[TSocial]");
+			if (ContentStartIndex != -1 && template.IndexOf("[/TSocial]", ContentStartIndex) > ContentStartIndex)
+			{
+				SetIsRegistered(true);
+
+				var socialTemplate = new StringBuilder();
+				ContentStartIndex = template.IndexOf("[preSocial]");
+				if (ContentStartIndex != -1)
+				{
+					ContentEndIndex = template.IndexOf("[/preSocial]", ContentStartIndex);
+					if (ContentEndIndex != -1)
+					{
+						socialTemplate.Append(template.Substring(ContentStartIndex, ContentEndIndex - ContentStartIndex));
+					}
+				}
+
+				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Providers/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
+
+				var i = 0;
+				foreach (var a in data)
+				{
+					socialTemplate.Append(oList.GetHTMLDisplayListBySettings(a, i, UserInfo, DefaultPage.Title, PortalSettings, false));
+					i++;
+				}
+
+				ContentStartIndex = template.IndexOf("[postSocial]");
+				if (ContentStartIndex != -1)
+				{
+					ContentEndIndex = template.IndexOf("[/postSocial]", ContentStartIndex);
+					if (ContentEndIndex != -1)
+					{
+						socialTemplate.Append(template.Substring(ContentStartIndex, ContentEndIndex - ContentStartIndex));
+					}
+				}
+				retval = retval.Replace("[TSocial]", socialTemplate.ToString());
+			}
+			else
+			{
+				retval = retval.Replace("[TSocial]", string.Empty);
+			}
+			return retval;
+		}
+		#endregion
+
+		private void ConfigureUserDashBoard(NewsViewMode viewMode)
+		{
+			if (viewMode == NewsViewMode.ArticleDetail)
+			{
+				if (!((SettingsController.NewsSettings)GetModuleSettings()).ControlBarInArticleDetails)
+				{
+					pnlUserDashBoard.Visible = false;
+					return;
+				}
+			}
+			else if (!((SettingsController.NewsSettings)GetModuleSettings()).ControlBarInArticleList)
+			{
+				pnlUserDashBoard.Visible = false;
+				return;
+			}
+            pnlUserDashBoard.Visible = false;
+            lbAddArticles.Visible = false;
+            lbArticleEditor.Visible = false;
+            lbApproveComments.Visible = false;
+            lbCategoryEdit.Visible = false;
+            lbApproveRoles.Visible = false;
+            var dbp = PermissionsController.GetCanAddEditArticles(PortalId, GetModuleSettings().PermissionsPMSource, ModuleId, UserId, UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable, GetPermissions2().AddArticleToAll, ((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles);
+            if (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable)
+			{
+                this.pnlUserDashBoard.Visible = true;
+                this.lbAddArticles.Visible = true;
+				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                this.lbArticleEditor.Visible = true;
+                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbModuleSettings.Visible = true;
+				this.lbModuleSettings.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=moduleconfiguration", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+
+				this.lbDashboard.Visible = true;
+				this.lbDashboard.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=AdminDashboard", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+
+				this.divThemeSelection.Visible = true;
+				this.themeSelectionWrapper.Visible = true;
+
+				if (dbp.ExistsEventWithRegistration)
+				{
+					this.lbEventsManager.Visible = true;
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				}
+
+				var resxResourceFile = LocalizationHelper.GetResxFile(LocalResourceFile + ".ascx", ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
+				var lsJavaScriptTexts = new Dictionary<string, string>();
+				//Articles
+				lsJavaScriptTexts.Add("jsAddArticle", Localization.GetString("jsAddArticle", resxResourceFile));
+				lsJavaScriptTexts.Add("jsEditArticle", Localization.GetString("jsEditArticle", resxResourceFile));
+				lsJavaScriptTexts.Add("jsDeleteDirectCheckBox", Localization.GetString("jsDeleteDirectCheckBox", resxResourceFile));
+				lsJavaScriptTexts.Add("jsDeleteLinkBack", Localization.GetString("jsDeleteLinkBack", resxResourceFile));
+				lsJavaScriptTexts.Add("jsDeleteLinkBackQuit", Localization.GetString("jsDeleteLinkBackQuit", resxResourceFile));
+				lsJavaScriptTexts.Add("jsApproveArticle", Localization.GetString("jsApproveArticle", resxResourceFile));
+				lsJavaScriptTexts.Add("jsTitleLink", Localization.GetString("jsTitleLink", resxResourceFile));
+				lsJavaScriptTexts.Add("jsMessageSubmitterTitle", Localization.GetString("jsMessageSubmitterTitle", resxResourceFile));
+				lsJavaScriptTexts.Add("jsMessageHTMLLinkTitle", Localization.GetString("jsMessageHTMLLinkTitle", resxResourceFile));
+				lsJavaScriptTexts.Add("jsTitle", Localization.GetString("jsTitle", resxResourceFile));
+				//Events
+				lsJavaScriptTexts.Add("jsAddEvent", Localization.GetString("jsAddEvent", resxResourceFile));
+				lsJavaScriptTexts.Add("jsEditEvent", Localization.GetString("jsEditEvent", resxResourceFile));
+				lsJavaScriptTexts.Add("jsCopyEvent", Localization.GetString("jsCopyEvent", resxResourceFile));
+				lsJavaScriptTexts.Add("jsDeleteEvent", Localization.GetString("jsDeleteEvent", resxResourceFile));
+				//Categories
+				lsJavaScriptTexts.Add("jsAddCategory", Localization.GetString("jsAddCategory", resxResourceFile));
+				lsJavaScriptTexts.Add("jsEditCategory", Localization.GetString("jsEditCategory", resxResourceFile));
+				lsJavaScriptTexts.Add("jsDeleteCategory", Localization.GetString("jsDeleteCategory", resxResourceFile));
+				//Telerik components
+				lsJavaScriptTexts.Add("jsTelerikButtonCancel", Localization.GetString("jsTelerikButtonCancel", resxResourceFile));
+				lsJavaScriptTexts.Add("jsTelerikButtonUpdate", Localization.GetString("jsTelerikButtonUpdate", resxResourceFile));
+				lsJavaScriptTexts.Add("jsTelerikButtonInsert", Localization.GetString("jsTelerikButtonInsert", resxResourceFile));
+				//Translator CultureDropDownList
+				lsJavaScriptTexts.Add("jsTranslatorOriginalLanguage", Localization.GetString("jsTranslatorOriginalLanguage", resxResourceFile));
+
+				this.ltJavaScript.Text += "<script type=\"text/javascript\">var _enwsnews = " + new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(lsJavaScriptTexts) + "</script>";
+                return;
+            }
+
+			if (GetPermissions2().AddArticleToAll)
+			{
+                this.pnlUserDashBoard.Visible = true;
+                this.lbAddArticles.Visible = true;
+				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                this.lbArticleEditor.Visible = true;
+                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                if (dbp.ExistsEventWithRegistration)
+				{
+					this.lbEventsManager.Visible = true;
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				}
+			}
+			else
+			{
+				if (dbp.HasEditCategories)
+				{
+                    this.pnlUserDashBoard.Visible = true;
+                    this.lbAddArticles.Visible = true;
+					this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                    this.lbArticleEditor.Visible = true;
+                    this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                }
+				if (dbp.ExistsEventWithRegistration)
+				{
+					this.lbEventsManager.Visible = true;
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				}
+			}
+
+			var isOtherUsersProfile = false;
+			if (GetModuleSettings().IsSocialInstance && Request.QueryString["UserId"] != null)
+				if (Request.QueryString["UserId"] != this.UserId.ToString())
+				{
+					this.pnlUserDashBoard.Visible = false;
+					isOtherUsersProfile = true;
+				}
+
+			if (!isOtherUsersProfile && (GetPermissions2().ApproveArticles || GetPermissions2().ApproveComments || GetPermissions2().AddEditCategories))
+			{
+				this.pnlUserDashBoard.Visible = true;
+
+				if (GetPermissions2().ApproveArticles)
+				{
+					this.lbApproveRoles.Visible = true;
+					this.lbApproveRoles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string>(new string[2] { "mode=5", GetSortField() }));
+				}
+				if (GetPermissions2().ApproveComments)
+				{
+					this.lbApproveComments.Visible = true;
+					this.lbApproveComments.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_COMMENTS_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				}
+				if (GetPermissions2().AddEditCategories)
+				{
+					this.lbCategoryEdit.Visible = true;
+					this.lbCategoryEdit.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_CATEGORIES_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				}
+			}
+
+			if (((SettingsController.NewsSettings)GetModuleSettings()).AuthorsCanEditTheirOwnProfile && UserId != -1)
+			{
+				this.lbAboutMe.Visible = true;
+				this.lbAboutMe.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.USER_UPDATE_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,259 @@
+using DotNetNuke.Common.Utilities;
+using DotNetNuke.Services.Localization;
+using DotNetNuke.Entities.Modules;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Configuration;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Text;
+using System.Web.Script.Serialization;
+using DotNetNuke.Entities.Users;
+using DotNetNuke.UI.UserControls;
+using System.Reflection;
+using EvriRen.Modules.LanraVexNews.ListHelpers;
+using DotNetNuke.Security;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    public partial class ViewLanraVexNews : EvriRen.Modules.LanraVexNews.Library.Core.NewsBase
+    {
+        private int GetPageIndex2()
+        {
+            return pageIndex;
+        }
+
+        private void SetPageIndex(int value)
+        {
+            pageIndex = value;
+        }
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                if (this.GetCurrentArticle() != null && this.GetCurrentArticle().EventArticle && this.GetCurrentArticle().EventInfo.EventType.HasValue)
+                {
+                    pnlEventRegistrationForm.Style.Add("display", "inline");
+                }
+                else
+                {
+                    pnlEventRegistrationForm.Visible = false;
+                }
+
+                if (this.GetIsVisible() && isReady)
+                {
+                    SetResourceManager(new ResourceManager(this.Page));
+
+                    bool settingsMetaFound = false;
+                    foreach (Control headerControl in DefaultPage.Header.Controls)
+                    {
+                        if (headerControl.GetType().Name == StringTable.StringLookup.GetString(17352))
+                        {
+                            HtmlMeta settingsMeta = (HtmlMeta)headerControl;
+                            if (settingsMeta.Name == StringTable.StringLookup.GetString(17372))
+                            {
+                                settingsMetaFound = true;
+                                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                                EdsJs.EdsJsSettings edsJsSettings = serializer.Deserialize<EdsJs.EdsJsSettings>(settingsMeta.Content);
+                                if (edsJsSettings == null || !string.IsNullOrEmpty(edsJsSettings.google.maps.api.key) || string.IsNullOrEmpty(GetPortalSettings().GoogleAPIKey))
+                                    break;
+
+                                edsJsSettings.google.maps.api.key = GetPortalSettings().GoogleAPIKey;
+                                settingsMeta.Content = JsonExtensionsWeb.ToJson(edsJsSettings);
+                                break;
+                            }
+                        }
+                    }
+
+                    if (!settingsMetaFound)
+                    {
+                        HtmlMeta settingsMeta = new HtmlMeta();
+                        settingsMeta.Name = StringTable.StringLookup.GetString(17372);
+                        string settingsName = StringTable.StringLookup.GetString(17412);
+                        string googleApiKey = string.IsNullOrEmpty(GetPortalSettings().GoogleAPIKey) ? "" : GetPortalSettings().GoogleAPIKey;
+                        List<string> settingsItems = new List<string>();
+                        settingsItems.Add(StringTable.StringLookup.GetString(17472));
+                        settingsItems.Add(StringTable.StringLookup.GetString(17492));
+                        settingsMeta.Content = JsonExtensionsWeb.ToJson(new EdsJs.EdsJsSettings(settingsName, googleApiKey, settingsItems));
+                        DefaultPage.Header.Controls.Add(settingsMeta);
+                    }
+
+                    if (isArticleMode)
+                    {
+                        if (!isArticleLoaded)
+                            OpenArticle(publicOpenArticleID, openArticleOptionalId);
+                    }
+                    else
+                    {
+                        pnlViewArticle.Visible = false;
+                        ConfigureUserDashBoard(NewsViewMode.List);
+
+                        if (((SettingsController.NewsSettings)GetModuleSettings()).DynamicModuleConatinerTitle)
+                        {
+                            if (!string.IsNullOrEmpty(currentFilter))
+                            {
+                                this.ModuleConfiguration.ModuleTitle = currentFilter;
+                            }
+                            else if (!string.IsNullOrEmpty(((DotNetNuke.Entities.Content.ContentItem)this.ModuleContext.Configuration).Content))
+                            {
+                                this.ModuleConfiguration.ModuleTitle = ((DotNetNuke.Entities.Content.ContentItem)this.ModuleContext.Configuration).Content;
+                            }
+                        }
+
+                        if (newsArticles != null)
+                        {
+                            if (GetAllowComments())
+                            {
+                                SetPageSize(articleListCache.NumberOfListArticles);
+                                litListContent.Text = BannersModuleIntegration.BannersController.ReplaceBannersModuleToken(Request, PortalId, ModuleId, PortalSettings.HomeDirectory, articleListCache.CachedContent, 0, ref bannerIds);
+
+                                if (!string.IsNullOrEmpty(articleListCache.CachedPaging))
+                                {
+                                    litPaging.Text = articleListCache.CachedPaging;
+                                }
+                                else
+                                {
+                                    ArticleListPaging articleListPaging = new ArticleListPaging(Request.QueryString, ModuleId, GetModuleSettings(), newsArticles.AllItemsCountForPageing, GetIsAuthorized(), TabId, PortalSettings.ActiveTab.TabName, PortalId, ControlResxFile);
+                                    litPaging.Text = articleListPaging.GetPagingHTML();
+                                }
+
+                                SetShowRatings(articleListCache.IncludeAddThis);
+                                SetErrorMessage(articleListCache.AddThisProfileId);
+                                SetIsNewComment(articleListCache.InitHtmlComments);
+                                SetIsEditMode(articleListCache.InitContactForm);
+                                SetAllowAnonymous(articleListCache.InitAuthorFullInfo);
+                                SetCanModerate(articleListCache.IncludeGravityGalleryInList);
+                                SetIsRegistered(articleListCache.InitSecondaryList);
+                            }
+                            else
+                            {
+                                SetPageSize(newsArticles.listArticle.Count);
+                                litListContent.Text = BannersModuleIntegration.BannersController.ReplaceBannersModuleToken(Request, PortalId, ModuleId, PortalSettings.HomeDirectory, RenderArticleList(newsArticles.listArticle, newsArticles.AllItemsCountForPageing), 0, ref bannerIds);
+
+                                if (GetAllowReplies())
+                                {
+                                    articleListCache.IncludeAddThis = GetShowRatings();
+                                    articleListCache.AddThisProfileId = GetErrorMessage();
+                                    articleListCache.InitContactForm = GetIsEditMode();
+                                    articleListCache.InitAuthorFullInfo = GetAllowAnonymous();
+                                    articleListCache.IncludeGravityGalleryInList = GetCanModerate();
+                                    articleListCache.InitSecondaryList = GetIsRegistered();
+                                    articleListCache.InitHtmlComments = GetIsNewComment();
+                                }
+                            }
+
+                            if (GetCanModerate())
+                            {
+                                GravityGallerySettings gallerySettings = null;
+                                edsCacheManager.GetGravityGallerySettingsFromCache(ref gallerySettings, ((SettingsController.NewsSettings)GetModuleSettings()).UseGalleryDefault, PortalId, ModuleId, null);
+                                if (gallerySettings != null)
+                                {
+                                    if (gallerySettings.GalleryLightbox == GalleryLightboxType.PrettyPhoto || gallerySettings.GalleryLightbox == GalleryLightboxType.BlueSlideShow)
+                                    {
+                                        SetCanEdit(true);
+                                    }
+                                    else if (gallerySettings.GalleryLightbox == GalleryLightboxType.ColorBox)
+                                    {
+                                        if (GetShowSharing())
+                                            SetCanEdit(true);
+                                        else
+                                            SetCanDelete(true);
+                                    }
+                                }
+                            }
+
+                            if (((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType != MainNewsPaginationType.Paged && newsArticles.AllItemsCountForPageing > listRange.ItemsTo)
+                            {
+                                string queryStringJson = StringTable.StringLookup.GetString(17508);
+                                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                                foreach (string key in Request.QueryString.AllKeys)
+                                {
+                                    if (!string.IsNullOrEmpty(key)
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17514)
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17534)
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17548))
+                                    {
+                                        queryStringJson = string.Concat(new string[] { queryStringJson, serializer.Serialize(key), StringTable.StringLookup.GetString(2752), serializer.Serialize(Request.QueryString[key]), StringTable.StringLookup.GetString(3248) });
+                                    }
+                                }
+
+                                queryStringJson = string.Concat(new object[] {
+                                    queryStringJson,
+                                    StringTable.StringLookup.GetString(17568), PortalId, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(17590), TabId, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(17606), ModuleId, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(17628), DefaultPage.Title.Replace(StringTable.StringLookup.GetString(17654), StringTable.StringLookup.GetString(17660)), StringTable.StringLookup.GetString(17668),
+                                    string.IsNullOrEmpty(GetReturnUrl()) ? "" : string.Concat(StringTable.StringLookup.GetString(17676), GetReturnUrl(), StringTable.StringLookup.GetString(17668)),
+                                    StringTable.StringLookup.GetString(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(17750) });
+
+                                GetResourceManager().RegisterScript(string.Concat(this._ControlPath, StringTable.StringLookup.GetString(17756)));
+
+                                this.includeGetNewsArticlesJS = string.Concat(new object[] {
+                                    StringTable.StringLookup.GetString(17874),
+                                    StringTable.StringLookup.GetString(17926), ModuleId, StringTable.StringLookup.GetString(17946),
+                                    StringTable.StringLookup.GetString(18048), listRange.ItemsFrom + listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(18084), queryStringJson, StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(18102), this._ControlPath, StringTable.StringLookup.GetString(18128),
+                                    StringTable.StringLookup.GetString(18168), ModuleId, StringTable.StringLookup.GetString(17668),
+                                    StringTable.StringLookup.GetString(18282),
+                                    ((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType == MainNewsPaginationType.InfiniteScroll ? StringTable.StringLookup.GetString(18332) : StringTable.StringLookup.GetString(18318),
+                                    StringTable.StringLookup.GetString(18344), GetShowRatings().ToString().ToLower(), StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(18368), GetErrorMessage(), StringTable.StringLookup.GetString(17668),
+                                    StringTable.StringLookup.GetString(18412), (GetIsNewComment() && ((SettingsController.NewsSettings)GetModuleSettings()).EnableCAPTCHA).ToString().ToLower(), StringTable.StringLookup.GetString(3248),
+                                    StringTable.StringLookup.GetString(18442), ModuleId, StringTable.StringLookup.GetString(18464),
+                                    StringTable.StringLookup.GetString(18464) });
+
+                                int remainingArticles = newsArticles.AllItemsCountForPageing - listRange.ItemsTo;
+                                string loadMoreText = null;
+                                if (remainingArticles > listRange.NumberOfItemsToList)
+                                {
+                                    loadMoreText = Localization.GetString(StringTable.StringLookup.GetString(18474), MainControlResxFile);
+                                    if (loadMoreText == null)
+                                        loadMoreText = StringTable.StringLookup.GetString(18528);
+                                }
+                                else
+                                {
+                                    loadMoreText = Localization.GetString(StringTable.StringLookup.GetString(18602), MainControlResxFile);
+                                    if (loadMoreText == null)
+                                        loadMoreText = StringTable.StringLookup.GetString(18672);
+                                }
+
+                                string loadingText = Localization.GetString(StringTable.StringLookup.GetString(18724), MainControlResxFile);
+                                if (loadingText == null)
+                                    loadingText = StringTable.StringLookup.GetString(18794);
+
+                                liDynamicScrollingMarkup.Visible = true;
+                                liDynamicScrollingMarkup.Text = string.Concat(new object[] {
+                                    StringTable.StringLookup.GetString(18818), ModuleId, StringTable.StringLookup.GetString(18900),
+                                    StringTable.StringLookup.GetString(19044),
+                                    StringTable.StringLookup.GetString(19170),
+                                    StringTable.StringLookup.GetString(3538), string.Format(loadMoreText, remainingArticles, listRange.NumberOfItemsToList), StringTable.StringLookup.GetString(4016),
+                                    StringTable.StringLookup.GetString(4016),
+                                    StringTable.StringLookup.GetString(19242), loadingText, StringTable.StringLookup.GetString(19316),
+                                    StringTable.StringLookup.GetString(19348),
+                                    StringTable.StringLookup.GetString(19370) });
+                            }
+                        }
+                        else
+                        {
+                            litListContent.Text = RenderArticleList(null, 0);
+                        }
+                    }
+                }
+                else
+                {
+                    pnlAddComments.Visible = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                if (ex.Message != "Thread was being aborted.") DataAccess.LogException(ex, StringTable.StringLookup.GetString(19440), base.UserId, PortalSettings);
+            }
+        }
+    }
+}

@@ -1,0 +1,360 @@
+using System;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.Data;
+using System.ComponentModel;
+using System.Web.Security;
+using System.Linq;
+using DotNetNuke.Entities.Users;
+using DotNetNuke.Services.FileSystem;
+using DotNetNuke.Services.Localization;
+using DotNetNuke.Common;
+using EvriRen.Modules.LanraVexNews.Business;
+using EvriRen.Modules.LanraVexNews.CommonHelper;
+using DotNetNuke.Common.Utilities;
+using DotNetNuke.Entities.Modules;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+using System.Text;
+using DotNetNuke.Entities.Users.Social;
+using EvriRen.Modules.LanraVexNews.FrameworkHelpers;
+using DotNetNuke.Services.Social.Notifications;
+using DotNetNuke.Entities.Profile;
+using EvriRen.Modules.LanraVexNews.Library.Core.SettingClasses;
+using EvriRen.Modules.LanraVexNews.SettingsController;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    public partial class ViewLanraVexNews : NewsBase
+    {
+        protected string DisplayComments(object objCommentID, object objEmail, object ArticleID, object UserID, object AnonymName, object Comment, object DateAdded, object GoodVotes, object BadVotes, object Approved, object CommentersEmail, object PortalID, object IsDeleted)
+        {
+            if(string.IsNullOrEmpty(GetSortOrder()))
+                 return string.Empty;
+
+            string output = HttpUtility.HtmlDecode(GetSortOrder());
+
+            if (output.Contains("[USER]") || output.Contains("[USER_EMAIL]") || output.Contains("[USER_URL]"))
+            {
+                string UserName = "";
+                string UserEmail = "";
+
+                if (Convert.ToInt32(UserID) != -1)
+                {
+                    try
+                    {
+                        UserInfo user = LoadUser(Convert.ToInt32(PortalID), Convert.ToInt32(UserID));
+                        if (user != null)
+                        {
+                            UserName = user.DisplayName;
+                            UserEmail = user.Email;
+                        }
+                        else
+                        {
+                            UserName = AnonymName.ToString();
+                            UserEmail = CommentersEmail.ToString();
+                        }
+                    }
+                    catch
+                    {
+                        UserName = AnonymName.ToString();
+                        UserEmail = CommentersEmail.ToString();
+                    }
+                }
+                else
+                {
+                    UserName = AnonymName.ToString();
+                    UserEmail = CommentersEmail.ToString();
+                }
+                output = output.Replace("[USER]", EncodeText(UserName));
+                output = output.Replace("[USER_EMAIL]", EncodeText(UserEmail));
+                output = output.Replace("[USER_URL]", DotNetNuke.Common.Globals.UserProfileURL(Convert.ToInt32(UserID)));
+            }
+
+            if (output.Contains("[DATE]"))
+            {
+                DateTime upd = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetParentCommentId());
+                output = output.Replace("[DATE]", upd.ToShortDateString() + " " + upd.ToShortTimeString());
+            }
+
+            StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, Convert.ToDateTime(DateAdded));
+
+
+            if (output.Contains("[TEXT]"))
+            {
+                string CommnetData = string.Empty;
+                if (Convert.ToBoolean(IsDeleted))
+                {
+                    CommnetData = Localization.GetString("lblCommentDelete", CommentsResxFile);
+                }
+                else
+                {
+                    CommnetData = "<p>" + EncodeText(Comment.ToString()) + "</p>";
+                    CommnetData = CommnetData.Replace(Environment.NewLine, "</br>");
+                    CommnetData = CommnetData.Replace("\r", "</br>").Replace("\n", "</br>").Replace("\r\n", "</br>");
+
+                }
+
+                output = output.Replace("[TEXT]", CommnetData);
+            }
+            if (output.Contains("[IMAGE:LESSTHAN70]"))
+            {
+                    if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsAvatarProvider == "1" || Convert.ToInt32(UserID) == -1)
+                    {
+                        string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim(), "MD5").Trim().ToLower();
+                        output = output.Replace("[IMAGE:LESSTHAN70]", "<img src=\"" + string.Format("http://www.gravatar.com/avatar/{0}?s=52", hash) + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
+                    }
+                    else
+                    {
+                        output = output.Replace("[IMAGE:LESSTHAN70]", "<img src=\"" + ProfilePictureHandler.GetProfilePictureHandler() + "?w=52&h=52&portalid=" + this.PortalId.ToString() + "&userid=" + UserID.ToString() + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
+                    }
+                    
+                
+            }
+            else if (output.Contains("[IMG:LESSTHAN70]"))
+            {
+                if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsAvatarProvider == "1")
+                {
+                    string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim(), "MD5").Trim().ToLower();
+                    output = output.Replace("[IMG:LESSTHAN70]", "<img src=\"" + string.Format("http://www.gravatar.com/avatar/{0}?s=52", hash) + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
+                }
+                else if (Convert.ToInt32(UserID) == -1)
+                {
+                    output = output.Replace("[IMG:LESSTHAN70]", "<img src=\"" + this._ControlPath + "/Images/NoAvatar.png\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
+                }
+                else
+                {
+                output = output.Replace("[IMG:LESSTHAN70]", "<img src=\"" + ProfilePictureHandler.GetProfilePictureHandler() + "?w=52&h=52&portalid=" + this.PortalId.ToString() + "&userid=" + UserID.ToString() + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
+                }
+                
+            }
+            return output;
+        }
+
+        private static string EncodeText(string value)
+        {
+            return HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(value));
+        }
+
+        protected string NestedCommentClass(object objReplayLevel)
+        {
+            if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments && Convert.ToInt32(objReplayLevel) > 0)
+                return objReplayLevel.ToString();
+            return string.Empty;
+        }
+
+        #region Methods
+
+        private UserInfo LoadUser(int portalID, int userID)
+        {
+            return new UserController().GetUser(portalID, userID);
+        }
+
+        private string BuildEmailHtml(string title, string message, string linkText, string link)
+        {
+            string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
+
+            if (!StringTable.StringLookup.tTVXHnELMg(5426).Contains(currentCulture))
+                currentCulture = "enUS";
+
+
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6368));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6420));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6528));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6620));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6692));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6770) + currentCulture + StringTable.StringLookup.tTVXHnELMg(6842) + title + StringTable.StringLookup.tTVXHnELMg(6890));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6898));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6978));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7064));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7136));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7158) + title + StringTable.StringLookup.tTVXHnELMg(7178));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7292));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7326) + message + StringTable.StringLookup.tTVXHnELMg(7402) + (string.IsNullOrEmpty(linkText) ? StringTable.StringLookup.tTVXHnELMg(7442) : linkText) + StringTable.StringLookup.tTVXHnELMg(7448) + link + StringTable.StringLookup.tTVXHnELMg(7492));
+
+            return sb.ToString();
+        }
+
+        private string WrapContent(string content)
+        {
+            return StringTable.StringLookup.tTVXHnELMg(7512) + content + StringTable.StringLookup.tTVXHnELMg(7564);
+        }
+
+        private string BuildPageHtml(string title)
+        {
+            string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
+
+            if (!StringTable.StringLookup.tTVXHnELMg(5426).Contains(currentCulture))
+                currentCulture = "enUS";
+
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6368));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6420));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6528));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6620));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6692));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6770) + currentCulture + StringTable.StringLookup.tTVXHnELMg(6842) + title + StringTable.StringLookup.tTVXHnELMg(6890));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(6898));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7614));
+            return sb.ToString();
+        }
+
+        private string BuildNotificationTemplate(string title, string heading, string text, int itemID, string link, string userName)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7718));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7782));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7848) + heading + StringTable.StringLookup.tTVXHnELMg(7900));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7908) + title + StringTable.StringLookup.tTVXHnELMg(7900));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7962) + text + StringTable.StringLookup.tTVXHnELMg(7900));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8002) + itemID.ToString() + StringTable.StringLookup.tTVXHnELMg(3418));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8052));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8082));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8268));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8390));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8602));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8616));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(8872));
+
+            return sb.ToString();
+        }
+
+        private string BuildMessageFooter(string heading)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7782));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7848) + heading + StringTable.StringLookup.tTVXHnELMg(7900));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9096));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9128));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9246));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9304));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9422));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(9630));
+            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
+            return sb.ToString();
+        }
+
+        private string BuildAnchor(string text, string url)
+        {
+            return StringTable.StringLookup.tTVXHnELMg(9644) + url + StringTable.StringLookup.tTVXHnELMg(9666) + text + StringTable.StringLookup.tTVXHnELMg(9750);
+        }
+
+        private string GetEventFilter()
+        {
+            SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+
+            if (newsSettings.ShowArticles && newsSettings.ShowOnlyEvents)
+            {
+                if (newsSettings.PastEventsLimit == StringTable.StringLookup.tTVXHnELMg(9768))
+                    return BuildFilterClause(true, true, newsSettings.PastEventsLimitDays);
+                return BuildFilterClause(true, true, null);
+            }
+
+            if (newsSettings.ShowOnlyEvents)
+            {
+                if (newsSettings.PastEventsLimit == StringTable.StringLookup.tTVXHnELMg(9768))
+                    return BuildFilterClause(false, true, newsSettings.PastEventsLimitDays);
+                return BuildFilterClause(false, true, null);
+            }
+
+            return BuildFilterClause(false, false, null);
+        }
+
+        private string GetFilterForDisplayType(DisplayListType displayType, int? pastDays)
+        {
+            if (displayType == DisplayListType.ListAndEvent)
+                return BuildFilterClause(true, true, pastDays);
+
+            if (displayType == DisplayListType.EventOnly)
+                return BuildFilterClause(false, true, pastDays);
+
+            return BuildFilterClause(false, false, pastDays);
+        }
+
+        private string BuildFilterClause(bool showArticles, bool showEvents, int? pastDays)
+        {
+            if (showArticles && showEvents)
+            {
+                if (pastDays.HasValue)
+                    return StringTable.StringLookup.tTVXHnELMg(9782) + pastDays.Value.ToString();
+                return string.Empty;
+            }
+
+            if (showEvents)
+            {
+                if (pastDays.HasValue)
+                    return StringTable.StringLookup.tTVXHnELMg(9796) + pastDays.Value.ToString();
+                return StringTable.StringLookup.tTVXHnELMg(9820);
+            }
+
+            return StringTable.StringLookup.tTVXHnELMg(9834);
+        }
+
+        #endregion
+
+        private bool IsNotPrintMode()
+        {
+            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9848)] == null)
+                return true;
+
+            return (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9848)] != StringTable.StringLookup.tTVXHnELMg(9856));
+        }
+
+        private bool IsPrintMode()
+        {
+            return ((Request.QueryString["review"] != null) &&
+                (Request.QueryString["review"] == StringTable.StringLookup.tTVXHnELMg(9856)));
+        }
+
+        private int CategoryID()
+        {
+            int CatID;
+            StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["category"],out CatID);
+            
+            return CatID;
+        }
+
+        private DisplayListType GetDisplayListType()
+        {
+            DisplayListType DLT = DisplayListType.ListAndEvent;
+            int temp = 0;
+            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9884)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9884)], out temp))
+            {
+                if (temp == (int) DisplayListType.ListOnly)
+                    DLT = DisplayListType.ListOnly;
+                else if (temp == (int) DisplayListType.EventOnly)
+                    DLT = DisplayListType.EventOnly;
+            }
+
+            return DLT;
+        }
+
+        private int? GetOptionalIntFromQuery()
+        {
+            int tempMonth = 0;
+            int? MonthQueryString = null;
+            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9892)], out tempMonth))
+                MonthQueryString = tempMonth;
+
+            return MonthQueryString;
+        }
+
+        private int GetViewMode()
+        {
+            int TempYear = 0;
+            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] != null)
+                if(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] == StringTable.StringLookup.tTVXHnELMg(9856))
+                    TempYear = 2;
+                else if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] == "2")
+                    TempYear = 1;
+
+            return TempYear;
+        }
+    }
+}
