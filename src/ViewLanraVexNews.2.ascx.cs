@@ -1,4 +1,5 @@
 namespace EvriRen.Modules.LanraVexNews {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -10,7 +11,6 @@ namespace EvriRen.Modules.LanraVexNews {
     using EvriRen.Modules.LanraVexNews.ApiIntegration;
     using EvriRen.Modules.LanraVexNews.BannersModuleIntegration;
     using EvriRen.Modules.LanraVexNews.Categories;
-    using EvriRen.Modules.LanraVexNews.Common.Enums;
     using EvriRen.Modules.LanraVexNews.Common.View;
     using EvriRen.Modules.LanraVexNews.Library.Core;
     using EvriRen.Modules.LanraVexNews.Tokens;

@@ -12,28 +12,22 @@ using System.Web.Caching;
 using System.Data;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Framework;
-using DotNetNuke.Security;
 using DotNetNuke.Services.Journal;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.Services.EventQueue;
 using DotNetNuke.UI.UserControls;
 
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using DotNetNuke.Common;
 using System.Xml.Linq;
-using DotNetNuke.UI.Utilities;
-using DotNetNuke.Services.Mail;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using DotNetNuke.Entities.Tabs;
 using DotNetNuke.Entities.Modules;
 using System.Web.UI.HtmlControls;
-using DotNetNuke.Entities.Content.Taxonomy;
 
 
 
 
 
-using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Entities.Users;
 
 

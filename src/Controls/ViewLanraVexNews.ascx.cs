@@ -239,7 +239,6 @@ namespace EvriRen.Modules.LanraVexNews
         protected Panel pnlContactForm;
         protected Literal countdisqusJS;
 
-        private ListContentCacheData articleListCache;
         private bool isCommentsEnabled;
         private bool isModerationRequired;
         private bool isRatingEnabled;
@@ -247,33 +246,22 @@ namespace EvriRen.Modules.LanraVexNews
         private ChameleonController.ChameleonSettings chameleonSettings;
         private NewsGalleryContentController.ArticleGalleryCount galleryCountsCache;
         private CDefault DefaultPage;
-        private int currentPageIndex;
-        private int secondaryFilterId;
-        private bool isReady;
         private Dictionary<string, string> characterReplacements;
-        private string currentFilter;
-        private List<int> bannerIds;
 
         protected bool ShowCommentsRatingascx;
 
 
         protected bool DisableApplicationCookies;
 
-        protected string LeaveAComment;
-        protected string AddComment;
 
-        protected string LoadMoreComments;
 
-        protected string LoadMoreCommentsOverlay;
 
         protected bool DisplayReplayTo;
-        protected string MainDivClass;
 
         protected int publicOpenArticleID = 0;
 
         private int? openedArticleID = null;
 
-        protected string EDNViewArticleID;
 
         protected string includeGetNewsArticlesJS;
 
@@ -307,19 +295,14 @@ namespace EvriRen.Modules.LanraVexNews
 
         private int commentsPageSize;
 
-        private DataSet customFieldsData;
 
-        private List<CustomFields.CFLastTriggerdByList> customFieldTriggers;
 
         private bool isCustomFieldsPostBack;
 
         private bool isArticleLoaded2;
 
-        private List<string> contactFormErrors;
 
-        private List<CommentItem> commentItems;
 
-        private List<Control> dynamicControls;
 
         private string noArticlesFoundLocal;
 
@@ -327,148 +310,89 @@ namespace EvriRen.Modules.LanraVexNews
 
         private bool isArticleLoaded;
 
-        private NewsDataController.NewsArticles newsArticles;
 
         private ListHelpers.CalculateListArticlesFromTo listRange;
 
-        private Dictionary<int, SharingInfo> sharingInfoByArticle;
 
         public static List<string> newsQueryStrings;
 
         private bool isSearchMode;
 
-        private List<Categories.CatalogCategory> categories;
 
-        private int ContentStartIndex;
 
-        private int ContentEndIndex;
 
         private EventSignUpViewData eventSignUpData;
 
         private bool isPaymentRequired;
 
-        private string[] categoryKeys;
 
         private bool isTermsAccepted;
 
         private Categories.CategoryLink selectedCategoryLink;
 
-        protected string lbReplayToCommentloc;
 
-        protected string lbDeleteCommentLoc;
 
-        protected string lbEditCommentLoc;
 
-        protected string lbUpdateCommentLoc;
 
-        protected string lbCancelUpdateCommentLoc;
 
-        protected string CommentDeleteConfirm;
 
         private bool contactFormLoaded;
 
         private bool authorInfoLoaded;
 
-        private NewsControlType controlType;
 
-        private string moduleTitle;
 
-        private bool allowComments;
 
-        private bool allowReplies;
 
-        private bool isModerated;
 
-        private string commentsTitle;
 
-        private string articleTitle2;
 
         /// <summary>
         /// Module Settings
         /// </summary>
-        private SettingsController.NewsModuleSettings moduleSettings;
         /// <summary>
         /// Portal Settings
         /// </summary>
-        private SettingsController.NewsPortalSettings portalSettings;
 
-        private PermissionsController.Permissions permissions;
 
-        private Article currentArticle;
 
-        private int currentPage;
 
-        private int? parentCommentId;
 
-        private string articleSlug;
 
-        private string articleTitle;
 
-        private string tagFilter;
 
-        private bool isAuthorized;
 
-        private bool isAdminUser;
 
-        private string emailAddress;
 
-        private bool hasMoreComments;
 
-        private List<string> imageUrls;
 
-        private string articleUrl;
 
-        private string redirectUrl;
 
-        private int pageSize;
 
-        private bool isAjaxRequest;
 
-        private ResourceManager localizationResources;
 
-        private bool isFormSubmitted;
 
-        private bool canEdit;
 
-        private bool canDelete;
 
-        private bool canReply;
 
-        private bool canModerate;
 
-        private bool isReadOnly;
 
-        private bool isNested;
 
-        private bool isCookieAccepted;
 
-        private string currentLanguage;
 
-        private bool isEditMode;
 
-        private bool allowAnonymous;
 
-        private bool isGdprAccepted;
 
-        private bool isVotingEnabled;
 
-        private bool isCaptchaRequired;
 
-        private string authorName;
 
-        private string authorEmail;
 
-        private string mainResxFile;
 
-        private string controlResxFile;
 
         private string viewResxFile;
 
-        private string eventRegistrationResxFile;
 
-        private string commentsResxFile;
 
-        private string basePathValue;
 
         private int pageIndex;
     }

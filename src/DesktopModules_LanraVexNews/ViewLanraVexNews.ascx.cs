@@ -15,7 +15,6 @@ using DotNetNuke.Entities.Users;
 using DotNetNuke.UI.UserControls;
 using System.Reflection;
 using EvriRen.Modules.LanraVexNews.ListHelpers;
-using DotNetNuke.Security;
 
 namespace EvriRen.Modules.LanraVexNews
 {

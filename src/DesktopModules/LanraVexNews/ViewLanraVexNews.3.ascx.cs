@@ -11,27 +11,20 @@ using System.Text;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.Services.Syndication;
 using DotNetNuke.Common.Utilities;
 using System.Data;
-using DotNetNuke.Entities.Modules.Actions;
 using DotNetNuke.Entities.Tabs;
-using DotNetNuke.Security.Roles;
 using Newtonsoft.Json.Linq;
 using EvriRen.Modules.LanraVexNews.Tokens;
-using EvriRen.Modules.LanraVexNews.Common.JSONLib;
-using EvriRen.Modules.LanraVexNews.Common.JSONLib.Core;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
-using EvriRen.Modules.LanraVexNews.Exceptions;
 using EvriRen.Modules.LanraVexNews.Library;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.Library.ExtensionMethods;
-using EvriRen.Modules.LanraVexNews.Library.Security;
 using DotNetNuke.Entities.Portals;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
  		private string RenderArticleContent(Article article, string TemplateFolder, string SelectedTemplate, bool ForceDefaultTemplate)

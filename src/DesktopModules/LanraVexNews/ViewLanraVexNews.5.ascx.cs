@@ -13,6 +13,7 @@ using EvriRen.Modules.LanraVexNews.Notifications;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         /// <summary>

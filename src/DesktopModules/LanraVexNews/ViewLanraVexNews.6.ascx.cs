@@ -7,33 +7,21 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Newtonsoft.Json;
 using EvriRen.Modules.LanraVexNews.BannersModuleIntegration;
-using EvriRen.Modules.LanraVexNews.CommentModule;
 using EvriRen.Modules.LanraVexNews.Common.View;
-using EvriRen.Modules.LanraVexNews.Converter;
-using EvriRen.Modules.LanraVexNews.Favorites;
-using EvriRen.Modules.LanraVexNews.GalleryModule;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.SearchSpecific;
-using EvriRen.Modules.LanraVexNews.SEOIntegration;
-using EvriRen.Modules.LanraVexNews.Tags;
 using EvriRen.Modules.LanraVexNews.Tokens;
-using EvriRen.Modules.LanraVexNews.Voting;
 using Resources = DotNetNuke.Services.Localization.Localization;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Tabs;
 using DotNetNuke.Services.Url.FriendlyUrl;
 using EvriRen.Modules.LanraVexNews.ApiIntegration;
 using EvriRen.Modules.LanraVexNews.Categories;
-using EvriRen.Modules.LanraVexNews.CommentModule.Common;
-using EvriRen.Modules.LanraVexNews.GalleryModule.Common;
-using EvriRen.Modules.LanraVexNews.GalleryModule.Common.View;
-using EvriRen.Modules.LanraVexNews.Sections;
-using EvriRen.Modules.LanraVexNews.SocialIntegration;
 
 #endregion
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         private string RenderTemplate(string htmlContent, List<Article> articles, ref bool createPager)

@@ -9,27 +9,16 @@ using System.Web;
 using System.Web.SessionState;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Portals;
-using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.Services.Search.Entities;
-using DotNetNuke.Services.Social.Messaging;
-using DotNetNuke.Services.Social.Messaging.Internal;
-using DotNetNuke.Services.Tokens;
-using EvriRen.Modules.LanraVexNews.BusinessLogic.Permissions;
-using EvriRen.Modules.LanraVexNews.BusinessLogic.Utils;
-using EvriRen.Modules.LanraVexNews.DataProvider.SqlDataProvider;
 using EvriRen.Modules.LanraVexNews.FrameworkHelpers;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.Library.Entities;
-using EvriRen.Modules.LanraVexNews.Library.FrameworkHelpers;
 using EvriRen.Modules.LanraVexNews.LinkManager;
-using EvriRen.Modules.LanraVexNews.UI.List;
-using EvriRen.Modules.LanraVexNews.UI.WebControls;
 
 #endregion
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using Constants = EvriRen.Constants.Constants;
 	public partial class ViewLanraVexNews : NewsBase
 	{
 		#region Private methods

@@ -18,16 +18,15 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Xml.Linq;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.Services.Upgrade;
 using System.Data.SqlTypes;
 using System.Web.Services;
 using DotNetNuke.Entities.Users;
-using DotNetNuke.Security;
 using System.Reflection;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using Newtonsoft.Json;
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         #region  events

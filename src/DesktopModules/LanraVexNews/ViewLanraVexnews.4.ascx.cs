@@ -14,14 +14,10 @@ using DotNetNuke.Entities.Tabs;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Framework;
 using DotNetNuke.Services.Localization;
-using EvriRen.Modules.LanraVexNews.CFComponents;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using EvriRen.Modules.LanraVexNews.Library.Context;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.Library.Extensions;
-using EvriRen.Modules.LanraVexNews.Library.Models.View;
 using EvriRen.Modules.LanraVexNews.Tokens;
 using EvriRen.Modules.LanraVexNews;
 
@@ -29,6 +25,7 @@ using EvriRen.Modules.LanraVexNews;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         #region Methods

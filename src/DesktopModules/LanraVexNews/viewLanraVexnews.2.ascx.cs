@@ -11,18 +11,17 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
 
         private ListContentCacheData articleListCache;
 
-        protected string ControlResxFile { get; set; }
 
         private int currentPageIndex;
 
         private int secondaryFilterId;
 
-        protected int publicOpenArticleID;
 
         #region Backing Fields
 
@@ -32,7 +31,6 @@ namespace EvriRen.Modules.LanraVexNews
 
         private NewsDataController.NewsArticles newsArticles;
 
-        private Dictionary<int, SharingInfo> sharingInfoByArticle;
 
         #endregion
 

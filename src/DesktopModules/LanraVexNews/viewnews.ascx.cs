@@ -14,22 +14,15 @@ using DotNetNuke.Entities;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Entities.Portals;
 using DotNetNuke.Entities.Modules;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Framework;
 
-using EvriRen.Modules.LanraVexNews.Library.Business;
-using EvriRen.Modules.LanraVexNews.Library.DataAccess;
-using EvriRen.Modules.LanraVexNews.Library.Utilities;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using System.Globalization;
 using System.IO;
-using DotNetNuke.Services.Log.EventLog;
 using System.Web.Configuration;
 using DotNetNuke.Common.Lists;
-using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Common.Utilities;
-using DotNetNuke.UI.Utilities;
 using DotNetNuke.Common;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using DotNetNuke.Services.Journal;
@@ -38,6 +31,7 @@ using DotNetNuke.UI.WebControls;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         private void SaveCustomFieldValues(int? ArticleEventRegistrationID, int ModuleID, int nEventRegistrationID)

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.CommonHelpers;
 using DotNetNuke.UI.WebControls;
 using System.Web.UI;
 using System.Globalization;
@@ -13,7 +12,6 @@ using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.Library.Data;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
-using EvriRen.Modules.LanraVexNews.CustomFieldsControl;
 using System.Data;
 using DotNetNuke.UI.UserControls;
 

@@ -5,29 +5,19 @@ using System.Reflection;
 using System.Web;
 using DotNetNuke.Entities.Modules;
 using System.Web.UI;
-using EvriRen.Utils;
 using EvriRen.Modules.LanraVexNews.Categories;
-using EvriRen.Modules.LanraVexNews.Library.Core.Factories;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using System.Data;
 using Localization = EvriRen.Modules.LanraVexNews.Library.Support.Localization;
-using DotNetNuke.Data;
 using System.Web.UI.WebControls;
-using EvriRen.Modules.LanraVexNews.Library.Core.Filters;
 using DotNetNuke.Common.Utilities;
 using System.Web.Services;
 using EvriRen.Modules.LanraVexNews.Documents;
 using System.Data.SqlClient;
-using DotNetNuke.Security.Roles;
-using DotNetNuke.Security.Commenting;
 using DotNetNuke.Framework;
-using EvriRen.Signals;
-using EvriRen.Utils.Compression;
 using System.Linq.Expressions;
 using DotNetNuke.Entities.Tabs;
 using DotNetNuke.Entities.Portals;
-using DotNetNuke.Services.FileSystem;
-using DotNetNuke.Services.Exceptions;
 using EvriRen.Modules.LanraVexNews.Library.Support;
 
 namespace EvriRen.Modules.LanraVexNews
@@ -118,6 +108,14 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 get { return value; }
                 set { this.value = value; }
+            }
+            public string Id
+            {
+                get { return key; }
+            }
+            public string Label
+            {
+                get { return value; }
             }
         }
 

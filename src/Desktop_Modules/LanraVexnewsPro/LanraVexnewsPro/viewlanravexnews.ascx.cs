@@ -8,24 +8,14 @@ using System.Web.UI.WebControls;
 using System.Xml.Linq;
 using DotNetNuke.Entities.Portals;
 using DotNetNuke.Entities.Users;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.UI.UserControls;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexnews.DTO;
-using EvriRen.Modules.LanraVexNews.Security;
-using EvriRen.Modules.LanraVexnews.DNN.DTO;
-using EvriRen.Modules.LanraVexnews.FrameworkHelpers;
-using EvriRen.Modules.LanraVexNews.EventRegistration;
 using System.Web.UI;
-using EvriRen.Modules.LanraVexNews.Library.Exceptions;
 using DotNetNuke.Common;
 using DotNetNuke.Common.Lists;
-using EvriRen.Utils;
 using System.Text;
 using DotNetNuke.Entities.Profile;
-using DotNetNuke.UI.Skins.Controls;
-using DotNetNuke.UI.Skins;
 using System.Web.UI.HtmlControls;
 using EvriRen.Modules.LanraVexNews.Events;
 using System.Collections;
@@ -33,6 +23,7 @@ using System.Security;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         private void EventPayment(ref string suffix, ref string registrationMessage, int lowestRegistrationPrice, int highestRegistrationPrice)

@@ -18,19 +18,14 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 using DotNetNuke;
 using DotNetNuke.Framework;
 using DotNetNuke.Entities.Users;
-using DotNetNuke.Services.Mail;
 using DotNetNuke.Common.Utilities;
-using DotNetNuke.Services.Personalization;
 using EvriRen.Modules.LanraVexNews.Categories;
-using EvriRen.Modules.LanraVexNews.Common;
 using DotNetNuke.Entities.Portals;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using System.Security.Policy;
 
 using Newtonsoft.Json;
-using EvriRen.Modules.LanraVexNews.Miscellaneous;
-using EvriRen.Modules.LanraVexNews.Galleries;
 
 namespace EvriRen.Modules.LanraVexNews
 {

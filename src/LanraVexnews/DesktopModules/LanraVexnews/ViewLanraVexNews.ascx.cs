@@ -6,24 +6,20 @@ using System.ComponentModel;
 using System.Web.Security;
 using System.Linq;
 using DotNetNuke.Entities.Users;
-using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Common;
-using EvriRen.Modules.LanraVexNews.Business;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Modules;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using System.Text;
-using DotNetNuke.Entities.Users.Social;
 using EvriRen.Modules.LanraVexNews.FrameworkHelpers;
-using DotNetNuke.Services.Social.Notifications;
 using DotNetNuke.Entities.Profile;
-using EvriRen.Modules.LanraVexNews.Library.Core.SettingClasses;
 using EvriRen.Modules.LanraVexNews.SettingsController;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         protected string DisplayComments(object objCommentID, object objEmail, object ArticleID, object UserID, object AnonymName, object Comment, object DateAdded, object GoodVotes, object BadVotes, object Approved, object CommentersEmail, object PortalID, object IsDeleted)

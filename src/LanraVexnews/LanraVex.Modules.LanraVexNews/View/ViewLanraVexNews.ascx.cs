@@ -18,6 +18,7 @@ using EvriRen.Modules.LanraVexNews.ListHelpers;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : Library.Core.NewsBase
     {        
         protected void Page_Init()
@@ -2370,13 +2371,6 @@ namespace EvriRen.Modules.LanraVexNews
         #region Initializations
 
         #region Private Classes
-        [Serializable]
-        private class FilterArticleByIdCache
-        {
-            public bool ArticleExists;
-            public int ArticleID;
-            public int? RecurringID;
-        }
 
         #endregion
         #endregion

@@ -6,9 +6,7 @@ using EvriRen.Modules.LanraVexNews.CustomFields;
 using System.Linq;
 using System.Collections.Generic;
 using DotNetNuke.Entities.Users;
-using EvriRen.Modules.LanraVexNews.Library.Common;
 using DotNetNuke.Common;
-using DotNetNuke.Security;
 using DotNetNuke.Entities.Modules;
 
 namespace EvriRen.Modules.LanraVexNews

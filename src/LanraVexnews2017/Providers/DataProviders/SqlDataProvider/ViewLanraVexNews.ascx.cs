@@ -1,5 +1,6 @@
 namespace EvriRen.Modules.LanraVexNews
 {
+    using Constants = EvriRen.Constants.Constants;
     using System;
     using System.Data;
     using System.Collections.Generic;
@@ -15,12 +16,8 @@ namespace EvriRen.Modules.LanraVexNews
     using DotNetNuke.Entities.Modules;
     using DotNetNuke.Entities.Profile;
     using DotNetNuke.Entities.Users;
-    using DotNetNuke.Entities.Urls;
     using DotNetNuke.Entities.Tabs;
-    using DotNetNuke.Services.Exceptions;
-    using DotNetNuke.Services.FileSystem;
     using DotNetNuke.Services.Localization;
-    using DotNetNuke.Collections;
     using EvriRen.Modules.LanraVexNews.Library.Core;
     using Newtonsoft.Json;
 

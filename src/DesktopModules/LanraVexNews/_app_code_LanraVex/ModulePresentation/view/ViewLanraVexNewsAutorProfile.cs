@@ -11,6 +11,7 @@ using DotNetNuke.Common.Lists;
 
 namespace EvriRen.Modules.LanraVexNews
 {
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
         private void ReplaceAuthorTokens(ref String DataTemplateString)

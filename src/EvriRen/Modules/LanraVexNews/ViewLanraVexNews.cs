@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using EvriRen.Modules.LanraVexNews.Common.View;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    /// <summary>
+    /// Members of the view control that the other slices call and none of them holds.
+    /// </summary>
+    public partial class ViewLanraVexNews : NewsBase
+    {
+        // query-string key of the advanced custom-field search operator and its two values
+        public const string URL_OPERATIOR_ADV_CF = "cfoperator";
+        public const string URL_OPERATIOR_ADV_CF_AND = "and";
+        public const string URL_OPERATIOR_ADV_CF_OR = "or";
+
+        // a filtered list (Event=<module id>) writes its item count into [REPLACE]
+        private const string NewsUrlParameter = "Event";
+
+        // ShrinkThumb / ShrinkMain switch the thumbnail and main image to proportional resizing
+        private static readonly string CSS_Class_Thumb = DNNStaticStrings.ProportionalResizeMode;
+        private static readonly string CSS_Class_Main = DNNStaticStrings.ProportionalResizeMode;
+
+        private static Func<ArticleTitleSource, string> titleSelector;
+
+        private int? publicRecurringID;
+
+        /// <summary>The recurrence of the article to open is the one Page_Init found.</summary>
+        private int? openArticleOptionalId
+        {
+            get { return publicRecurringID; }
+        }
+
+        /// <summary>The module whose filter (Event=) the list answers: the one named in the URL, else this one.</summary>
+        private int GetFilterModuleID()
+        {
+            int filterModuleId;
+            if (int.TryParse(Request.QueryString["Event"], out filterModuleId) && filterModuleId > 0)
+            {
+                return filterModuleId;
+            }
+            return ModuleId;
+        }
+
+        /// <summary>The page holds a form (the contact form) whose validators and scripts must be loaded.</summary>
+        private bool GetCanManage()
+        {
+            return GetIsEditMode();
+        }
+
+        /// <summary>Renders the articles into the [ARTICLELIST] token of a template part.</summary>
+        private string RenderArticleList(string html, List<Article> articles, string curHtml)
+        {
+            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, html);
+            StringBuilder sb = new StringBuilder();
+            if (articles != null)
+            {
+                int index = 0;
+                foreach (Article art in articles)
+                {
+                    sb.Append(articleList.GetHTMLDisplayListBySettings(art, index, this.UserInfo, DefaultPage.Title, this.PortalSettings, false));
+                    index++;
+                }
+            }
+            return curHtml.Replace("[ARTICLELIST]", sb.ToString());
+        }
+
+        /// <summary>Replaces the "showing from - to of total" tokens of the explorer-operations block.</summary>
+        private string ExplorerReplaceShowingTokens(string htmlContent, List<Article> articles, string opsHtml)
+        {
+            int count = articles == null ? 0 : articles.Count;
+            int from = listRange != null && count > 0 ? listRange.ItemsFrom : 0;
+            int total = newsArticles != null ? newsArticles.AllItemsCountForPageing : count;
+            return opsHtml.Replace(SupShowingTokens + "FROM]", from.ToString())
+                .Replace(SupShowingTokens + "TO]", (count > 0 ? from + count - 1 : 0).ToString())
+                .Replace(SupShowingTokens + "TOTAL]", total.ToString());
+        }
+    }
+}
