@@ -222,7 +222,7 @@ namespace EvriRen.Modules.LanraVexNews {
     #region ---------------- RSS LINK CONTROL IN TEMPLATE
                 if (curHtml.Contains("[NEWSRSSURL]") && curHtml.Contains("[IF:RSSLINK]") && curHtml.Contains("[/IF:RSSLINK]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:RSSLINK]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:RSSLINK]") + 23);
+                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:RSSLINK]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:RSSLINK]") + 13);
                     if (GetHasMoreComments() && ((SettingsController.NewsSettings)GetModuleSettings()).ShowRSSLink)
                     {
                         string _fix_token2_ = _fix_token1_;
@@ -246,7 +246,7 @@ namespace EvriRen.Modules.LanraVexNews {
     #region ---------------- FILTER CONTROL IN TEMPLATE
                 if (curHtml.Contains("[IF:FILTER_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:FILTER_HIDEFORMHELPERTEXT]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:FILTER_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 30);
+                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:FILTER_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
                     if (GetHasMoreComments())
                     {
                         string _fix_token2_ = _fix_token1_;
@@ -259,7 +259,7 @@ namespace EvriRen.Modules.LanraVexNews {
     #region ---------------- SEARCH CONTROL IN TEMPLATE
                 if (curHtml.Contains("[IF:SEARCH_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:FILTER_HIDEFORMHELPERTEXT]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 30);
+                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
                     if (GetHasMoreComments())
                     { curHtml = curHtml.Replace(_fix_token1_, ""); }
                     else

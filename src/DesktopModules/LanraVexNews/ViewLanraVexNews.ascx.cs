@@ -479,10 +479,10 @@ namespace EvriRen.Modules.LanraVexNews
 
                                     foreach (CommentItem eventRegistartionCustomField in commentItems)
                                     {
-                                        var btnClear = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.get_CustomFieldValue() + "_btnClear");
-                                        var btnAdd = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.get_CustomFieldValue() + "_btnAdd");
-                                        var pnlAttachment = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.get_CustomFieldValue() + "_pnlAttachment");
-                                        var pnlSelectedFile = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.get_CustomFieldValue() + "_pnlSelectedFile");
+                                        var btnClear = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnClear");
+                                        var btnAdd = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnAdd");
+                                        var pnlAttachment = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_pnlAttachment");
+                                        var pnlSelectedFile = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_pnlSelectedFile");
 
                                         if (btnClear != null && btnAdd != null && pnlAttachment != null && pnlSelectedFile != null)
                                         {

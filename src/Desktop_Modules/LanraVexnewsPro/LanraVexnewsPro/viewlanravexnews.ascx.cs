@@ -149,7 +149,7 @@ namespace EvriRen.Modules.LanraVexNews
                 }
                 #endregion
 
-                CultureInfo cultureInfo = Library.Core.StringHelpers.GetCultureInfo(GetPortalSettings().PaymentCurrency);
+                CultureInfo cultureInfo = StringHelpers.GetCultureInfo(GetPortalSettings().PaymentCurrency);
 
                 #region Attendee Cost
 

@@ -77,5 +77,27 @@ namespace EvriRen.Modules.LanraVexNews
                 .Replace(SupShowingTokens + "TO]", (count > 0 ? from + count - 1 : 0).ToString())
                 .Replace(SupShowingTokens + "TOTAL]", total.ToString());
         }
+
+        /// <summary>Opens one article: loads it and shows the article instead of the list.</summary>
+        private void OpenArticle(int articleId, int? recurringId)
+        {
+            if (!EnsureArticleLoaded(articleId, recurringId))
+            {
+                pnlViewArticle.Visible = false;
+                return;
+            }
+            isArticleLoaded = true;
+            pnlListArticles.Visible = false;
+            pnlViewArticle.Visible = true;
+            DefaultPage.Title = GetCurrentArticle().Title;
+            ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
+        }
+
+        /// <summary>Renders the current article into a part of the article template.</summary>
+        private string ReplaceArticleHtmlTokens(string template, string placeHolder)
+        {
+            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
+            return articleList.GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
+        }
     }
 }

@@ -15,7 +15,6 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 using System.Text;
 using EvriRen.Modules.LanraVexNews.FrameworkHelpers;
 using DotNetNuke.Entities.Profile;
-using EvriRen.Modules.LanraVexNews.SettingsController;
 
 namespace EvriRen.Modules.LanraVexNews
 {

@@ -1,6 +1,7 @@
 namespace EvriRen.Modules.LanraVexNews
 {
     using Constants = EvriRen.Constants.Constants;
+    using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     using System;
     using System.Data;
     using System.Collections.Generic;
@@ -51,7 +52,7 @@ namespace EvriRen.Modules.LanraVexNews
                 string qs = string.Empty;
                 if (((SettingsController.NewsSettings)GetModuleSettings()).ArticleDisplayControl == ArticleDisplayControlOptions.SingleArticle || ((SettingsController.NewsSettings)GetModuleSettings()).PassCategoryID)
                 {
-                    if (Common.StringHelpers.IsValidSqlPrimaryKey(Request.QueryString["catid"]) && Request.QueryString["did"] != null)
+                    if (StringHelpers.IsValidSqlPrimaryKey(Request.QueryString["catid"]) && Request.QueryString["did"] != null)
                     {
                         qs += "&did=" + Request.QueryString["catid"] + "&ctl=" + Request.QueryString["did"];
                     }
@@ -403,10 +404,10 @@ namespace EvriRen.Modules.LanraVexNews
                         for (var i = 0; i < Request.QueryString.Keys.Count; i++)
                         {
                             var item = Request.QueryString.Keys[i];
-                            if (item != null && (item.ToLowerInvariant() != "tabid") && (item.ToLowerInvariant() != "mid") && (item.ToLowerInvariant() != "r") && (item.ToLowerInvariant() != "s") && !Common.StringHelpers.IsXSSAttack(item))
+                            if (item != null && (item.ToLowerInvariant() != "tabid") && (item.ToLowerInvariant() != "mid") && (item.ToLowerInvariant() != "r") && (item.ToLowerInvariant() != "s") && !StringHelpers.IsXSSAttack(item))
                             {
                                 var QS = Request.QueryString[item];
-                                if (!Common.StringHelpers.IsXSSAttack(QS))
+                                if (!StringHelpers.IsXSSAttack(QS))
                                     cmntUrl += Server.UrlEncode(item) + "=" + Server.UrlEncode(QS) + "/";
                             }
                         }

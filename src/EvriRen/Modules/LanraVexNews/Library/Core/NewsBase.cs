@@ -64,6 +64,12 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
 
         protected string basePath { get; set; }
 
+        /// <summary>The folder of the module's resource files; the controls add the file names.</summary>
+        protected new string LocalResourceFile
+        {
+            get { return ControlPath + "App_LocalResources/"; }
+        }
+
         /// <summary>The module's folder, e.g. /DesktopModules/LanraVexNews/.</summary>
         protected string _ControlPath
         {

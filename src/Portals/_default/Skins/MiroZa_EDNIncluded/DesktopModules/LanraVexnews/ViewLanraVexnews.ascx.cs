@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using EvriRen.Modules.LanraVexNews.ListHelpers;
 using EvriRen.Modules.LanraVexNews.Tokens;
+using EvriRen.Modules.LanraVexNews.Library.Core;
 
 namespace EvriRen.Modules.LanraVexNews
 {

@@ -1,0 +1,127 @@
+-- LanraVexNews module schema (SQLite). Run by the host on first start, after DotNetNuke.sql.
+-- Dates are UTC text 'yyyy-MM-dd HH:mm:ss'; flags are 0/1.
+
+-- Articles. An article is listed when Active = 1, Approved = 1, PublishDate has passed and ExpireDate (if any)
+-- has not. Summary and Article (the text) are HTML-encoded. DetailType 'Text' opens the article's own details,
+-- 'External' the link in DetailTypeData. UserID is the author (a DNN user), AuthorAliasName a name shown instead.
+-- EventArticle = 1: the article is an event; its dates are rows of LanraVexNews_Events.
+CREATE TABLE [LanraVexNews_Articles] (
+    [ArticleID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [UserID] INTEGER NULL,
+    [AuthorAliasName] NVARCHAR(255) NULL,
+    [Title] NVARCHAR(500) NOT NULL,
+    [SubTitle] NVARCHAR(4000) NULL,
+    [Summary] NTEXT NULL,
+    [Article] NTEXT NULL,
+    [ArticleImage] NVARCHAR(500) NULL,
+    [TitleLink] NVARCHAR(500) NULL,
+    [DetailType] NVARCHAR(50) NOT NULL DEFAULT 'Text',
+    [DetailTypeData] NVARCHAR(2000) NULL,
+    [DetailMediaType] NVARCHAR(50) NULL,
+    [DetailsTemplate] NVARCHAR(255) NULL,
+    [DetailsTheme] NVARCHAR(255) NOT NULL DEFAULT '0',
+    [DisplayStyle] NVARCHAR(255) NOT NULL DEFAULT '',
+    [CommentsTheme] NVARCHAR(255) NULL,
+    [Active] BIT NOT NULL DEFAULT 1,
+    [Approved] BIT NOT NULL DEFAULT 1,
+    [AllowComments] BIT NOT NULL DEFAULT 1,
+    [HasPermissions] BIT NOT NULL DEFAULT 0,
+    [EventArticle] BIT NOT NULL DEFAULT 0,
+    [ArticleGalleryID] INTEGER NULL,
+    [CFGroupeID] INTEGER NULL,
+    [DNNGroupID] INTEGER NULL,
+    [DateAdded] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    [LastModified] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    [PublishDate] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    [ExpireDate] DATETIME NULL
+);
+
+-- Categories of a portal, as a tree (ParentCategoryID NULL for a top category). CategoryText is HTML-encoded,
+-- CategoryImage a file of the portal's home directory.
+CREATE TABLE [LanraVexNews_Categories] (
+    [CategoryID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [ParentCategoryID] INTEGER NULL,
+    [CategoryName] NVARCHAR(200) NOT NULL,
+    [CategoryText] NTEXT NULL,
+    [CategoryImage] NVARCHAR(500) NULL,
+    [Position] INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [LanraVexNews_ArticleCategories] (
+    [ArticleID] INTEGER NOT NULL,
+    [CategoryID] INTEGER NOT NULL,
+    PRIMARY KEY ([ArticleID], [CategoryID])
+);
+
+-- Dates of event articles, one row per date (RecurringID). EventType: NULL no sign-up, 1 registration form.
+-- PaymentByType: 0 fixed price, 1 per attendee, 2 by registration date, 3 Square online.
+-- Summary / Article: the date's own text instead of the article's (HTML-encoded).
+CREATE TABLE [LanraVexNews_Events] (
+    [RecurringID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [StartDate] DATETIME NOT NULL,
+    [EndDate] DATETIME NOT NULL,
+    [WhloeDay] BIT NOT NULL DEFAULT 0,
+    [ShowEndDate] BIT NOT NULL DEFAULT 1,
+    [EventType] TINYINT NULL,
+    [RegistrationCFtemplateID] INTEGER NULL,
+    [RegistrationApproval] BIT NOT NULL DEFAULT 0,
+    [PaymentEnabled] BIT NOT NULL DEFAULT 0,
+    [PaymentByType] INTEGER NOT NULL DEFAULT 0,
+    [FixedPrice] DECIMAL(18, 2) NOT NULL DEFAULT 0,
+    [CostsPerAttendeeXML] NTEXT NULL,
+    [AttendeesDiscount] NTEXT NULL,
+    [Summary] NTEXT NULL,
+    [Article] NTEXT NULL
+);
+
+-- Settings of a module instance: SettingName is the name of a NewsSettings property (e.g. NumberOfPosts,
+-- OrderPosts, ShowRSSLink); a setting without a row has its default.
+CREATE TABLE [LanraVexNews_ModuleSettings] (
+    [ModuleID] INTEGER NOT NULL,
+    [SettingName] NVARCHAR(100) NOT NULL,
+    [SettingValue] NTEXT NULL,
+    PRIMARY KEY ([ModuleID], [SettingName])
+);
+
+-- Settings shared by the module's instances in a portal: SettingName is the name of a NewsPortalSettings property.
+CREATE TABLE [LanraVexNews_PortalSettings] (
+    [PortalID] INTEGER NOT NULL,
+    [SettingName] NVARCHAR(100) NOT NULL,
+    [SettingValue] NTEXT NULL,
+    PRIMARY KEY ([PortalID], [SettingName])
+);
+
+-- Permission grants: PermissionName (AddArticleToAll, AddEditCategories, AllowToComment, ApproveArticles,
+-- ApproveComments, DocumentDownload, EventRegistration, ShowAllCategories; with a CategoryID: AddArticle) to a
+-- role (a DNN role name, or All Users / Registered Users / Unauthenticated Users) in a module (ModuleID -1: the
+-- portal's shared permissions).
+CREATE TABLE [LanraVexNews_Permissions] (
+    [PermissionID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [ModuleID] INTEGER NOT NULL,
+    [CategoryID] INTEGER NULL,
+    [RoleName] NVARCHAR(50) NOT NULL,
+    [PermissionName] NVARCHAR(50) NOT NULL
+);
+
+-- Characters replaced in a portal's friendly URLs.
+CREATE TABLE [LanraVexNews_SEOReplaceCharacters] (
+    [PortalID] INTEGER NOT NULL,
+    [OldCharacter] NVARCHAR(10) NOT NULL,
+    [NewCharacter] NVARCHAR(10) NULL
+);
+
+-- The module's error and message log (DataAccess.LogException / LogMessage).
+CREATE TABLE [LanraVexNews_Log] (
+    [LogID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [LogDate] DATETIME NOT NULL,
+    [LogType] NVARCHAR(20) NOT NULL,
+    [Source] NVARCHAR(255) NULL,
+    [Message] NTEXT NULL,
+    [UserID] INTEGER NULL,
+    [ModuleID] INTEGER NULL,
+    [PortalID] INTEGER NULL
+);

@@ -1,0 +1,37 @@
+-- Seed content of the start: two categories and five articles of portal 0 by the administrator (user 1).
+-- Dates are relative to the time the seed runs, so that all five are published.
+
+INSERT INTO [LanraVexNews_Categories] ([CategoryID], [PortalID], [ParentCategoryID], [CategoryName], [CategoryText], [Position])
+VALUES (1, 0, NULL, 'Company News', 'News from the company.', 1),
+       (2, 0, NULL, 'Product Updates', 'Releases and changes of our products.', 2);
+
+INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [Summary], [Article], [TitleLink], [DateAdded], [LastModified], [PublishDate])
+VALUES
+    (1, 0, 1, 'Welcome to our news',
+     '&lt;p&gt;This is the first article of the news module.&lt;/p&gt;',
+     '&lt;p&gt;This is the first article of the news module. Articles are listed newest first.&lt;/p&gt;',
+     'welcome-to-our-news',
+     datetime('now', '-10 days'), datetime('now', '-10 days'), datetime('now', '-10 days')),
+    (2, 0, 1, 'Version 2.0 released',
+     '&lt;p&gt;The new version brings a faster editor and a cleaner layout.&lt;/p&gt;',
+     '&lt;p&gt;The new version brings a faster editor and a cleaner layout. Update from the downloads page.&lt;/p&gt;',
+     'version-2-0-released',
+     datetime('now', '-7 days'), datetime('now', '-7 days'), datetime('now', '-7 days')),
+    (3, 0, 1, 'New office opened',
+     '&lt;p&gt;Our second office opened its doors this week.&lt;/p&gt;',
+     '&lt;p&gt;Our second office opened its doors this week. Visitors are welcome.&lt;/p&gt;',
+     'new-office-opened',
+     datetime('now', '-5 days'), datetime('now', '-5 days'), datetime('now', '-5 days')),
+    (4, 0, 1, 'Security update 2.0.1',
+     '&lt;p&gt;A small update fixes two security issues.&lt;/p&gt;',
+     '&lt;p&gt;A small update fixes two security issues. All users should install it.&lt;/p&gt;',
+     'security-update-2-0-1',
+     datetime('now', '-2 days'), datetime('now', '-2 days'), datetime('now', '-2 days')),
+    (5, 0, 1, 'Team event next month',
+     '&lt;p&gt;The whole team meets for a day of talks and games.&lt;/p&gt;',
+     '&lt;p&gt;The whole team meets for a day of talks and games. Details follow.&lt;/p&gt;',
+     'team-event-next-month',
+     datetime('now', '-1 days'), datetime('now', '-1 days'), datetime('now', '-1 days'));
+
+INSERT INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID])
+VALUES (1, 1), (2, 2), (3, 1), (4, 2), (5, 1);

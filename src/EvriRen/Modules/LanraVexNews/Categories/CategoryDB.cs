@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using EvriRen.Modules.LanraVexNews.Library.Data;
+
+namespace EvriRen.Modules.LanraVexNews.Categories
+{
+    /// <summary>Reads categories (LanraVexNews_Categories). The module stores one language, so localeCode is not used.</summary>
+    public static class CategoryDB
+    {
+        private const string TreeQuery =
+            "WITH RECURSIVE [tree]([CategoryID], [Level]) AS ("
+            + "SELECT [CategoryID], 0 FROM [LanraVexNews_Categories] WHERE [ParentCategoryID] IS NULL "
+            + "UNION ALL SELECT c.[CategoryID], t.[Level] + 1 FROM [LanraVexNews_Categories] c INNER JOIN [tree] t ON c.[ParentCategoryID] = t.[CategoryID]) "
+            + "SELECT c.*, t.[Level] FROM [LanraVexNews_Categories] c INNER JOIN [tree] t ON t.[CategoryID] = c.[CategoryID] ";
+
+        /// <summary>The sub-categories of a category (0: the portal's top categories), in their order.</summary>
+        public static List<CatalogCategory> GetCategories(int portalId, int moduleId, int parentCategoryId, string localeCode)
+        {
+            DataTable table = DataConnection.ExecuteTable(
+                TreeQuery + "WHERE c.[PortalID] = @PortalID AND " + (parentCategoryId > 0 ? "c.[ParentCategoryID] = @ParentID" : "c.[ParentCategoryID] IS NULL")
+                + " ORDER BY c.[Position], c.[CategoryName]",
+                "@PortalID", portalId, "@ParentID", parentCategoryId);
+            List<CatalogCategory> categories = new List<CatalogCategory>();
+            foreach (DataRow row in table.Rows)
+            {
+                categories.Add(ToCategory(row));
+            }
+            return categories;
+        }
+
+        /// <summary>A category; null when there is none.</summary>
+        public static CatalogCategory GetNewsCategory(int categoryId, string localeCode)
+        {
+            DataTable table = DataConnection.ExecuteTable(TreeQuery + "WHERE c.[CategoryID] = @CategoryID", "@CategoryID", categoryId);
+            return table.Rows.Count == 0 ? null : ToCategory(table.Rows[0]);
+        }
+
+        /// <summary>A category; null when there is none.</summary>
+        public static CatalogCategory GetCategory(int categoryId, string localeCode)
+        {
+            return GetNewsCategory(categoryId, localeCode);
+        }
+
+        /// <summary>The name of one of the portal's categories; empty when there is none.</summary>
+        public static string GetCategoryName(int portalId, int categoryId, string localeCode)
+        {
+            object name = DataConnection.ExecuteScalar("SELECT [CategoryName] FROM [LanraVexNews_Categories] WHERE [PortalID] = @PortalID AND [CategoryID] = @CategoryID", "@PortalID", portalId, "@CategoryID", categoryId);
+            return name == null || name == DBNull.Value ? string.Empty : Convert.ToString(name);
+        }
+
+        /// <summary>The categories of the article's breadcrumb (category id to name), top category first.</summary>
+        public static OrderedDictionary GetCategoriesForBreadCrumb(int portalId, int moduleId, int articleId, string localeCode)
+        {
+            throw new NotImplementedException("Breadcrumbs");
+        }
+
+        private static CatalogCategory ToCategory(DataRow row)
+        {
+            return new CatalogCategory
+            {
+                CategoryID = Convert.ToInt32(row["CategoryID"]),
+                PortalID = Convert.ToInt32(row["PortalID"]),
+                ParentCategoryID = row["ParentCategoryID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["ParentCategoryID"]),
+                CategoryName = Convert.ToString(row["CategoryName"]),
+                CategoryText = row["CategoryText"] == DBNull.Value ? string.Empty : Convert.ToString(row["CategoryText"]),
+                CategoryImage = row["CategoryImage"] == DBNull.Value ? string.Empty : Convert.ToString(row["CategoryImage"]),
+                Level = Convert.ToInt32(row["Level"])
+            };
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace EvriRen.Modules.LanraVexNews.Common.View
+{
+    /// <summary>Tags of articles.</summary>
+    public static class TagCloudDB
+    {
+        /// <summary>The tag's name in the given language (null/empty: the default one).</summary>
+        public static string GetTagName(int tagId, string localeCode)
+        {
+            throw new NotImplementedException("Filter by tag");
+        }
+    }
+}

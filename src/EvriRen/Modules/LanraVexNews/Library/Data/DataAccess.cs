@@ -1,0 +1,172 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using DotNetNuke.Entities.Portals;
+using EvriRen.Modules.LanraVexNews.Authors;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+
+namespace EvriRen.Modules.LanraVexNews.Library.Data
+{
+    /// <summary>
+    /// The module's stored procedures: comments, authors, approval, the error log (LanraVexNews_Log) and the
+    /// decoding of stored keys.
+    /// </summary>
+    public static partial class DataAccess
+    {
+        /// <summary>Writes an exception to the module's log.</summary>
+        public static void LogException(Exception exception, string source, int userId, PortalSettings portalSettings)
+        {
+            WriteLog("Exception", exception.ToString(), source, userId, -1, portalSettings);
+        }
+
+        /// <summary>Writes a message to the module's log.</summary>
+        public static void LogMessage(string message, string source, int userId, int moduleId, PortalSettings portalSettings)
+        {
+            WriteLog("Message", message, source, userId, moduleId, portalSettings);
+        }
+
+        private static void WriteLog(string logType, string message, string source, int userId, int moduleId, PortalSettings portalSettings)
+        {
+            try
+            {
+                DataConnection.ExecuteNonQuery(
+                    "INSERT INTO [LanraVexNews_Log] ([LogDate], [LogType], [Source], [Message], [UserID], [ModuleID], [PortalID]) VALUES (@LogDate, @LogType, @Source, @Message, @UserID, @ModuleID, @PortalID)",
+                    "@LogDate", DateTime.UtcNow, "@LogType", logType, "@Source", source, "@Message", message,
+                    "@UserID", userId, "@ModuleID", moduleId, "@PortalID", portalSettings == null ? -1 : portalSettings.PortalId);
+            }
+            catch (Exception e)
+            {
+                // the log must not turn a handled error into a failed page
+                Trace.WriteLine("LanraVexNews " + logType + " (" + source + "): " + message + " / log failed: " + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Decrypts a stored key (Base64 of Rijndael/CBC; key from the pass phrase, salt, hash algorithm and iterations,
+        /// IV from the first 16 bytes of initVector; SHA1 when the hash algorithm is not a known name). A value that is not such a cipher text is a key stored in clear
+        /// and is returned as it is.
+        /// </summary>
+        public static string DecodeData(string cipherText, string passPhrase, string saltValue, string hashAlgorithm, int passwordIterations, string initVector, int keySize)
+        {
+            if (string.IsNullOrEmpty(cipherText))
+            {
+                return cipherText;
+            }
+            try
+            {
+                byte[] cipherBytes = Convert.FromBase64String(cipherText);
+                byte[] ivBytes = new byte[16];
+                byte[] initVectorBytes = Encoding.ASCII.GetBytes(initVector ?? string.Empty);
+                Array.Copy(initVectorBytes, ivBytes, Math.Min(initVectorBytes.Length, ivBytes.Length));
+#pragma warning disable 618
+                byte[] keyBytes = new PasswordDeriveBytes(passPhrase, Encoding.ASCII.GetBytes(saltValue ?? string.Empty), HashAlgorithm.Create(hashAlgorithm ?? string.Empty) == null ? "SHA1" : hashAlgorithm, passwordIterations).GetBytes(keySize / 8);
+#pragma warning restore 618
+                using (RijndaelManaged rijndael = new RijndaelManaged { Mode = CipherMode.CBC })
+                using (ICryptoTransform decryptor = rijndael.CreateDecryptor(keyBytes, ivBytes))
+                using (MemoryStream memory = new MemoryStream(cipherBytes))
+                using (CryptoStream crypto = new CryptoStream(memory, decryptor, CryptoStreamMode.Read))
+                using (StreamReader reader = new StreamReader(crypto, Encoding.UTF8))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+            catch (FormatException)
+            {
+                return cipherText;
+            }
+            catch (CryptographicException)
+            {
+                return cipherText;
+            }
+        }
+
+        public static int AddNewComment(int articleId, int userId, string anonymName, string comment, DateTime dateAdded, int goodVotes, int badVotes, bool approved, string email, int parentId, string remoteAddress, int portalId)
+        {
+            throw new NotImplementedException("Add a comment / reply");
+        }
+
+        public static int GetnumberOfCommentsByArticle(int articleId)
+        {
+            throw new NotImplementedException("Add a comment / reply");
+        }
+
+        public static DataSet GetComments(int portalId, int articleId, bool allPortals, int sortingOrder, int startIndex)
+        {
+            throw new NotImplementedException("Comments (written in DNN): show");
+        }
+
+        public static DataSet GetCommentsbyArticleID(int portalId, int articleId, bool allPortals, int sortingOrder, int startIndex)
+        {
+            throw new NotImplementedException("Comments (written in DNN): show");
+        }
+
+        public static int GetNumberOfCommentsByArticle(int portalId, int articleId, bool allPortals)
+        {
+            throw new NotImplementedException("Comments (written in DNN): show");
+        }
+
+        public static int GetNumberOfParentCommentsByArticle(int portalId, int articleId, bool allPortals)
+        {
+            throw new NotImplementedException("Comments (written in DNN): show");
+        }
+
+        public static string SelectCommentAuthor(int commentId)
+        {
+            throw new NotImplementedException("Moderate, edit or vote on comments");
+        }
+
+        public static void DeleteComment(int commentId)
+        {
+            throw new NotImplementedException("Moderate, edit or vote on comments");
+        }
+
+        public static void UpdateComment(int commentId, string comment)
+        {
+            throw new NotImplementedException("Moderate, edit or vote on comments");
+        }
+
+        /// <summary>Adds a good (or bad) vote to a comment; returns the comment's new number of such votes.</summary>
+        public static int AddCommentVote(int commentId, bool goodVote)
+        {
+            throw new NotImplementedException("Moderate, edit or vote on comments");
+        }
+
+        public static int EditArticleApproveState(ModerateApproved moderateApproved)
+        {
+            throw new NotImplementedException("Editor/admin toolbar");
+        }
+
+        public static void UpdateAuthorArticleCountByArticleID(int articleId, int portalId)
+        {
+            throw new NotImplementedException("Editor/admin toolbar");
+        }
+
+        public static string SelectAuthorDisplayName(int userId)
+        {
+            throw new NotImplementedException("Articles by author");
+        }
+
+        public static string SelectAuthorGroupName(int authorGroupId)
+        {
+            throw new NotImplementedException("Articles by author group");
+        }
+
+        public static AuthorInfo SelectDnnUserId(int authorId)
+        {
+            throw new NotImplementedException("Author profile block");
+        }
+
+        public static AuthorProfileImage GetAuthorProfileImageInfo(int portalId, int userId, int moduleId, ArticleProfileImageType profileImageType)
+        {
+            throw new NotImplementedException("Author profile block");
+        }
+
+        public static void InsertUpdateAuthorProfileImage(AuthorProfileImage profileImage)
+        {
+            throw new NotImplementedException("Author profile block");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    /// <summary>What the control shows: an article (ARTICLE is the older name of ArticleDetail) or a list.</summary>
+    public enum NewsViewMode
+    {
+        Normal,
+        List,
+        ArticleDetail,
+        ARTICLE = ArticleDetail
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvriRen.Modules.LanraVexNews.Notifications
+{
+    public enum NotificationType
+    {
+        NewComment,
+        CommentApproved
+    }
+}

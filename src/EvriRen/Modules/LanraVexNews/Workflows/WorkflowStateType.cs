@@ -1,0 +1,8 @@
+namespace EvriRen.Modules.LanraVexNews.Workflows
+{
+    public enum WorkflowStateType
+    {
+        InProgress,
+        Verification
+    }
+}
