@@ -33,6 +33,7 @@ using DotNetNuke.Entities.Users;
 
 
 using System.Web.WebSockets;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 
 

@@ -15,7 +15,7 @@ namespace LanraVexNews.Tests
     /// The site started as the README starts it (start.sh, already built), on a free loopback port with a fresh
     /// database; each test puts its module on a tab of its own, so its list cache is its own.
     /// </summary>
-    public sealed class Site : IDisposable
+    public class Site : IDisposable
     {
         private static int nextTab = 100;
         private readonly string root;
@@ -74,9 +74,10 @@ namespace LanraVexNews.Tests
         }
 
         /// <summary>A new tab holding one LanraVexNews module (module id = tab id); returns the id.</summary>
-        public int AddModule(string settings = "")
+        public int AddModuleWithSql(string settings)
         {
             int id = System.Threading.Interlocked.Increment(ref nextTab);
+            settings = settings.Replace("@id", id.ToString());
             Sql("INSERT INTO [Tabs] ([TabID], [PortalID], [TabName], [Title], [TabOrder]) VALUES (" + id + ", 0, 'Tab" + id + "', '', " + id + ");" +
                 "INSERT INTO [Modules] ([ModuleID], [PortalID], [TabID], [ModuleTitle], [ControlSrc], [PaneName], [ModuleOrder]) VALUES (" + id + ", 0, " + id + ", 'News" + id + "', 'DesktopModules/LanraVexNews/ViewLanraVexNews.ascx', 'ContentPane', 1);" + settings);
             return id;

@@ -15,6 +15,7 @@ using DotNetNuke.Entities.Users;
 using DotNetNuke.UI.UserControls;
 using System.Reflection;
 using EvriRen.Modules.LanraVexNews.ListHelpers;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews
 {

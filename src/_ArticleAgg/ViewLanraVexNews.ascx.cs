@@ -18,6 +18,7 @@ using EvriRen.Modules.LanraVexNews.Comments;
 using EvriRen.Modules.LanraVexNews.Notifications;
 using Newtonsoft.Json;
 using EvriRen.Modules.LanraVexNews.ApiIntegration;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews
 {

@@ -10,6 +10,7 @@ using EvriRen.Modules.LanraVexNews.Categories;
 using EvriRen.Modules.LanraVexNews.Events;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using EvriRen.Modules.LanraVexNews.Notifications;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews
 {

@@ -24,6 +24,7 @@ using DotNetNuke.Entities.Users;
 using System.Reflection;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using Newtonsoft.Json;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 namespace EvriRen.Modules.LanraVexNews
 {
     using StringHelpers = EvriRen.StringHelpers.StringHelpers;

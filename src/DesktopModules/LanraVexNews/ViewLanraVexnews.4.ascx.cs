@@ -20,6 +20,7 @@ using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using EvriRen.Modules.LanraVexNews.Tokens;
 using EvriRen.Modules.LanraVexNews;
+using EvriRen.Modules.LanraVexNews.Categories;
 
 #endregion
 

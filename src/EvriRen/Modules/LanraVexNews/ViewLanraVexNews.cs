@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.Library.Core;
@@ -31,6 +32,13 @@ namespace EvriRen.Modules.LanraVexNews
         private int? openArticleOptionalId
         {
             get { return publicRecurringID; }
+        }
+
+        /// <summary>Page_Init reads the request's query-string keys from newsQueryStrings.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).ToList();
+            base.OnInit(e);
         }
 
         /// <summary>The module whose filter (Event=) the list answers: the one named in the URL, else this one.</summary>

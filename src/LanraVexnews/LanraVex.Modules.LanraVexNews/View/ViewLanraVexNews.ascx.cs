@@ -15,6 +15,8 @@ using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.ListHelpers;
+using EvriRen.Modules.LanraVexNews.Library.Data;
+using EvriRen.Modules.LanraVexNews.Library.Core;
 
 namespace EvriRen.Modules.LanraVexNews
 {

@@ -21,6 +21,7 @@ namespace EvriRen.Modules.LanraVexNews
     using DotNetNuke.Services.Localization;
     using EvriRen.Modules.LanraVexNews.Library.Core;
     using Newtonsoft.Json;
+    using EvriRen.Modules.LanraVexNews.Library.Data;
 
     public partial class ViewLanraVexNews : NewsBase
     {

@@ -8,6 +8,7 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexNews.Authors;
 using DotNetNuke.Common.Lists;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews
 {

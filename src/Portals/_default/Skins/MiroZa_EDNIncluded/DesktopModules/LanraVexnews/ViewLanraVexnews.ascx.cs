@@ -4,6 +4,7 @@ using System.Text;
 using EvriRen.Modules.LanraVexNews.ListHelpers;
 using EvriRen.Modules.LanraVexNews.Tokens;
 using EvriRen.Modules.LanraVexNews.Library.Core;
+using EvriRen.Modules.LanraVexNews.Common.View;
 
 namespace EvriRen.Modules.LanraVexNews
 {
