@@ -18,8 +18,8 @@
     </asp:Panel>
     <asp:Panel ID="pnlListArticles" runat="server" CssClass="lanravexnews-list">
         <asp:Literal ID="litSearchInfo" runat="server" />
-        <asp:Literal ID="litListContent" runat="server" />
-        <asp:Literal ID="litPaging" runat="server" />
+        <asp:Literal ID="litListContent" runat="server" EnableViewState="false" />
+        <asp:Literal ID="litPaging" runat="server" EnableViewState="false" />
     </asp:Panel>
     <asp:Literal ID="liDynamicScrollingMarkup" runat="server" Visible="false" />
     <div id="BreadCrumbs" runat="server" visible="false" class="lanravexnews-breadCrumbs"></div>
