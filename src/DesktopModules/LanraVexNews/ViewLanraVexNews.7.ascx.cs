@@ -114,7 +114,7 @@ namespace EvriRen.Modules.LanraVexNews
 					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
 				}
 
-				var resxResourceFile = LocalizationHelper.GetResxFile(LocalResourceFile + ".ascx", ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
+				var resxResourceFile = LocalizationHelper.GetResxFile(base.LocalResourceFile + ".ascx", ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
 				var lsJavaScriptTexts = new Dictionary<string, string>();
 				//Articles
 				lsJavaScriptTexts.Add("jsAddArticle", Localization.GetString("jsAddArticle", resxResourceFile));

@@ -26,6 +26,7 @@
     <asp:Panel ID="pnlViewArticle" runat="server" CssClass="lanravexnews-article">
         <input type="hidden" id="lanraVexNewsViewArticleID<%= ModuleId %>" value="<%= EDNViewArticleID %>" />
         <%= EditLink("lanravexnews-editLink") %>
+        <%= GenerateArticleHtml("ArticleHeader") %>
         <asp:UpdatePanel ID="upHeader" runat="server">
             <ContentTemplate>
                 <asp:GridView ID="gvHeaderArtPagging" runat="server" AllowPaging="true" PageSize="1" AutoGenerateColumns="false" ShowHeader="false" GridLines="None" OnPageIndexChanging="GvHeaderArtPagging_PageIndexChanging">
@@ -38,6 +39,7 @@
             </ContentTemplate>
         </asp:UpdatePanel>
         <asp:PlaceHolder ID="plTopGallery" runat="server" />
+        <%= GenerateArticleHtml("ArticleContent") %>
         <asp:UpdatePanel ID="upArticle" runat="server">
             <ContentTemplate>
                 <asp:GridView ID="gvArticlePagging" runat="server" AllowPaging="true" PageSize="1" AutoGenerateColumns="false" ShowHeader="false" GridLines="None" OnPageIndexChanging="GvArticlePagging_PageIndexChanging">
@@ -50,6 +52,7 @@
             </ContentTemplate>
         </asp:UpdatePanel>
         <asp:PlaceHolder ID="plBottomGallery" runat="server" />
+        <%= GenerateArticleHtml("ArticleFooter") %>
         <asp:Panel ID="pnlArticelImagesGallery" runat="server" CssClass="lanravexnews-articleImages">
             <asp:Repeater ID="repArticleImages" runat="server" />
         </asp:Panel>

@@ -1,5 +1,26 @@
 /* LanraVexNews: the module's client-side namespace, shared by the scripts the module writes into the page. */
 var lanraVexnewsVar = lanraVexnewsVar || {};
-lanraVexnewsVar.recaptcha = lanraVexnewsVar.recaptcha || {};
 lanraVexnewsVar.contactform = lanraVexnewsVar.contactform || {};
 lanraVexnewsVar.eventregistrationForm = lanraVexnewsVar.eventregistrationForm || {};
+lanraVexnewsVar.recaptcha = lanraVexnewsVar.recaptcha || {};
+
+/* Renders a reCAPTCHA widget into each box matching container (a selector or an element); the widget's answer is
+   written into the hidden field matching responseField (looked up in the box first, then in the page). */
+lanraVexnewsVar.recaptcha.show = function (container, responseField, siteKey, options) {
+    var boxes = typeof container === 'string' ? document.querySelectorAll(container) : [container];
+    for (var i = 0; i < boxes.length; i++) {
+        (function (box) {
+            var field = box.querySelector(responseField) || document.querySelector(responseField);
+            var target = box.querySelector('.lanravexnews-recaptcha') || box;
+            var settings = {
+                sitekey: siteKey,
+                callback: function (response) { if (field) { field.value = response; } },
+                'expired-callback': function () { if (field) { field.value = ''; } }
+            };
+            for (var name in options) {
+                if (options.hasOwnProperty(name)) { settings[name] = options[name]; }
+            }
+            grecaptcha.render(target, settings);
+        })(boxes[i]);
+    }
+};

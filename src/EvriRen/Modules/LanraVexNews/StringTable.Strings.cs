@@ -164,7 +164,7 @@ namespace EvriRen.Modules.LanraVexNews
                 { 23280, "  if (lvnRc.commentsOn !== false) {\n    lvnRc.renderComments = function (c) {\n      jQuery(c || document).find('[id$=pnlCommentsCaptcha]').each(function (i, box) {\n        lvnRc.show(box, '[id$=hfCommentsFormCaptchaResponse]', lvnRc.commentsKey);\n      });\n    };\n    lvnRc.commentsKey = '" },
                 { 23862, "';\n    lvnRc.renderComments(document);\n    jQuery(document).on('lanraVexnewsCommentsFormShown', function (e, form) { lvnRc.renderComments(form); });\n  }\n" },
                 { 24172, "};\n(function () {\n  var sc = document.createElement('script');\n  sc.src = 'https://www.google.com/recaptcha/api.js?onload=lanraVexnewsRecaptchaOnload&render=explicit';\n  sc.async = 'async';\n  document.getElementsByTagName('head')[0].appendChild(sc);\n})();\n" },
-                { 24688, "window.lanraVexnewsJq = window.jQuery;" },  // guess
+                { 24688, "window.lanravexnewsJQ = window.jQuery;" },  // guess; the alias W calls
                 { 24906, "css/lanravexnews.common.css" },  // guess: style sheet path
                 { 25340, "\nlvnJs.articleVoting = {\n  selector: '#lvnVotingBox_" },
                 { 25448, "',\n  settings: {\n    " },
