@@ -59,6 +59,7 @@ namespace LanraVexNews.Tests
             Assert.Contains("id=\"dnn_ctr1_ViewLanraVexNews_pnlListArticles\"", page.Html);
             Assert.DoesNotContain("Exception", page.Html);
             Assert.DoesNotContain("Server Error", page.Html);
+            Assert.Null(site.Sql("SELECT group_concat([Message]) FROM [LanraVexNews_Log] WHERE [LogType] = 'Exception'") as string);
         }
 
         [Fact]

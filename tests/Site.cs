@@ -61,14 +61,14 @@ namespace LanraVexNews.Tests
             }
         }
 
-        public void Sql(string sql)
+        public object Sql(string sql)
         {
             using (var connection = new SqliteConnection("Data Source=" + Path.Combine(dir, "App_Data", "LanraVexNews.db")))
             {
                 connection.Open();
                 using (var command = new SqliteCommand(sql, connection))
                 {
-                    command.ExecuteNonQuery();
+                    return command.ExecuteScalar();
                 }
             }
         }
