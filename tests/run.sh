@@ -4,7 +4,8 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build -nologo -v q src/LanraVexNews.csproj && dotnet build -nologo -v q tests/LanraVexNews.Tests.csproj || { echo "0 passed, 1 failed"; exit 1; }
-runner=$(ls -d ~/.nuget/packages/xunit.runner.console/*/tools/net48*/xunit.console.exe 2>/dev/null | head -1)
+packages=$(dotnet nuget locals global-packages --list | sed -E 's/^global-packages: //')
+runner=$(ls -d "$packages"/xunit.runner.console/*/tools/net48/xunit.console.exe 2>/dev/null | head -1)
 out=$(mktemp)
 mono "$runner" tests/bin/Debug/net48/LanraVexNews.Tests.dll -noshadow -parallel none 2>&1 | tee "$out"
 summary=$(grep -E "Total: [0-9]+" "$out" | tail -1)
