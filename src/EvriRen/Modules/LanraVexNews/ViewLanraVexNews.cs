@@ -61,7 +61,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>Renders the articles into the [ARTICLELIST] token of a template part.</summary>
         private string RenderArticleList(string html, List<Article> articles, string curHtml)
         {
-            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, html);
+            ArticleList articleList = CreateArticleList(html);
             StringBuilder sb = new StringBuilder();
             if (articles != null)
             {
@@ -73,6 +73,12 @@ namespace EvriRen.Modules.LanraVexNews
                 }
             }
             return curHtml.Replace("[ARTICLELIST]", sb.ToString());
+        }
+
+        /// <summary>The list renderer of the module's main list, for the given template.</summary>
+        private ArticleList CreateArticleList(string template)
+        {
+            return new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
         }
 
         /// <summary>Replaces the "showing from - to of total" tokens of the explorer-operations block.</summary>
@@ -104,8 +110,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>Renders the current article into a part of the article template.</summary>
         private string ReplaceArticleHtmlTokens(string template, string placeHolder)
         {
-            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
-            return articleList.GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
+            return CreateArticleList(template).GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, false, true, null);
         }
 
-        /// <summary>One visible article (for an event, the given date); null when there is none.</summary>
+        /// <summary>One visible article; null when there is none. The caller loads an event's date (CheckEventArticle).</summary>
         public Article GetArticle(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int articleId, int? recurringId)
         {
             DateTime now = DateTime.UtcNow;
@@ -63,10 +63,6 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             }
             Article article = ToArticle(table.Rows[0], permissions);
             LoadCategories(new List<Article> { article });
-            if (article.EventArticle)
-            {
-                article.CheckEventArticle(recurringId, null);
-            }
             return article;
         }
 

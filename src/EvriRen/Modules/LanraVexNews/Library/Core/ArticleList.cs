@@ -155,23 +155,15 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         /// <summary>Keeps [IF:name]...[/IF:name] blocks (without the markers) when keep is set, else removes them.</summary>
         private static string KeepIf(string html, string name, bool keep)
         {
-            string start = "[IF:" + name + "]";
-            string end = "[/IF:" + name + "]";
             if (keep)
             {
-                return html.Replace(start, string.Empty).Replace(end, string.Empty);
+                StringHelpers.StringHelpers.RemoveOnlyTokens("[IF:" + name + "]", "[/IF:" + name + "]", ref html);
             }
-            int from;
-            while ((from = html.IndexOf(start, StringComparison.Ordinal)) != -1)
+            else
             {
-                int to = html.IndexOf(end, from, StringComparison.Ordinal);
-                if (to == -1)
-                {
-                    return html.Replace(start, string.Empty);
-                }
-                html = html.Remove(from, to + end.Length - from);
+                StringHelpers.StringHelpers.RemovePartTokens("[IF:" + name + "]", "[/IF:" + name + "]", ref html);
             }
-            return html.Replace(end, string.Empty);
+            return html;
         }
     }
 }

@@ -114,18 +114,24 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                 return;
             }
 
-            AddScriptToHead(jqueryUrl, null);
+            AddScriptToHead(module.Page, jqueryUrl, null);
             if (!string.IsNullOrEmpty(aliasScript))
             {
-                AddScriptToHead(null, aliasScript);
+                AddScriptToHead(module.Page, null, aliasScript);
             }
         }
 
         public void RegisterScript(string url)
         {
+            RegisterScript(module.Page, url);
+        }
+
+        /// <summary>Adds a script (by URL) to the head of the page, once per request.</summary>
+        internal static void RegisterScript(Page page, string url)
+        {
             if (MarkRegistered(url))
             {
-                AddScriptToHead(url, null);
+                AddScriptToHead(page, url, null);
             }
         }
 
@@ -160,7 +166,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             }
         }
 
-        private void AddScriptToHead(string src, string body)
+        private static void AddScriptToHead(Page page, string src, string body)
         {
             HtmlGenericControl script = new HtmlGenericControl("script");
             script.Attributes["type"] = "text/javascript";
@@ -172,7 +178,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             {
                 script.InnerHtml = body;
             }
-            module.Page.Header.Controls.Add(script);
+            page.Header.Controls.Add(script);
         }
 
         /// <summary>Notes a resource for the page; false when it was already registered.</summary>
