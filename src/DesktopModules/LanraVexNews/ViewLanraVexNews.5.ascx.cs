@@ -186,7 +186,7 @@ namespace EvriRen.Modules.LanraVexNews
         public string GenerateArticleBreadCrumbs()
         {
             int sharedId;
-            if (GetCurrentArticle() != null && StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["ArticleID"], out sharedId))
+            if (GetCurrentArticle() != null && StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["ArticlesID"], out sharedId))
             {
                 return BuildBreadCrumbs(GetDateFormat(), sharedId);
             }
@@ -244,7 +244,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (foundStr.Contains("showtitle"))
                     {
-                        var showArticleTitleText = foundStr.Substring(foundStr.IndexOf("showtitle") + 13);
+                        var showArticleTitleText = foundStr.Substring(foundStr.IndexOf("showtitle") + 11);
                         showArticleTitleText = showArticleTitleText.Substring(0, showArticleTitleText.IndexOf('"'));
 
                         if (!Boolean.TryParse(showArticleTitleText, out addArticleTitleAfterCategory))
@@ -254,7 +254,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
 
                     int currentArticleId = 0;
-                    StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["ArticleID"], out currentArticleId);
+                    StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["ArticlesID"], out currentArticleId);
 
                     if (article == null || article != null && currentArticleId > 0)
                     {

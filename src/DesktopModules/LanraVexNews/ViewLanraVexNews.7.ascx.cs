@@ -42,7 +42,7 @@ namespace EvriRen.Modules.LanraVexNews
 					}
 				}
 
-				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Providers/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
+				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
 
 				var i = 0;
 				foreach (var a in data)

@@ -25,6 +25,7 @@
     <div id="BreadCrumbs" runat="server" visible="false" class="lanravexnews-breadCrumbs"></div>
     <asp:Panel ID="pnlViewArticle" runat="server" CssClass="lanravexnews-article">
         <input type="hidden" id="lanraVexNewsViewArticleID<%= ModuleId %>" value="<%= EDNViewArticleID %>" />
+        <%= GenerateArticleBreadCrumbs() %>
         <%= EditLink("lanravexnews-editLink") %>
         <%= GenerateArticleHtml("ArticleHeader") %>
         <asp:UpdatePanel ID="upHeader" runat="server">

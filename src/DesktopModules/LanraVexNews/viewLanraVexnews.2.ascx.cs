@@ -318,7 +318,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                         else
                         {
-                            return "<a class=\"" + cssClass + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSortField() } : null) + "\">" + GetEmailAddress() + "</a>" + message;
+                            return "<a class=\"" + cssClass + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSortField() } : null) + "\">" + DotNetNuke.Services.Localization.Localization.GetString("EditLink.Text", this.ControlResxFile) + "</a>" + message;
                         }
                     }
                 }

@@ -34,10 +34,11 @@ namespace EvriRen.Modules.LanraVexNews
             get { return publicRecurringID; }
         }
 
-        /// <summary>Page_Init reads the request's query-string keys from newsQueryStrings.</summary>
+        /// <summary>Page_Init reads the request's query-string keys from newsQueryStrings; the list shows the article of ArticlesID on top (OpenArticleLinkInListMode).</summary>
         protected override void OnInit(EventArgs e)
         {
             newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).ToList();
+            notUsedBackingField = Request.QueryString["ArticlesID"];
             base.OnInit(e);
         }
 
@@ -92,7 +93,10 @@ namespace EvriRen.Modules.LanraVexNews
                 .Replace(SupShowingTokens + "TOTAL]", total.ToString());
         }
 
-        /// <summary>Opens one article: loads it and shows the article instead of the list.</summary>
+        /// <summary>
+        /// Opens one article: loads it, reads its detail template (the article's own theme when theme change is on and
+        /// it has one, else the module's) and shows the article instead of the list.
+        /// </summary>
         private void OpenArticle(int articleId, int? recurringId)
         {
             if (!EnsureArticleLoaded(articleId, recurringId))
@@ -103,14 +107,28 @@ namespace EvriRen.Modules.LanraVexNews
             isArticleLoaded = true;
             pnlListArticles.Visible = false;
             pnlViewArticle.Visible = true;
-            DefaultPage.Title = GetCurrentArticle().Title;
+            SettingsController.NewsSettings settings = (SettingsController.NewsSettings)GetModuleSettings();
+            Article article = GetCurrentArticle();
+            string theme = settings.EnableThemeChange && article.DetailsTheme != "0"
+                ? article.DetailsTemplate + "/" + article.DetailsTheme
+                : settings.TemplatesFolderDetails + "/" + settings.ArticleDetailsTheme;
+            SetDateFormat(FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + theme)));
+            DefaultPage.Title = article.Title;
+            EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>
         private string ReplaceArticleHtmlTokens(string template, string placeHolder)
         {
-            return CreateArticleList(template).GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
+            string html = CreateArticleList(ArticleList.ItemStart + template + ArticleList.ItemEnd).GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
+            ReplaceLinkTokens(ref html);
+            ReplaceAuthorTokens(ref html);
+            if (html.Contains(SupTokenCommnetsMessages))
+            {
+                ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
+            }
+            return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
     }
 }

@@ -51,9 +51,22 @@ namespace EvriRen.Modules.LanraVexNews.Categories
         }
 
         /// <summary>The categories of the article's breadcrumb (category id to name), top category first.</summary>
+        /// <summary>The path (category id to name) from the top category down to the article's first category.</summary>
         public static OrderedDictionary GetCategoriesForBreadCrumb(int portalId, int moduleId, int articleId, string localeCode)
         {
-            throw new NotImplementedException("Breadcrumbs");
+            DataTable table = DataConnection.ExecuteTable(
+                "WITH RECURSIVE [path]([CategoryID], [Depth]) AS (SELECT (SELECT ac.[CategoryID] FROM [LanraVexNews_ArticleCategories] ac "
+                + "INNER JOIN [LanraVexNews_Categories] c ON c.[CategoryID] = ac.[CategoryID] WHERE ac.[ArticleID] = @ArticleID AND c.[PortalID] = @PortalID "
+                + "ORDER BY c.[Position], c.[CategoryName] LIMIT 1), 0 "
+                + "UNION ALL SELECT c.[ParentCategoryID], p.[Depth] + 1 FROM [LanraVexNews_Categories] c INNER JOIN [path] p ON c.[CategoryID] = p.[CategoryID] WHERE c.[ParentCategoryID] IS NOT NULL) "
+                + "SELECT c.[CategoryID], c.[CategoryName] FROM [path] p INNER JOIN [LanraVexNews_Categories] c ON c.[CategoryID] = p.[CategoryID] ORDER BY p.[Depth] DESC",
+                "@ArticleID", articleId, "@PortalID", portalId);
+            OrderedDictionary categories = new OrderedDictionary();
+            foreach (DataRow row in table.Rows)
+            {
+                categories.Add(Convert.ToInt32(row["CategoryID"]), Convert.ToString(row["CategoryName"]));
+            }
+            return categories;
         }
 
         private static CatalogCategory ToCategory(DataRow row)

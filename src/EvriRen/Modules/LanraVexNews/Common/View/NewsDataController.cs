@@ -222,6 +222,7 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             article.Title = AsString(row["Title"]);
             article.SubTitle = AsString(row["SubTitle"]);
             article.Summary = AsString(row["Summary"]);
+            article.ArticleText = AsString(row["Article"]);
             article.ArticleImage = AsString(row["ArticleImage"]);
             article.TitleLink = AsString(row["TitleLink"]);
             article.DetailType = AsString(row["DetailType"]);

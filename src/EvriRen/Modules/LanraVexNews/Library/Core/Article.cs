@@ -30,6 +30,9 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
 
         public string Summary { get; set; }
 
+        /// <summary>The article's text (the Article column, HTML-encoded).</summary>
+        public string ArticleText { get; set; }
+
         public string ArticleImage { get; set; }
 
         /// <summary>The article's name in friendly URLs.</summary>

@@ -13,7 +13,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
     /// <summary>
     /// Renders the items of an article list from the item part of the list template, the text between
     /// [REPEATER:START:ARTICLE] and [REPEATER:END:ARTICLE]. Tokens of the item part:
-    /// [ARTICLEID]; [TITLE]; [TITLELINK] (URL that opens the article: this module's page with ArticlesID=[id]&amp;AID=[module]
+    /// [ARTICLEID]; [TITLE]; [ARTICLE] (the article's text); [TITLELINK] (URL that opens the article: this module's page with ArticlesID=[id]&amp;AID=[module]
     /// [&amp;RID=[event date]], another page when the module setting OpenLinksInPage is "[tab id]-[module id]", or the
     /// article's outside link for an External article); [SUMMARY]; [PUBLISHDATE] and [PUBLISHDATE:format] (in the
     /// portal's time zone); [EVENTDATE] and [EVENTDATE:format] (start of the listed event date, empty for an article);
@@ -89,6 +89,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             sb.Replace("[TITLELINK]", HttpUtility.HtmlAttributeEncode(GetArticleUrl(article)));
             sb.Replace("[TITLE]", HttpUtility.HtmlEncode(article.Title));
             sb.Replace("[SUMMARY]", summary);
+            sb.Replace("[ARTICLE]", string.IsNullOrEmpty(article.ArticleText) ? string.Empty : HttpUtility.HtmlDecode(article.ArticleText));
             sb.Replace("[AUTHOR]", HttpUtility.HtmlEncode(author));
             sb.Replace("[CATEGORIES]", categories.ToString());
             html = sb.ToString();
