@@ -1,0 +1,33 @@
+/* LanraVexNews: "load more" button and infinite scrolling of an article list. The view writes each list's settings
+   into lvnJs.lm<module id>; the service (moduleUrl + ajaxPath) answers {html, more} for the page's parameters and a
+   start. The items are appended to the list, and the button is hidden after the last one. With infiniteScroll the next
+   items load whenever the button is in view. */
+jQuery(function ($) {
+    $.each(window.lvnJs || {}, function (name, list) {
+        if (list.type !== 'articleListing') { return; }
+        var settings = list.settings, box = $('#' + settings.loadMoreId), start = settings.nextStartIndex;
+        function load() {
+            if (box.attr('data-loading') === 'true' || !box.is(':visible')) { return; }
+            box.attr('data-loading', 'true');
+            var data = $.extend({}, settings.params, { start: start });
+            if (settings.params.localeCode) { data.language = settings.params.localeCode; }
+            $.getJSON(settings.moduleUrl + settings.ajaxPath, data).done(function (answer) {
+                var items = $('#NewsItemIndex' + settings.moduleID);
+                if (items.length) { items.append(answer.html); } else { box.before(answer.html); }
+                start += settings.numberOfItemsPerPage;
+                if (!answer.more) { box.hide(); }
+            }).always(function () {
+                box.attr('data-loading', 'false');
+            }).done(scrolled);
+        }
+        function scrolled() {
+            if (settings.infiniteScroll && box.offset().top < $(window).scrollTop() + $(window).height()) { load(); }
+        }
+        box.on('click', '.lvn-load-more-button', function (e) {
+            e.preventDefault();
+            load();
+        });
+        $(window).on('scroll', scrolled);
+        scrolled();
+    });
+});
