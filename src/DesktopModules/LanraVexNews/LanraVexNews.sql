@@ -125,3 +125,43 @@ CREATE TABLE [LanraVexNews_Log] (
     [ModuleID] INTEGER NULL,
     [PortalID] INTEGER NULL
 );
+
+-- Custom fields: each belongs to a template (TemplateGroupID: the advanced search form's FieldsTemplateID, an
+-- event's RegistrationCFtemplateID). ControlTypeID is a CFControlType. SearchLogicalOperator: 1 = an advanced search
+-- wants all the chosen elements of a list field (AND), else any of them (OR).
+CREATE TABLE [LanraVexNews_CustomFields] (
+    [CustomFieldID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [TemplateGroupID] INTEGER NOT NULL,
+    [ControlTypeID] INTEGER NOT NULL,
+    [Label] NVARCHAR(255) NOT NULL,
+    [IsRequired] BIT NOT NULL DEFAULT 0,
+    [Position] INTEGER NOT NULL DEFAULT 0,
+    [SearchLogicalOperator] INTEGER NOT NULL DEFAULT 0
+);
+
+-- An article's custom-field values, in the column of the field's type; a list field has one row per chosen element
+-- (FieldElementID).
+CREATE TABLE [LanraVexNews_CustomFieldValues] (
+    [ArticleID] INTEGER NOT NULL,
+    [CustomFieldID] INTEGER NOT NULL,
+    [FieldElementID] INTEGER NULL,
+    [Value] NTEXT NULL,
+    [NumericValue] INTEGER NULL,
+    [DecimalValue] DECIMAL(18, 4) NULL,
+    [BitValue] BIT NULL
+);
+
+-- The custom-field template of an advanced search module's form for a category (its setting UseCategoriesFieldTemplates).
+CREATE TABLE [LanraVexNews_SearchCategoryTemplates] (
+    [ModuleID] INTEGER NOT NULL,
+    [CategoryID] INTEGER NOT NULL,
+    [TemplateGroupID] INTEGER NOT NULL,
+    PRIMARY KEY ([ModuleID], [CategoryID])
+);
+
+-- What the advanced search reads (its name has GetOwnerAndQualifier's empty prefix): one row per value, FieldTemplateID
+-- the field, StatementSubTemplateID the chosen element.
+CREATE VIEW [_LanraVexNews_vw_Custom_Fields_Select_Data] AS
+SELECT v.[ArticleID], a.[PortalID], v.[CustomFieldID] AS [FieldTemplateID], v.[FieldElementID] AS [StatementSubTemplateID],
+    v.[Value], v.[NumericValue], v.[DecimalValue], v.[BitValue]
+FROM [LanraVexNews_CustomFieldValues] v INNER JOIN [LanraVexNews_Articles] a ON a.[ArticleID] = v.[ArticleID];

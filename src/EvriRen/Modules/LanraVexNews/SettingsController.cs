@@ -28,7 +28,7 @@ namespace EvriRen.Modules.LanraVexNews
             return settings;
         }
 
-        private static void Apply(object settings, DataTable rows)
+        internal static void Apply(object settings, DataTable rows)
         {
             foreach (DataRow row in rows.Rows)
             {
@@ -43,6 +43,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         private static object ConvertValue(string value, Type type)
         {
+            type = Nullable.GetUnderlyingType(type) ?? type;
             if (type == typeof(string))
             {
                 return value;

@@ -2200,7 +2200,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         || Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR
                                                         )
                                                     {
-                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_AND)
+                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR)
                                                         {
                                                             orSearchElements = true;
                                                         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using DotNetNuke.Entities.Users;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.CustomFields
 {
@@ -82,7 +83,7 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
         /// <summary>1 = AND between the selected elements of a field template, otherwise OR.</summary>
         public static int GetSearchLogicalOperator(int fieldTemplateID)
         {
-            throw new NotImplementedException("Advanced custom-field search");
+            return Convert.ToInt32(DataConnection.ExecuteScalar("SELECT [SearchLogicalOperator] FROM [LanraVexNews_CustomFields] WHERE [CustomFieldID] = @CustomFieldID", "@CustomFieldID", fieldTemplateID));
         }
 
         public static string GetEventRegistrationCustomFieldTextValue(int customFieldID, int eventRegistrationID)

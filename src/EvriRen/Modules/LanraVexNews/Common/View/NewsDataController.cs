@@ -115,11 +115,6 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, 0, 0, true, true, "a.[ArticleID] IN (" + string.Join(",", ids) + ")");
         }
 
-        public NewsArticles SearchNewsContent(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, SearchController.SearchSettings searchSettings, CustomFieldsFilter customFieldsFilter, CustomFieldsDB.CustomFieldsSearchOptions searchOptions)
-        {
-            throw new NotImplementedException("Search");
-        }
-
         private const string VisibleCondition =
             "a.[PortalID] = @PortalID AND a.[Active] = 1 AND a.[Approved] = 1 AND a.[PublishDate] <= @Now AND (a.[ExpireDate] IS NULL OR a.[ExpireDate] > @Now)";
 

@@ -2,14 +2,14 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
 {
     public partial class SearchController
     {
-        /// <summary>What a search module searches.</summary>
+        /// <summary>What a search module searches (articles and events unless set otherwise).</summary>
         public class SearchSettings
         {
             public int ModuleID { get; set; }
 
-            public bool SearchArticles { get; set; }
+            public bool SearchArticles { get; set; } = true;
 
-            public bool SearchEvents { get; set; }
+            public bool SearchEvents { get; set; } = true;
 
             public int? SearchEventsLimitByDays { get; set; }
 

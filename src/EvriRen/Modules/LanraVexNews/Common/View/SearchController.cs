@@ -1,19 +1,24 @@
 using System;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.Common.View
 {
     /// <summary>Settings of a search module, whose queries (SearchControl, SearchCF) filter the list.</summary>
     public partial class SearchController
     {
+        /// <summary>The search module's settings: its rows of LanraVexNews_ModuleSettings named after SearchSettings' properties.</summary>
         public SearchSettings GetSearchSettings(int portalId, int moduleId)
         {
-            throw new NotImplementedException("Search");
+            SearchSettings settings = new SearchSettings { ModuleID = moduleId };
+            SettingsController.Apply(settings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+            return settings;
         }
 
         /// <summary>The custom-field template that the category's search form uses; 0 for none.</summary>
         public static int GetFieldTemplateByCategoryID(int moduleId, int categoryId)
         {
-            throw new NotImplementedException("Advanced custom-field search");
+            return Convert.ToInt32(DataConnection.ExecuteScalar("SELECT [TemplateGroupID] FROM [LanraVexNews_SearchCategoryTemplates] WHERE [ModuleID] = @ModuleID AND [CategoryID] = @CategoryID",
+                "@ModuleID", moduleId, "@CategoryID", categoryId));
         }
     }
 }
