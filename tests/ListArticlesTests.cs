@@ -7,7 +7,7 @@ using Xunit;
 namespace LanraVexNews.Tests
 {
     /// <summary>The site with its own articles: three a visitor sees, and four a visitor doesn't.</summary>
-    public sealed class ListSite : Site
+    public class ListSite : Site
     {
         public ListSite()
         {

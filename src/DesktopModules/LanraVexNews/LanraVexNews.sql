@@ -55,6 +55,32 @@ CREATE TABLE [LanraVexNews_ArticleCategories] (
     PRIMARY KEY ([ArticleID], [CategoryID])
 );
 
+-- Tags of a portal's articles (list filter TagIDQS=).
+CREATE TABLE [LanraVexNews_Tags] (
+    [TagID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [Name] NVARCHAR(200) NOT NULL
+);
+
+CREATE TABLE [LanraVexNews_ArticleTags] (
+    [ArticleID] INTEGER NOT NULL,
+    [TagID] INTEGER NOT NULL,
+    PRIMARY KEY ([ArticleID], [TagID])
+);
+
+-- Groups of authors (DNN users); the list filter AuthorGrpIDQS= shows the articles of a group's members.
+CREATE TABLE [LanraVexNews_AuthorGroups] (
+    [AuthorGroupID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [GroupName] NVARCHAR(200) NOT NULL
+);
+
+CREATE TABLE [LanraVexNews_AuthorGroupMembers] (
+    [AuthorGroupID] INTEGER NOT NULL,
+    [UserID] INTEGER NOT NULL,
+    PRIMARY KEY ([AuthorGroupID], [UserID])
+);
+
 -- Dates of event articles, one row per date (RecurringID). EventType: NULL no sign-up, 1 registration form.
 -- PaymentByType: 0 fixed price, 1 per attendee, 2 by registration date, 3 Square online.
 -- Summary / Article: the date's own text instead of the article's (HTML-encoded).

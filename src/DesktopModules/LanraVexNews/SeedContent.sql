@@ -35,3 +35,13 @@ VALUES
 
 INSERT INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID])
 VALUES (1, 1), (2, 2), (3, 1), (4, 2), (5, 1);
+
+-- A sub-category of Product Updates, a tag and an author group, to try the list's filters
+-- (Event=1&SRC=1&TagIDQS=1, Event=1&SRC=1&AuthorGrpIDQS=1, catid=2&cat_module=1).
+INSERT INTO [LanraVexNews_Categories] ([CategoryID], [PortalID], [ParentCategoryID], [CategoryName], [CategoryText], [Position])
+VALUES (3, 0, 2, 'Security', 'Security fixes.', 3);
+UPDATE [LanraVexNews_ArticleCategories] SET [CategoryID] = 3 WHERE [ArticleID] = 4;
+INSERT INTO [LanraVexNews_Tags] ([TagID], [PortalID], [Name]) VALUES (1, 0, 'Releases');
+INSERT INTO [LanraVexNews_ArticleTags] ([ArticleID], [TagID]) VALUES (2, 1), (4, 1);
+INSERT INTO [LanraVexNews_AuthorGroups] ([AuthorGroupID], [PortalID], [GroupName]) VALUES (1, 0, 'Staff');
+INSERT INTO [LanraVexNews_AuthorGroupMembers] ([AuthorGroupID], [UserID]) VALUES (1, 1);

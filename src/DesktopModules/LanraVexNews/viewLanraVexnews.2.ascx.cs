@@ -66,7 +66,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (pageIndex < 11)
                         {
-                            SetCommentsTitle("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetIsModerated() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID : ""));
+                            SetCommentsTitle("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetIsModerated() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID : "") + "|" + Request.QueryString["catid"] + "|" + UserId);
 
                             this.articleListCache = DotNetNuke.Common.Utilities.DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
                             if (this.articleListCache != null)

@@ -441,6 +441,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     if (GetModuleSettings().DynamicModuleConatinerTitle)
                                     {
                                         this.ModuleConfiguration.ModuleTitle = categoryName;
+                                        currentFilter = categoryName;
                                     }
                                     //------------------------------------------ Title Modification -------------------
                                     if (GetModuleSettings().ModuleBoundToCategory != -1

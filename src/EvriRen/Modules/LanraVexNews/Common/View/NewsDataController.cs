@@ -26,10 +26,13 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
 
         private readonly UserInfo user;
 
+        private readonly int settingsPortalId;
+
         /// <summary>Dates are stored in UTC, so the portal and its daylight-saving setting do not change the queries.</summary>
         public NewsDataController(PortalSettings portalSettings, UserInfo user, bool daylightSavingTime)
         {
             this.user = user;
+            settingsPortalId = portalSettings.PortalId;
         }
 
         /// <summary>Plain articles and event dates together, in the OrderPosts order.</summary>
@@ -66,34 +69,39 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             return article;
         }
 
+        /// <summary>The articles of a category and of its sub-categories.</summary>
         public NewsArticles DisplayListByCategoryMenu(SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, bool hideUnlocalizedItems, int categoryId, DisplayListType displayListType, EventsFilterType eventsFilterType, int? eventsLimitByDays)
         {
-            throw new NotImplementedException("Filter by category / archive control");
+            return LoadFiltered(settingsPortalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, true, displayListType, eventsLimitByDays,
+                "a.[ArticleID] IN (SELECT ac.[ArticleID] FROM [LanraVexNews_ArticleCategories] ac WHERE ac.[CategoryID] IN (WITH RECURSIVE [tree]([CategoryID]) AS (SELECT " + categoryId
+                + " UNION ALL SELECT c.[CategoryID] FROM [LanraVexNews_Categories] c INNER JOIN [tree] t ON c.[ParentCategoryID] = t.[CategoryID]) SELECT [CategoryID] FROM [tree]))");
         }
 
         public NewsArticles DisplayListByCalendarDateRange(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int viewMode, DateTime fromDateTime, DateTime toDateTime, DisplayListType displayListType, int? eventsLimitByDays)
         {
-            throw new NotImplementedException("Calendar day");
+            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
         }
 
         public NewsArticles DisplayListByArchiveDateRange(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int viewMode, DateTime fromDateTime, DateTime toDateTime, DisplayListType displayListType, int? eventsLimitByDays)
         {
-            throw new NotImplementedException("Archive month / year");
+            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
         }
 
         public NewsArticles DisplayListByTagId(SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int tagAuthorCategoriesMode, int tagId, DisplayListType displayListType, EventsFilterType eventsFilterType, int? eventsLimitByDays)
         {
-            throw new NotImplementedException("Filter by tag");
+            return LoadFiltered(settingsPortalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays,
+                "a.[ArticleID] IN (SELECT [ArticleID] FROM [LanraVexNews_ArticleTags] WHERE [TagID] = " + tagId + ")");
         }
 
         public NewsArticles NewsArticlesByAuthor(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int authorUserId)
         {
-            throw new NotImplementedException("Articles by author");
+            return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, true, true, "a.[UserID] = " + authorUserId);
         }
 
         public NewsArticles NewsArticlesByAuthorGroup(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int authorGroupId)
         {
-            throw new NotImplementedException("Articles by author group");
+            return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, 0, 0, true, true,
+                "a.[UserID] IN (SELECT [UserID] FROM [LanraVexNews_AuthorGroupMembers] WHERE [AuthorGroupID] = " + authorGroupId + ")");
         }
 
         /// <summary>The articles and event dates of the module setting FilterByArticleIDs ("id,id,..."), in the OrderPosts order.</summary>
@@ -118,6 +126,28 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
         public NewsArticles SearchNewsContent(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, SearchController.SearchSettings searchSettings, CustomFieldsFilter customFieldsFilter, CustomFieldsDB.CustomFieldsSearchOptions searchOptions)
         {
             throw new NotImplementedException("Search");
+        }
+
+        /// <summary>
+        /// A filtered list: the display type (View=) picks articles and/or event dates (none in print mode), and
+        /// eventsLimitByDays (EvLimitByDate=) keeps only the event dates that ended within so many days.
+        /// </summary>
+        private NewsArticles LoadFiltered(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, bool includeEvents, DisplayListType displayListType, int? eventsLimitByDays, string condition)
+        {
+            if (eventsLimitByDays.HasValue)
+            {
+                condition += " AND (a.[EventArticle] = 0 OR e.[EndDate] >= '" + DataConnection.ToDbDate(DateTime.UtcNow.AddDays(-eventsLimitByDays.Value)) + "')";
+            }
+            return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId,
+                displayListType != DisplayListType.EventInformation, includeEvents && displayListType != DisplayListType.ArticlesOnly, condition);
+        }
+
+        /// <summary>Articles published in the range and event dates that overlap it (UTC).</summary>
+        private static string DateRange(DateTime fromDateTime, DateTime toDateTime)
+        {
+            string from = "'" + DataConnection.ToDbDate(fromDateTime) + "'";
+            string to = "'" + DataConnection.ToDbDate(toDateTime) + "'";
+            return "((a.[EventArticle] = 0 AND a.[PublishDate] BETWEEN " + from + " AND " + to + ") OR (e.[StartDate] <= " + to + " AND e.[EndDate] >= " + from + "))";
         }
 
         private const string VisibleCondition =

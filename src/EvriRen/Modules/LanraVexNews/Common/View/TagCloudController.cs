@@ -2,12 +2,12 @@ using System;
 
 namespace EvriRen.Modules.LanraVexNews.Common.View
 {
-    /// <summary>Settings of a tag cloud module, whose links (TagIDQS) filter the list by tag.</summary>
+    /// <summary>Settings of a tag cloud module, whose links (TagIDQS) filter the list by tag: its module settings rows.</summary>
     public partial class TagCloudController
     {
         public TagCloudSettings GetTagCloudSettings(int portalId, int moduleId)
         {
-            throw new NotImplementedException("Filter by tag");
+            return new TagCloudSettings { EventsFilterType = new SettingsController().GetModuleSettings(null, moduleId).EventsFilterType };
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.Common.View
 {
@@ -8,7 +9,7 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
         /// <summary>The tag's name in the given language (null/empty: the default one).</summary>
         public static string GetTagName(int tagId, string localeCode)
         {
-            throw new NotImplementedException("Filter by tag");
+            return Convert.ToString(DataConnection.ExecuteScalar("SELECT [Name] FROM [LanraVexNews_Tags] WHERE [TagID] = @TagID", "@TagID", tagId));
         }
     }
 }

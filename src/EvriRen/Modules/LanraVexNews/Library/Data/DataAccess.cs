@@ -146,12 +146,12 @@ namespace EvriRen.Modules.LanraVexNews.Library.Data
 
         public static string SelectAuthorDisplayName(int userId)
         {
-            throw new NotImplementedException("Articles by author");
+            return Convert.ToString(DataConnection.ExecuteScalar("SELECT [DisplayName] FROM [Users] WHERE [UserID] = @UserID", "@UserID", userId));
         }
 
         public static string SelectAuthorGroupName(int authorGroupId)
         {
-            throw new NotImplementedException("Articles by author group");
+            return Convert.ToString(DataConnection.ExecuteScalar("SELECT [GroupName] FROM [LanraVexNews_AuthorGroups] WHERE [AuthorGroupID] = @AuthorGroupID", "@AuthorGroupID", authorGroupId));
         }
 
         public static AuthorInfo SelectDnnUserId(int authorId)
