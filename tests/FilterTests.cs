@@ -43,7 +43,7 @@ namespace LanraVexNews.Tests
 
         private Browser Filter(int module, string query, Browser browser = null)
         {
-            return (browser ?? site.Browse()).Get("/Default.aspx?tabid=" + module + "&Event=" + module + "&SRC=1&" + query);
+            return (browser ?? site.Browse()).Get("/Default.aspx?tabid=" + module + "&Event=" + module + "&SRC&" + query);
         }
 
         [Fact]
@@ -55,6 +55,14 @@ namespace LanraVexNews.Tests
             Assert.Equal(MarchStories, Titles(parent));
             Assert.Contains("<h2 class=\"Head\">Parent</h2>", parent.Html);
             Assert.Equal(new[] { "Bravo story" }, Titles(site.Browse().Get("/Default.aspx?tabid=" + module + "&Event=" + module + "&New=11")));
+        }
+
+        [Fact]
+        public void CategoryMenuLinkListsTheCategory()
+        {
+            int module = site.AddModule();
+
+            Assert.Equal(MarchStories, Titles(Filter(module, "New=10")));
         }
 
         [Fact]

@@ -34,10 +34,10 @@ namespace EvriRen.Modules.LanraVexNews
             get { return publicRecurringID; }
         }
 
-        /// <summary>Page_Init reads the request's query-string keys from newsQueryStrings; the list shows the article of ArticlesID on top (OpenArticleLinkInListMode).</summary>
+        /// <summary>Page_Init reads the request's query-string keys and bare flags ("&amp;SRC") from newsQueryStrings; the list shows the article of ArticlesID on top (OpenArticleLinkInListMode).</summary>
         protected override void OnInit(EventArgs e)
         {
-            newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).ToList();
+            newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).Concat(Request.QueryString.GetValues(null) ?? new string[0]).ToList();
             notUsedBackingField = Request.QueryString["ArticlesID"];
             base.OnInit(e);
         }

@@ -32,7 +32,7 @@ namespace EvriRen.Modules.LanraVexNews.Categories
         /// </summary>
         public string GetURL(int portalId, int tabId, int moduleId, Dictionary<string, string> characterReplacements, bool useFriendlyUrls, string listFilter)
         {
-            return Globals.NavigateURL(tabId, string.Empty, "Event=" + moduleId, "New=" + CategoryID, listFilter);
+            return Globals.NavigateURL(tabId, string.Empty, "Event=" + moduleId, "New=" + CategoryID, "SRC", listFilter);
         }
 
         /// <summary>The category as articles carry it.</summary>

@@ -43,14 +43,15 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             return Globals.NavigateURL(tabId, string.Empty, parameters.ToArray());
         }
 
-        /// <summary>The module's list of the articles of an author (Event=[module]&amp;AuthorIDQS=[user]).</summary>
+        /// <summary>The module's list of the articles of an author (Event=[module]&amp;AuthorIDQS=[user]&amp;SRC).</summary>
         public static string AuthorRSSUrl(int userId, string displayName, bool useFriendlyUrls, int portalId, int tabId, int moduleId, string queryString, string localeCode)
         {
             List<string> parameters = new List<string>
             {
                 "Event=" + moduleId,
                 "AuthorIDQS=" + userId,
-                "AuthorName=" + EvriRen.StringHelpers.StringHelpers.CleanNameForURLQuery(displayName)
+                "AuthorName=" + EvriRen.StringHelpers.StringHelpers.CleanNameForURLQuery(displayName),
+                "SRC"
             };
             AddFragments(parameters, queryString);
             if (!string.IsNullOrEmpty(localeCode))
