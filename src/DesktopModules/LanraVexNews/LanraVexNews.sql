@@ -125,3 +125,29 @@ CREATE TABLE [LanraVexNews_Log] (
     [ModuleID] INTEGER NULL,
     [PortalID] INTEGER NULL
 );
+
+-- Authors' profiles (the [author:*] tokens; ProfileImage is a path in the portal's home directory) and the resized
+-- copies of their profile images made for a module.
+CREATE TABLE [LanraVexNews_AuthorProfile] (
+    [UserID] INTEGER NOT NULL,
+    [PortalID] INTEGER NOT NULL,
+    [Profile] NTEXT NULL,
+    [ProfileImage] NVARCHAR(256) NULL,
+    [FacebookURL] NVARCHAR(256) NULL,
+    [TwitterURL] NVARCHAR(256) NULL,
+    [LinkedInURL] NVARCHAR(256) NULL,
+    [SocialURL] NVARCHAR(256) NULL,
+    [Website] NVARCHAR(256) NULL,
+    [WebsiteUseDefaultPage] BIT NOT NULL DEFAULT 0,
+    PRIMARY KEY ([UserID], [PortalID])
+);
+
+CREATE TABLE [LanraVexNews_AuthorProfileImages] (
+    [ModuleID] INTEGER NOT NULL,
+    [UserID] INTEGER NOT NULL,
+    [ProfileImageType] NVARCHAR(20) NOT NULL,
+    [Width] INTEGER NOT NULL,
+    [Height] INTEGER NOT NULL,
+    [Resizing] NVARCHAR(10) NOT NULL,
+    PRIMARY KEY ([ModuleID], [UserID], [ProfileImageType])
+);

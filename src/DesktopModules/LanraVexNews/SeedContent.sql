@@ -35,3 +35,10 @@ VALUES
 
 INSERT INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID])
 VALUES (1, 1), (2, 2), (3, 1), (4, 2), (5, 1);
+
+-- The administrator's author profile (its image is SeedFiles/Users/admin.png, which start.sh copies into the portal's
+-- folder) and the start module shows it in an opened article.
+INSERT INTO [LanraVexNews_AuthorProfile] ([UserID], [PortalID], [Profile], [ProfileImage])
+VALUES (1, 0, 'Writes the news of this site.', 'Users/admin.png');
+
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'ShowAuthorsProfile', 'True');

@@ -342,20 +342,20 @@
                     <div id="divContactFormTermsAndConditionsAgreement" runat="server" visible="false">
                         <asp:CheckBox ID="cbContactFormTermsAndConditionsAgreement" runat="server" />
                         <asp:Label ID="lblContactFormTermsAndConditionsAgreement" runat="server" AssociatedControlID="cbContactFormTermsAndConditionsAgreement" />
-                        <asp:CustomValidator ID="cvContactFormTermsAndConditionsAgreement" runat="server" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
+                        <asp:CustomValidator ID="cvContactFormTermsAndConditionsAgreement" runat="server" OnServerValidate="CvContactFormAgreement_ServerValidate" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
                     </div>
                     <div id="divContactFormEmailUseAgreement" runat="server" visible="false">
                         <asp:CheckBox ID="cbContactFormEmailUseAgreement" runat="server" />
                         <asp:Label ID="lblContactFormEmailUseAgreement" runat="server" AssociatedControlID="cbContactFormEmailUseAgreement" />
-                        <asp:CustomValidator ID="cvContactFormEmailUseAgreement" runat="server" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
+                        <asp:CustomValidator ID="cvContactFormEmailUseAgreement" runat="server" OnServerValidate="CvContactFormAgreement_ServerValidate" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
                     </div>
                     <div id="divContactFormCaptcha" runat="server" visible="false">
                         <asp:Label ID="lblContactFormCaptcha" runat="server" />
                         <div class="lanravexnews-recaptcha"></div>
-                        <asp:CustomValidator ID="cvContactFormCaptcha" runat="server" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
+                        <asp:CustomValidator ID="cvContactFormCaptcha" runat="server" OnServerValidate="CvContactFormCaptcha_ServerValidate" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
                         <asp:HiddenField ID="hfContactFormCaptchaResponse" runat="server" />
                     </div>
-                    <asp:Button ID="btnSendContactEmail" runat="server" ValidationGroup="vgContactForm" />
+                    <asp:Button ID="btnSendContactEmail" runat="server" ValidationGroup="vgContactForm" OnClick="BtnSendContactEmail_Click" />
                 </asp:Panel>
             </ContentTemplate>
         </asp:UpdatePanel>
@@ -367,6 +367,7 @@
     <script type="text/javascript">
         var lanraVexnewsVar = lanraVexnewsVar || {};
         lanraVexnewsVar.module<%= ModuleId %> = { disableApplicationCookies: <%= DisableApplicationCookies.ToString().ToLowerInvariant() %>, openArticleId: <%= publicOpenArticleID %> };
+        function openSimpleModalFromIframe_<%= ModuleId %>(a, b, c) { lanraVexnewsVar.openAuthorBox(a, b, c); }
     </script>
     <%= includeCommentArticlesJS %>
     <% foreach (string script in new string[] { includeGetNewsArticlesJS, includeLightBoxJs, includePrintJS, includeAddThisJS, includeArticleVotingJS, includeContactFormInitJs, includeContactAuthorAgreementValidationJs, includeGoogleRecaptchJs, includeRegistrationCusotmFieldsJS, includeRegistrationDatePickerJS, includeOpenEventRegistrationModalBox, includePaymentCalculationJS, includeedNewsOnePageInit, includeedsCommentsInit })

@@ -323,6 +323,25 @@ namespace EvriRen.StringHelpers
             }
         }
 
+        /// <summary>The text of an Encryption result under the same passphrase.</summary>
+        public static string Decryption(byte[] data, string passphrase)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                using (SHA256 sha = SHA256.Create())
+                {
+                    aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(passphrase));
+                }
+                byte[] iv = new byte[16];
+                Array.Copy(data, iv, iv.Length);
+                aes.IV = iv;
+                using (ICryptoTransform decryptor = aes.CreateDecryptor())
+                {
+                    return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
+                }
+            }
+        }
+
         #endregion
 
         #region search phrases

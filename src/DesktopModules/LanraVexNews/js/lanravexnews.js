@@ -24,3 +24,17 @@ lanraVexnewsVar.recaptcha.show = function (container, responseField, siteKey, op
         })(boxes[i]);
     }
 };
+
+/* Shows what an author link of the article opens: for [author:contact] (encrypted address, subject, form panel, title,
+   width) the contact form, with the address in its hfContactFormID; for [author:fullinfo] (module id, user id, title,
+   width) the author's full profile. */
+lanraVexnewsVar.openAuthorBox = function (a, b, c) {
+    var box = c;
+    if (typeof c === 'string') {
+        box = document.getElementById('edn_authorFullInfo_' + a + '_' + b);
+    } else {
+        box.querySelector('[id$=hfContactFormID]').value = a;
+    }
+    box.style.display = 'block';
+    box.scrollIntoView();
+};

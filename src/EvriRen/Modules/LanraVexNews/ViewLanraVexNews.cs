@@ -116,6 +116,9 @@ namespace EvriRen.Modules.LanraVexNews
             DefaultPage.Title = article.Title;
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
+
+            // the theme's [author:contact] link opens the contact form, which OnPreRender binds
+            SetIsEditMode(settings.ShowAuthorsProfile && GetDateFormat().Contains("[author:contact]"));
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>
@@ -124,6 +127,8 @@ namespace EvriRen.Modules.LanraVexNews
             string html = CreateArticleList(ArticleList.ItemStart + template + ArticleList.ItemEnd).GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
             ReplaceLinkTokens(ref html);
             ReplaceAuthorTokens(ref html);
+            // the text of the [author:contact] link (ReplaceAuthorTokens removes it with the other [author:*] tokens when it shows no author)
+            html = html.Replace("[author:contactlabel]", DotNetNuke.Services.Localization.Localization.GetString("ContactSubject", MainControlResxFile));
             if (html.Contains(SupTokenCommnetsMessages))
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());

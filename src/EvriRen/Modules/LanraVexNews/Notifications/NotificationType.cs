@@ -3,6 +3,7 @@ namespace EvriRen.Modules.LanraVexNews.Notifications
     public enum NotificationType
     {
         NewComment,
-        CommentApproved
+        CommentApproved,
+        ContactAuthor
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.Net.Configuration;
+using System.Net.Mail;
 using DotNetNuke.Entities.Portals;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 
@@ -38,10 +41,21 @@ namespace EvriRen.Modules.LanraVexNews.Notifications
             this.recipients = recipients;
         }
 
-        /// <summary>Mails the comment (a row of CommentsDb.GetCommentById).</summary>
+        /// <summary>Mails the comment (a row of CommentsDb.GetCommentById); a message with its own subject, body and recipients (ContactAuthor) has none.</summary>
         public void SendMail(DataRow comment)
         {
-            throw new NotImplementedException("Add a comment / reply");
+            using (MailMessage mail = new MailMessage())
+            using (SmtpClient client = new SmtpClient())
+            {
+                // Mono's SmtpClient does not take the delivery method and pickup folder from the configuration
+                SmtpSection config = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+                client.DeliveryMethod = config.DeliveryMethod;
+                client.PickupDirectoryLocation = config.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                mail.To.Add(recipients);
+                mail.Subject = subject;
+                mail.Body = body;
+                client.Send(mail);
+            }
         }
     }
 }

@@ -24,7 +24,7 @@ namespace EvriRen.Modules.LanraVexNews
                 if (GetModuleSettings().ShowAuthorsProfile)
                 {
                     Int32 authorId;
-                    if (Request.QueryString["authorid"] != null && StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["authorid"], out authorId))
+                    if (StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["authorid"] ?? Convert.ToString(GetCurrentArticle().UserID), out authorId))
                     {
                         DataAccess.AuthorInfo newsAuthor = DataAccess.SelectDnnUserId(authorId);
                         if (newsAuthor != null)
@@ -107,7 +107,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     if (DataTemplateString.Contains("[author:contact]"))
                                     {
                                         contactFormLoaded = true;
-                                        DataTemplateString = DataTemplateString.Replace("[author:contact]", " <a href='javascript:openSimpleModalFromIframe_" + base.ModuleId + @"('" + Convert.ToBase64String(StringHelpers.Encryption(dsAuthor.Tables[0].Rows[0]["Email"].ToString(), "CONTACT_ENCRYPTION_KEY_PLACEHOLDER")) + @"', '" + Localization.GetString("ContactSubject", MainControlResxFile) + @"', " + pnlContactForm.ClientID + @", '" + Localization.GetString("ContactSubject", ControlResxFile) + @"', 500);"">");
+                                        DataTemplateString = DataTemplateString.Replace("[author:contact]", " <a href=\"javascript:openSimpleModalFromIframe_" + base.ModuleId + @"('" + Convert.ToBase64String(StringHelpers.Encryption(dsAuthor.Tables[0].Rows[0]["Email"].ToString(), "CONTACT_ENCRYPTION_KEY_PLACEHOLDER")) + @"', '" + Localization.GetString("ContactSubject", MainControlResxFile) + @"', " + pnlContactForm.ClientID + @", '" + Localization.GetString("ContactSubject", ControlResxFile) + @"', 500);"">");
                                     }
 
                                     String SourceImageRelativePath;
@@ -142,7 +142,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             if (fulltoken64encodedString.Contains("resizing="))
                                             {
-                                                ProfileImageResizing = fulltoken64encodedString.Substring(fulltoken64encodedString.IndexOf("resizing=") + 8);
+                                                ProfileImageResizing = fulltoken64encodedString.Substring(fulltoken64encodedString.IndexOf("resizing=") + 9);
                                                 ProfileImageResizing = ProfileImageResizing.Substring(0, ProfileImageResizing.IndexOf("]"));
                                             }
 
@@ -217,7 +217,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (ProfileImageResizing == "tocrop")
                                                 fileExtention = "_crop/";
 
-                                            String resizedImageRelativePath = "<img alt=\"" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "\" src=\"" + sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId.ToString() + @"/" + ProfileImageWidth + ProfileImageHeight + fileExtention + ModuleId.ToString() + @"_jpeg/" + SourceImageRelativePath + "\" />";
+                                            String resizedImageRelativePath = "<img alt=\"" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "\" src=\"" + sharingInfo.HomeDirectory + "/" + NewsData.ResizedImagePath("authors/" + newsAuthor.UserId, ProfileImageWidth, ProfileImageHeight, ProfileImageResizing == "tofit" ? DNNStaticStrings.ProportionalResizeMode : "", ModuleId, "authors", NewsData.RelativeToHome(sharingInfo.HomeDirectory, SourceImageRelativePath)) + "\" />";
 
                                             DataTemplateString = DataTemplateString.Replace(fulltoken64encodedString, resizedImageRelativePath);
                                             dsAuthor.Dispose();

@@ -68,9 +68,21 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             ClearNewsCacheByPortal(portalId);
         }
 
+        /// <summary>The author's user record and profile (one row, none without a profile), cached.</summary>
         public DataSet GetAuthorProfileAndUserInfoFromCache(int userId, int portalId)
         {
-            throw new NotImplementedException("Author profile block");
+            string key = "LanraVexNews_AuthorProfile_" + portalId + "_" + userId;
+            DataSet author = HttpRuntime.Cache[key] as DataSet;
+            if (author == null)
+            {
+                author = new DataSet();
+                author.Tables.Add(DataConnection.ExecuteTable(
+                    "SELECT u.[DisplayName] AS [UserDisplayName], p.[Profile], u.[UserID], u.[CreatedOnDate] AS [Created], u.[Email], p.[ProfileImage], p.[FacebookURL], p.[TwitterURL], p.[LinkedInURL], p.[SocialURL], p.[Website], p.[WebsiteUseDefaultPage] " +
+                    "FROM [Users] u INNER JOIN [LanraVexNews_AuthorProfile] p ON p.[UserID] = u.[UserID] WHERE u.[UserID] = @UserID AND p.[PortalID] = @PortalID",
+                    "@UserID", userId, "@PortalID", portalId));
+                SetCache(key, author);
+            }
+            return author;
         }
 
         public void GetGravityGallerySettingsFromCache(ref GravityGallerySettings gallerySettings, bool useDefault, int portalId, int moduleId, int? galleryId)

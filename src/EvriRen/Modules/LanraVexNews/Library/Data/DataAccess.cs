@@ -154,19 +154,35 @@ namespace EvriRen.Modules.LanraVexNews.Library.Data
             throw new NotImplementedException("Articles by author group");
         }
 
+        /// <summary>The author (a user with a profile in LanraVexNews_AuthorProfile) of the given user id; null when none.</summary>
         public static AuthorInfo SelectDnnUserId(int authorId)
         {
-            throw new NotImplementedException("Author profile block");
+            DataTable table = DataConnection.ExecuteTable("SELECT [UserID], [PortalID] FROM [LanraVexNews_AuthorProfile] WHERE [UserID] = @UserID", "@UserID", authorId);
+            if (table.Rows.Count == 0)
+            {
+                return null;
+            }
+            return new AuthorInfo { UserId = Convert.ToInt32(table.Rows[0]["UserID"]), PortalId = Convert.ToInt32(table.Rows[0]["PortalID"]) };
         }
 
+        /// <summary>The size and resizing of the author's profile image copy made for the module; null when none was made.</summary>
         public static AuthorProfileImage GetAuthorProfileImageInfo(int portalId, int userId, int moduleId, ArticleProfileImageType profileImageType)
         {
-            throw new NotImplementedException("Author profile block");
+            DataTable table = DataConnection.ExecuteTable("SELECT [Width], [Height], [Resizing] FROM [LanraVexNews_AuthorProfileImages] WHERE [ModuleID] = @ModuleID AND [UserID] = @UserID AND [ProfileImageType] = @Type",
+                "@ModuleID", moduleId, "@UserID", userId, "@Type", profileImageType.ToString());
+            if (table.Rows.Count == 0)
+            {
+                return null;
+            }
+            DataRow row = table.Rows[0];
+            return new AuthorProfileImage { ModuleID = moduleId, UserID = userId, Width = Convert.ToInt32(row["Width"]), Height = Convert.ToInt32(row["Height"]), Resizing = Convert.ToString(row["Resizing"]), Created = true, ProfileImageType = profileImageType };
         }
 
         public static void InsertUpdateAuthorProfileImage(AuthorProfileImage profileImage)
         {
-            throw new NotImplementedException("Author profile block");
+            DataConnection.ExecuteNonQuery("INSERT OR REPLACE INTO [LanraVexNews_AuthorProfileImages] ([ModuleID], [UserID], [ProfileImageType], [Width], [Height], [Resizing]) VALUES (@ModuleID, @UserID, @Type, @Width, @Height, @Resizing)",
+                "@ModuleID", profileImage.ModuleID, "@UserID", profileImage.UserID, "@Type", profileImage.ProfileImageType.ToString(),
+                "@Width", profileImage.Width, "@Height", profileImage.Height, "@Resizing", profileImage.Resizing);
         }
     }
 }
