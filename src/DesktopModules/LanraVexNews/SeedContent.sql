@@ -45,3 +45,10 @@ INSERT INTO [LanraVexNews_Tags] ([TagID], [PortalID], [Name]) VALUES (1, 0, 'Rel
 INSERT INTO [LanraVexNews_ArticleTags] ([ArticleID], [TagID]) VALUES (2, 1), (4, 1);
 INSERT INTO [LanraVexNews_AuthorGroups] ([AuthorGroupID], [PortalID], [GroupName]) VALUES (1, 0, 'Staff');
 INSERT INTO [LanraVexNews_AuthorGroupMembers] ([AuthorGroupID], [UserID]) VALUES (1, 1);
+
+-- The administrator's author profile (its image is SeedFiles/Users/admin.png, which start.sh copies into the portal's
+-- folder) and the start module shows it in an opened article.
+INSERT INTO [LanraVexNews_AuthorProfile] ([UserID], [PortalID], [Profile], [ProfileImage])
+VALUES (1, 0, 'Writes the news of this site.', 'Users/admin.png');
+
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'ShowAuthorsProfile', 'True');
