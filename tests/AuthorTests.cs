@@ -67,7 +67,7 @@ namespace LanraVexNews.Tests
             string box = Regex.Match(page.Html, "<div class=\"edn_authorBox\">(.*?)</div>\\s*</div>", RegexOptions.Singleline).Groups[1].Value;
 
             Assert.Contains("<p>Writes the news of this site.</p>", box);
-            Assert.Contains("&Event=" + tab + "&AuthorIDQS=1&AuthorName=Administrator\">Administrator</a>", box);
+            Assert.Contains("&Event=" + tab + "&AuthorIDQS=1&AuthorName=Administrator&SRC\">Administrator</a>", box);
             Assert.Contains(">Contact the author</a>", box);
             string image = Regex.Match(box, "<img alt=\"Administrator\" src=\"([^\"]+)\"").Groups[1].Value;
             Assert.Equal(HttpStatusCode.OK, site.Browse().Get(image).Status);
