@@ -56,13 +56,15 @@ stop_servers
 # Lay out the site; App_Data (the database and the mail) is kept between starts.
 STUB="$ROOT/stubs/DotNetNuke"
 MODULE="$ROOT/src/DesktopModules/LanraVexNews"
-rm -rf "$SITE/bin" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources"
+rm -rf "$SITE/bin" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources" "$SITE/recaptcha"
 mkdir -p "$SITE/bin" "$SITE/App_Data/Mail" "$SITE/Portals/0" "$SITE/DesktopModules/LanraVexNews" \
-         "$SITE/Resources/Libraries/jQuery" "$RUN/tmp"
+         "$SITE/Resources/Libraries/jQuery" "$SITE/recaptcha/api" "$RUN/tmp"
 cp "$BIN"/*.dll "$SITE/bin/"
 cp "$STUB/Default.aspx" "$STUB/Login.aspx" "$STUB/Logoff.aspx" "$STUB/Global.asax" "$STUB/DotNetNuke.sql" "$SITE/"
 cp -r "$STUB/controls" "$STUB/App_GlobalResources" "$SITE/"
-sed "s#@SITE@#$SITE#g" "$STUB/web.config" > "$SITE/web.config"
+sed "s#@SITE@#$SITE#g; s#@PORT@#$PORT#g" "$STUB/web.config" > "$SITE/web.config"
+# Stand-ins of outside services, served by the site itself.
+cp "$ROOT/stubs/ReCaptcha/siteverify.ashx" "$SITE/recaptcha/api/"
 # The module's web files (markup, resources, templates, scripts, styles, schema): everything but the C# sources.
 (cd "$MODULE" && find . -type f ! -name '*.cs' ! -name '*.csproj' -print0) | \
     (cd "$MODULE" && xargs -0 -r cp --parents -t "$SITE/DesktopModules/LanraVexNews/")

@@ -83,6 +83,9 @@ namespace LanraVexNews.Tests
             return id;
         }
 
+        /// <summary>The folder the site's mail is written to (web.config's pickup directory).</summary>
+        public string MailFolder => Path.Combine(dir, "App_Data", "Mail");
+
         /// <summary>A browser: keeps its cookies, reads pages and posts their forms back.</summary>
         public Browser Browse()
         {

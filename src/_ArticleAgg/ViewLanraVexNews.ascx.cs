@@ -202,10 +202,12 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected void AddComment_Click(object sender, EventArgs e)
         {
+            if (!IsCommentFormValid())
+                return;
             //Cheching Captcha status with Api
             if(this.pnlCommentsCaptcha.Visible)
             {
-                var urlString = @"https://www.google.com/recaptcha/api/siteverify?secret=" + DataAccess.DecodeData(GetPortalSettings().GoogleRecaptchaSecretKey, "<pass-phrase>", "<salt>", "<hash-algorithm>", 2, "<init-vector>", 128)
+                var urlString = System.Configuration.ConfigurationManager.AppSettings["ReCaptchaVerifyUrl"] + "?secret=" + DataAccess.DecodeData(GetPortalSettings().GoogleRecaptchaSecretKey, "<pass-phrase>", "<salt>", "<hash-algorithm>", 2, "<init-vector>", 128)
                                 + @"&response=" + hfCommentsFormCaptchaResponse.Value;
                 var webClient = new System.Net.WebClient();
                 var json = webClient.DownloadString(urlString);
@@ -281,7 +283,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                 int tVComments = DataAccess.GetNumberOfParentCommentsByArticle(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
 
-                                int dataTableComments = dsComments.Tables[0].Select("ParentId = null ").Length;                                
+                                int dataTableComments = dsComments.Tables[0].Select("ParentId IS NULL").Length;                                
 
                                 if (dsComments.Tables[0] != null && dataTableComments < tVComments)
                                 {
@@ -355,7 +357,7 @@ namespace EvriRen.Modules.LanraVexNews
                             if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) 
                             {
                                 Control postBackControl = ControlMethods.GetPostBackControl(Page);
-                                if (postBackControl != null && postBackControl.ID == "lbLoadMoreComment")
+                                if (postBackControl != null && postBackControl.ID == "lbLoadMoreComments")
                                 {
                                     string pageIndex = Request.Form[hfCommentsPage.UniqueID].ToString();
                                     pageSize = (int.Parse(pageIndex) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;

@@ -1,4 +1,4 @@
--- Stand-in for DNN's database: the host tables (portals, tabs, modules, users, roles, profiles, lists, journal) and their seed.
+-- Stand-in for DNN's database: the host tables (portals, tabs, modules, users, roles, profiles, lists, journal, notifications) and their seed.
 -- Run by the stand-in host on first start, before the module's LanraVexNews.sql.
 
 CREATE TABLE [Roles] (
@@ -111,6 +111,19 @@ CREATE TABLE [Journal] (
     [ContentItemID] INTEGER NOT NULL,
     [SecuritySet] NVARCHAR(2000),
     [DateCreated] DATETIME NOT NULL
+);
+
+-- Notifications (NotificationsController.SendNotification), to roles (names) and users (ids), comma-separated.
+CREATE TABLE [Notifications] (
+    [NotificationID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [PortalID] INTEGER NOT NULL,
+    [Subject] NVARCHAR(400),
+    [Body] NTEXT,
+    [Context] NVARCHAR(200),
+    [SenderUserID] INTEGER NOT NULL,
+    [ToRoles] NVARCHAR(2000),
+    [ToUserIDs] NVARCHAR(2000),
+    [CreatedOnDate] DATETIME NOT NULL
 );
 
 -- Seed: portal 0 with one page (Home) holding one LanraVexNews module, and the administrator (admin / admin).

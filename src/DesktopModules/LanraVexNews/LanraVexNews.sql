@@ -125,3 +125,24 @@ CREATE TABLE [LanraVexNews_Log] (
     [ModuleID] INTEGER NULL,
     [PortalID] INTEGER NULL
 );
+
+-- Comments on articles (written in DNN). UserID -1: an anonymous commenter (AnonymName, Email). ParentId: the
+-- comment replied to (NULL for a top-level comment), ReplayLevel its depth. A deleted comment with replies keeps
+-- its row with IsDeleted = 1.
+CREATE TABLE [LanraVexNews_Comments] (
+    [CommentID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [PortalID] INTEGER NOT NULL,
+    [UserID] INTEGER NOT NULL DEFAULT -1,
+    [AnonymName] NVARCHAR(100) NULL,
+    [Email] NVARCHAR(256) NULL,
+    [Comment] NTEXT NOT NULL,
+    [DateAdded] DATETIME NOT NULL,
+    [GoodVotes] INTEGER NOT NULL DEFAULT 0,
+    [BadVotes] INTEGER NOT NULL DEFAULT 0,
+    [Approved] BIT NOT NULL DEFAULT 1,
+    [IsDeleted] BIT NOT NULL DEFAULT 0,
+    [ParentId] INTEGER NULL,
+    [ReplayLevel] INTEGER NOT NULL DEFAULT 0,
+    [RemoteAddress] NVARCHAR(50) NULL
+);

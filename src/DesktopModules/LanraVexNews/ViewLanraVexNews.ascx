@@ -62,7 +62,7 @@
             <ContentTemplate>
                 <asp:Panel ID="pnlComments" runat="server" CssClass="lanravexnews-comments" Visible="false">
                     <asp:Literal ID="numberOfCommentsHTML" runat="server" />
-                    <asp:DataList ID="dlComments" runat="server" RepeatLayout="Flow" OnItemCommand="DlComments_ItemCommand">
+                    <asp:DataList ID="dlComments" runat="server" RepeatLayout="Flow" EnableViewState="false" OnItemCommand="DlComments_ItemCommand">
                         <ItemTemplate>
                             <div class="lanravexnews-comment lanravexnews-commentLevel<%# NestedCommentClass(Eval("ReplayLevel")) %>">
                                 <asp:HiddenField ID="hfCommentId" runat="server" Value='<%# Eval("CommentID") %>' />
@@ -77,8 +77,8 @@
                                 </asp:PlaceHolder>
                                 <span class="lanravexnews-commentActions">
                                     <asp:LinkButton ID="lbReplayToComment" runat="server" CommandName="ReplayToComment" CommandArgument='<%# Eval("CommentID") %>' CausesValidation="false" Visible='<%# DisplayReplayTo %>' Text='<%# lbReplayToCommentloc %>' />
-                                    <asp:LinkButton ID="lbEditComment" runat="server" CommandName="EditComment" CommandArgument='<%# Eval("CommentID") %>' CausesValidation="false" Visible='<%# IsComentModerator() %>' Text='<%# lbEditCommentLoc %>' />
-                                    <asp:LinkButton ID="lbDeleteComment" runat="server" CommandName="DeleteComment" CommandArgument='<%# Eval("CommentID") %>' CausesValidation="false" Visible='<%# IsComentModerator() %>' Text='<%# lbDeleteCommentLoc %>' OnClientClick='<%# "return confirm(" + HttpUtility.JavaScriptStringEncode(CommentDeleteConfirm, true) + ");" %>' />
+                                    <asp:LinkButton ID="lbEditComment" runat="server" CommandName="EditComment" CommandArgument='<%# Eval("CommentID") %>' CausesValidation="false" Visible='<%# IsComentModerator() || (UserId != -1 && Convert.ToInt32(Eval("UserID")) == UserId) %>' Text='<%# lbEditCommentLoc %>' />
+                                    <asp:LinkButton ID="lbDeleteComment" runat="server" CommandName="DeleteComment" CommandArgument='<%# Eval("CommentID") %>' CausesValidation="false" Visible='<%# IsComentModerator() || (UserId != -1 && Convert.ToInt32(Eval("UserID")) == UserId) %>' Text='<%# lbDeleteCommentLoc %>' OnClientClick='<%# "return confirm(" + HttpUtility.JavaScriptStringEncode(CommentDeleteConfirm, true) + ");" %>' />
                                 </span>
                                 <asp:Panel ID="pnlEditComment" runat="server" Visible="false" CssClass="lanravexnews-editComment">
                                     <asp:TextBox ID="txtEditComment" runat="server" TextMode="MultiLine" Rows="4" Text='<%# HttpUtility.HtmlDecode(Convert.ToString(Eval("Comment"))) %>' />
@@ -89,9 +89,9 @@
                         </ItemTemplate>
                     </asp:DataList>
                     <asp:Panel ID="pnlLoadMoreComment" runat="server" Visible="false" CssClass="lanravexnews-loadMoreComments">
-                        <asp:LinkButton ID="lbLoadMoreComments" runat="server" CausesValidation="false"><%= LoadMoreComments %></asp:LinkButton>
+                        <asp:LinkButton ID="lbLoadMoreComments" runat="server" CausesValidation="false" OnClick="LoadMoreComments_Click"><%= LoadMoreComments %></asp:LinkButton>
                         <span class="lanravexnews-loadMoreCommentsOverlay" style="display:none"><%= LoadMoreCommentsOverlay %></span>
-                        <asp:HiddenField ID="hfCommentsPage" runat="server" Value="0" />
+                        <asp:HiddenField ID="hfCommentsPage" runat="server" Value="1" />
                     </asp:Panel>
                     <asp:Panel ID="pnlReplayToComment" runat="server" Visible="false" CssClass="lanravexnews-replayToComment">
                         <asp:Label ID="lblReplayToComment" runat="server" />

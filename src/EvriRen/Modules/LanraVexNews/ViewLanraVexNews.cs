@@ -116,6 +116,8 @@ namespace EvriRen.Modules.LanraVexNews
             DefaultPage.Title = article.Title;
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
+
+            LoadCommentsSection();
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>

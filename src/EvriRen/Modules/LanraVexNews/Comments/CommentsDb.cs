@@ -1,5 +1,5 @@
-using System;
 using System.Data;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.Comments
 {
@@ -8,10 +8,11 @@ namespace EvriRen.Modules.LanraVexNews.Comments
     /// </summary>
     public static class CommentsDb
     {
-        /// <summary>The comment's row (with its article and author data), null when there is none.</summary>
+        /// <summary>The comment's row of LanraVexNews_Comments, null when there is none.</summary>
         public static DataRow GetCommentById(int commentID)
         {
-            throw new NotImplementedException("Add a comment / reply");
+            DataTable table = DataConnection.ExecuteTable("SELECT * FROM [LanraVexNews_Comments] WHERE [CommentID] = @CommentID", "@CommentID", commentID);
+            return table.Rows.Count > 0 ? table.Rows[0] : null;
         }
     }
 }

@@ -1,6 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
+using System.Linq;
+using System.Net.Configuration;
+using System.Net.Mail;
+using System.Web;
+using DotNetNuke.Common;
 using DotNetNuke.Entities.Portals;
+using DotNetNuke.Entities.Users;
+using DotNetNuke.Security.Roles;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 
 namespace EvriRen.Modules.LanraVexNews.Notifications
@@ -38,10 +47,36 @@ namespace EvriRen.Modules.LanraVexNews.Notifications
             this.recipients = recipients;
         }
 
-        /// <summary>Mails the comment (a row of CommentsDb.GetCommentById).</summary>
+        /// <summary>
+        /// Mails the comment (a row of CommentsDb.GetCommentById) with the article's link through the site's mail settings;
+        /// by default to the administrators and, for a comment to approve or toAuthorOnly, the article's author.
+        /// </summary>
         public void SendMail(DataRow comment)
         {
-            throw new NotImplementedException("Add a comment / reply");
+            List<UserInfo> users = new List<UserInfo>();
+            if (!toAuthorOnly)
+            {
+                users.AddRange(RoleController.Instance.GetUsersByRole(portalSettings.PortalId, portalSettings.AdministratorRoleName));
+            }
+            if ((toAuthorOnly || notificationType == NotificationType.CommentApproved) && article.UserID.HasValue)
+            {
+                users.Add(new UserController().GetUser(portalSettings.PortalId, article.UserID.Value));
+            }
+            string to = recipients ?? string.Join(",", users.Where(user => user != null && !string.IsNullOrEmpty(user.Email)).Select(user => user.Email).Distinct());
+            if (comment == null || string.IsNullOrEmpty(to))
+            {
+                return;
+            }
+            using (MailMessage message = new MailMessage())
+            {
+                message.To.Add(to);
+                message.Subject = subject ?? (notificationType == NotificationType.NewComment ? "New comment on " : "A comment waits for approval on ") + article.Title;
+                message.Body = body ?? comment["AnonymName"] + ":\n" + HttpUtility.HtmlDecode(Convert.ToString(comment["Comment"])) + "\n\n"
+                    + Globals.NavigateURL(tabID, string.Empty, "ArticlesID=" + article.ArticleID, "AID=" + moduleID);
+                // Mono's SmtpClient does not take the delivery method and pickup folder from the configuration
+                SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+                new SmtpClient { DeliveryMethod = smtp.DeliveryMethod, PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation }.Send(message);
+            }
         }
     }
 }

@@ -260,7 +260,7 @@ namespace EvriRen.Modules.LanraVexNews
                     else
                     {
                         templateFilePath = Server.MapPath(base._ControlPath
-                            + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder
+                            + "Templates"
                             + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolderDetails
                             + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleCommentsTemplate);
                     }
@@ -284,7 +284,7 @@ namespace EvriRen.Modules.LanraVexNews
                     if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) //load more comment
                     {
                         var postbackControl = ControlMethods.GetPostBackControl(this.Page);
-                        if (postbackControl != null && postbackControl.ID == "hfCommentsPage")
+                        if (postbackControl != null && postbackControl.ID == "lbLoadMoreComments")
                         {
                             var CommentsPage = Request.Form[this.hfCommentsPage.UniqueID].ToString();
                             startCommentSerial = (int.Parse(CommentsPage) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;

@@ -83,57 +83,6 @@ namespace EvriRen.Modules.LanraVexNews.Library.Data
             }
         }
 
-        public static int AddNewComment(int articleId, int userId, string anonymName, string comment, DateTime dateAdded, int goodVotes, int badVotes, bool approved, string email, int parentId, string remoteAddress, int portalId)
-        {
-            throw new NotImplementedException("Add a comment / reply");
-        }
-
-        public static int GetnumberOfCommentsByArticle(int articleId)
-        {
-            throw new NotImplementedException("Add a comment / reply");
-        }
-
-        public static DataSet GetComments(int portalId, int articleId, bool allPortals, int sortingOrder, int startIndex)
-        {
-            throw new NotImplementedException("Comments (written in DNN): show");
-        }
-
-        public static DataSet GetCommentsbyArticleID(int portalId, int articleId, bool allPortals, int sortingOrder, int startIndex)
-        {
-            throw new NotImplementedException("Comments (written in DNN): show");
-        }
-
-        public static int GetNumberOfCommentsByArticle(int portalId, int articleId, bool allPortals)
-        {
-            throw new NotImplementedException("Comments (written in DNN): show");
-        }
-
-        public static int GetNumberOfParentCommentsByArticle(int portalId, int articleId, bool allPortals)
-        {
-            throw new NotImplementedException("Comments (written in DNN): show");
-        }
-
-        public static string SelectCommentAuthor(int commentId)
-        {
-            throw new NotImplementedException("Moderate, edit or vote on comments");
-        }
-
-        public static void DeleteComment(int commentId)
-        {
-            throw new NotImplementedException("Moderate, edit or vote on comments");
-        }
-
-        public static void UpdateComment(int commentId, string comment)
-        {
-            throw new NotImplementedException("Moderate, edit or vote on comments");
-        }
-
-        /// <summary>Adds a good (or bad) vote to a comment; returns the comment's new number of such votes.</summary>
-        public static int AddCommentVote(int commentId, bool goodVote)
-        {
-            throw new NotImplementedException("Moderate, edit or vote on comments");
-        }
-
         public static int EditArticleApproveState(ModerateApproved moderateApproved)
         {
             throw new NotImplementedException("Editor/admin toolbar");
