@@ -119,6 +119,7 @@ namespace EvriRen.Modules.LanraVexNews
 
             // the theme's [author:contact] link opens the contact form, which OnPreRender binds
             SetIsEditMode(settings.ShowAuthorsProfile && GetDateFormat().Contains("[author:contact]"));
+            LoadCommentsSection();
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>
