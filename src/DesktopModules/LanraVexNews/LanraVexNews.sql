@@ -216,6 +216,7 @@ CREATE TABLE [LanraVexNews_AuthorProfileImages] (
     [Height] INTEGER NOT NULL,
     [Resizing] NVARCHAR(10) NOT NULL,
     PRIMARY KEY ([ModuleID], [UserID], [ProfileImageType])
+);
 
 -- Comments on articles (written in DNN). UserID -1: an anonymous commenter (AnonymName, Email). ParentId: the
 -- comment replied to (NULL for a top-level comment), ReplayLevel its depth. A deleted comment with replies keeps
