@@ -66,6 +66,8 @@ sed "s#@SITE@#$SITE#g" "$STUB/web.config" > "$SITE/web.config"
 # The module's web files (markup, resources, templates, scripts, styles, schema): everything but the C# sources.
 (cd "$MODULE" && find . -type f ! -name '*.cs' ! -name '*.csproj' -print0) | \
     (cd "$MODULE" && xargs -0 -r cp --parents -t "$SITE/DesktopModules/LanraVexNews/")
+# The seed content's files (documents, gallery images) in the portal's folder; files already there are kept.
+cp -rn "$MODULE/SeedFiles/." "$SITE/Portals/0/"
 if [ -f /usr/share/javascript/jquery/jquery.min.js ]; then
     cp /usr/share/javascript/jquery/jquery.min.js "$SITE/Resources/Libraries/jQuery/jquery.js"
 else

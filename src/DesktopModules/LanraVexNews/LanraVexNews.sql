@@ -125,3 +125,24 @@ CREATE TABLE [LanraVexNews_Log] (
     [ModuleID] INTEGER NULL,
     [PortalID] INTEGER NULL
 );
+
+-- Article documents (files of the portal's LanraVexNews/Documents folder) and the roles an article with its own
+-- permissions (HasPermissions = 1) grants a permission (DocumentDownload) to.
+CREATE TABLE [LanraVexNews_Documents] (
+    [DocumentID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [Title] NVARCHAR(255) NOT NULL,
+    [Description] NTEXT NULL,
+    [FileName] NVARCHAR(255) NOT NULL,
+    [FileSize] INTEGER NOT NULL DEFAULT 0,
+    [UserID] INTEGER NULL,
+    [Target] NVARCHAR(20) NOT NULL DEFAULT '_blank',
+    [DateUploaded] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    [NumberOfDownloads] INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [LanraVexNews_ArticlePermissions] (
+    [ArticleID] INTEGER NOT NULL,
+    [RoleName] NVARCHAR(50) NOT NULL,
+    [PermissionName] NVARCHAR(50) NOT NULL
+);

@@ -35,3 +35,7 @@ VALUES
 
 INSERT INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID])
 VALUES (1, 1), (2, 2), (3, 1), (4, 2), (5, 1);
+
+-- A document of "Version 2.0 released" (its file is in SeedFiles, copied into the portal's folder by the start).
+INSERT INTO [LanraVexNews_Documents] ([ArticleID], [Title], [Description], [FileName], [FileSize], [UserID])
+VALUES (2, 'Release notes', 'What changed in 2.0.', 'release-notes.txt', 66, 1);

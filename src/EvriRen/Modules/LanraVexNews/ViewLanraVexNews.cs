@@ -128,6 +128,10 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
             }
+            if (html.Contains("[DOCUMENTS]"))
+            {
+                html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, _ControlPath + "Templates/", "Default/Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
+            }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
     }

@@ -111,7 +111,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
 
         public List<ArticleDocumentShortData> DocumentList(UserInfo user)
         {
-            throw new NotImplementedException("Article documents / downloads");
+            return DocumentDataDB.GetArticleDocumentsShortData(ArticleID, null, null, user.UserID);
         }
 
         public void RelatedArticleList(PortalSettings portalSettings, UserInfo user, bool daylightSavingTime, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions)

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace LanraVexNews.Tests
+{
+    /// <summary>The opened article's parts: documents and their download.</summary>
+    public class ArticlePartsTests : IClassFixture<ArticleSite>
+    {
+        private readonly ArticleSite site;
+
+        public ArticlePartsTests(ArticleSite site)
+        {
+            this.site = site;
+        }
+
+        private static string Url(int tab, int article)
+        {
+            return "/Default.aspx?tabid=" + tab + "&ArticlesID=" + article + "&AID=" + tab;
+        }
+
+        private static string Link(Browser page, string text)
+        {
+            return WebUtility.HtmlDecode(Regex.Match(page.Html, "<a href=\"([^\"]*)\"[^>]*>" + text + "</a>").Groups[1].Value);
+        }
+
+        private static string SeedFile(string name)
+        {
+            return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/DesktopModules/LanraVexNews/SeedFiles/LanraVexNews", name));
+        }
+
+        [Fact]
+        public void DocumentIsListedAndDownloadedWithItsBytesAndCounted()
+        {
+            site.Sql("INSERT INTO [LanraVexNews_Documents] ([DocumentID], [ArticleID], [Title], [FileName], [FileSize]) VALUES (50, 2, 'Timetable', 'release-notes.txt', 66)");
+            Browser page = site.Browse().Get(Url(site.AddModule(), 2));
+
+            Assert.Contains("<h3>Documents</h3>", page.Html);
+            Assert.Equal(SeedFile("Documents/release-notes.txt"), page.Get(Link(page, "Timetable")).Html);
+            Assert.Equal(1L, site.Sql("SELECT [NumberOfDownloads] FROM [LanraVexNews_Documents] WHERE [DocumentID] = 50"));
+        }
+
+        [Fact]
+        public void DownloadWithoutPermissionIsRefusedAndNotCounted()
+        {
+            site.Sql("INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [Title], [PublishDate], [HasPermissions]) VALUES (20, 0, 'Locked', datetime('now', '-1 days'), 1);" +
+                "INSERT INTO [LanraVexNews_Documents] ([DocumentID], [ArticleID], [Title], [FileName]) VALUES (51, 20, 'Secret', 'release-notes.txt'), (52, 2, 'Plan', 'release-notes.txt')");
+            int tab = site.AddModule();
+            int noDownloads = site.AddModuleWithSql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [RoleName], [PermissionName]) VALUES (0, @id, 'All Users', 'AllowToComment')");
+            string handler = "/DesktopModules/LanraVexNews/DocumentDownload.ashx?op=download&PortalId=0&ModuleID=";
+
+            Assert.DoesNotContain("Secret", site.Browse().Get(Url(tab, 20)).Html);
+            Assert.DoesNotContain("Plan", site.Browse().Get(Url(noDownloads, 2)).Html);
+            Assert.Equal(HttpStatusCode.Forbidden, site.Browse().Get(handler + tab + "&ArticleID=20&DocumentID=51").Status);
+            Assert.Equal(HttpStatusCode.Forbidden, site.Browse().Get(handler + noDownloads + "&ArticleID=2&DocumentID=52").Status);
+            Assert.Equal(0L, site.Sql("SELECT SUM([NumberOfDownloads]) FROM [LanraVexNews_Documents] WHERE [DocumentID] IN (51, 52)"));
+            Assert.Equal(HttpStatusCode.OK, site.Browse().SignIn("admin", "admin").Get(handler + tab + "&ArticleID=20&DocumentID=51").Status);
+        }
+    }
+}
