@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download.</summary>
+    /// <summary>The opened article's parts: documents and their download, links.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -40,6 +40,29 @@ namespace LanraVexNews.Tests
             Assert.Contains("<h3>Documents</h3>", page.Html);
             Assert.Equal(SeedFile("Documents/release-notes.txt"), page.Get(Link(page, "Timetable")).Html);
             Assert.Equal(1L, site.Sql("SELECT [NumberOfDownloads] FROM [LanraVexNews_Documents] WHERE [DocumentID] = 50"));
+        }
+
+        [Fact]
+        public void LinksToAnAddressAPageAndAVisibleArticleAreShown()
+        {
+            site.Sql("INSERT INTO [LanraVexNews_ArticleLinks] ([ArticleID], [LinkType], [Title], [URL], [TabID], [LinkedArticleID], [Position]) VALUES " +
+                "(2, 'URL', 'Harbour office', 'http://127.0.0.1/harbour', NULL, NULL, 1), (2, 'Page', 'Home page', NULL, 1, NULL, 2), (2, 'Document', NULL, NULL, NULL, 1, 3), (2, 'Document', NULL, NULL, NULL, 3, 4)");
+            int tab = site.AddModule();
+            Browser page = site.Browse().Get(Url(tab, 2));
+
+            Assert.Equal("http://127.0.0.1/harbour", Link(page, "Harbour office"));
+            Assert.Contains("tabid=1", Link(page, "Home page"));
+            Assert.Equal(Url(tab, 1), Link(page, "Older story"));
+            Assert.DoesNotContain("Unapproved story", page.Html);
+        }
+
+        [Fact]
+        public void ArticleWithoutPartsShowsNoBlockAndNoHeading()
+        {
+            string view = site.Browse().Get(Url(site.AddModule(), 1)).Html;
+
+            Assert.Contains("Older text", view);
+            Assert.DoesNotContain("<h3>", view);
         }
 
         [Fact]

@@ -146,3 +146,18 @@ CREATE TABLE [LanraVexNews_ArticlePermissions] (
     [RoleName] NVARCHAR(50) NOT NULL,
     [PermissionName] NVARCHAR(50) NOT NULL
 );
+
+-- Links of an article, in Position order: LinkType 'URL' (URL with its protocol), 'Page' (a tab, TabID) or
+-- 'Document' (another article, LinkedArticleID). Title may be empty (the URL, page URL or article title is shown).
+CREATE TABLE [LanraVexNews_ArticleLinks] (
+    [LinkID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [LinkType] NVARCHAR(20) NOT NULL DEFAULT 'URL',
+    [Title] NVARCHAR(255) NULL,
+    [Description] NVARCHAR(2000) NULL,
+    [URL] NVARCHAR(2000) NULL,
+    [TabID] INTEGER NULL,
+    [LinkedArticleID] INTEGER NULL,
+    [Target] NVARCHAR(20) NOT NULL DEFAULT '_blank',
+    [Position] INTEGER NOT NULL DEFAULT 0
+);

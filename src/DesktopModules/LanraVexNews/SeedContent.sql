@@ -39,3 +39,8 @@ VALUES (1, 1), (2, 2), (3, 1), (4, 2), (5, 1);
 -- A document of "Version 2.0 released" (its file is in SeedFiles, copied into the portal's folder by the start).
 INSERT INTO [LanraVexNews_Documents] ([ArticleID], [Title], [Description], [FileName], [FileSize], [UserID])
 VALUES (2, 'Release notes', 'What changed in 2.0.', 'release-notes.txt', 66, 1);
+
+-- Links of "Version 2.0 released": a web address and the security update that followed.
+INSERT INTO [LanraVexNews_ArticleLinks] ([ArticleID], [LinkType], [Title], [URL], [LinkedArticleID], [Target], [Position])
+VALUES (2, 'URL', 'Project site', 'http://127.0.0.1/', NULL, '_blank', 1),
+       (2, 'Document', NULL, NULL, 4, '_self', 2);

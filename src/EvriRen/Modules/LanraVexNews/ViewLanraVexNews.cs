@@ -128,9 +128,15 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
             }
+            // the parts of the opened article, each from its template in the details theme folder
+            string partsFolder = _ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolderDetails + "/";
             if (html.Contains("[DOCUMENTS]"))
             {
-                html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, _ControlPath + "Templates/", "Default/Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
+                html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, partsFolder, "Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
+            }
+            if (html.Contains("[ARTICLELINKS]"))
+            {
+                html = html.Replace("[ARTICLELINKS]", RenderArticleContent(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));
             }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }

@@ -120,7 +120,7 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             throw new NotImplementedException("Search");
         }
 
-        private const string VisibleCondition =
+        internal const string VisibleCondition =
             "a.[PortalID] = @PortalID AND a.[Active] = 1 AND a.[Approved] = 1 AND a.[PublishDate] <= @Now AND (a.[ExpireDate] IS NULL OR a.[ExpireDate] > @Now)";
 
         private NewsArticles LoadList(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, bool articles, bool events, string condition)
