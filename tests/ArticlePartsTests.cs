@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download, links.</summary>
+    /// <summary>The opened article's parts: documents and their download, links, related articles.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -14,6 +14,7 @@ namespace LanraVexNews.Tests
         public ArticlePartsTests(ArticleSite site)
         {
             this.site = site;
+            site.Sql("DELETE FROM [LanraVexNews_Documents]; DELETE FROM [LanraVexNews_ArticleLinks]; DELETE FROM [LanraVexNews_RelatedArticles];");
         }
 
         private static string Url(int tab, int article)
@@ -57,9 +58,22 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void RelatedArticlesThatAreVisibleAreLinkedWhenTheModuleShowsThem()
+        {
+            site.Sql("INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID]) VALUES (2, 1), (2, 3)");
+            int tab = site.AddModule("EnableRelatedArticles=True");
+            Browser page = site.Browse().Get(Url(tab, 2));
+
+            Assert.Contains("<h3>Related articles</h3>", page.Html);
+            Assert.Equal(Url(tab, 1), Link(page, "Older story"));
+            Assert.DoesNotContain("Unapproved story", page.Html);
+            Assert.DoesNotContain("Related articles", site.Browse().Get(Url(site.AddModule(), 2)).Html);
+        }
+
+        [Fact]
         public void ArticleWithoutPartsShowsNoBlockAndNoHeading()
         {
-            string view = site.Browse().Get(Url(site.AddModule(), 1)).Html;
+            string view = site.Browse().Get(Url(site.AddModule("EnableRelatedArticles=True"), 1)).Html;
 
             Assert.Contains("Older text", view);
             Assert.DoesNotContain("<h3>", view);

@@ -161,3 +161,11 @@ CREATE TABLE [LanraVexNews_ArticleLinks] (
     [Target] NVARCHAR(20) NOT NULL DEFAULT '_blank',
     [Position] INTEGER NOT NULL DEFAULT 0
 );
+
+-- Related articles of an article, in Position order (shown while visible, when the module's EnableRelatedArticles is on).
+CREATE TABLE [LanraVexNews_RelatedArticles] (
+    [ArticleID] INTEGER NOT NULL,
+    [RelatedArticleID] INTEGER NOT NULL,
+    [Position] INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY ([ArticleID], [RelatedArticleID])
+);

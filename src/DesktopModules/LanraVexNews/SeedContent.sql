@@ -44,3 +44,7 @@ VALUES (2, 'Release notes', 'What changed in 2.0.', 'release-notes.txt', 66, 1);
 INSERT INTO [LanraVexNews_ArticleLinks] ([ArticleID], [LinkType], [Title], [URL], [LinkedArticleID], [Target], [Position])
 VALUES (2, 'URL', 'Project site', 'http://127.0.0.1/', NULL, '_blank', 1),
        (2, 'Document', NULL, NULL, 4, '_self', 2);
+
+-- The news module shows related articles; "Version 2.0 released" is related to the security update and the welcome.
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'EnableRelatedArticles', 'True');
+INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID], [Position]) VALUES (2, 4, 1), (2, 1, 2);

@@ -65,14 +65,14 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     // fill details
                     tokenIndex = tmpHTML.IndexOf(detailTemplateHtml) + 30;
-                    detailTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(detailTemplateHtml) - tokenIndex);
+                    detailTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(detailTemplateHtml, tokenIndex) - tokenIndex);
                 }
 
                 if (tmpHTML.Contains(footerTemplateHtml) && tmpHTML.Contains(footerTemplateHtml))
                 {
                     // fill footer
                     tokenIndex = tmpHTML.IndexOf(footerTemplateHtml) + 21;
-                    footerTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(footerTemplateHtml) - tokenIndex);
+                    footerTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(footerTemplateHtml, tokenIndex) - tokenIndex);
                 }
 
 

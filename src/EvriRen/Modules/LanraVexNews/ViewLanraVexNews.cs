@@ -134,6 +134,10 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, partsFolder, "Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
             }
+            if (html.Contains("[RELATEDARTICLES]"))
+            {
+                html = html.Replace("[RELATEDARTICLES]", BuildRelatedArticlesHtml(GetCurrentArticle(), partsFolder, "RelatedArticles.html"));
+            }
             if (html.Contains("[ARTICLELINKS]"))
             {
                 html = html.Replace("[ARTICLELINKS]", RenderArticleContent(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));

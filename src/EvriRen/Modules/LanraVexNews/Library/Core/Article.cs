@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using DotNetNuke.Entities.Portals;
 using DotNetNuke.Entities.Users;
+using EvriRen.Modules.LanraVexNews.Categories;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.Documents;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 using EvriRen.Modules.LanraVexNews.Workflows;
 
 namespace EvriRen.Modules.LanraVexNews.Library.Core
@@ -116,7 +119,33 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
 
         public void RelatedArticleList(PortalSettings portalSettings, UserInfo user, bool daylightSavingTime, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions)
         {
-            throw new NotImplementedException("Related articles");
+            _relatedArticleList = new List<RelatedArticle>();
+            DataTable table = DataConnection.ExecuteTable(
+                "SELECT a.* FROM [LanraVexNews_RelatedArticles] r INNER JOIN [LanraVexNews_Articles] a ON a.[ArticleID] = r.[RelatedArticleID] " +
+                "WHERE r.[ArticleID] = @ArticleID AND " + NewsDataController.VisibleCondition + " ORDER BY r.[Position], a.[PublishDate] DESC",
+                "@ArticleID", ArticleID, "@PortalID", PortalID, "@Now", DateTime.UtcNow);
+            foreach (DataRow row in table.Rows)
+            {
+                _relatedArticleList.Add(new RelatedArticle
+                {
+                    ArticleID = Convert.ToInt32(row["ArticleID"]),
+                    PortalID = Convert.ToInt32(row["PortalID"]),
+                    UserID = row["UserID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["UserID"]),
+                    AuthorAliasName = Convert.ToString(row["AuthorAliasName"]),
+                    Title = Convert.ToString(row["Title"]),
+                    SubTitle = Convert.ToString(row["SubTitle"]),
+                    Summary = Convert.ToString(row["Summary"]),
+                    Article = Convert.ToString(row["Article"]),
+                    ArticleImage = Convert.ToString(row["ArticleImage"]),
+                    TitleLink = Convert.ToString(row["TitleLink"]),
+                    DetailType = Convert.ToString(row["DetailType"]),
+                    DetailTypeData = Convert.ToString(row["DetailTypeData"]),
+                    CFGroupeID = row["CFGroupeID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["CFGroupeID"]),
+                    PublishDate = DataConnection.ToDate(row["PublishDate"]).Value,
+                    EventArticle = Convert.ToInt64(row["EventArticle"]) != 0,
+                    Categories = new List<CatalogCategory>()
+                });
+            }
         }
     }
 }
