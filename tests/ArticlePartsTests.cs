@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download, links, related articles.</summary>
+    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -68,6 +68,21 @@ namespace LanraVexNews.Tests
             Assert.Equal(Url(tab, 1), Link(page, "Older story"));
             Assert.DoesNotContain("Unapproved story", page.Html);
             Assert.DoesNotContain("Related articles", site.Browse().Get(Url(site.AddModule(), 2)).Html);
+        }
+
+        [Fact]
+        public void GalleryImagesOfTheTextAreShownAndMissingOnesRemoved()
+        {
+            string item = "&lt;!--LanraVexNewsGalleryLink itemid={0}--&gt;&lt;img src=&quot;&lt;!--LanraVexNewsImage pid={0}--&gt;&quot; alt=&quot;pic{0}&quot; /&gt;&lt;!--/LanraVexNewsGalleryLink --&gt;";
+            site.Sql("INSERT INTO [LanraVexNews_GalleryItems] ([ObjectID], [GalleryID], [FileName]) VALUES (30, 5, 'LanraVexNews/Gallery/placeholder.png');" +
+                "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [Title], [Article], [PublishDate], [ArticleGalleryID]) VALUES (21, 0, 'Quay', '" + string.Format(item, 30) + string.Format(item, 99) + "', datetime('now', '-1 days'), 5)");
+            Browser page = site.Browse().Get(Url(site.AddModule(), 21));
+            string image = Regex.Match(page.Html, "<img src=\"([^\"]*)\" alt=\"pic30\" />").Groups[1].Value;
+
+            Assert.StartsWith("/Portals/0/LanraVexNews/galleryimages/5/", image);
+            Assert.DoesNotContain("pic99", page.Html);
+            Assert.DoesNotContain("LanraVexNewsGalleryLink", page.Html);
+            Assert.Equal(HttpStatusCode.OK, page.Get(image).Status);
         }
 
         [Fact]

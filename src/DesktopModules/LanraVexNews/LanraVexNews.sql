@@ -169,3 +169,13 @@ CREATE TABLE [LanraVexNews_RelatedArticles] (
     [Position] INTEGER NOT NULL DEFAULT 0,
     PRIMARY KEY ([ArticleID], [RelatedArticleID])
 );
+
+-- Items of article galleries (an article's ArticleGalleryID). The article's text shows an item with
+-- <!--LanraVexNewsGalleryLink itemid=N--><img src="<!--LanraVexNewsImage pid=N-->" /><!--/LanraVexNewsGalleryLink -->
+-- (pid=N:width=W:px;image-height=H for a size); FileName is relative to the portal's home directory.
+CREATE TABLE [LanraVexNews_GalleryItems] (
+    [ObjectID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [GalleryID] INTEGER NOT NULL,
+    [FileName] NVARCHAR(500) NOT NULL,
+    [MediaType] NVARCHAR(20) NOT NULL DEFAULT 'image'
+);

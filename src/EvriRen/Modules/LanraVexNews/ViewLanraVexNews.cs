@@ -130,6 +130,7 @@ namespace EvriRen.Modules.LanraVexNews
             }
             // the parts of the opened article, each from its template in the details theme folder
             string partsFolder = _ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolderDetails + "/";
+            ReplaceGalleryTokens(GetCurrentArticle(), ref html, NewsViewMode.ARTICLE, string.Empty);
             if (html.Contains("[DOCUMENTS]"))
             {
                 html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, partsFolder, "Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
