@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text.</summary>
+    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text, voting.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -14,7 +16,7 @@ namespace LanraVexNews.Tests
         public ArticlePartsTests(ArticleSite site)
         {
             this.site = site;
-            site.Sql("DELETE FROM [LanraVexNews_Documents]; DELETE FROM [LanraVexNews_ArticleLinks]; DELETE FROM [LanraVexNews_RelatedArticles];");
+            site.Sql("DELETE FROM [LanraVexNews_Documents]; DELETE FROM [LanraVexNews_ArticleLinks]; DELETE FROM [LanraVexNews_RelatedArticles]; DELETE FROM [LanraVexNews_ArticleVotes];");
         }
 
         private static string Url(int tab, int article)
@@ -25,6 +27,14 @@ namespace LanraVexNews.Tests
         private static string Link(Browser page, string text)
         {
             return WebUtility.HtmlDecode(Regex.Match(page.Html, "<a href=\"([^\"]*)\"[^>]*>" + text + "</a>").Groups[1].Value);
+        }
+
+        /// <summary>Posts a vote as the voting script does, in the session of the client; returns the answer.</summary>
+        private static string Vote(HttpClient client, Browser page, int module, int article, int rate)
+        {
+            var fields = new Dictionary<string, string> { { "portalID", "0" }, { "moduleID", module.ToString() }, { "articleID", article.ToString() }, { "rate", rate.ToString() } };
+            HttpResponseMessage answer = client.PostAsync(new Uri(new Uri(page.Url), "/DesktopModules/LanraVexNews/ArticleVoting.ashx"), new FormUrlEncodedContent(fields)).Result;
+            return (int)answer.StatusCode + " " + answer.Content.ReadAsStringAsync().Result;
         }
 
         private static string SeedFile(string name)
@@ -83,6 +93,33 @@ namespace LanraVexNews.Tests
             Assert.DoesNotContain("pic99", page.Html);
             Assert.DoesNotContain("LanraVexNewsGalleryLink", page.Html);
             Assert.Equal(HttpStatusCode.OK, page.Get(image).Status);
+        }
+
+        [Fact]
+        public void VoteIsCountedAndTheRatingShown()
+        {
+            int tab = site.AddModule("EnableArticleVoting=True");
+            Browser page = site.Browse().Get(Url(tab, 2));
+
+            Assert.Contains("js/newsarticlevotingmodule.js", page.Html);
+            Assert.Contains("selector: '#lvnVotingBox_" + tab + "'", page.Html);
+            Assert.Contains("portalID:0,moduleID:" + tab + ",tabID:" + tab + ",articleID:2}", page.Html);
+            Assert.Equal("200 {\"rating\":\"4.0\",\"votes\":1,\"counted\":true}", Vote(new HttpClient(), page, tab, 2, 4));
+            Assert.Contains("<span class=\"edn_rating\">4.0</span> (<span class=\"edn_votes\">1</span>)", page.Get(Url(tab, 2)).Html);
+        }
+
+        [Fact]
+        public void SecondVoteOfASessionAndVotesWhereVotingIsOffAreNotCounted()
+        {
+            int tab = site.AddModule("EnableArticleVoting=True");
+            Browser page = site.Browse().Get(Url(tab, 2));
+            var session = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+
+            Assert.Contains("\"counted\":true", Vote(session, page, tab, 2, 5));
+            Assert.Equal("200 {\"rating\":\"5.0\",\"votes\":1,\"counted\":false}", Vote(session, page, tab, 2, 1));
+            Assert.StartsWith("404", Vote(new HttpClient(), page, site.AddModule(), 2, 3));
+            Assert.StartsWith("404", Vote(new HttpClient(), page, tab, 3, 3));
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_ArticleVotes]"));
         }
 
         [Fact]

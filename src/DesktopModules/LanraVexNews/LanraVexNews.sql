@@ -179,3 +179,10 @@ CREATE TABLE [LanraVexNews_GalleryItems] (
     [FileName] NVARCHAR(500) NOT NULL,
     [MediaType] NVARCHAR(20) NOT NULL DEFAULT 'image'
 );
+
+-- Article votes (Rate 1..5) of users (UserID) and visitors (UserID NULL; one a session), when EnableArticleVoting is on.
+CREATE TABLE [LanraVexNews_ArticleVotes] (
+    [ArticleID] INTEGER NOT NULL,
+    [UserID] INTEGER NULL,
+    [Rate] INTEGER NOT NULL
+);

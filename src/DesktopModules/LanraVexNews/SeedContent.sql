@@ -45,8 +45,8 @@ INSERT INTO [LanraVexNews_ArticleLinks] ([ArticleID], [LinkType], [Title], [URL]
 VALUES (2, 'URL', 'Project site', 'http://127.0.0.1/', NULL, '_blank', 1),
        (2, 'Document', NULL, NULL, 4, '_self', 2);
 
--- The news module shows related articles; "Version 2.0 released" is related to the security update and the welcome.
-INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'EnableRelatedArticles', 'True');
+-- The news module shows related articles and takes votes; "Version 2.0 released" is related to the security update and the welcome.
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'EnableRelatedArticles', 'True'), (1, 'EnableArticleVoting', 'True');
 INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID], [Position]) VALUES (2, 4, 1), (2, 1, 2);
 
 -- Gallery 1 with a placeholder image (SeedFiles), shown in the text of "New office opened".

@@ -143,6 +143,12 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 html = html.Replace("[ARTICLELINKS]", RenderArticleContent(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));
             }
+            if (html.Contains("[ARTICLEVOTING]"))
+            {
+                html = html.Replace("[ARTICLEVOTING]", ((SettingsController.NewsSettings)GetModuleSettings()).EnableArticleVoting
+                    ? Voting.ArticleVotingHandler.ReplaceRatingTokens(FileHelper.ReadFile(Server.MapPath(partsFolder + "ArticleVoting.html")).Replace("[MODULEID]", ModuleId.ToString()), GetCurrentArticle().ArticleID)
+                    : string.Empty);
+            }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
     }

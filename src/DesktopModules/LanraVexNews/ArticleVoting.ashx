@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="EvriRen.Modules.LanraVexNews.Voting.ArticleVotingHandler" %>
