@@ -68,7 +68,7 @@ cp "$ROOT/stubs/ReCaptcha/siteverify.ashx" "$SITE/recaptcha/api/"
 # The module's web files (markup, resources, templates, scripts, styles, schema): everything but the C# sources.
 (cd "$MODULE" && find . -type f ! -name '*.cs' ! -name '*.csproj' -print0) | \
     (cd "$MODULE" && xargs -0 -r cp --parents -t "$SITE/DesktopModules/LanraVexNews/")
-# the module's seed files of the portal (the administrator's profile image)
+# The seed content's files (the administrator's profile image, documents, gallery images) in the portal's folder.
 cp -rn "$MODULE/SeedFiles/." "$SITE/Portals/0/"
 if [ -f /usr/share/javascript/jquery/jquery.min.js ]; then
     cp /usr/share/javascript/jquery/jquery.min.js "$SITE/Resources/Libraries/jQuery/jquery.js"

@@ -237,4 +237,63 @@ CREATE TABLE [LanraVexNews_Comments] (
     [ParentId] INTEGER NULL,
     [ReplayLevel] INTEGER NOT NULL DEFAULT 0,
     [RemoteAddress] NVARCHAR(50) NULL
+-- Article documents (files of the portal's LanraVexNews/Documents folder) and the roles an article with its own
+-- permissions (HasPermissions = 1) grants a permission (DocumentDownload) to.
+CREATE TABLE [LanraVexNews_Documents] (
+    [DocumentID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [Title] NVARCHAR(255) NOT NULL,
+    [Description] NTEXT NULL,
+    [FileName] NVARCHAR(255) NOT NULL,
+    [FileSize] INTEGER NOT NULL DEFAULT 0,
+    [UserID] INTEGER NULL,
+    [Target] NVARCHAR(20) NOT NULL DEFAULT '_blank',
+    [DateUploaded] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    [NumberOfDownloads] INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [LanraVexNews_ArticlePermissions] (
+    [ArticleID] INTEGER NOT NULL,
+    [RoleName] NVARCHAR(50) NOT NULL,
+    [PermissionName] NVARCHAR(50) NOT NULL
+);
+
+-- Links of an article, in Position order: LinkType 'URL' (URL with its protocol), 'Page' (a tab, TabID) or
+-- 'Document' (another article, LinkedArticleID). Title may be empty (the URL, page URL or article title is shown).
+CREATE TABLE [LanraVexNews_ArticleLinks] (
+    [LinkID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [LinkType] NVARCHAR(20) NOT NULL DEFAULT 'URL',
+    [Title] NVARCHAR(255) NULL,
+    [Description] NVARCHAR(2000) NULL,
+    [URL] NVARCHAR(2000) NULL,
+    [TabID] INTEGER NULL,
+    [LinkedArticleID] INTEGER NULL,
+    [Target] NVARCHAR(20) NOT NULL DEFAULT '_blank',
+    [Position] INTEGER NOT NULL DEFAULT 0
+);
+
+-- Related articles of an article, in Position order (shown while visible, when the module's EnableRelatedArticles is on).
+CREATE TABLE [LanraVexNews_RelatedArticles] (
+    [ArticleID] INTEGER NOT NULL,
+    [RelatedArticleID] INTEGER NOT NULL,
+    [Position] INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY ([ArticleID], [RelatedArticleID])
+);
+
+-- Items of article galleries (an article's ArticleGalleryID). The article's text shows an item with
+-- <!--LanraVexNewsGalleryLink itemid=N--><img src="<!--LanraVexNewsImage pid=N-->" /><!--/LanraVexNewsGalleryLink -->
+-- (pid=N:width=W:px;image-height=H for a size); FileName is relative to the portal's home directory.
+CREATE TABLE [LanraVexNews_GalleryItems] (
+    [ObjectID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [GalleryID] INTEGER NOT NULL,
+    [FileName] NVARCHAR(500) NOT NULL,
+    [MediaType] NVARCHAR(20) NOT NULL DEFAULT 'image'
+);
+
+-- Article votes (Rate 1..5) of users (UserID) and visitors (UserID NULL; one a session), when EnableArticleVoting is on.
+CREATE TABLE [LanraVexNews_ArticleVotes] (
+    [ArticleID] INTEGER NOT NULL,
+    [UserID] INTEGER NULL,
+    [Rate] INTEGER NOT NULL
 );

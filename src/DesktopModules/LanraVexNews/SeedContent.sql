@@ -52,3 +52,19 @@ INSERT INTO [LanraVexNews_AuthorProfile] ([UserID], [PortalID], [Profile], [Prof
 VALUES (1, 0, 'Writes the news of this site.', 'Users/admin.png');
 
 INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'ShowAuthorsProfile', 'True');
+-- A document of "Version 2.0 released" (its file is in SeedFiles, copied into the portal's folder by the start).
+INSERT INTO [LanraVexNews_Documents] ([ArticleID], [Title], [Description], [FileName], [FileSize], [UserID])
+VALUES (2, 'Release notes', 'What changed in 2.0.', 'release-notes.txt', 66, 1);
+
+-- Links of "Version 2.0 released": a web address and the security update that followed.
+INSERT INTO [LanraVexNews_ArticleLinks] ([ArticleID], [LinkType], [Title], [URL], [LinkedArticleID], [Target], [Position])
+VALUES (2, 'URL', 'Project site', 'http://127.0.0.1/', NULL, '_blank', 1),
+       (2, 'Document', NULL, NULL, 4, '_self', 2);
+
+-- The news module shows related articles and takes votes; "Version 2.0 released" is related to the security update and the welcome.
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'EnableRelatedArticles', 'True'), (1, 'EnableArticleVoting', 'True');
+INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID], [Position]) VALUES (2, 4, 1), (2, 1, 2);
+
+-- Gallery 1 with a placeholder image (SeedFiles), shown in the text of "New office opened".
+INSERT INTO [LanraVexNews_GalleryItems] ([ObjectID], [GalleryID], [FileName]) VALUES (1, 1, 'LanraVexNews/Gallery/placeholder.png');
+UPDATE [LanraVexNews_Articles] SET [ArticleGalleryID] = 1, [Article] = [Article] || '&lt;p&gt;&lt;!--LanraVexNewsGalleryLink itemid=1--&gt;&lt;img src=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; alt=&quot;The new office&quot; /&gt;&lt;!--/LanraVexNewsGalleryLink --&gt;&lt;/p&gt;' WHERE [ArticleID] = 3;

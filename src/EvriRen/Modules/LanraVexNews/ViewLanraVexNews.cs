@@ -134,6 +134,27 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
             }
+            // the parts of the opened article, each from its template in the details theme folder
+            string partsFolder = _ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolderDetails + "/";
+            ReplaceGalleryTokens(GetCurrentArticle(), ref html, NewsViewMode.ARTICLE, string.Empty);
+            if (html.Contains("[DOCUMENTS]"))
+            {
+                html = html.Replace("[DOCUMENTS]", BuildDocumentListHtml(GetCurrentArticle().ArticleID, null, partsFolder, "Documents.html", GetCurrentArticle().HasPermissions, false, string.Empty));
+            }
+            if (html.Contains("[RELATEDARTICLES]"))
+            {
+                html = html.Replace("[RELATEDARTICLES]", BuildRelatedArticlesHtml(GetCurrentArticle(), partsFolder, "RelatedArticles.html"));
+            }
+            if (html.Contains("[ARTICLELINKS]"))
+            {
+                html = html.Replace("[ARTICLELINKS]", RenderArticleContent(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));
+            }
+            if (html.Contains("[ARTICLEVOTING]"))
+            {
+                html = html.Replace("[ARTICLEVOTING]", ((SettingsController.NewsSettings)GetModuleSettings()).EnableArticleVoting
+                    ? Voting.ArticleVotingHandler.ReplaceRatingTokens(FileHelper.ReadFile(Server.MapPath(partsFolder + "ArticleVoting.html")).Replace("[MODULEID]", ModuleId.ToString()), GetCurrentArticle().ArticleID)
+                    : string.Empty);
+            }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
     }
