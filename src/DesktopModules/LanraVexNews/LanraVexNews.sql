@@ -237,6 +237,8 @@ CREATE TABLE [LanraVexNews_Comments] (
     [ParentId] INTEGER NULL,
     [ReplayLevel] INTEGER NOT NULL DEFAULT 0,
     [RemoteAddress] NVARCHAR(50) NULL
+);
+
 -- Article documents (files of the portal's LanraVexNews/Documents folder) and the roles an article with its own
 -- permissions (HasPermissions = 1) grants a permission (DocumentDownload) to.
 CREATE TABLE [LanraVexNews_Documents] (
