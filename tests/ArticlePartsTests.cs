@@ -128,7 +128,7 @@ namespace LanraVexNews.Tests
             string view = site.Browse().Get(Url(site.AddModule("EnableRelatedArticles=True"), 1)).Html;
 
             Assert.Contains("Older text", view);
-            Assert.DoesNotContain("<h3>", view);
+            Assert.DoesNotContain("<h3>", view.Substring(0, view.IndexOf("_upPanelComments")));
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace EvriRen.Modules.LanraVexNews.Voting
             UserInfo user = UserController.GetCurrentUserInfo();
             SettingsController settingsController = new SettingsController();
             SettingsController.NewsSettings settings = settingsController.GetModuleSettings(settingsController.GetPortalSettings(portalId), moduleId);
-            if (!settings.EnableArticleVoting || new NewsDataController(null, user, false).GetArticle(portalId, settings, new PermissionsController.Permissions(), articleId, null) == null)
+            if (!settings.EnableArticleVoting || new NewsDataController(DotNetNuke.Entities.Portals.PortalSettings.Current, user, false).GetArticle(portalId, settings, new PermissionsController.Permissions(), articleId, null) == null)
             {
                 context.Response.StatusCode = 404;
                 return;
