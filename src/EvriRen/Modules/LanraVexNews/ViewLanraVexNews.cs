@@ -128,6 +128,10 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
             }
+            if (html.Contains("[BODY]"))
+            {
+                html = html.Replace("[BODY]", string.Empty);
+            }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
     }

@@ -16,7 +16,9 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
     /// [ARTICLEID]; [TITLE]; [ARTICLE] (the article's text); [TITLELINK] (URL that opens the article: this module's page with ArticlesID=[id]&amp;AID=[module]
     /// [&amp;RID=[event date]], another page when the module setting OpenLinksInPage is "[tab id]-[module id]", or the
     /// article's outside link for an External article); [SUMMARY]; [PUBLISHDATE] and [PUBLISHDATE:format] (in the
-    /// portal's time zone); [EVENTDATE] and [EVENTDATE:format] (start of the listed event date, empty for an article);
+    /// portal's time zone); [EVENTDATE] and [EVENTDATE:format] (start of the listed event date, empty for an article),
+    /// [EVENTENDDATE] and [EVENTENDDATE:format] (its end, empty when the date hides it); [IF:EVENT]...[/IF:EVENT];
+    /// a date with its own text (HasContent) gives [SUMMARY] and [ARTICLE] from the date;
     /// [AUTHOR] (the author alias, else the author's display name); [CATEGORIES] (the article's categories);
     /// [IF:SUMMARY]...[/IF:SUMMARY], [IF:AUTHOR]...[/IF:AUTHOR], [IF:CATEGORIES]...[/IF:CATEGORIES] (kept only when the
     /// article has one). The init*/includeAddThis flags tell the control which scripts the rendered items need; the
@@ -27,7 +29,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         public const string ItemStart = "[REPEATER:START:ARTICLE]";
         public const string ItemEnd = "[REPEATER:END:ARTICLE]";
 
-        private static readonly Regex DateToken = new Regex(@"\[(PUBLISHDATE|EVENTDATE)(:([^\]]*))?\]");
+        private static readonly Regex DateToken = new Regex(@"\[(PUBLISHDATE|EVENTDATE|EVENTENDDATE)(:([^\]]*))?\]");
 
         private readonly SettingsController.NewsModuleSettings moduleSettings;
         private readonly UrlMeta urlMeta;
@@ -67,7 +69,9 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         /// <summary>The HTML of one list item.</summary>
         public string GetHTMLDisplayListBySettings(Article article, int index, UserInfo user, string pageTitle, PortalSettings portalSettings, bool isAjaxRequest)
         {
-            string summary = string.IsNullOrEmpty(article.Summary) ? string.Empty : HttpUtility.HtmlDecode(article.Summary);
+            Article.ArticleEventInfo eventInfo = article.EventInfo;
+            bool ownText = eventInfo != null && eventInfo.HasContent;
+            string summary = ownText ? HttpUtility.HtmlDecode(eventInfo.Summary ?? string.Empty) : string.IsNullOrEmpty(article.Summary) ? string.Empty : HttpUtility.HtmlDecode(article.Summary);
             string author = GetAuthorName(article);
             StringBuilder categories = new StringBuilder();
             foreach (Article.Category category in article.Categories)
@@ -83,20 +87,22 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             html = KeepIf(html, "SUMMARY", summary.Length > 0);
             html = KeepIf(html, "AUTHOR", author.Length > 0);
             html = KeepIf(html, "CATEGORIES", categories.Length > 0);
+            html = KeepIf(html, "EVENT", eventInfo != null);
 
             StringBuilder sb = new StringBuilder(html);
             sb.Replace("[ARTICLEID]", article.ArticleID.ToString(CultureInfo.InvariantCulture));
             sb.Replace("[TITLELINK]", HttpUtility.HtmlAttributeEncode(GetArticleUrl(article)));
             sb.Replace("[TITLE]", HttpUtility.HtmlEncode(article.Title));
             sb.Replace("[SUMMARY]", summary);
-            sb.Replace("[ARTICLE]", string.IsNullOrEmpty(article.ArticleText) ? string.Empty : HttpUtility.HtmlDecode(article.ArticleText));
+            sb.Replace("[ARTICLE]", HttpUtility.HtmlDecode((ownText ? eventInfo.Article : article.ArticleText) ?? string.Empty));
             sb.Replace("[AUTHOR]", HttpUtility.HtmlEncode(author));
             sb.Replace("[CATEGORIES]", categories.ToString());
             html = sb.ToString();
 
             html = DateToken.Replace(html, match =>
             {
-                DateTime? date = match.Groups[1].Value == "PUBLISHDATE" ? article.PublishDate : (article.EventInfo != null ? article.EventInfo.StartDate : (DateTime?)null);
+                DateTime? date = match.Groups[1].Value == "PUBLISHDATE" ? article.PublishDate : eventInfo == null ? (DateTime?)null
+                    : match.Groups[1].Value == "EVENTDATE" ? eventInfo.StartDate : eventInfo.ShowEndDate ? eventInfo.EndDate : (DateTime?)null;
                 if (!date.HasValue)
                 {
                     return string.Empty;
