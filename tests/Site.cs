@@ -129,6 +129,12 @@ namespace LanraVexNews.Tests
             return Send(new HttpRequestMessage(HttpMethod.Post, uri) { Content = new FormUrlEncodedContent(values) });
         }
 
+        /// <summary>Posts the given fields to a URL, as a page's script does.</summary>
+        public Browser PostTo(string url, IDictionary<string, string> fields)
+        {
+            return Send(new HttpRequestMessage(HttpMethod.Post, Absolute(url)) { Content = new FormUrlEncodedContent(fields) });
+        }
+
         public Browser SignIn(string user, string password)
         {
             Get("/Login.aspx");

@@ -125,3 +125,21 @@ CREATE TABLE [LanraVexNews_Log] (
     [ModuleID] INTEGER NULL,
     [PortalID] INTEGER NULL
 );
+
+-- Event sign-ups: one row per sign-up for an event date; Status is a signed-in user's RSVP answer (1 attending,
+-- 0 not attending, 2 maybe).
+CREATE TABLE [LanraVexNews_EventRegistrations] (
+    [EventRegistrationID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [ArticleID] INTEGER NOT NULL,
+    [RecurringID] INTEGER NOT NULL,
+    [UserID] INTEGER NOT NULL DEFAULT -1,
+    [Status] INTEGER NOT NULL DEFAULT 1,
+    [DateAdded] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Roles an article with its own permissions (HasPermissions) grants a permission to (EventRegistration, DocumentDownload).
+CREATE TABLE IF NOT EXISTS [LanraVexNews_ArticlePermissions] (
+    [ArticleID] INTEGER NOT NULL,
+    [RoleName] NVARCHAR(50) NOT NULL,
+    [PermissionName] NVARCHAR(50) NOT NULL
+);

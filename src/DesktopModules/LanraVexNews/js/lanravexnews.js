@@ -24,3 +24,19 @@ lanraVexnewsVar.recaptcha.show = function (container, responseField, siteKey, op
         })(boxes[i]);
     }
 };
+
+/* Event sign-up radios ([BODY] of an event): the chosen answer is posted to the radio's data-serviceurl with the query
+   string of its data-permalink; the radios then show the state the handler answers. */
+document.addEventListener('change', function (e) {
+    var radio = e.target;
+    if (!radio.getAttribute || !radio.getAttribute('data-serviceurl')) { return; }
+    var request = new XMLHttpRequest();
+    request.open('POST', radio.getAttribute('data-serviceurl') + radio.getAttribute('data-permalink').split('#')[0]);
+    request.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded');
+    request.onload = function () {
+        var state = request.status === 200 ? JSON.parse(request.responseText).status : -1;
+        var radios = document.getElementsByName(radio.name);
+        for (var i = 0; i < radios.length; i++) { radios[i].checked = radios[i].value == state; }
+    };
+    request.send('status=' + radio.value);
+});

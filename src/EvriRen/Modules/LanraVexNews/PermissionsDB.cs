@@ -1,4 +1,7 @@
 using System;
+using DotNetNuke.Entities.Users;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews
 {
@@ -14,7 +17,15 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>The user may register for the event of the article.</summary>
         public static bool HasRegistrationPermissionsByArtilcePermissions(int portalId, int articleId, int userId)
         {
-            throw new NotImplementedException("Event registration form (tickets, custom fields)");
+            UserInfo user = userId > 0 ? new UserController().GetUser(portalId, userId) : new UserInfo();
+            foreach (System.Data.DataRow row in DataConnection.ExecuteTable("SELECT [RoleName] FROM [LanraVexNews_ArticlePermissions] WHERE [ArticleID] = @ArticleID AND [PermissionName] = 'EventRegistration'", "@ArticleID", articleId).Rows)
+            {
+                if (user != null && PermissionsController.IsInRole(user, Convert.ToString(row["RoleName"])))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

@@ -130,6 +130,10 @@ namespace EvriRen.Modules.LanraVexNews
             }
             if (html.Contains("[BODY]"))
             {
+                if (GetCurrentArticle().EventInfo != null)
+                {
+                    RenderEventRegistration(GetCurrentArticle().ArticleID, GetCurrentArticle().RecurringID, ref html);
+                }
                 html = html.Replace("[BODY]", string.Empty);
             }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);

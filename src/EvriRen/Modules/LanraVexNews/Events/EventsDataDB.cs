@@ -1,23 +1,64 @@
 using System;
+using System.Data;
+using DotNetNuke.Entities.Portals;
+using DotNetNuke.Entities.Users;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.Events
 {
     /// <summary>
-    /// Event sign-up data.
+    /// Event sign-up data: rows of LanraVexNews_EventRegistrations. A date without RecurringID is the article's date
+    /// Article.ArticleEventInfo.Load gives (the next to come, else the last).
     /// </summary>
     public static class EventsDataDB
     {
-        private const string RsvpJob = "Event RSVP (attending / not attending / maybe)";
-
+        /// <summary>
+        /// The article is a visible event of the portal; its date has a sign-up (EventType); the signed-in user may sign
+        /// up: an administrator, else by the article's own roles when it has them, else by the module's EventRegistration.
+        /// </summary>
         public static EventSignUpViewData HasEventSignUpViewPermission(EventSignUpParameters parameters)
         {
-            throw new NotImplementedException(RsvpJob);
+            EventSignUpViewData data = new EventSignUpViewData();
+            object hasPermissions = DataConnection.ExecuteScalar("SELECT [HasPermissions] FROM [LanraVexNews_Articles] WHERE [ArticleID] = @ArticleID AND [PortalID] = @PortalID AND [Active] = 1 AND [Approved] = 1 AND [EventArticle] = 1",
+                "@ArticleID", parameters.ArticleID, "@PortalID", parameters.PortalID);
+            Article.ArticleEventInfo date = hasPermissions == null ? null : Article.ArticleEventInfo.Load(parameters.ArticleID, parameters.RecurringID);
+            data.CanViewArticle = date != null;
+            data.IsRegistrationEnabled = date != null && date.EventType.HasValue;
+            if (data.IsRegistrationEnabled && parameters.UserID > 0)
+            {
+                SettingsController settings = new SettingsController();
+                data.HasRegistrationRights = parameters.IsAdminOrSuperUser || (Convert.ToInt64(hasPermissions) != 0
+                    ? PermissionsDB.HasRegistrationPermissionsByArtilcePermissions(parameters.PortalID, parameters.ArticleID, parameters.UserID)
+                    : new PermissionsController().GetPermissions(PortalSettings.Current, new UserController().GetUser(parameters.PortalID, parameters.UserID), settings.GetModuleSettings(null, parameters.News_ModuleID)).EventRegistration);
+            }
+            return data;
         }
 
         /// <summary>The user's answer for the event occurrence: 1 attending, 0 not attending, 2 maybe, -1 none.</summary>
         public static short GetEventRegistratedUserStatus(int articleID, int? recurringID, int userID)
         {
-            throw new NotImplementedException(RsvpJob);
+            object status = DataConnection.ExecuteScalar("SELECT [Status] FROM [LanraVexNews_EventRegistrations] WHERE [ArticleID] = @ArticleID AND [RecurringID] = @RecurringID AND [UserID] = @UserID ORDER BY [EventRegistrationID] DESC LIMIT 1",
+                "@ArticleID", articleID, "@RecurringID", DateOf(articleID, recurringID), "@UserID", userID);
+            return status == null ? (short)-1 : Convert.ToInt16(status);
+        }
+
+        /// <summary>Stores the signed-in user's answer for the event occurrence (replacing an earlier one).</summary>
+        public static void SetEventRegistratedUserStatus(int articleID, int? recurringID, int userID, short status)
+        {
+            int date = DateOf(articleID, recurringID);
+            if (DataConnection.ExecuteNonQuery("UPDATE [LanraVexNews_EventRegistrations] SET [Status] = @Status WHERE [ArticleID] = @ArticleID AND [RecurringID] = @RecurringID AND [UserID] = @UserID",
+                "@Status", status, "@ArticleID", articleID, "@RecurringID", date, "@UserID", userID) == 0)
+            {
+                DataConnection.ExecuteNonQuery("INSERT INTO [LanraVexNews_EventRegistrations] ([ArticleID], [RecurringID], [UserID], [Status]) VALUES (@ArticleID, @RecurringID, @UserID, @Status)",
+                    "@Status", status, "@ArticleID", articleID, "@RecurringID", date, "@UserID", userID);
+            }
+        }
+
+        private static int DateOf(int articleID, int? recurringID)
+        {
+            Article.ArticleEventInfo date = Article.ArticleEventInfo.Load(articleID, recurringID);
+            return date == null ? -1 : date.RecurringID;
         }
     }
 }

@@ -110,7 +110,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             return result;
         }
 
-        private static bool IsInRole(UserInfo user, string roleName)
+        internal static bool IsInRole(UserInfo user, string roleName)
         {
             if (roleName == AllUsersRole)
             {

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="EvriRen.Modules.LanraVexNews.Events.EventRegistrationHandler, EvriRen.Modules.LanraVexNews" %>
