@@ -21,7 +21,11 @@ namespace LanraVexNews.Tests
                 "UPDATE [LanraVexNews_Events] SET [EventType] = 1 WHERE [RecurringID] = 1;" +
                 "INSERT INTO [Users] ([UserID], [PortalID], [Username], [FirstName], [LastName], [DisplayName], [Email], [PasswordSalt], [PasswordHash], [IsSuperUser]) " +
                 "SELECT 2, 0, 'jane', 'Jane', 'Doe', 'Jane', 'jane@localhost', [PasswordSalt], [PasswordHash], 0 FROM [Users] WHERE [UserID] = 1;" +
-                "INSERT INTO [UserRoles] ([UserID], [RoleID]) VALUES (2, 1);");
+                "INSERT INTO [UserRoles] ([UserID], [RoleID]) VALUES (2, 1);" +
+                "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [PublishDate], [EventArticle]) VALUES (11, 0, 1, 'Ferry day', datetime('now', '-1 days'), 1);" +
+                "INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [RegistrationCFtemplateID]) VALUES (3, 11, '2099-07-01 10:00:00', '2099-07-01 18:00:00', 1, 5);" +
+                "INSERT INTO [LanraVexNews_CustomFields] ([CustomFieldID], [TemplateGroupID], [ControlTypeID], [Label], [IsRequired], [Position]) VALUES (1, 5, 1, 'Company', 1, 1), (2, 5, 20, 'Country', 0, 2), (3, 5, 20, 'City', 0, 3);" +
+                "INSERT INTO [LanraVexNews_CustomFieldElements] ([FieldElementID], [CustomFieldID], [Text], [ParentElementID]) VALUES (1, 2, 'Norway', NULL), (2, 2, 'Chile', NULL), (3, 3, 'Bergen', 1), (4, 3, 'Valparaiso', 2);");
         }
     }
 
@@ -78,6 +82,38 @@ namespace LanraVexNews.Tests
             Assert.Equal("{\"status\":2}", page.Html);
             Assert.Contains("value='2' checked='checked'", page.Get(ArticleUrl(tab, 1)).Html);
             Assert.Equal(2L, site.Sql("SELECT [Status] FROM [LanraVexNews_EventRegistrations] WHERE [UserID] = 2 AND [RecurringID] = 1"));
+        }
+
+        /// <summary>The form field whose name ends with the given control id.</summary>
+        private static string Field(Browser page, string id)
+        {
+            return Regex.Match(page.Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"").Groups[1].Value;
+        }
+
+        /// <summary>Posts the registration form of a visitor with the given company (custom field 1) and other fields.</summary>
+        private static Browser Register(Browser page, string company, params string[] fields)
+        {
+            var values = new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Ann" }, { Field(page, "tbxLastName"), "Lee" }, { Field(page, "tbxEmail"), "ann@example.com" },
+                { Field(page, "tbxNumberOfTickets"), "2" }, { Field(page, "5_1_txtField"), company }, { Field(page, "btnRegisterEvent"), "Register" } };
+            for (int i = 0; i + 1 < fields.Length; i += 2) values[Field(page, fields[i])] = fields[i + 1];
+            return page.Post(values);
+        }
+
+        [Fact]
+        public void VisitorsRegistrationStoresTheFormAndItsCustomFieldValuesWithTheCascadingCity()
+        {
+            int tab = AddModule();
+            Browser page = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=11&AID=" + tab);
+            Assert.DoesNotContain(">Bergen<", page.Html);
+            page.Post(new Dictionary<string, string> { { Field(page, "5_2_ddlField"), "1" }, { Field(page, "hfLastSelectedIndexChanged"), "2" } }, Field(page, "5_2_ddlField"));
+            Assert.Contains(">Bergen<", page.Html);
+            Assert.DoesNotContain(">Valparaiso<", page.Html);
+
+            Register(page, "Acme", "5_2_ddlField", "1", "5_3_ddlField", "3");
+
+            Assert.Contains("Thank you", page.Html);
+            Assert.Equal("Ann Lee ann@example.com 2 0", site.Sql("SELECT [FirstName] || ' ' || [LastName] || ' ' || [Email] || ' ' || [NumberOfTickets] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [RecurringID] = 3"));
+            Assert.Equal("1:Acme,2:1,3:3", site.Sql("SELECT group_concat([CustomFieldID] || ':' || coalesce([Value], [FieldElementID]), ',') FROM (SELECT * FROM [LanraVexNews_EventRegistrationValues] ORDER BY [CustomFieldID])"));
         }
     }
 }

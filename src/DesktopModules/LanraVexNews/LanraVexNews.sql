@@ -127,13 +127,21 @@ CREATE TABLE [LanraVexNews_Log] (
 );
 
 -- Event sign-ups: one row per sign-up for an event date; Status is a signed-in user's RSVP answer (1 attending,
--- 0 not attending, 2 maybe).
+-- 0 not attending, 2 maybe); a registration through the form has the Email and the rest of the form. Paid: 0 until a
+-- payment is confirmed.
 CREATE TABLE [LanraVexNews_EventRegistrations] (
     [EventRegistrationID] INTEGER PRIMARY KEY AUTOINCREMENT,
     [ArticleID] INTEGER NOT NULL,
     [RecurringID] INTEGER NOT NULL,
     [UserID] INTEGER NOT NULL DEFAULT -1,
     [Status] INTEGER NOT NULL DEFAULT 1,
+    [FirstName] NVARCHAR(100) NULL,
+    [LastName] NVARCHAR(100) NULL,
+    [Email] NVARCHAR(256) NULL,
+    [NumberOfTickets] INTEGER NOT NULL DEFAULT 1,
+    [Message] NTEXT NULL,
+    [Amount] DECIMAL(18, 2) NOT NULL DEFAULT 0,
+    [Paid] BIT NOT NULL DEFAULT 0,
     [DateAdded] DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
@@ -142,4 +150,35 @@ CREATE TABLE IF NOT EXISTS [LanraVexNews_ArticlePermissions] (
     [ArticleID] INTEGER NOT NULL,
     [RoleName] NVARCHAR(50) NOT NULL,
     [PermissionName] NVARCHAR(50) NOT NULL
+);
+
+-- Custom fields (as the search issue defines them): each belongs to a template (TemplateGroupID: an event's
+-- RegistrationCFtemplateID); ControlTypeID is a CFControlType.
+CREATE TABLE IF NOT EXISTS [LanraVexNews_CustomFields] (
+    [CustomFieldID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [TemplateGroupID] INTEGER NOT NULL,
+    [ControlTypeID] INTEGER NOT NULL,
+    [Label] NVARCHAR(255) NOT NULL,
+    [IsRequired] BIT NOT NULL DEFAULT 0,
+    [Position] INTEGER NOT NULL DEFAULT 0,
+    [SearchLogicalOperator] INTEGER NOT NULL DEFAULT 0
+);
+
+-- The choices of a list field; a choice with ParentElementID is offered when that choice of the parent list is chosen.
+CREATE TABLE [LanraVexNews_CustomFieldElements] (
+    [FieldElementID] INTEGER PRIMARY KEY AUTOINCREMENT,
+    [CustomFieldID] INTEGER NOT NULL,
+    [Text] NVARCHAR(255) NOT NULL,
+    [ParentElementID] INTEGER NULL,
+    [Position] INTEGER NOT NULL DEFAULT 0
+);
+
+-- The custom-field values of an event registration: Value (text, number, flag as 0/1, file name), a chosen
+-- FieldElementID (one row each) or DateValue (UTC).
+CREATE TABLE [LanraVexNews_EventRegistrationValues] (
+    [EventRegistrationID] INTEGER NOT NULL,
+    [CustomFieldID] INTEGER NOT NULL,
+    [FieldElementID] INTEGER NULL,
+    [Value] NTEXT NULL,
+    [DateValue] DATETIME NULL
 );

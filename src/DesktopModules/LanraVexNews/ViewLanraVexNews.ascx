@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="EvriRen.Modules.LanraVexNews.ViewLanraVexNews" %>
+<%@ Register TagPrefix="lvn" Namespace="EvriRen.Modules.LanraVexNews.CustomFields" Assembly="EvriRen.Modules.LanraVexNews" %>
 <asp:Literal ID="countfacebookJS" runat="server" />
 <div id="lanraVexNews<%= ModuleId %>" class="<%= MainDivClass %>">
     <div id="themeDeveloperModeActive" runat="server" visible="false" class="lanravexnews-themeDeveloperMode">
@@ -227,7 +228,7 @@
                     <asp:HiddenField ID="hfCFLastTriggerdByList" runat="server" />
                     <asp:HiddenField ID="hfPreviousCFTemplateID" runat="server" />
                     <asp:HiddenField ID="hfUploadFieldState" runat="server" />
-                    <asp:PlaceHolder ID="phCustomFields" runat="server" />
+                    <lvn:CustomFieldsPlaceHolder ID="phCustomFields" runat="server" />
                 </ContentTemplate>
             </asp:UpdatePanel>
             <div id="sectionMessage" runat="server">
@@ -239,22 +240,22 @@
             <div id="divEventRegistrationCaptcha" runat="server" visible="false">
                 <asp:Label ID="lblEventRegistrationCaptcha" runat="server" Text="Please confirm that you are not a robot." />
                 <div class="lanravexnews-recaptcha"></div>
-                <asp:CustomValidator ID="cvEventRegistrationCaptcha" runat="server" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please confirm that you are not a robot." />
+                <asp:CustomValidator ID="cvEventRegistrationCaptcha" runat="server" OnServerValidate="CvEventRegistrationCaptcha_ServerValidate" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please confirm that you are not a robot." />
                 <asp:HiddenField ID="hfEventRegistrationCaptchaResponse" runat="server" />
             </div>
             <div id="divEventRegistrationTermsAndConditionsAgreement" runat="server" visible="false">
                 <asp:CheckBox ID="cbEventRegistrationTermsAndConditionsAgreement" runat="server" />
                 <asp:Label ID="lblEventRegistrationTermsAndConditionsAgreement" runat="server" AssociatedControlID="cbEventRegistrationTermsAndConditionsAgreement" Text="I agree to the terms and conditions." />
-                <asp:CustomValidator ID="cvEventRegistrationTermsAndConditionsAgreement" runat="server" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please accept the terms and conditions." />
+                <asp:CustomValidator ID="cvEventRegistrationTermsAndConditionsAgreement" runat="server" OnServerValidate="CvEventRegistrationAgreement_ServerValidate" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please accept the terms and conditions." />
             </div>
             <div id="divEventRegistrationEmailUseAgreement" runat="server" visible="false">
                 <asp:CheckBox ID="cbEventRegistrationEmailUseAgreement" runat="server" />
                 <asp:Label ID="lblEventRegistrationEmailUseAgreement" runat="server" AssociatedControlID="cbEventRegistrationEmailUseAgreement" Text="I agree that my email address may be used to contact me." />
-                <asp:CustomValidator ID="cvEventRegistrationEmailUseAgreement" runat="server" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please agree to the use of your email address." />
+                <asp:CustomValidator ID="cvEventRegistrationEmailUseAgreement" runat="server" OnServerValidate="CvEventRegistrationAgreement_ServerValidate" Display="Dynamic" ValidationGroup="vgEventRegistration" CssClass="lanravexnews-error" ErrorMessage="Please agree to the use of your email address." />
             </div>
             <asp:Literal ID="liPayPalIcons" runat="server" />
-            <asp:ImageButton ID="imgBtnPayPal" runat="server" Visible="false" ValidationGroup="vgEventRegistration" AlternateText="PayPal" />
-            <asp:Button ID="btnRegisterEvent" runat="server" ValidationGroup="vgEventRegistration" Text="Register" />
+            <asp:ImageButton ID="imgBtnPayPal" runat="server" OnClick="ImgBtnPayPal_Click" Visible="false" ValidationGroup="vgEventRegistration" AlternateText="PayPal" />
+            <asp:Button ID="btnRegisterEvent" runat="server" OnClick="BtnRegisterEvent_Click" ValidationGroup="vgEventRegistration" Text="Register" />
         </div>
         <asp:Label ID="lblRegistrationInfo" runat="server" Visible="false" CssClass="lanravexnews-info" />
         <asp:UpdateProgress ID="uppEventRegistration" runat="server" AssociatedUpdatePanelID="upEventRegistration">

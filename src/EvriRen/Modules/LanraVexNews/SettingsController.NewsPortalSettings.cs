@@ -29,6 +29,8 @@ namespace EvriRen.Modules.LanraVexNews
             public bool PaymentEnabled { get; set; } = false;
             public PaymentType PaymentType { get; set; } = PaymentType.Offline;
             public string PaymentCurrency { get; set; } = "USD";
+            /// <summary>Tax on event registrations in percent; 0 for none.</summary>
+            public decimal PaymentTaxRate { get; set; } = 0m;
 
             /// <summary>A property of the user's DNN profile; empty when the user has none.</summary>
             public string GetProfilePropertyValue(UserInfo user, string propertyName)
@@ -43,7 +45,7 @@ namespace EvriRen.Modules.LanraVexNews
 
             public TaxInfo GetPortalTaxInfo(UserInfo user, bool isVersion733OrGreater, bool isRegisteredUser)
             {
-                throw new NotImplementedException("Event payment");
+                return new TaxInfo { IsValid = true, TaxExists = PaymentTaxRate > 0, TaxValue = PaymentTaxRate / 100 };
             }
         }
     }

@@ -116,6 +116,10 @@ namespace EvriRen.Modules.LanraVexNews
             DefaultPage.Title = article.Title;
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
+            if (article.EventInfo != null && article.EventInfo.EventType.HasValue)
+            {
+                PrepareEventRegistrationForm();
+            }
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>

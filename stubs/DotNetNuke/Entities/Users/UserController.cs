@@ -81,6 +81,8 @@ namespace DotNetNuke.Entities.Users
             user.UserID = Convert.ToInt32(row["UserID"]);
             user.PortalID = portalId;
             user.Username = row["Username"].ToString();
+            user.FirstName = row["FirstName"].ToString();
+            user.LastName = row["LastName"].ToString();
             user.DisplayName = row["DisplayName"].ToString();
             user.Email = row["Email"].ToString();
             user.IsSuperUser = Convert.ToBoolean(row["IsSuperUser"]);

@@ -20,6 +20,10 @@ namespace DotNetNuke.Entities.Users
 
         public string Username { get; set; }
 
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
+
         public string DisplayName { get; set; }
 
         public string Email { get; set; }

@@ -55,6 +55,22 @@ namespace EvriRen.Modules.LanraVexNews.Events
             }
         }
 
+        /// <summary>The user (signed in), else the email address, has a form registration for the event date.</summary>
+        public static bool IsRegistered(int articleID, int recurringID, int userID, string email)
+        {
+            return Convert.ToInt64(DataConnection.ExecuteScalar("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [ArticleID] = @ArticleID AND [RecurringID] = @RecurringID AND [Email] IS NOT NULL AND ([UserID] = @UserID OR [Email] = @Email)",
+                "@ArticleID", articleID, "@RecurringID", recurringID, "@UserID", userID > 0 ? userID : -2, "@Email", email)) > 0;
+        }
+
+        /// <summary>Stores a registration through the form (attending, unpaid); returns its id.</summary>
+        public static int AddEventRegistration(int articleID, int recurringID, int userID, string firstName, string lastName, string email, int numberOfTickets, string message, decimal amount)
+        {
+            return Convert.ToInt32(DataConnection.ExecuteScalar("INSERT INTO [LanraVexNews_EventRegistrations] ([ArticleID], [RecurringID], [UserID], [FirstName], [LastName], [Email], [NumberOfTickets], [Message], [Amount]) "
+                + "VALUES (@ArticleID, @RecurringID, @UserID, @FirstName, @LastName, @Email, @NumberOfTickets, @Message, @Amount); SELECT last_insert_rowid();",
+                "@ArticleID", articleID, "@RecurringID", recurringID, "@UserID", userID, "@FirstName", firstName, "@LastName", lastName, "@Email", email,
+                "@NumberOfTickets", numberOfTickets, "@Message", message, "@Amount", amount));
+        }
+
         private static int DateOf(int articleID, int? recurringID)
         {
             Article.ArticleEventInfo date = Article.ArticleEventInfo.Load(articleID, recurringID);

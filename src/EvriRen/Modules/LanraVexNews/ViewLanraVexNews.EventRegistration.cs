@@ -1,0 +1,115 @@
+using System;
+using System.Configuration;
+using System.Globalization;
+using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DotNetNuke.Services.Localization;
+using EvriRen.Modules.LanraVexNews.Events;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    /// <summary>
+    /// The event registration form of the opened event date: who may register, the signed-in user's or the visitor's
+    /// panel, the price (EventPayment), and the handlers of its buttons and validators.
+    /// </summary>
+    public partial class ViewLanraVexNews : NewsBase
+    {
+        /// <summary>Sets the form up for the opened date; one without the registration permission gets the code's message instead.</summary>
+        private void PrepareEventRegistrationForm()
+        {
+            if (!MayRegisterForEvent())
+            {
+                pnlRegistrationForm.Visible = false;
+                string message = Localization.GetString(UserId == -1 ? "EventRegistrationMessageForNonMembers" : "EventRegistrationWrongRole", EventRegistrationResxFile);
+                ReplaceLinkTokens(ref message);
+                ShowRegistrationInfo("<p>" + message);
+                return;
+            }
+            pnlEventRegistrationLogedInUser.Visible = UserId != -1;
+            pnlEventRegistrationUnVerified.Visible = UserId == -1;
+            lblFirstNameLogedInValue.Text = UserInfo.FirstName;
+            lblLastNameLogedInValue.Text = UserInfo.LastName;
+            lblEmailLogedInValue.Text = UserInfo.Email;
+            string suffix = string.Empty;
+            string message2 = string.Empty;
+            EventPayment(ref suffix, ref message2, 1, 9999);
+        }
+
+        private bool MayRegisterForEvent()
+        {
+            return GetCurrentArticle().HasPermissions
+                ? PermissionsDB.HasRegistrationPermissionsByArtilcePermissions(PortalId, GetCurrentArticle().ArticleID, UserId)
+                : GetPermissions2().EventRegistration;
+        }
+
+        protected void BtnRegisterEvent_Click(object sender, EventArgs e)
+        {
+            RegisterForEvent(0m);
+        }
+
+        /// <summary>Stores the registration unpaid and sends the browser to the PayPal address of the setting PayPalUrl.</summary>
+        protected void ImgBtnPayPal_Click(object sender, ImageClickEventArgs e)
+        {
+            Article.ArticleEventInfo date = GetCurrentArticle().EventInfo;
+            int tickets;
+            int.TryParse(tbxNumberOfTickets.Text, out tickets);
+            decimal price = date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null
+                ? Convert.ToDecimal(date.CostsPerAttendeeXML.Elements().First().Element("Amount").Value, CultureInfo.InvariantCulture)
+                : date.FixedPrice;
+            TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
+            decimal amount = Math.Round(price * (1 + tax.TaxValue), 2, MidpointRounding.AwayFromZero) * Math.Max(tickets, 1);
+            int registrationId = RegisterForEvent(amount);
+            if (registrationId > 0)
+            {
+                Response.Redirect(ConfigurationManager.AppSettings["PayPalUrl"] + "?item_name=" + Server.UrlEncode(GetCurrentArticle().Title) + "&amount=" + amount.ToString(CultureInfo.InvariantCulture)
+                    + "&currency_code=" + GetPortalSettings().PaymentCurrency + "&custom=" + registrationId, false);
+            }
+        }
+
+        protected void CvEventRegistrationCaptcha_ServerValidate(object source, ServerValidateEventArgs args)
+        {
+            args.IsValid = !divEventRegistrationCaptcha.Visible || hfEventRegistrationCaptchaResponse.Value.Length > 0;
+        }
+
+        protected void CvEventRegistrationAgreement_ServerValidate(object source, ServerValidateEventArgs args)
+        {
+            CheckBox agreement = source == cvEventRegistrationEmailUseAgreement ? cbEventRegistrationEmailUseAgreement : cbEventRegistrationTermsAndConditionsAgreement;
+            args.IsValid = !agreement.Parent.Visible || agreement.Checked;
+        }
+
+        /// <summary>Stores a valid registration (amount due, unpaid) with its custom-field values; 0 when none was stored.</summary>
+        private int RegisterForEvent(decimal amount)
+        {
+            Article article = GetCurrentArticle();
+            if (!Page.IsValid || article == null || article.EventInfo == null || !article.EventInfo.EventType.HasValue || !MayRegisterForEvent())
+            {
+                return 0;
+            }
+            string email = UserId == -1 ? tbxEmail.Text.Trim() : UserInfo.Email;
+            if (EventsDataDB.IsRegistered(article.ArticleID, article.EventInfo.RecurringID, UserId, email))
+            {
+                ShowRegistrationInfo("You are already registered for this event.");
+                return 0;
+            }
+            int tickets;
+            int.TryParse(tbxNumberOfTickets.Text, out tickets);
+            int registrationId = EventsDataDB.AddEventRegistration(article.ArticleID, article.EventInfo.RecurringID, UserId, UserId == -1 ? tbxFirstName.Text.Trim() : UserInfo.FirstName,
+                UserId == -1 ? tbxLastName.Text.Trim() : UserInfo.LastName, email, Math.Max(tickets, 1), tbxMessage.Text, amount);
+            if (article.EventInfo.RegistrationCFtemplateID.HasValue)
+            {
+                SaveCustomFieldValues(null, article.EventInfo.RegistrationCFtemplateID.Value, registrationId);
+            }
+            pnlRegistrationForm.Visible = false;
+            ShowRegistrationInfo("Thank you, your registration has been received.");
+            return registrationId;
+        }
+
+        private void ShowRegistrationInfo(string text)
+        {
+            lblRegistrationInfo.Visible = true;
+            lblRegistrationInfo.Text = text;
+        }
+    }
+}
