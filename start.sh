@@ -56,12 +56,13 @@ stop_servers
 # Lay out the site; App_Data (the database and the mail) is kept between starts.
 STUB="$ROOT/stubs/DotNetNuke"
 MODULE="$ROOT/src/DesktopModules/LanraVexNews"
-rm -rf "$SITE/bin" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources"
+rm -rf "$SITE/bin" "$SITE/paypal" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources"
 mkdir -p "$SITE/bin" "$SITE/App_Data/Mail" "$SITE/Portals/0" "$SITE/DesktopModules/LanraVexNews" \
          "$SITE/Resources/Libraries/jQuery" "$RUN/tmp"
 cp "$BIN"/*.dll "$SITE/bin/"
 cp "$STUB/Default.aspx" "$STUB/Login.aspx" "$STUB/Logoff.aspx" "$STUB/Global.asax" "$STUB/DotNetNuke.sql" "$SITE/"
 cp -r "$STUB/controls" "$STUB/App_GlobalResources" "$SITE/"
+mkdir -p "$SITE/paypal" && cp "$ROOT/stubs/PayPal/webscr.aspx" "$SITE/paypal/"
 sed "s#@SITE@#$SITE#g" "$STUB/web.config" > "$SITE/web.config"
 # The module's web files (markup, resources, templates, scripts, styles, schema): everything but the C# sources.
 (cd "$MODULE" && find . -type f ! -name '*.cs' ! -name '*.csproj' -print0) | \

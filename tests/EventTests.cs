@@ -25,7 +25,11 @@ namespace LanraVexNews.Tests
                 "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [PublishDate], [EventArticle]) VALUES (11, 0, 1, 'Ferry day', datetime('now', '-1 days'), 1);" +
                 "INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [RegistrationCFtemplateID]) VALUES (3, 11, '2099-07-01 10:00:00', '2099-07-01 18:00:00', 1, 5);" +
                 "INSERT INTO [LanraVexNews_CustomFields] ([CustomFieldID], [TemplateGroupID], [ControlTypeID], [Label], [IsRequired], [Position]) VALUES (1, 5, 1, 'Company', 1, 1), (2, 5, 20, 'Country', 0, 2), (3, 5, 20, 'City', 0, 3);" +
-                "INSERT INTO [LanraVexNews_CustomFieldElements] ([FieldElementID], [CustomFieldID], [Text], [ParentElementID]) VALUES (1, 2, 'Norway', NULL), (2, 2, 'Chile', NULL), (3, 3, 'Bergen', 1), (4, 3, 'Valparaiso', 2);");
+                "INSERT INTO [LanraVexNews_CustomFieldElements] ([FieldElementID], [CustomFieldID], [Text], [ParentElementID]) VALUES (1, 2, 'Norway', NULL), (2, 2, 'Chile', NULL), (3, 3, 'Bergen', 1), (4, 3, 'Valparaiso', 2);" +
+                "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [PublishDate], [EventArticle]) VALUES (12, 0, 1, 'Paid cruise', datetime('now', '-1 days'), 1);" +
+                "INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [PaymentEnabled], [PaymentByType], [FixedPrice], [CostsPerAttendeeXML]) VALUES " +
+                "(4, 12, '2099-08-01 10:00:00', '2099-08-01 18:00:00', 1, 1, 0, 20, NULL), (5, 12, '2099-09-01 10:00:00', '2099-09-01 18:00:00', 1, 1, 1, 0, " +
+                "'<Costs><Attendee><Name>Adult</Name><Amount>30</Amount></Attendee><Attendee><Name>Child</Name><Amount>10</Amount></Attendee></Costs>');");
         }
     }
 
@@ -114,6 +118,49 @@ namespace LanraVexNews.Tests
             Assert.Contains("Thank you", page.Html);
             Assert.Equal("Ann Lee ann@example.com 2 0", site.Sql("SELECT [FirstName] || ' ' || [LastName] || ' ' || [Email] || ' ' || [NumberOfTickets] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [RecurringID] = 3"));
             Assert.Equal("1:Acme,2:1,3:3", site.Sql("SELECT group_concat([CustomFieldID] || ':' || coalesce([Value], [FieldElementID]), ',') FROM (SELECT * FROM [LanraVexNews_EventRegistrationValues] ORDER BY [CustomFieldID])"));
+        }
+
+        [Fact]
+        public void PriceWithTaxIsShownAndAPayPalRegistrationIsLeftUnpaid()
+        {
+            int tab = AddModule("PaymentEnabled=True", "PaymentType=PayPal", "PaymentTaxRate=10");
+            Browser page = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=4");
+            Assert.Contains("Price: $20.00<br />Tax: $2.00<br />Total: $22.00", page.Html);
+            string payPal = Field(page, "imgBtnPayPal");
+
+            page.Post(new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Bo" }, { Field(page, "tbxLastName"), "Ek" }, { Field(page, "tbxEmail"), "bo@example.com" },
+                { Field(page, "tbxNumberOfTickets"), "2" }, { payPal + ".x", "3" }, { payPal + ".y", "4" } });
+
+            Assert.Contains("/paypal/webscr.aspx?", page.Url);
+            Assert.Contains("not paid", page.Html);
+            Assert.Equal("44 0", site.Sql("SELECT [Amount] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'bo@example.com'"));
+        }
+
+        [Fact]
+        public void RegistrationRulesTwicePermissionAndPerAttendeePrice()
+        {
+            // a second registration for the same date is refused
+            int tab = AddModule("PaymentTaxRate=10");
+            string url = "/Default.aspx?tabid=" + tab + "&ArticlesID=11&AID=" + tab;
+            Browser page = site.Browse();
+            Register(page.Get(url), "Acme", "tbxFirstName", "twice", "tbxEmail", "twice@example.com");
+            Register(page.Get(url), "Acme", "tbxFirstName", "twice", "tbxEmail", "twice@example.com");
+            Assert.Contains("already registered", page.Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'twice'"));
+
+            // a module granting registration to registered users only: a visitor gets the login message, jane the form
+            int members = site.AddModuleWithSql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [RoleName], [PermissionName]) VALUES (0, @id, 'Registered Users', 'EventRegistration');");
+            string membersUrl = "/Default.aspx?tabid=" + members + "&ArticlesID=11&AID=" + members;
+            Assert.Contains("to sign up for this event.", site.Browse().Get(membersUrl).Html);
+            Assert.DoesNotContain("tbxNumberOfTickets", site.Browse().Get(membersUrl).Html);
+            Assert.Contains("tbxNumberOfTickets", site.Browse().SignIn("jane", "admin").Get(membersUrl).Html);
+
+            // per-attendee costs: each attendee kind with its cost, the first one's price with tax
+            int paid = AddModule("PaymentEnabled=True");
+            string priced = site.Browse().Get("/Default.aspx?tabid=" + paid + "&ArticlesID=12&AID=" + paid + "&RID=5").Html;
+            Assert.Contains("Adult</span><span class=\"attendeecostamount\">$30.00", priced);
+            Assert.Contains("Child</span><span class=\"attendeecostamount\">$10.00", priced);
+            Assert.Matches("priceData\\d+\">\\$30.00<.*totalTaxData\\d+\">\\$3.00<.*totalCost\\d+\">\\$33.00<", priced);
         }
     }
 }
