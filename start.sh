@@ -56,7 +56,7 @@ stop_servers
 # Lay out the site; App_Data (the database and the mail) is kept between starts.
 STUB="$ROOT/stubs/DotNetNuke"
 MODULE="$ROOT/src/DesktopModules/LanraVexNews"
-rm -rf "$SITE/bin" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources" "$SITE/recaptcha"
+rm -rf "$SITE/bin" "$SITE/DesktopModules" "$SITE/controls" "$SITE/App_GlobalResources" "$SITE/Resources" "$SITE/recaptcha" "$SITE/paypal"
 mkdir -p "$SITE/bin" "$SITE/App_Data/Mail" "$SITE/Portals/0" "$SITE/DesktopModules/LanraVexNews" \
          "$SITE/Resources/Libraries/jQuery" "$SITE/recaptcha/api" "$RUN/tmp"
 cp "$BIN"/*.dll "$SITE/bin/"
@@ -65,6 +65,7 @@ cp -r "$STUB/controls" "$STUB/App_GlobalResources" "$SITE/"
 sed "s#@SITE@#$SITE#g; s#@PORT@#$PORT#g" "$STUB/web.config" > "$SITE/web.config"
 # Stand-ins of outside services, served by the site itself.
 cp "$ROOT/stubs/ReCaptcha/siteverify.ashx" "$SITE/recaptcha/api/"
+mkdir -p "$SITE/paypal" && cp "$ROOT/stubs/PayPal/webscr.aspx" "$SITE/paypal/"
 # The module's web files (markup, resources, templates, scripts, styles, schema): everything but the C# sources.
 (cd "$MODULE" && find . -type f ! -name '*.cs' ! -name '*.csproj' -print0) | \
     (cd "$MODULE" && xargs -0 -r cp --parents -t "$SITE/DesktopModules/LanraVexNews/")

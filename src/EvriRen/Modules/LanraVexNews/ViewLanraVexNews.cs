@@ -120,6 +120,10 @@ namespace EvriRen.Modules.LanraVexNews
             // the theme's [author:contact] link opens the contact form, which OnPreRender binds
             SetIsEditMode(settings.ShowAuthorsProfile && GetDateFormat().Contains("[author:contact]"));
             LoadCommentsSection();
+            if (article.EventInfo != null && article.EventInfo.EventType.HasValue)
+            {
+                PrepareEventRegistrationForm();
+            }
         }
 
         /// <summary>Renders the current article into a part of the article template.</summary>
@@ -154,6 +158,14 @@ namespace EvriRen.Modules.LanraVexNews
                 html = html.Replace("[ARTICLEVOTING]", ((SettingsController.NewsSettings)GetModuleSettings()).EnableArticleVoting
                     ? Voting.ArticleVotingHandler.ReplaceRatingTokens(FileHelper.ReadFile(Server.MapPath(partsFolder + "ArticleVoting.html")).Replace("[MODULEID]", ModuleId.ToString()), GetCurrentArticle().ArticleID)
                     : string.Empty);
+            }
+            if (html.Contains("[BODY]"))
+            {
+                if (GetCurrentArticle().EventInfo != null)
+                {
+                    RenderEventRegistration(GetCurrentArticle().ArticleID, GetCurrentArticle().RecurringID, ref html);
+                }
+                html = html.Replace("[BODY]", string.Empty);
             }
             return HandleSocialTokenizing(html, new List<Article> { GetCurrentArticle() }, html);
         }
