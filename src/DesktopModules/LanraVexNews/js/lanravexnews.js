@@ -54,3 +54,23 @@ document.addEventListener('change', function (e) {
     };
     request.send('status=' + radio.value);
 });
+
+/* The comment form's check, started by the control's window.onload, which names the fields (fname: the name, when the
+   visitor is not signed in; txtNewComment: the comment): an empty field shows its error label instead of posting. */
+var fname, txtNewComment;
+function validateform() {
+    var comment = document.getElementById(txtNewComment);
+    var button = document.getElementById(txtNewComment.replace('tbAddComment', 'lbAddComment'));
+    if (!comment || !button) { return; }
+    button.addEventListener('click', function (e) {
+        var blank = false;
+        [[comment, 'lblAddCommentError'], [fname && document.getElementById(fname), 'lblAddCommentNameError']].forEach(function (field) {
+            var label = field[0] && document.getElementById(txtNewComment.replace('tbAddComment', field[1]));
+            if (label) {
+                label.style.display = field[0].value.trim() ? 'none' : 'inline';
+                blank = blank || !field[0].value.trim();
+            }
+        });
+        if (blank) { e.preventDefault(); }
+    });
+}
