@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,6 +27,18 @@ namespace LanraVexNews.Tests
             Assert.Matches("Bravo story.*\"more\":true", site.Browse().Get(service + start).Html);
             Assert.Matches("Alpha story.*\"more\":false", site.Browse().Get(service + "3").Html);
             Assert.Equal("{\"html\":\"\",\"more\":false}", site.Browse().Get(service + "4").Html);
+        }
+
+        [Fact]
+        public void FilteredListLoadsItsOwnNextArticle()
+        {
+            site.Sql("INSERT INTO [LanraVexNews_Tags] VALUES (41, 0, 'Picked');" +
+                "INSERT INTO [LanraVexNews_ArticleTags] SELECT [ArticleID], 41 FROM [LanraVexNews_Articles] WHERE [Title] IN ('Alpha story', 'Charlie story');");
+            int tab = site.AddModule("MainNewsPaginationType=LoadMore", "NumberOfPosts=1");
+            string answer = site.Browse().Get("/DesktopModules/LanraVexNews/ExternalServices/GetArticles.ashx?Event=" + tab + "&SRC&TagIDQS=41&tabId=" + tab + "&moduleId=" + tab + "&start=2").Html;
+
+            Assert.Equal(new[] { "Alpha story" }, Regex.Matches(answer, "[A-Z][a-z]+ story").Cast<Match>().Select(match => match.Value));
+            Assert.EndsWith("\"more\":false}", answer);
         }
     }
 }

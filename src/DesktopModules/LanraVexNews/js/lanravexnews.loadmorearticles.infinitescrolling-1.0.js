@@ -1,6 +1,7 @@
 /* LanraVexNews: "load more" button and infinite scrolling of an article list. The view writes each list's settings
-   into lvnJs.lm<module id>; the service (moduleUrl + ajaxPath) answers {html, more} for the page's parameters and a
-   start. The items are appended to the list, and the button is hidden after the last one. With infiniteScroll the next
+   into lvnJs.lm<module id>; the service (moduleUrl + ajaxPath) answers {html, more} for the page's parameters (with
+   its bare flags, such as &SRC) and a start: the list from that start. Its items are appended to the list, and the
+   button is hidden after the last one. With infiniteScroll the next
    items load whenever the button is in view. */
 jQuery(function ($) {
     $.each(window.lvnJs || {}, function (name, list) {
@@ -11,9 +12,10 @@ jQuery(function ($) {
             box.attr('data-loading', 'true');
             var data = $.extend({}, settings.params, { start: start });
             if (settings.params.localeCode) { data.language = settings.params.localeCode; }
+            $.each(location.search.substring(1).split('&'), function (i, flag) { if (flag && flag.indexOf('=') < 0) { data[decodeURIComponent(flag)] = ''; } });
             $.getJSON(settings.moduleUrl + settings.ajaxPath, data).done(function (answer) {
-                var items = $('#NewsItemIndex' + settings.moduleID);
-                if (items.length) { items.append(answer.html); } else { box.before(answer.html); }
+                var items = $('#NewsItemIndex' + settings.moduleID), list = $('<div>').html(answer.html);
+                if (items.length) { items.append(list.find('#NewsItemIndex' + settings.moduleID).contents()); } else { box.before(list.contents()); }
                 start += settings.numberOfItemsPerPage;
                 if (!answer.more) { box.hide(); }
             }).always(function () {

@@ -34,9 +34,25 @@ namespace EvriRen.Modules.LanraVexNews
             get { return publicRecurringID; }
         }
 
+        /// <summary>Context.Items key (with the module id) under which the view leaves itself for the load-more service, which runs the page.</summary>
+        internal const string ContextItemsKey = "LanraVexNewsView";
+
+        /// <summary>The list this request rendered, for the load-more service: its HTML, empty when it lists nothing.</summary>
+        internal string ListHtml
+        {
+            get { return GetPageSize() > 0 ? litListContent.Text : string.Empty; }
+        }
+
+        /// <summary>Items follow the rendered list: the page carries the load-more button.</summary>
+        internal bool ListHasMore
+        {
+            get { return liDynamicScrollingMarkup.Visible; }
+        }
+
         /// <summary>Page_Init reads the request's query-string keys and bare flags ("&amp;SRC") from newsQueryStrings; the list shows the article of ArticlesID on top (OpenArticleLinkInListMode).</summary>
         protected override void OnInit(EventArgs e)
         {
+            Context.Items[ContextItemsKey + ModuleId] = this;
             newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).Concat(Request.QueryString.GetValues(null) ?? new string[0]).ToList();
             notUsedBackingField = Request.QueryString["ArticlesID"];
             base.OnInit(e);
