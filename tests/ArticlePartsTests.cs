@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text, voting.</summary>
+    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text and their lightbox, voting.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -92,7 +92,9 @@ namespace LanraVexNews.Tests
             Assert.StartsWith("/Portals/0/LanraVexNews/galleryimages/5/", image);
             Assert.DoesNotContain("pic99", page.Html);
             Assert.DoesNotContain("LanraVexNewsGalleryLink", page.Html);
+            Assert.Contains("src=\"/DesktopModules/LanraVexNews/js/lightbox.min.js\"", page.Html);
             Assert.Equal(HttpStatusCode.OK, page.Get(image).Status);
+            Assert.Contains("var lightbox", page.Get("/DesktopModules/LanraVexNews/js/lightbox.min.js").Html);
         }
 
         [Fact]
@@ -128,6 +130,7 @@ namespace LanraVexNews.Tests
             string view = site.Browse().Get(Url(site.AddModule("EnableRelatedArticles=True"), 1)).Html;
 
             Assert.Contains("Older text", view);
+            Assert.DoesNotContain("lightbox.min.js", view);
             Assert.DoesNotContain("<h3>", view.Substring(0, view.IndexOf("_upPanelComments")));
         }
 

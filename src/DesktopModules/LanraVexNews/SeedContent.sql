@@ -65,6 +65,6 @@ VALUES (2, 'URL', 'Project site', 'http://127.0.0.1/', NULL, '_blank', 1),
 INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'EnableRelatedArticles', 'True'), (1, 'EnableArticleVoting', 'True');
 INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID], [Position]) VALUES (2, 4, 1), (2, 1, 2);
 
--- Gallery 1 with a placeholder image (SeedFiles), shown in the text of "New office opened".
+-- Gallery 1 with a placeholder image (SeedFiles), shown in the text of "New office opened"; a click opens it in the lightbox.
 INSERT INTO [LanraVexNews_GalleryItems] ([ObjectID], [GalleryID], [FileName]) VALUES (1, 1, 'LanraVexNews/Gallery/placeholder.png');
-UPDATE [LanraVexNews_Articles] SET [ArticleGalleryID] = 1, [Article] = [Article] || '&lt;p&gt;&lt;!--LanraVexNewsGalleryLink itemid=1--&gt;&lt;img src=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; alt=&quot;The new office&quot; /&gt;&lt;!--/LanraVexNewsGalleryLink --&gt;&lt;/p&gt;' WHERE [ArticleID] = 3;
+UPDATE [LanraVexNews_Articles] SET [ArticleGalleryID] = 1, [Article] = [Article] || '&lt;p&gt;&lt;!--LanraVexNewsGalleryLink itemid=1--&gt;&lt;a href=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; data-lightbox=&quot;article&quot;&gt;&lt;img src=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; alt=&quot;The new office&quot; /&gt;&lt;/a&gt;&lt;!--/LanraVexNewsGalleryLink --&gt;&lt;/p&gt;' WHERE [ArticleID] = 3;

@@ -117,6 +117,15 @@ namespace EvriRen.Modules.LanraVexNews
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
 
+            // an article with a gallery loads the lightbox of the gallery settings (as B does for a list with a gallery), which OnPreRender registers
+            if (article.ArticleGalleryID.HasValue)
+            {
+                ListHelpers.GravityGallerySettings gallerySettings = null;
+                edsCacheManager.GetGravityGallerySettingsFromCache(ref gallerySettings, settings.UseGalleryDefault, PortalId, ModuleId, article.ArticleGalleryID);
+                SetCanEdit(gallerySettings.GalleryLightbox != ListHelpers.GalleryLightboxType.ColorBox || GetShowSharing());
+                SetCanDelete(!GetCanEdit());
+            }
+
             // the theme's [author:contact] link opens the contact form, which OnPreRender binds
             SetIsEditMode(settings.ShowAuthorsProfile && GetDateFormat().Contains("[author:contact]"));
             LoadCommentsSection();

@@ -85,9 +85,14 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             return author;
         }
 
+        /// <summary>The gallery settings: the defaults (PrettyPhoto lightbox) when the module uses the default gallery settings, else its rows of LanraVexNews_ModuleSettings named after GravityGallerySettings' properties.</summary>
         public void GetGravityGallerySettingsFromCache(ref GravityGallerySettings gallerySettings, bool useDefault, int portalId, int moduleId, int? galleryId)
         {
-            throw new NotImplementedException("Gallery images inside article text and lightbox");
+            gallerySettings = new GravityGallerySettings();
+            if (!useDefault)
+            {
+                SettingsController.Apply(gallerySettings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+            }
         }
 
         private static void RemoveWhere(Func<string, bool> match)
