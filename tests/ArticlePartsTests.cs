@@ -70,14 +70,17 @@ namespace LanraVexNews.Tests
         [Fact]
         public void RelatedArticlesThatAreVisibleAreLinkedWhenTheModuleShowsThem()
         {
-            site.Sql("INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID]) VALUES (2, 1), (2, 3)");
+            site.Sql("INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID]) VALUES (2, 1), (2, 3); INSERT OR IGNORE INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID]) VALUES (1, 1), (1, 2)");
             int tab = site.AddModule("EnableRelatedArticles=True");
+            int oneCategory = site.AddModule("EnableRelatedArticles=True");
+            site.Sql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [CategoryID], [RoleName], [PermissionName]) VALUES (0, " + oneCategory + ", NULL, 'All Users', 'AllowToComment'), (0, " + oneCategory + ", 1, 'All Users', 'AddArticle')");
             Browser page = site.Browse().Get(Url(tab, 2));
 
             Assert.Contains("<h3>Related articles</h3>", page.Html);
             Assert.Equal(Url(tab, 1), Link(page, "Older story"));
             Assert.DoesNotContain("Unapproved story", page.Html);
             Assert.DoesNotContain("Related articles", site.Browse().Get(Url(site.AddModule(), 2)).Html);
+            Assert.Matches("Older story</a> <a [^>]*>Harbour</a></li>", site.Browse().Get(Url(oneCategory, 2)).Html);
         }
 
         [Fact]

@@ -30,6 +30,18 @@ namespace EvriRen.Modules.LanraVexNews.Categories
             return categories;
         }
 
+        /// <summary>The categories of an article, in their order.</summary>
+        public static List<CatalogCategory> GetArticleCategories(int articleId)
+        {
+            DataTable table = DataConnection.ExecuteTable(TreeQuery + "INNER JOIN [LanraVexNews_ArticleCategories] ac ON ac.[CategoryID] = c.[CategoryID] WHERE ac.[ArticleID] = @ArticleID ORDER BY c.[Position], c.[CategoryName]", "@ArticleID", articleId);
+            List<CatalogCategory> categories = new List<CatalogCategory>();
+            foreach (DataRow row in table.Rows)
+            {
+                categories.Add(ToCategory(row));
+            }
+            return categories;
+        }
+
         /// <summary>A category; null when there is none.</summary>
         public static CatalogCategory GetNewsCategory(int categoryId, string localeCode)
         {

@@ -143,7 +143,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                     CFGroupeID = row["CFGroupeID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["CFGroupeID"]),
                     PublishDate = DataConnection.ToDate(row["PublishDate"]).Value,
                     EventArticle = Convert.ToInt64(row["EventArticle"]) != 0,
-                    Categories = new List<CatalogCategory>()
+                    Categories = CategoryDB.GetArticleCategories(Convert.ToInt32(row["ArticleID"]))
                 });
             }
         }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Text;
 using System.Web;
 using DotNetNuke.Entities.Portals;
 using EvriRen.Modules.LanraVexNews.Common.View;
+using EvriRen.Modules.LanraVexNews.Library.Data;
 
 namespace EvriRen.Modules.LanraVexNews.Library.Core
 {
@@ -89,7 +91,17 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         /// <summary>Label and display HTML of each field of the article's custom-field group, in the group's order.</summary>
         private List<CustomFieldValue> GetArticleCustomFieldValues(int articleID, int cfGroupID)
         {
-            throw new NotImplementedException("Related articles");
+            DataTable table = DataConnection.ExecuteTable(
+                "SELECT f.[CustomFieldID], f.[Label], GROUP_CONCAT(COALESCE(e.[Text], v.[Value], v.[NumericValue], v.[DecimalValue], v.[BitValue]), ', ') AS [Value] FROM [LanraVexNews_CustomFields] f " +
+                "LEFT JOIN [LanraVexNews_CustomFieldValues] v ON v.[CustomFieldID] = f.[CustomFieldID] AND v.[ArticleID] = @ArticleID LEFT JOIN [LanraVexNews_CustomFieldElements] e ON e.[FieldElementID] = v.[FieldElementID] " +
+                "WHERE f.[TemplateGroupID] = @GroupID GROUP BY f.[CustomFieldID], f.[Label], f.[Position] ORDER BY f.[Position], f.[CustomFieldID]",
+                "@ArticleID", articleID, "@GroupID", cfGroupID);
+            List<CustomFieldValue> values = new List<CustomFieldValue>();
+            foreach (DataRow row in table.Rows)
+            {
+                values.Add(new CustomFieldValue { CustomFieldID = Convert.ToInt32(row["CustomFieldID"]), Label = Convert.ToString(row["Label"]), Value = HttpUtility.HtmlEncode(Convert.ToString(row["Value"])) });
+            }
+            return values;
         }
 
         private sealed class CustomFieldValue
