@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text, voting.</summary>
+    /// <summary>The opened article's parts: documents and their download, links, related articles, gallery images in the text and their lightbox, voting.</summary>
     public class ArticlePartsTests : IClassFixture<ArticleSite>
     {
         private readonly ArticleSite site;
@@ -70,14 +70,17 @@ namespace LanraVexNews.Tests
         [Fact]
         public void RelatedArticlesThatAreVisibleAreLinkedWhenTheModuleShowsThem()
         {
-            site.Sql("INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID]) VALUES (2, 1), (2, 3)");
+            site.Sql("INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID]) VALUES (2, 1), (2, 3); INSERT OR IGNORE INTO [LanraVexNews_ArticleCategories] ([ArticleID], [CategoryID]) VALUES (1, 1), (1, 2)");
             int tab = site.AddModule("EnableRelatedArticles=True");
+            int oneCategory = site.AddModule("EnableRelatedArticles=True");
+            site.Sql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [CategoryID], [RoleName], [PermissionName]) VALUES (0, " + oneCategory + ", NULL, 'All Users', 'AllowToComment'), (0, " + oneCategory + ", 1, 'All Users', 'AddArticle')");
             Browser page = site.Browse().Get(Url(tab, 2));
 
             Assert.Contains("<h3>Related articles</h3>", page.Html);
             Assert.Equal(Url(tab, 1), Link(page, "Older story"));
             Assert.DoesNotContain("Unapproved story", page.Html);
             Assert.DoesNotContain("Related articles", site.Browse().Get(Url(site.AddModule(), 2)).Html);
+            Assert.Matches("Older story</a> <a [^>]*>Harbour</a></li>", site.Browse().Get(Url(oneCategory, 2)).Html);
         }
 
         [Fact]
@@ -92,7 +95,9 @@ namespace LanraVexNews.Tests
             Assert.StartsWith("/Portals/0/LanraVexNews/galleryimages/5/", image);
             Assert.DoesNotContain("pic99", page.Html);
             Assert.DoesNotContain("LanraVexNewsGalleryLink", page.Html);
+            Assert.Contains("src=\"/DesktopModules/LanraVexNews/js/lightbox.min.js\"", page.Html);
             Assert.Equal(HttpStatusCode.OK, page.Get(image).Status);
+            Assert.Contains("var lightbox", page.Get("/DesktopModules/LanraVexNews/js/lightbox.min.js").Html);
         }
 
         [Fact]
@@ -128,6 +133,7 @@ namespace LanraVexNews.Tests
             string view = site.Browse().Get(Url(site.AddModule("EnableRelatedArticles=True"), 1)).Html;
 
             Assert.Contains("Older text", view);
+            Assert.DoesNotContain("lightbox.min.js", view);
             Assert.DoesNotContain("<h3>", view.Substring(0, view.IndexOf("_upPanelComments")));
         }
 
