@@ -148,6 +148,11 @@ namespace LanraVexNews.Tests
             Assert.Contains("already registered", page.Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'twice'"));
 
+            // a required custom field left empty shows its validator and stores nothing
+            Register(page.Get(url), "", "tbxFirstName", "empty", "tbxEmail", "empty@example.com");
+            Assert.Contains(">Company is required.<", page.Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'empty'"));
+
             // a module granting registration to registered users only: a visitor gets the login message, jane the form
             int members = site.AddModuleWithSql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [RoleName], [PermissionName]) VALUES (0, @id, 'Registered Users', 'EventRegistration');");
             string membersUrl = "/Default.aspx?tabid=" + members + "&ArticlesID=11&AID=" + members;

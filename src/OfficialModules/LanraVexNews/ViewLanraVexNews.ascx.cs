@@ -1470,7 +1470,6 @@ namespace EvriRen.Modules.LanraVexNews
             Panel pnllMain = pnlCMPane;
             pnllMain.Controls.Add(_Holder);
             phCustomFields.Controls.Add(pnllMain);
-            phCustomFields.Controls.Add(pnllMain);
             foreach (DataRow label in customFieldsData.Tables[0].Rows)
             {
                 Func<ArticleTitleSource, bool> selector = null;
