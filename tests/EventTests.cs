@@ -153,6 +153,14 @@ namespace LanraVexNews.Tests
             Assert.Contains(">Company is required.<", page.Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'empty'"));
 
+            // with the portal's captcha on, the reCAPTCHA answer goes through the verify stand-in: none is refused
+            site.Sql("INSERT INTO [LanraVexNews_PortalSettings] VALUES (0, 'EventRegistrationEnableCaptcha', 'True'), (0, 'GoogleRecaptchaSiteKey', 'k'), (0, 'GoogleRecaptchaSecretKey', 's')");
+            Register(page.Get(url), "Acme", "tbxFirstName", "robot", "tbxEmail", "robot@example.com");
+            Assert.Matches("cvEventRegistrationCaptcha\"[^>]*>Please confirm", page.Html);
+            Register(page.Get(url), "Acme", "tbxFirstName", "robot", "tbxEmail", "robot@example.com", "hfEventRegistrationCaptchaResponse", "answer");
+            site.Sql("DELETE FROM [LanraVexNews_PortalSettings] WHERE [SettingName] LIKE '%Captcha%'");
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'robot'"));
+
             // a module granting registration to registered users only: a visitor gets the login message, jane the form
             int members = site.AddModuleWithSql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [RoleName], [PermissionName]) VALUES (0, @id, 'Registered Users', 'EventRegistration');");
             string membersUrl = "/Default.aspx?tabid=" + members + "&ArticlesID=11&AID=" + members;

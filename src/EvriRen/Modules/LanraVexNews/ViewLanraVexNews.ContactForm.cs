@@ -55,14 +55,19 @@ namespace EvriRen.Modules.LanraVexNews
             args.IsValid = (source == cvContactFormTermsAndConditionsAgreement ? cbContactFormTermsAndConditionsAgreement : cbContactFormEmailUseAgreement).Checked;
         }
 
-        /// <summary>The reCAPTCHA answer must pass the verify service (appSetting ReCaptchaVerifyUrl).</summary>
         protected void CvContactFormCaptcha_ServerValidate(object source, ServerValidateEventArgs args)
+        {
+            args.IsValid = IsCaptchaAnswered(hfContactFormCaptchaResponse.Value);
+        }
+
+        /// <summary>Whether a reCAPTCHA answer passes the verify service (appSetting ReCaptchaVerifyUrl).</summary>
+        private bool IsCaptchaAnswered(string response)
         {
             string secret = DataAccess.DecodeData(GetPortalSettings().GoogleRecaptchaSecretKey, StringTable.StringLookup.tTVXHnELMg(21556), StringTable.StringLookup.tTVXHnELMg(21624), StringTable.StringLookup.tTVXHnELMg(21660), 2, ".", 128);
             using (WebClient client = new WebClient())
             {
-                string json = client.DownloadString(ConfigurationManager.AppSettings["ReCaptchaVerifyUrl"] + "?secret=" + Uri.EscapeDataString(secret) + "&response=" + Uri.EscapeDataString(hfContactFormCaptchaResponse.Value));
-                args.IsValid = JsonConvert.DeserializeObject<ReCaptchtaResponse>(json).Success;
+                string json = client.DownloadString(ConfigurationManager.AppSettings["ReCaptchaVerifyUrl"] + "?secret=" + Uri.EscapeDataString(secret) + "&response=" + Uri.EscapeDataString(response));
+                return JsonConvert.DeserializeObject<ReCaptchtaResponse>(json).Success;
             }
         }
     }

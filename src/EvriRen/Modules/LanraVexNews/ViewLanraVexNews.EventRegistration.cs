@@ -32,6 +32,7 @@ namespace EvriRen.Modules.LanraVexNews
             lblFirstNameLogedInValue.Text = UserInfo.FirstName;
             lblLastNameLogedInValue.Text = UserInfo.LastName;
             lblEmailLogedInValue.Text = UserInfo.Email;
+            divEventRegistrationCaptcha.Visible = GetPortalSettings().EventRegistrationEnableCaptcha && GetPortalSettings().GoogleRecaptchaSiteKey.Length > 0 && GetPortalSettings().GoogleRecaptchaSecretKey.Length > 0;
             string suffix = string.Empty;
             string message2 = string.Empty;
             EventPayment(ref suffix, ref message2, 1, 9999);
@@ -70,7 +71,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected void CvEventRegistrationCaptcha_ServerValidate(object source, ServerValidateEventArgs args)
         {
-            args.IsValid = !divEventRegistrationCaptcha.Visible || hfEventRegistrationCaptchaResponse.Value.Length > 0;
+            args.IsValid = IsCaptchaAnswered(hfEventRegistrationCaptchaResponse.Value);
         }
 
         protected void CvEventRegistrationAgreement_ServerValidate(object source, ServerValidateEventArgs args)
