@@ -174,6 +174,14 @@ namespace LanraVexNews.Tests
             Assert.Contains("Adult</span><span class=\"attendeecostamount\">$30.00", priced);
             Assert.Contains("Child</span><span class=\"attendeecostamount\">$10.00", priced);
             Assert.Matches("priceData\\d+\">\\$30.00<.*totalTaxData\\d+\">\\$3.00<.*totalCost\\d+\">\\$33.00<", priced);
+
+            // date-restricted prices: the ones on offer now, the lowest with its tax
+            site.Sql("UPDATE [LanraVexNews_Events] SET [PaymentByType] = 2, [DateRestrictionPaymentXML] = '<Prices><Price><Name>Early</Name><Amount>5</Amount><Until>2000-01-01</Until></Price>"
+                + "<Price><Name>Regular</Name><Amount>25</Amount></Price><Price><Name>Late</Name><Amount>40</Amount><From>2099-07-01</From></Price></Prices>' WHERE [RecurringID] = 5");
+            priced = site.Browse().Get("/Default.aspx?tabid=" + paid + "&ArticlesID=12&AID=" + paid + "&RID=5").Html;
+            Assert.Contains("Regular</span><span class=\"datepriceamount\">$25.00</span></div>Price: $25.00<br />Tax: $2.50<br />Total: $27.50", priced);
+            Assert.DoesNotContain("Early<", priced);
+            Assert.DoesNotContain("Late<", priced);
         }
     }
 }

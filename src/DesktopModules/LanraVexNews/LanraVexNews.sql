@@ -99,6 +99,7 @@ CREATE TABLE [LanraVexNews_Events] (
     [FixedPrice] DECIMAL(18, 2) NOT NULL DEFAULT 0,
     [CostsPerAttendeeXML] NTEXT NULL,
     [AttendeesDiscount] NTEXT NULL,
+    [DateRestrictionPaymentXML] NTEXT NULL,
     [Summary] NTEXT NULL,
     [Article] NTEXT NULL
 );

@@ -58,7 +58,7 @@ namespace EvriRen.Modules.LanraVexNews
             int.TryParse(tbxNumberOfTickets.Text, out tickets);
             decimal price = date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null
                 ? Convert.ToDecimal(date.CostsPerAttendeeXML.Elements().First().Element("Amount").Value, CultureInfo.InvariantCulture)
-                : date.FixedPrice;
+                : date.PaymentByType == PaymentByType.DateRestriction ? date.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).LowestPrice : date.FixedPrice;
             TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
             decimal amount = Math.Round(price * (1 + tax.TaxValue), 2, MidpointRounding.AwayFromZero) * Math.Max(tickets, 1);
             int registrationId = RegisterForEvent(amount);

@@ -47,9 +47,16 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
 
             public string Article { get; set; }
 
+            /// <summary>The date-restricted prices (column DateRestrictionPaymentXML).</summary>
+            public XElement DateRestrictionPaymentXML { get; set; }
+
+            private DateRestrictionPaymentData dateRestrictionPayment;
+
+            /// <summary>The date-restricted prices with the user's tax and the portal's currency; the same object on each call.</summary>
             public DateRestrictionPaymentData DateRestrictionPayment(PortalSettings portalSettings, UserInfo user, SettingsController.NewsPortalSettings newsPortalSettings, string eventRegistrationResxFile)
             {
-                throw new NotImplementedException("Event payment");
+                return dateRestrictionPayment ?? (dateRestrictionPayment = new DateRestrictionPaymentData(DateRestrictionPaymentXML, newsPortalSettings.GetPortalTaxInfo(user, false, user.UserID != -1),
+                    EvriRen.StringHelpers.StringHelpers.GetCultureInfo(newsPortalSettings.PaymentCurrency), eventRegistrationResxFile));
             }
 
             /// <summary>The given date of the article, else its next date to come, else its last one.</summary>
@@ -84,6 +91,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                 info.FixedPrice = row["FixedPrice"] == DBNull.Value ? 0m : Convert.ToDecimal(row["FixedPrice"]);
                 info.CostsPerAttendeeXML = ToXml(row["CostsPerAttendeeXML"]);
                 info.AttendeesDiscount = ToXml(row["AttendeesDiscount"]);
+                info.DateRestrictionPaymentXML = ToXml(row["DateRestrictionPaymentXML"]);
                 info.Summary = row["Summary"] == DBNull.Value ? null : Convert.ToString(row["Summary"]);
                 info.Article = row["Article"] == DBNull.Value ? null : Convert.ToString(row["Article"]);
                 info.HasContent = !string.IsNullOrEmpty(info.Summary) || !string.IsNullOrEmpty(info.Article);
