@@ -148,6 +148,19 @@ namespace LanraVexNews.Tests
             Assert.Contains("already registered", page.Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'twice'"));
 
+            // a required custom field left empty shows its validator and stores nothing
+            Register(page.Get(url), "", "tbxFirstName", "empty", "tbxEmail", "empty@example.com");
+            Assert.Contains(">Company is required.<", page.Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'empty'"));
+
+            // with the portal's captcha on, the reCAPTCHA answer goes through the verify stand-in: none is refused
+            site.Sql("INSERT INTO [LanraVexNews_PortalSettings] VALUES (0, 'EventRegistrationEnableCaptcha', 'True'), (0, 'GoogleRecaptchaSiteKey', 'k'), (0, 'GoogleRecaptchaSecretKey', 's')");
+            Register(page.Get(url), "Acme", "tbxFirstName", "robot", "tbxEmail", "robot@example.com");
+            Assert.Matches("cvEventRegistrationCaptcha\"[^>]*>Please confirm", page.Html);
+            Register(page.Get(url), "Acme", "tbxFirstName", "robot", "tbxEmail", "robot@example.com", "hfEventRegistrationCaptchaResponse", "answer");
+            site.Sql("DELETE FROM [LanraVexNews_PortalSettings] WHERE [SettingName] LIKE '%Captcha%'");
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [LanraVexNews_EventRegistrations] WHERE [FirstName] = 'robot'"));
+
             // a module granting registration to registered users only: a visitor gets the login message, jane the form
             int members = site.AddModuleWithSql("INSERT INTO [LanraVexNews_Permissions] ([PortalID], [ModuleID], [RoleName], [PermissionName]) VALUES (0, @id, 'Registered Users', 'EventRegistration');");
             string membersUrl = "/Default.aspx?tabid=" + members + "&ArticlesID=11&AID=" + members;
@@ -161,6 +174,14 @@ namespace LanraVexNews.Tests
             Assert.Contains("Adult</span><span class=\"attendeecostamount\">$30.00", priced);
             Assert.Contains("Child</span><span class=\"attendeecostamount\">$10.00", priced);
             Assert.Matches("priceData\\d+\">\\$30.00<.*totalTaxData\\d+\">\\$3.00<.*totalCost\\d+\">\\$33.00<", priced);
+
+            // date-restricted prices: the ones on offer now, the lowest with its tax
+            site.Sql("UPDATE [LanraVexNews_Events] SET [PaymentByType] = 2, [DateRestrictionPaymentXML] = '<Prices><Price><Name>Early</Name><Amount>5</Amount><Until>2000-01-01</Until></Price>"
+                + "<Price><Name>Regular</Name><Amount>25</Amount></Price><Price><Name>Late</Name><Amount>40</Amount><From>2099-07-01</From></Price></Prices>' WHERE [RecurringID] = 5");
+            priced = site.Browse().Get("/Default.aspx?tabid=" + paid + "&ArticlesID=12&AID=" + paid + "&RID=5").Html;
+            Assert.Contains("Regular</span><span class=\"datepriceamount\">$25.00</span></div>Price: $25.00<br />Tax: $2.50<br />Total: $27.50", priced);
+            Assert.DoesNotContain("Early<", priced);
+            Assert.DoesNotContain("Late<", priced);
         }
     }
 }

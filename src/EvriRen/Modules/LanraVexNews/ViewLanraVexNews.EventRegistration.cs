@@ -32,6 +32,7 @@ namespace EvriRen.Modules.LanraVexNews
             lblFirstNameLogedInValue.Text = UserInfo.FirstName;
             lblLastNameLogedInValue.Text = UserInfo.LastName;
             lblEmailLogedInValue.Text = UserInfo.Email;
+            divEventRegistrationCaptcha.Visible = GetPortalSettings().EventRegistrationEnableCaptcha && GetPortalSettings().GoogleRecaptchaSiteKey.Length > 0 && GetPortalSettings().GoogleRecaptchaSecretKey.Length > 0;
             string suffix = string.Empty;
             string message2 = string.Empty;
             EventPayment(ref suffix, ref message2, 1, 9999);
@@ -57,7 +58,7 @@ namespace EvriRen.Modules.LanraVexNews
             int.TryParse(tbxNumberOfTickets.Text, out tickets);
             decimal price = date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null
                 ? Convert.ToDecimal(date.CostsPerAttendeeXML.Elements().First().Element("Amount").Value, CultureInfo.InvariantCulture)
-                : date.FixedPrice;
+                : date.PaymentByType == PaymentByType.DateRestriction ? date.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).LowestPrice : date.FixedPrice;
             TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
             decimal amount = Math.Round(price * (1 + tax.TaxValue), 2, MidpointRounding.AwayFromZero) * Math.Max(tickets, 1);
             int registrationId = RegisterForEvent(amount);
@@ -70,7 +71,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected void CvEventRegistrationCaptcha_ServerValidate(object source, ServerValidateEventArgs args)
         {
-            args.IsValid = !divEventRegistrationCaptcha.Visible || hfEventRegistrationCaptchaResponse.Value.Length > 0;
+            args.IsValid = IsCaptchaAnswered(hfEventRegistrationCaptchaResponse.Value);
         }
 
         protected void CvEventRegistrationAgreement_ServerValidate(object source, ServerValidateEventArgs args)
