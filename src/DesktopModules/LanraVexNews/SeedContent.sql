@@ -68,3 +68,11 @@ INSERT INTO [LanraVexNews_RelatedArticles] ([ArticleID], [RelatedArticleID], [Po
 -- Gallery 1 with a placeholder image (SeedFiles), shown in the text of "New office opened"; a click opens it in the lightbox.
 INSERT INTO [LanraVexNews_GalleryItems] ([ObjectID], [GalleryID], [FileName]) VALUES (1, 1, 'LanraVexNews/Gallery/placeholder.png');
 UPDATE [LanraVexNews_Articles] SET [ArticleGalleryID] = 1, [Article] = [Article] || '&lt;p&gt;&lt;!--LanraVexNewsGalleryLink itemid=1--&gt;&lt;a href=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; data-lightbox=&quot;article&quot;&gt;&lt;img src=&quot;&lt;!--LanraVexNewsImage pid=1--&gt;&quot; alt=&quot;The new office&quot; /&gt;&lt;/a&gt;&lt;!--/LanraVexNewsGalleryLink --&gt;&lt;/p&gt;' WHERE [ArticleID] = 3;
+
+-- "Team event next month" is an event (the module lists articles and event dates together): its date takes sign-ups
+-- (attending / not attending / maybe) and has a registration form of one custom field.
+UPDATE [LanraVexNews_Articles] SET [EventArticle] = 1 WHERE [ArticleID] = 5;
+INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [RegistrationCFtemplateID])
+VALUES (100, 5, datetime('now', '+30 days'), datetime('now', '+30 days', '+3 hours'), 1, 100);
+INSERT INTO [LanraVexNews_CustomFields] ([CustomFieldID], [TemplateGroupID], [ControlTypeID], [Label], [IsRequired], [Position]) VALUES (100, 100, 1, 'Company', 1, 1);
+INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (1, 'ShowOnlyEvents', 'True');

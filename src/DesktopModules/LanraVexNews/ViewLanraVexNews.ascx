@@ -371,7 +371,7 @@
         function openSimpleModalFromIframe_<%= ModuleId %>(a, b, c) { lanraVexnewsVar.openAuthorBox(a, b, c); }
     </script>
     <%= includeCommentArticlesJS %>
-    <% foreach (string script in new string[] { includeGetNewsArticlesJS, includeLightBoxJs, includePrintJS, includeAddThisJS, includeArticleVotingJS, includeContactFormInitJs, includeContactAuthorAgreementValidationJs, includeGoogleRecaptchJs, includeRegistrationCusotmFieldsJS, includeRegistrationDatePickerJS, includeOpenEventRegistrationModalBox, includePaymentCalculationJS, includeedNewsOnePageInit, includeedsCommentsInit })
+    <% foreach (string script in new string[] { includeGetNewsArticlesJS, includeLightBoxJs, includePrintJS, includeAddThisJS, includeArticleVotingJS, includeContactFormInitJs, includeContactAuthorAgreementValidationJs, includeGoogleRecaptchJs, RegistrationCustomFieldsScript, includeRegistrationDatePickerJS, includeOpenEventRegistrationModalBox, includePaymentCalculationJS, includeedNewsOnePageInit, includeedsCommentsInit })
        {
            if (!string.IsNullOrEmpty(script))
            { %>

@@ -49,6 +49,15 @@ namespace EvriRen.Modules.LanraVexNews
             get { return liDynamicScrollingMarkup.Visible; }
         }
 
+        /// <summary>
+        /// The registration form's script: OnPreRender writes the upload fields' part, then closes its block ("} var
+        /// hfParenSelectedValue ...") before the cascading lists' part, so the block and the components object open here.
+        /// </summary>
+        protected string RegistrationCustomFieldsScript
+        {
+            get { return string.IsNullOrEmpty(includeRegistrationCusotmFieldsJS) ? null : "lanraVexnewsVar.components = {}; {" + includeRegistrationCusotmFieldsJS; }
+        }
+
         /// <summary>Page_Init reads the request's query-string keys and bare flags ("&amp;SRC") from newsQueryStrings; the list shows the article of ArticlesID on top (OpenArticleLinkInListMode).</summary>
         protected override void OnInit(EventArgs e)
         {
