@@ -24,11 +24,17 @@ namespace EvriRen.Modules.LanraVexNews
         {
             NewsSettings settings = new NewsSettings();
             settings.ModuleID = moduleId;
-            Apply(settings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+            ApplyModuleSettings(settings, moduleId);
             return settings;
         }
 
-        internal static void Apply(object settings, DataTable rows)
+        /// <summary>Sets the properties of settings (module, search or gallery settings) that the module's rows name.</summary>
+        internal static void ApplyModuleSettings(object settings, int moduleId)
+        {
+            Apply(settings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+        }
+
+        private static void Apply(object settings, DataTable rows)
         {
             foreach (DataRow row in rows.Rows)
             {

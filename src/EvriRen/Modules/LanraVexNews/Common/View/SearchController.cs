@@ -10,7 +10,7 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
         public SearchSettings GetSearchSettings(int portalId, int moduleId)
         {
             SearchSettings settings = new SearchSettings { ModuleID = moduleId };
-            SettingsController.Apply(settings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+            SettingsController.ApplyModuleSettings(settings, moduleId);
             return settings;
         }
 

@@ -91,7 +91,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             gallerySettings = new GravityGallerySettings();
             if (!useDefault)
             {
-                SettingsController.Apply(gallerySettings, DataConnection.ExecuteTable("SELECT [SettingName], [SettingValue] FROM [LanraVexNews_ModuleSettings] WHERE [ModuleID] = @ModuleID", "@ModuleID", moduleId));
+                SettingsController.ApplyModuleSettings(gallerySettings, moduleId);
             }
         }
 
