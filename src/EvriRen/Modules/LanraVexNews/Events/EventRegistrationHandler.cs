@@ -6,7 +6,7 @@ namespace EvriRen.Modules.LanraVexNews.Events
 {
     /// <summary>
     /// ExternalServices/EventRegistrationHandler.ashx: stores the signed-in user's RSVP answer (form field "status": 1, 0
-    /// or 2) for the event date of the query string (mid, ArticleID[, RecurringID]) and answers the stored state as JSON
+    /// or 2) for the event date of the query string (mid, ArticleID[, RecurringID]) and answers it as JSON
     /// {"status":n}; 403 when the user may not sign up.
     /// </summary>
     public class EventRegistrationHandler : IHttpHandler
@@ -37,7 +37,7 @@ namespace EvriRen.Modules.LanraVexNews.Events
             }
             EventsDataDB.SetEventRegistratedUserStatus(articleId, date, user.UserID, status);
             context.Response.ContentType = "application/json";
-            context.Response.Write("{\"status\":" + EventsDataDB.GetEventRegistratedUserStatus(articleId, date, user.UserID) + "}");
+            context.Response.Write("{\"status\":" + status + "}");
         }
     }
 }
