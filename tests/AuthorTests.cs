@@ -108,5 +108,21 @@ namespace LanraVexNews.Tests
             Assert.Matches("cvContactFormTermsAndConditionsAgreement\"[^>]*style=\"color:Red;\">", unagreed.Html);
             Assert.DoesNotContain("sent to the author", plain.Html);
         }
+
+        [Fact]
+        public void WebsiteLinkOfAnAuthorWithoutOwnWebsiteReadsOpenLinksInPage()
+        {
+            string db = (string)site.Sql("SELECT [file] FROM pragma_database_list WHERE [name] = 'main'");
+            string theme = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(db)), "DesktopModules", "LanraVexNews", "Templates", "WebsiteLink");
+            Directory.CreateDirectory(theme);
+            File.WriteAllText(Path.Combine(theme, "ArticleDetails.html"), "[ArticleContent][author:websitelink][author:contact][/ArticleContent]");
+            int tab = AddModule(), other = AddModule();
+            site.Sql("INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (" + tab + ", 'TemplatesFolderDetails', 'WebsiteLink'), " +
+                "(" + other + ", 'TemplatesFolderDetails', 'WebsiteLink'), (" + other + ", 'OpenLinksInPage', '" + tab + "-" + tab + "');");
+            Browser page = site.Browse().Get(OpenArticle(tab));
+
+            Assert.Contains("<a href=\"/Default.aspx?tabid=" + tab + "&mid=" + tab + "&authorid=1&authorname=Administrator\"", page.Html);
+            Assert.Contains("<a href=\"/Default.aspx?tabid=" + tab + "&mid=", site.Browse().Get(OpenArticle(other)).Html);
+        }
     }
 }

@@ -291,8 +291,8 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                         else
                                         {
-                                            String targetTab = GetModuleSettings().OpenLinksInPage == "NONE" ? ModuleId.ToString() : "NEW";
-                                            Int32 tabId = GetModuleSettings().OpenLinksInPage == "NONE" ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf(":::")));
+                                            String targetTab = GetModuleSettings().OpenLinksInPage == "Current" ? ModuleId.ToString() : "NEW";
+                                            Int32 tabId = GetModuleSettings().OpenLinksInPage == "Current" || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf("-")));
                                             if (GetIsAuthorized())
                                             {
                                                 authorWebsiteUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(tabId, this.PortalId, false), "/settings/author-" + tabId.ToString() + "/mid-" + targetTab + (String.IsNullOrEmpty(GetSortField()) ? "" : "/cat-" + GetSortField()) + "/authorid-" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString() + "/authorname-" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
