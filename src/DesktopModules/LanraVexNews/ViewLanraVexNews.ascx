@@ -353,7 +353,7 @@
                     <div id="divContactFormCaptcha" runat="server" visible="false">
                         <asp:Label ID="lblContactFormCaptcha" runat="server" />
                         <div class="lanravexnews-recaptcha"></div>
-                        <asp:CustomValidator ID="cvContactFormCaptcha" runat="server" OnServerValidate="CvContactFormCaptcha_ServerValidate" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" />
+                        <asp:CustomValidator ID="cvContactFormCaptcha" runat="server" OnServerValidate="CvContactFormCaptcha_ServerValidate" Display="Dynamic" ValidationGroup="vgContactForm" CssClass="lanravexnews-error" ErrorMessage="Please confirm that you are not a robot." />
                         <asp:HiddenField ID="hfContactFormCaptchaResponse" runat="server" />
                     </div>
                     <asp:Button ID="btnSendContactEmail" runat="server" ValidationGroup="vgContactForm" OnClick="BtnSendContactEmail_Click" />
