@@ -110,20 +110,22 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void WebsiteLinkReadsOpenLinksInPageAndARefusedCaptchaSaysWhy()
+        public void WebsiteLinkReadsOpenLinksInPageRefusedCaptchaSaysWhyAndTheAppIdAloneReachesFacebook()
         {
             string db = (string)site.Sql("SELECT [file] FROM pragma_database_list WHERE [name] = 'main'");
             string theme = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(db)), "DesktopModules", "LanraVexNews", "Templates", "WebsiteLink");
             Directory.CreateDirectory(theme);
             File.WriteAllText(Path.Combine(theme, "ArticleDetails.html"), "[ArticleContent][author:websitelink][author:contact][/ArticleContent]");
             int tab = AddModule("ContactFormEnableCaptcha"), other = AddModule();
-            site.Sql("INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (" + tab + ", 'TemplatesFolderDetails', 'WebsiteLink'), " +
+            site.Sql("INSERT INTO [LanraVexNews_ModuleSettings] ([ModuleID], [SettingName], [SettingValue]) VALUES (" + tab + ", 'TemplatesFolderDetails', 'WebsiteLink'), (" + tab + ", 'CommentsSource', 'Facebook'), (" + tab + ", 'FacebookUserID', '55555'), " +
                 "(" + other + ", 'TemplatesFolderDetails', 'WebsiteLink'), (" + other + ", 'OpenLinksInPage', '" + tab + "-" + tab + "');" +
                 "INSERT INTO [LanraVexNews_PortalSettings] ([PortalID], [SettingName], [SettingValue]) VALUES (0, 'GoogleRecaptchaSiteKey', 'site-key'), (0, 'GoogleRecaptchaSecretKey', 'secret-key');");
             Browser page = site.Browse().Get(OpenArticle(tab));
 
             Assert.Contains("<a href=\"/Default.aspx?tabid=" + tab + "&mid=" + tab + "&authorid=1&authorname=Administrator\"", page.Html);
             Assert.Contains("<a href=\"/Default.aspx?tabid=" + tab + "&mid=", site.Browse().Get(OpenArticle(other)).Html);
+            Assert.Contains("<meta property=\"fb:app_id\" content=\"55555\"", page.Html);
+            Assert.DoesNotContain("appId=0", page.Html);
             Assert.Matches("cvContactFormCaptcha\"[^>]*>Please confirm that you are not a robot.<", Send(page, tab, "mira@example.org", "Hello").Html);
         }
     }

@@ -78,8 +78,8 @@ namespace EvriRen.Modules.LanraVexNews
             public string CommentsSource { get; set; } = "WrittenInDNN";
             public bool ShowCommentsRating { get; set; } = false;
             public string DisqusID { get; set; } = string.Empty;
-            public string FacebookID { get; set; } = "0";
-            public string FacebookUserID { get; set; } = "0";
+            public string FacebookID { get; set; } = string.Empty;
+            public string FacebookUserID { get; set; } = string.Empty;
 
             // contact form
             public bool ContactFormAddArticleTitleToSubject { get; set; } = true;
