@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -60,6 +61,19 @@ namespace LanraVexNews.Tests
             Assert.Matches(">Harbour</a> &gt; <a [^>]*>Ferries</a> &gt; <span class='eds-breadcrumb'>Ferry story", view);
             Assert.DoesNotContain("Older story", page.Html);
             Assert.Contains("<title>\n\tFerry story", page.Html.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void OwnThemesTitleLinkCarriesTheAuthorAndItsSocialSpanBecomesTheBlock()
+        {
+            File.WriteAllText(Path.Combine(site.MailFolder, "../../DesktopModules/LanraVexNews/Templates/Default/Own.html"), "[ArticleHeader]<a class=\"own\" href=\"[TITLELINK]\">[TITLE]</a>[/ArticleHeader]" +
+                "[ArticleFooter]<footer>[TSocial][preSocial]<h3>Share</h3>[/preSocial][postSocial]<hr/>[/postSocial][/TSocial]</footer>[/ArticleFooter]");
+            int tab = site.AddModule("ArticleDetailsTheme=Own.html", "UserIDInLink=True");
+            string html = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=2&AID=" + tab).Html;
+
+            Assert.Contains("<a class=\"own\" href=\"/Default.aspx?tabid=" + tab + "&ArticlesID=2&AID=" + tab + "&u=1\">", html);
+            Assert.Matches("<footer><h3>Share</h3>\\s*<div class=\"edn_article edn_article2\">.*</div>\\s*<hr/></footer>", html.Replace("\n", " "));
+            Assert.DoesNotContain("Social]", html);
         }
 
         [Fact]

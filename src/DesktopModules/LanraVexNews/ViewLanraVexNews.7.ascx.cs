@@ -38,7 +38,7 @@ namespace EvriRen.Modules.LanraVexNews
 					ContentEndIndex = template.IndexOf("[/preSocial]", ContentStartIndex);
 					if (ContentEndIndex != -1)
 					{
-						socialTemplate.Append(template.Substring(ContentStartIndex, ContentEndIndex - ContentStartIndex));
+						socialTemplate.Append(template.Substring(ContentStartIndex + "[preSocial]".Length, ContentEndIndex - ContentStartIndex - "[preSocial]".Length));
 					}
 				}
 
@@ -57,10 +57,11 @@ namespace EvriRen.Modules.LanraVexNews
 					ContentEndIndex = template.IndexOf("[/postSocial]", ContentStartIndex);
 					if (ContentEndIndex != -1)
 					{
-						socialTemplate.Append(template.Substring(ContentStartIndex, ContentEndIndex - ContentStartIndex));
+						socialTemplate.Append(template.Substring(ContentStartIndex + "[postSocial]".Length, ContentEndIndex - ContentStartIndex - "[postSocial]".Length));
 					}
 				}
-				retval = retval.Replace("[TSocial]", socialTemplate.ToString());
+				ContentStartIndex = template.IndexOf("[TSocial]");
+				retval = retval.Replace(template.Substring(ContentStartIndex, template.IndexOf("[/TSocial]", ContentStartIndex) + "[/TSocial]".Length - ContentStartIndex), socialTemplate.ToString());
 			}
 			else
 			{

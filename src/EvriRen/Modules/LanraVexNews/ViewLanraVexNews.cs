@@ -163,8 +163,8 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>Renders the current article into a part of the article template.</summary>
         private string ReplaceArticleHtmlTokens(string template, string placeHolder)
         {
+            ReplaceLinkTokens(ref template);
             string html = CreateArticleList(ArticleList.ItemStart + template + ArticleList.ItemEnd).GetHTMLDisplayListBySettings(GetCurrentArticle(), 0, this.UserInfo, DefaultPage.Title, this.PortalSettings, false);
-            ReplaceLinkTokens(ref html);
             ReplaceAuthorTokens(ref html);
             // the text of the [author:contact] link (ReplaceAuthorTokens removes it with the other [author:*] tokens when it shows no author)
             html = html.Replace("[author:contactlabel]", DotNetNuke.Services.Localization.Localization.GetString("ContactSubject", MainControlResxFile));
