@@ -61,6 +61,10 @@ namespace LanraVexNews.Tests
             Assert.Matches(">Harbour</a> &gt; <a [^>]*>Ferries</a> &gt; <span class='eds-breadcrumb'>Ferry story", view);
             Assert.DoesNotContain("Older story", page.Html);
             Assert.Contains("<title>\n\tFerry story", page.Html.Replace("\r", ""));
+
+            page.Get(WebUtility.HtmlDecode(Regex.Match(view, "href='([^']*)'>Ferries</a>").Groups[1].Value));
+            Assert.Contains("Ferry story", page.Html);
+            Assert.DoesNotContain("Older story", page.Html);
         }
 
         [Fact]

@@ -208,15 +208,16 @@ namespace EvriRen.Modules.LanraVexNews
                 var instance = FriendlyUrlProvider.Instance();
                 TabInfo def = new TabController().GetTab(TabId, PortalId, false);
                 return instance.FriendlyUrl(
-                    def, "tabId=" + TabId.ToString() + "&mid=" + this.ModuleId + GetArticleTitle() + "&articleid=" + tabId + "&ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean));
+                    def, "tabId=" + TabId.ToString() + "&Event=" + this.ModuleId + GetArticleTitle() + "&New=" + tabId + "&SRC&ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean));
             }
 
             return Globals.NavigateURL(
                 string.Empty,
                 new[]
                     {
-                       "articleid=" + tabId,
-                       "mid=" + ModuleId.ToString(),
+                       "Event=" + ModuleId.ToString(),
+                       "New=" + tabId,
+                       "SRC",
                        string.IsNullOrEmpty(GetArticleTitle()) ? string.Empty : GetArticleTitle().Replace("sc=", string.Empty),
                        "ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean)
                     });
