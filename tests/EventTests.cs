@@ -75,6 +75,17 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void InListModeADatesLinkShowsThatDateOnTop()
+        {
+            Browser page = site.Browse().Get("/Default.aspx?tabid=" + site.AddModuleWithSql("INSERT INTO [LanraVexNews_ModuleSettings] VALUES (@id, 'ShowOnlyEvents', 'True'), (@id, 'OpenArticleLinkInListMode', 'True');"));
+
+            page.Get(WebUtility.HtmlDecode(Regex.Match(page.Html, "<a href=\"([^\"]*RID=2[^\"]*)\">Harbour fair</a>").Groups[1].Value));
+
+            Assert.DoesNotContain("_pnlViewArticle", page.Html);
+            Assert.Equal("6/1/2099 10:00 AM", Regex.Match(page.Html, "edn_eventDate\">([^<]*)").Groups[1].Value);
+        }
+
+        [Fact]
         public void SignedInUsersAnswerIsStoredThroughTheHandlerAndShownChecked()
         {
             int tab = AddModule();

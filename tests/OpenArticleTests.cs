@@ -109,8 +109,8 @@ namespace LanraVexNews.Tests
         [Fact]
         public void OpenedArticleIsOnTopOfTheListInListMode()
         {
-            int tab = site.AddModule("OpenArticleLinkInListMode=True");
-            Browser page = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=1&PublicOpenArticleModuleId=" + tab);
+            Browser page = site.Browse().Get("/Default.aspx?tabid=" + site.AddModule("OpenArticleLinkInListMode=True"));
+            page.Get(WebUtility.HtmlDecode(Regex.Match(page.Html, "<a href=\"([^\"]*)\">Older story</a>").Groups[1].Value));
 
             Assert.Null(ArticleView(page));
             Assert.True(page.Html.IndexOf("Older story") < page.Html.IndexOf("Ferry story"));

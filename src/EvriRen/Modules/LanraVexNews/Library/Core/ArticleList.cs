@@ -14,7 +14,8 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
     /// Renders the items of an article list from the item part of the list template, the text between
     /// [REPEATER:START:ARTICLE] and [REPEATER:END:ARTICLE]. Tokens of the item part:
     /// [ARTICLEID]; [TITLE]; [ARTICLE] (the article's text); [TITLELINK] (URL that opens the article: this module's page with ArticlesID=[id]&amp;AID=[module]
-    /// [&amp;RID=[event date]], another page when the module setting OpenLinksInPage is "[tab id]-[module id]", or the
+    /// [&amp;RID=[event date]], with OpenArticleLinkInListMode also PublicOpenArticleModuleId=[module] [&amp;PublicOpenArticleRecurringEventID=[event date]]
+    /// (the list with the article on top), another page when the module setting OpenLinksInPage is "[tab id]-[module id]", or the
     /// article's outside link for an External article); [SUMMARY]; [PUBLISHDATE] and [PUBLISHDATE:format] (in the
     /// portal's time zone); [EVENTDATE] and [EVENTDATE:format] (start of the listed event date, empty for an article),
     /// [EVENTENDDATE] and [EVENTENDDATE:format] (its end, empty when the date hides it); [IF:EVENT]...[/IF:EVENT];
@@ -135,7 +136,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                 }
             }
             return LanraVexNewsLinkManager.CreateArticleLink(false, article.PortalID, article.ArticleID.ToString(CultureInfo.InvariantCulture), article.RecurringID,
-                article.Title, article.TitleLink, article.DetailType, article.DetailTypeData, moduleId, tabId, socialQueryString, listFilter, null, article.PortalID);
+                article.Title, article.TitleLink, article.DetailType, article.DetailTypeData, moduleId, tabId, socialQueryString, listFilter + (moduleSettings.OpenArticleLinkInListMode ? "&PublicOpenArticleModuleId=" + moduleId + (article.RecurringID.HasValue ? "&PublicOpenArticleRecurringEventID=" + article.RecurringID : string.Empty) : string.Empty), null, article.PortalID);
         }
 
         private string GetAuthorName(Article article)
