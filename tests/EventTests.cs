@@ -72,6 +72,8 @@ namespace LanraVexNews.Tests
             Assert.Contains("<p>June text</p>", page.Html);
             Assert.DoesNotContain("Fair text", page.Html);
             Assert.Contains("<p>Fair text</p>", page.Get(ArticleUrl(tab, 1)).Html);
+            Assert.Contains("5/1/2099 10:00 AM", page.Get(ArticleUrl(tab, 99999)).Html); // an unknown date: the next one
+            Assert.Contains("<p>Fair text</p>", page.Html);
         }
 
         [Fact]

@@ -104,7 +104,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             {
                 return;
             }
-            ArticleEventInfo eventInfo = ArticleEventInfo.Load(ArticleID, recurringId);
+            ArticleEventInfo eventInfo = ArticleEventInfo.Load(ArticleID, recurringId) ?? ArticleEventInfo.Load(ArticleID, null);
             if (eventInfo != null)
             {
                 EventInfo = eventInfo;
