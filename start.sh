@@ -61,7 +61,7 @@ mkdir -p "$SITE/bin" "$SITE/App_Data/Mail" "$SITE/Portals/0" "$SITE/DesktopModul
          "$SITE/Resources/Libraries/jQuery" "$SITE/recaptcha/api" "$RUN/tmp"
 cp "$BIN"/*.dll "$SITE/bin/"
 cp "$STUB/Default.aspx" "$STUB/Login.aspx" "$STUB/Logoff.aspx" "$STUB/Global.asax" "$STUB/DotNetNuke.sql" "$SITE/"
-cp -r "$STUB/controls" "$STUB/App_GlobalResources" "$SITE/"
+cp -r "$STUB/controls" "$STUB/App_GlobalResources" "$STUB/images" "$SITE/"
 sed "s#@SITE@#$SITE#g; s#@PORT@#$PORT#g" "$STUB/web.config" > "$SITE/web.config"
 # Stand-ins of outside services, served by the site itself.
 cp "$ROOT/stubs/ReCaptcha/siteverify.ashx" "$SITE/recaptcha/api/"

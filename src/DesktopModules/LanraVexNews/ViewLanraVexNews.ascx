@@ -235,6 +235,7 @@
                 <asp:Label ID="lblMessage" runat="server" AssociatedControlID="tbxMessage" Text="Message" />
                 <asp:TextBox ID="tbxMessage" runat="server" TextMode="MultiLine" Rows="4" />
             </div>
+            <button type="button" id="btnAddAttendee<%= ModuleId %>" class="lanravexnews-addAttendee" style="display: none;">Add attendee</button>
             <asp:Literal ID="ltPriceData" runat="server" />
             <asp:HiddenField ID="hfSelectedPayment" runat="server" />
             <div id="divEventRegistrationCaptcha" runat="server" visible="false">

@@ -2,8 +2,10 @@ using System;
 using System.Configuration;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using System.Xml.Linq;
 using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexNews.Events;
 using EvriRen.Modules.LanraVexNews.Library.Core;
@@ -53,20 +55,53 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>Stores the registration unpaid and sends the browser to the PayPal address of the setting PayPalUrl.</summary>
         protected void ImgBtnPayPal_Click(object sender, ImageClickEventArgs e)
         {
-            Article.ArticleEventInfo date = GetCurrentArticle().EventInfo;
-            int tickets;
-            int.TryParse(tbxNumberOfTickets.Text, out tickets);
-            decimal price = date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null
-                ? Convert.ToDecimal(date.CostsPerAttendeeXML.Elements().First().Element("Amount").Value, CultureInfo.InvariantCulture)
-                : date.PaymentByType == PaymentByType.DateRestriction ? date.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).LowestPrice : date.FixedPrice;
-            TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
-            decimal amount = Math.Round(price * (1 + tax.TaxValue), 2, MidpointRounding.AwayFromZero) * Math.Max(tickets, 1);
+            decimal amount = AmountDue();
             int registrationId = RegisterForEvent(amount);
             if (registrationId > 0)
             {
                 Response.Redirect(ConfigurationManager.AppSettings["PayPalUrl"] + "?item_name=" + Server.UrlEncode(GetCurrentArticle().Title) + "&amount=" + amount.ToString(CultureInfo.InvariantCulture)
                     + "&currency_code=" + GetPortalSettings().PaymentCurrency + "&custom=" + registrationId, false);
             }
+        }
+
+        /// <summary>
+        /// The amount due for the posted choice (hfSelectedPayment), from the date's own prices, discounts and tax: the fixed or the chosen
+        /// date-restricted price with tax per ticket, or the chosen attendees of each price type ('costs') less the discount for their number, with tax.
+        /// </summary>
+        private decimal AmountDue()
+        {
+            Article.ArticleEventInfo date = GetCurrentArticle().EventInfo;
+            string choice = Request.Form[hfSelectedPayment.UniqueID] ?? string.Empty;
+            TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
+            if (date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null)
+            {
+                Match chosen = Regex.Match(choice, @"'costs':\[([\d,]+)\]");
+                string[] counts = chosen.Success ? chosen.Groups[1].Value.Split(',') : new[] { "1" };
+                XElement[] costs = date.CostsPerAttendeeXML.Elements().ToArray();
+                int attendees = 0;
+                decimal price = 0m;
+                for (int i = 0; i < costs.Length && i < counts.Length; i++)
+                {
+                    int count;
+                    int.TryParse(counts[i], out count);
+                    attendees += count;
+                    price += count * Convert.ToDecimal(costs[i].Element("Amount").Value, CultureInfo.InvariantCulture);
+                }
+                XElement discount = date.AttendeesDiscount == null ? null : date.AttendeesDiscount.Elements("discount")
+                    .Where(d => Convert.ToInt32(d.Attribute("starFromAttendees").Value, CultureInfo.InvariantCulture) <= attendees)
+                    .OrderBy(d => Convert.ToInt32(d.Attribute("starFromAttendees").Value, CultureInfo.InvariantCulture)).LastOrDefault();
+                if (discount != null)
+                {
+                    decimal value = Convert.ToDecimal(discount.Attribute("Amount").Value, CultureInfo.InvariantCulture);
+                    price -= discount.Attribute("discount").Value == "Amount" ? value : Math.Round(price * value / 100, 2, MidpointRounding.AwayFromZero);
+                }
+                return price + Math.Round(price * tax.TaxValue, 2, MidpointRounding.AwayFromZero);
+            }
+            int tickets;
+            int.TryParse(tbxNumberOfTickets.Text, out tickets);
+            decimal ticketPrice = date.PaymentByType == PaymentByType.DateRestriction
+                ? date.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).Price(choice) : date.FixedPrice;
+            return Math.Round(ticketPrice * (1 + tax.TaxValue), 2, MidpointRounding.AwayFromZero) * Math.Max(tickets, 1);
         }
 
         protected void CvEventRegistrationCaptcha_ServerValidate(object source, ServerValidateEventArgs args)

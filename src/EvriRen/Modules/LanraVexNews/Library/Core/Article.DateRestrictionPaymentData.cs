@@ -43,17 +43,33 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                 HighestPrice = offered.Select(Amount).DefaultIfEmpty().Max();
             }
 
-            /// <summary>The prices on offer, and the lowest one with its tax and total.</summary>
+            /// <summary>The prices on offer, and the lowest one with its tax and total; where several are on offer, the visitor picks one (its index into hfSelectedPayment).</summary>
             public string ViewHtml(int moduleId, int articleId, int? recurringId, string formClientId, string selectedPaymentClientId, string numberOfTicketsClientId, string controlIdToRunJsFunction, int lowestRegistrationPrice, int highestRegistrationPrice)
             {
                 StringBuilder html = new StringBuilder("<div id=\"dateprices" + moduleId + "\">");
+                int lowest = offered.FindIndex(p => Amount(p) == LowestPrice);
                 foreach (XElement price in offered)
                 {
-                    html.Append("<div class=\"registrationdateprice\"><span class=\"datepricename\">" + (string)price.Element("Name") + "</span><span class=\"datepriceamount\">" + string.Format(culture, "{0:C}", Amount(price)) + "</span></div>");
+                    html.Append("<div class=\"registrationdateprice\">" + (offered.Count < 2 ? "" : "<input type=\"radio\" name=\"dateprice" + moduleId + "\" value=\"" + offered.IndexOf(price) + "\"" + (offered.IndexOf(price) == lowest ? " checked=\"checked\"" : "")
+                        + " data-sum=\"" + System.Web.HttpUtility.HtmlAttributeEncode(Sums(Amount(price))) + "\" onclick=\"lanravexnewsDatePrice(this, '" + selectedPaymentClientId + "')\" />")
+                        + "<span class=\"datepricename\">" + (string)price.Element("Name") + "</span><span class=\"datepriceamount\">" + string.Format(culture, "{0:C}", Amount(price)) + "</span></div>");
                 }
-                decimal taxValue = tax.TaxExists ? Math.Round(LowestPrice * tax.TaxValue, 2, MidpointRounding.AwayFromZero) : 0;
-                return html.Append(DotNetNuke.Services.Localization.Localization.GetString("EventPrice", resxFile) + ": " + string.Format(culture, "{0:C}", LowestPrice) + "<br />" + DotNetNuke.Services.Localization.Localization.GetString("EventTax", resxFile) + ": "
-                    + string.Format(culture, "{0:C}", taxValue) + "<br />" + DotNetNuke.Services.Localization.Localization.GetString("EventPriceSum", resxFile) + ": " + string.Format(culture, "{0:C}", LowestPrice + taxValue) + "</div>").ToString();
+                return html.Append(Sums(LowestPrice) + "</div>").ToString();
+            }
+
+            /// <summary>A price with its tax and total.</summary>
+            private string Sums(decimal price)
+            {
+                decimal taxValue = tax.TaxExists ? Math.Round(price * tax.TaxValue, 2, MidpointRounding.AwayFromZero) : 0;
+                return DotNetNuke.Services.Localization.Localization.GetString("EventPrice", resxFile) + ": " + string.Format(culture, "{0:C}", price) + "<br />" + DotNetNuke.Services.Localization.Localization.GetString("EventTax", resxFile) + ": "
+                    + string.Format(culture, "{0:C}", taxValue) + "<br />" + DotNetNuke.Services.Localization.Localization.GetString("EventPriceSum", resxFile) + ": " + string.Format(culture, "{0:C}", price + taxValue);
+            }
+
+            /// <summary>The price on offer of the given index (the visitor's pick), else the lowest.</summary>
+            public decimal Price(string choice)
+            {
+                int index;
+                return int.TryParse(choice, out index) && index >= 0 && index < offered.Count ? Amount(offered[index]) : LowestPrice;
             }
 
             private static decimal Amount(XElement price)
