@@ -123,7 +123,7 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void PriceWithTaxIsShownAndAPayPalRegistrationIsLeftUnpaid()
+        public void PriceWithTaxIsShownAndRegistrationsStoreTheAmountDueUnpaid()
         {
             int tab = AddModule("PaymentEnabled=True", "PaymentType=PayPal", "PaymentTaxRate=10");
             Browser page = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=4");
@@ -142,6 +142,11 @@ namespace LanraVexNews.Tests
             page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=5").Post(new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Cy" }, { Field(page, "tbxLastName"), "Ek" },
                 { Field(page, "tbxEmail"), "cy@example.com" }, { Field(page, "hfSelectedPayment"), "{'costs':[2,1]}" }, { payPal + ".x", "3" }, { payPal + ".y", "4" } });
             Assert.Equal("69.3", site.Sql("SELECT [Amount] || '' FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'cy@example.com'"));
+
+            // paid offline (Register): the same amount due as with PayPal
+            int offline = AddModule("PaymentType=Offline");
+            Register(page.Get("/Default.aspx?tabid=" + offline + "&ArticlesID=12&AID=" + offline + "&RID=4"), "", "tbxEmail", "off@example.com");
+            Assert.Equal("44 0", site.Sql("SELECT [Amount] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'off@example.com'"));
         }
 
         [Fact]

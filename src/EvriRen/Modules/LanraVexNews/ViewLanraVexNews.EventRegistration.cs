@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected void BtnRegisterEvent_Click(object sender, EventArgs e)
         {
-            RegisterForEvent(0m);
+            RegisterForEvent(AmountDue());
         }
 
         /// <summary>Stores the registration unpaid and sends the browser to the PayPal address of the setting PayPalUrl.</summary>
@@ -66,11 +66,16 @@ namespace EvriRen.Modules.LanraVexNews
 
         /// <summary>
         /// The amount due for the posted choice (hfSelectedPayment), from the date's own prices, discounts and tax: the fixed or the chosen
-        /// date-restricted price with tax per ticket, or the chosen attendees of each price type ('costs') less the discount for their number, with tax.
+        /// date-restricted price with tax per ticket, or the chosen attendees of each price type ('costs') less the discount for their number, with tax;
+        /// 0 where payment is off (portal or date).
         /// </summary>
         private decimal AmountDue()
         {
             Article.ArticleEventInfo date = GetCurrentArticle().EventInfo;
+            if (!GetPortalSettings().PaymentEnabled || !date.PaymentEnabled)
+            {
+                return 0m;
+            }
             string choice = Request.Form[hfSelectedPayment.UniqueID] ?? string.Empty;
             TaxInfo tax = GetPortalSettings().GetPortalTaxInfo(UserInfo, false, UserId != -1);
             if (date.PaymentByType == PaymentByType.Attendees && date.CostsPerAttendeeXML != null)
