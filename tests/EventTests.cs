@@ -72,6 +72,8 @@ namespace LanraVexNews.Tests
             Assert.Contains("<p>June text</p>", page.Html);
             Assert.DoesNotContain("Fair text", page.Html);
             Assert.Contains("<p>Fair text</p>", page.Get(ArticleUrl(tab, 1)).Html);
+            Assert.Contains("5/1/2099 10:00 AM", page.Get(ArticleUrl(tab, 99999)).Html); // an unknown date: the next one
+            Assert.Contains("<p>Fair text</p>", page.Html);
         }
 
         [Fact]
@@ -132,7 +134,7 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void PriceWithTaxIsShownAndAPayPalRegistrationIsLeftUnpaid()
+        public void PriceWithTaxIsShownAndRegistrationsStoreTheAmountDueUnpaid()
         {
             int tab = AddModule("PaymentEnabled=True", "PaymentType=PayPal", "PaymentTaxRate=10");
             Browser page = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=4");
@@ -145,6 +147,17 @@ namespace LanraVexNews.Tests
             Assert.Contains("/paypal/webscr.aspx?", page.Url);
             Assert.Contains("not paid", page.Html);
             Assert.Equal("44 0", site.Sql("SELECT [Amount] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'bo@example.com'"));
+
+            // per-attendee prices: the posted choice of two adults and a child, less the 10 % from 3 attendees, with tax: (70 - 7) * 1.1
+            site.Sql("UPDATE [LanraVexNews_Events] SET [PaymentByType] = 1, [AttendeesDiscount] = '<Discounts><discount starFromAttendees=\"3\" Amount=\"10\" discount=\"Percent\" /></Discounts>' WHERE [RecurringID] = 5");
+            page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=5").Post(new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Cy" }, { Field(page, "tbxLastName"), "Ek" },
+                { Field(page, "tbxEmail"), "cy@example.com" }, { Field(page, "hfSelectedPayment"), "{'costs':[2,1]}" }, { payPal + ".x", "3" }, { payPal + ".y", "4" } });
+            Assert.Equal("69.3", site.Sql("SELECT [Amount] || '' FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'cy@example.com'"));
+
+            // paid offline (Register): the same amount due as with PayPal
+            int offline = AddModule("PaymentType=Offline");
+            Register(page.Get("/Default.aspx?tabid=" + offline + "&ArticlesID=12&AID=" + offline + "&RID=4"), "", "tbxEmail", "off@example.com");
+            Assert.Equal("44 0", site.Sql("SELECT [Amount] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'off@example.com'"));
         }
 
         [Fact]
