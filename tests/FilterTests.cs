@@ -108,6 +108,17 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void PageTwoOfAFilteredListKeepsTheFilter()
+        {
+            int module = site.AddModule("NumberOfPosts=1");
+            Browser first = Filter(module, "TagIDQS=21");
+            Match next = Regex.Match(first.Html, "href=\"([^\"]*Pageno=2[^\"]*)\"");
+
+            Assert.Equal(new[] { "Bravo story" }, Titles(first));
+            Assert.Equal(new[] { "Alpha story" }, Titles(first.Get(System.Net.WebUtility.HtmlDecode(next.Groups[1].Value))));
+        }
+
+        [Fact]
         public void SocialInstanceListsOnlyTheProfileUsersArticlesAndItsDashboardOnlyToThatUser()
         {
             int module = site.AddModule("IsSocialInstance=True");

@@ -37,6 +37,12 @@ namespace EvriRen.Modules.LanraVexNews.ListHelpers
 
             foreach (string key in queryString.AllKeys)
             {
+                if (key == null)
+                {
+                    // the bare flags ("&SRC"), stored under the null key, stay bare
+                    keptParameters.AddRange(Array.ConvertAll(queryString.GetValues(key), HttpUtility.UrlEncode));
+                    continue;
+                }
                 if (string.IsNullOrEmpty(key)
                     || key.Equals("tabid", StringComparison.OrdinalIgnoreCase)
                     || key.Equals("ctl", StringComparison.OrdinalIgnoreCase)
