@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace LanraVexNews.Tests
@@ -84,6 +85,19 @@ namespace LanraVexNews.Tests
             Assert.Empty(Listed(empty));
             Assert.DoesNotContain("Found articles", empty.Html);
             AssertNoException();
+        }
+
+        [Fact]
+        public void SearchesAndPlainListsAtOnceEachListTheirOwn()
+        {
+            int id = site.AddModuleWithSql("");
+            string[] urls = { "/Default.aspx?tabid=" + id + "&Event=" + id + "&SRC=1&SearchControl=garden", "/Default.aspx?tabid=" + id };
+
+            for (int round = 0; round < 4; round++)
+            {
+                Task<Browser>[] pages = Enumerable.Range(0, 8).Select(i => Task.Run(() => site.Browse().Get(urls[i % 2]))).ToArray();
+                Assert.Equal(new[] { 3, 5, 3, 5, 3, 5, 3, 5 }, pages.Select(page => Listed(page.Result).Length));
+            }
         }
 
         [Fact]

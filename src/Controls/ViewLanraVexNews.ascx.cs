@@ -314,7 +314,7 @@ namespace EvriRen.Modules.LanraVexNews
         private ListHelpers.CalculateListArticlesFromTo listRange;
 
 
-        public static List<string> newsQueryStrings;
+        public List<string> newsQueryStrings;
 
         private bool isSearchMode;
 
