@@ -108,6 +108,18 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void FilteredListCacheIsKeptPerUserAndCatid()
+        {
+            int bound = site.AddModule("ModuleBoundToCategory=10");
+            int module = site.AddModule();
+
+            Assert.Contains("[Edit]", Filter(bound, "TagIDQS=21", site.Browse().SignIn("admin", "admin")).Html);
+            Assert.DoesNotContain("[Edit]", Filter(bound, "TagIDQS=21").Html);
+            Assert.Contains("edn_categoryName\">Other", Filter(module, "Date=1-7-2020&catid=12&cat_module=" + module).Html);
+            Assert.Contains("edn_categoryName\">Parent", Filter(module, "Date=1-7-2020&catid=10&cat_module=" + module).Html);
+        }
+
+        [Fact]
         public void PageTwoOfAFilteredListKeepsTheFilter()
         {
             int module = site.AddModule("NumberOfPosts=1");
