@@ -22,7 +22,7 @@ namespace EvriRen.Modules.LanraVexNews {
         int moduleBoundToCategory = 0;
         if (!(StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["catid"], out categoryId) && int.TryParse(Request.QueryString["cat_module"], out moduleBoundToCategory) && moduleBoundToCategory == ModuleId))
         { if (((SettingsController.NewsSettings)GetModuleSettings()).ModuleBoundToCategory != -1) { categoryId = ((SettingsController.NewsSettings)GetModuleSettings()).ModuleBoundToCategory; moduleBoundToCategory = ModuleId; } }
-        if (categoryId > 0 && moduleBoundToCategory > 0)
+        if (categoryId > 0 && moduleBoundToCategory == ModuleId)
         { CatalogCategory curCat = CategoryDB.GetNewsCategory(categoryId, GetReturnUrl());
             if (curCat != null) { List<CatalogCategory> curArr = new List<CatalogCategory>(); curArr.Add(curCat);
                 ReplaceCategoryTokens(ref curArr, "[REPEATER:START:CATEGORY]", "[REPEATER:END:CATEGORY]", templateId);
