@@ -24,9 +24,10 @@ namespace LanraVexNews.Tests
             Assert.Contains("class=\"lvn-load-more-button\"", page.Html);
             Assert.Contains("js/lanravexnews.loadmorearticles.infinitescrolling-1.0.js", page.Html);
             Assert.Equal("2", start);
-            Assert.Matches("Bravo story.*\"more\":true", site.Browse().Get(service + start).Html);
+            Assert.Contains("Load 1 more (2 articles remain)", page.Html);
+            Assert.Matches("Bravo story.*\"more\":true,\"button\":\".*Load the remaining 1 articles", site.Browse().Get(service + start).Html);
             Assert.Matches("Alpha story.*\"more\":false", site.Browse().Get(service + "3").Html);
-            Assert.Equal("{\"html\":\"\",\"more\":false}", site.Browse().Get(service + "4").Html);
+            Assert.Equal("{\"html\":\"\",\"more\":false,\"button\":\"\"}", site.Browse().Get(service + "4").Html);
         }
 
         [Fact]
@@ -38,7 +39,7 @@ namespace LanraVexNews.Tests
             string answer = site.Browse().Get("/DesktopModules/LanraVexNews/ExternalServices/GetArticles.ashx?Event=" + tab + "&SRC&TagIDQS=41&tabId=" + tab + "&moduleId=" + tab + "&start=2").Html;
 
             Assert.Equal(new[] { "Alpha story" }, Regex.Matches(answer, "[A-Z][a-z]+ story").Cast<Match>().Select(match => match.Value));
-            Assert.EndsWith("\"more\":false}", answer);
+            Assert.EndsWith("\"more\":false,\"button\":\"\"}", answer);
         }
     }
 }

@@ -1,7 +1,7 @@
 /* LanraVexNews: "load more" button and infinite scrolling of an article list. The view writes each list's settings
    into lvnJs.lm<module id>; the service (moduleUrl + ajaxPath) answers {html, more} for the page's parameters (with
    its bare flags, such as &SRC) and a start: the list from that start. Its items are appended to the list, and the
-   button is hidden after the last one. With infiniteScroll the next
+   button takes the answer's button text (what remains), or is hidden after the last one. With infiniteScroll the next
    items load whenever the button is in view. */
 jQuery(function ($) {
     $.each(window.lvnJs || {}, function (name, list) {
@@ -17,6 +17,7 @@ jQuery(function ($) {
                 var items = $('#NewsItemIndex' + settings.moduleID), list = $('<div>').html(answer.html);
                 if (items.length) { items.append(list.find('#NewsItemIndex' + settings.moduleID).contents()); } else { box.before(list.contents()); }
                 start += settings.numberOfItemsPerPage;
+                box.find('.lvn-more-text').replaceWith($(answer.button).find('.lvn-more-text'));
                 if (!answer.more) { box.hide(); }
             }).always(function () {
                 box.attr('data-loading', 'false');

@@ -49,6 +49,12 @@ namespace EvriRen.Modules.LanraVexNews
             get { return liDynamicScrollingMarkup.Visible; }
         }
 
+        /// <summary>The load-more button B wrote for the items that follow the rendered list (its text counts them), empty after the last.</summary>
+        internal string ListMoreMarkup
+        {
+            get { return ListHasMore ? liDynamicScrollingMarkup.Text : string.Empty; }
+        }
+
         /// <summary>
         /// The registration form's script: OnPreRender writes the upload fields' part, then closes its block ("} var
         /// hfParenSelectedValue ...") before the cascading lists' part, so the block and the components object open here.

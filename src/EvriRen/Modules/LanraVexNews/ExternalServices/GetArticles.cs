@@ -11,6 +11,7 @@ namespace EvriRen.Modules.LanraVexNews.ExternalServices
     /// and whether items follow it. The host page runs the module's view for the same query string, so the list is the
     /// one Page_Init chooses for it (filters, search, visibility, order), on the page CalculateListArticlesFromTo gives
     /// the start, rendered by the list's ArticleList and theme (or taken from the list cache as a page view would).
+    /// The answer's button is the view's load-more button for the items that follow, whose text counts them.
     /// </summary>
     public class GetArticles : IHttpHandler
     {
@@ -31,7 +32,7 @@ namespace EvriRen.Modules.LanraVexNews.ExternalServices
                 view = context.Items[ViewLanraVexNews.ContextItemsKey + moduleId] as ViewLanraVexNews;
             }
             context.Response.ContentType = "application/json";
-            context.Response.Write(new JavaScriptSerializer().Serialize(new { html = view == null ? string.Empty : view.ListHtml, more = view != null && view.ListHasMore }));
+            context.Response.Write(new JavaScriptSerializer().Serialize(new { html = view == null ? string.Empty : view.ListHtml, more = view != null && view.ListHasMore, button = view == null ? string.Empty : view.ListMoreMarkup }));
         }
     }
 }
