@@ -71,6 +71,7 @@ namespace LanraVexNews.Tests
             int module = site.AddModule();
             string url = "/Default.aspx?tabid=" + module + "&catid=10&cat_module=" + module;
             Assert.DoesNotContain("edn_categoryName", site.Browse().Get("/Default.aspx?tabid=" + module).Html);
+            Assert.DoesNotContain("edn_categoryName", site.Browse().Get("/Default.aspx?tabid=" + module + "&catid=12&cat_module=1").Html);
 
             Browser admin = site.Browse().SignIn("admin", "admin").Get(url);
             Browser visitor = site.Browse().Get(url);
@@ -105,6 +106,29 @@ namespace LanraVexNews.Tests
             Assert.Equal(MarchStories, Titles(author));
             Assert.Contains("<h2 class=\"Head\">Writer Two</h2>", author.Html);
             Assert.Equal(new[] { "Delta story", "Charlie story" }, Titles(Filter(module, "AuthorGrpIDQS=21")));
+        }
+
+        [Fact]
+        public void FilteredListCacheIsKeptPerUserAndCatid()
+        {
+            int bound = site.AddModule("ModuleBoundToCategory=10");
+            int module = site.AddModule();
+
+            Assert.Contains("[Edit]", Filter(bound, "TagIDQS=21", site.Browse().SignIn("admin", "admin")).Html);
+            Assert.DoesNotContain("[Edit]", Filter(bound, "TagIDQS=21").Html);
+            Assert.Contains("edn_categoryName\">Other", Filter(module, "Date=1-7-2020&catid=12&cat_module=" + module).Html);
+            Assert.Contains("edn_categoryName\">Parent", Filter(module, "Date=1-7-2020&catid=10&cat_module=" + module).Html);
+        }
+
+        [Fact]
+        public void PageTwoOfAFilteredListKeepsTheFilter()
+        {
+            int module = site.AddModule("NumberOfPosts=1");
+            Browser first = Filter(module, "TagIDQS=21");
+            Match next = Regex.Match(first.Html, "href=\"([^\"]*Pageno=2[^\"]*)\"");
+
+            Assert.Equal(new[] { "Bravo story" }, Titles(first));
+            Assert.Equal(new[] { "Alpha story" }, Titles(first.Get(System.Net.WebUtility.HtmlDecode(next.Groups[1].Value))));
         }
 
         [Fact]
