@@ -81,7 +81,9 @@ namespace LanraVexNews.Tests
         {
             Browser page = site.Browse().Get("/Default.aspx?tabid=" + site.AddModuleWithSql("INSERT INTO [LanraVexNews_ModuleSettings] VALUES (@id, 'ShowOnlyEvents', 'True'), (@id, 'OpenArticleLinkInListMode', 'True');"));
 
-            page.Get(WebUtility.HtmlDecode(Regex.Match(page.Html, "<a href=\"([^\"]*RID=2[^\"]*)\">Harbour fair</a>").Groups[1].Value));
+            string list = page.Html;
+            page.Get(WebUtility.HtmlDecode(Regex.Match(list, "<a href=\"([^\"]*RID=1[^\"]*)\">Harbour fair</a>").Groups[1].Value));
+            page.Get(WebUtility.HtmlDecode(Regex.Match(list, "<a href=\"([^\"]*RID=2[^\"]*)\">Harbour fair</a>").Groups[1].Value));
 
             Assert.DoesNotContain("_pnlViewArticle", page.Html);
             Assert.Equal("6/1/2099 10:00 AM", Regex.Match(page.Html, "edn_eventDate\">([^<]*)").Groups[1].Value);

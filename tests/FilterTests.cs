@@ -71,6 +71,7 @@ namespace LanraVexNews.Tests
             int module = site.AddModule();
             string url = "/Default.aspx?tabid=" + module + "&catid=10&cat_module=" + module;
             Assert.DoesNotContain("edn_categoryName", site.Browse().Get("/Default.aspx?tabid=" + module).Html);
+            Assert.Contains("edn_categoryName", site.Browse().Get("/Default.aspx?tabid=" + module + "&catid=12&cat_module=" + module).Html);
             Assert.DoesNotContain("edn_categoryName", site.Browse().Get("/Default.aspx?tabid=" + module + "&catid=12&cat_module=1").Html);
 
             Browser admin = site.Browse().SignIn("admin", "admin").Get(url);
