@@ -66,7 +66,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (pageIndex < 11)
                         {
-                            SetCommentsTitle("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetIsModerated() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + eventRecurringIDBackingField : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                            SetCommentsTitle("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetIsModerated() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + eventRecurringIDBackingField : "") + ListCacheKeyScope);
 
                             this.articleListCache = DotNetNuke.Common.Utilities.DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
                             if (this.articleListCache != null)

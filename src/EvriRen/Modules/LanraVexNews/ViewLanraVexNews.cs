@@ -55,6 +55,12 @@ namespace EvriRen.Modules.LanraVexNews
             get { return ListHasMore ? liDynamicScrollingMarkup.Text : string.Empty; }
         }
 
+        /// <summary>The end of every list-cache key: what the cached list's header and editor links depend on besides the list (catid, cat_module, the user).</summary>
+        private string ListCacheKeyScope
+        {
+            get { return "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId; }
+        }
+
         /// <summary>
         /// The registration form's script: OnPreRender writes the upload fields' part, then closes its block ("} var
         /// hfParenSelectedValue ...") before the cascading lists' part, so the block and the components object open here.

@@ -321,7 +321,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + GetPageIndex2() + "_Pag_" +
                                                 listRange.PagingIndex + "_inE_" + includeEvents + "_dLT_" + displayListType + "_eLim_" + eventsLimitByDays
-                                                + "_W_" + GetIsModerated() + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                + "_W_" + GetIsModerated() + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                             articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -503,7 +503,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_DateQS_" + Request.QueryString["Date"] + "_Pag_" +
                                                         listRange.PagingIndex + "_fMID_" + currentPortalModuleIDDateMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
                                                         + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                     articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -657,7 +657,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_MonthQS_" + Request.QueryString["Month"] + "_Pag_" +
                                                             listRange.PagingIndex + "_fMID_" + currentPortalModuleIDYearMonthMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
                                                             + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                         articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -749,7 +749,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_ArchQS_" + Request.QueryString["Year"] + "_Pag_" +
                                                             listRange.PagingIndex + "_fMID_" + currentPortalModuleIDYearMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
                                                             + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                         articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -842,7 +842,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + newsCategoryID + "_Pag_" +
                                                         listRange.PagingIndex + "_fMID_" + menuModuleID + "_inE_" + includeEvents + "_dLT_" + displayListType
                                                         + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                     articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -1033,7 +1033,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_TID_" + tagID + "_Pag_" +
                                                         listRange.PagingIndex + "_tPMID_" + tagFilterPortalModuleID + "_inE_" + includeEvents + "_dLT_" + displayListType
                                                         + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + tagAuthorCategoriesMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                     articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -1200,7 +1200,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     if (listRange.PagingIndex < 6)
                                                     {
                                                         SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorID_" + userID + "_W_" + GetIsModerated() + "_Pag_" +
-                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                         articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
@@ -1316,7 +1316,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     if (listRange.PagingIndex < 6)
                                                     {
                                                         SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorGrpID_" + GetIsModerated() + "_" + authorGroupID + "_Pag_" +
-                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + "|" + Request.QueryString["catid"] + "|" + Request.QueryString["cat_module"] + "|" + UserId);
+                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
 
                                                         articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
 
