@@ -74,7 +74,7 @@ namespace LanraVexNews.Tests
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM [Journal] WHERE [Title] = 'Pier story' AND [UserID] = 1"));
 
             Assert.Contains("txtEditComment", Command(admin, 1, "lbEditComment").Html);
-            Assert.Equal("1:Administrator:Thanks a lot", Comments(Command(admin, 1, "lbUpdateComment", "txtEditComment", "Thanks a lot"))[1]);
+            Assert.Equal("1:Administrator:Thanks a lot", Comments(Command(admin, 1, "lbUpdateComment", "txtEditComment", "Thanks a <b>lot</b>"))[1]);
             Assert.Contains("lblCommentVotesUp_1\">1<", Command(admin, 1, "lbCommentVotesUp").Html);
             Assert.Contains("lblCommentVotesDown_1\">0<", Command(admin, 1, "lbCommentVotesDown").Html);
 

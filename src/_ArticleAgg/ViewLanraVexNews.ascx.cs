@@ -347,10 +347,10 @@ namespace EvriRen.Modules.LanraVexNews
                     TextBox txtEditComment = (TextBox)dlComments.Items[e.Item.ItemIndex].FindControl("txtEditComment");
                     if (txtEditComment != null)
                     {
-                        string comment = txtEditComment.Text.Trim();
+                        string comment = Regex.Replace(txtEditComment.Text, Localization.GetString("TAGSPATTERN", Localization.SharedResourceFile), String.Empty).Trim();
                         if (comment.Length > 0)
                         {
-                            DataAccess.UpdateComment(commentId, comment);
+                            DataAccess.UpdateComment(commentId, HttpUtility.HtmlEncode(comment));
 
                             int pageSize = 0;
 
