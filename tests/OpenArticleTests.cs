@@ -68,16 +68,17 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void OwnThemesTitleLinkCarriesTheAuthorAndItsSocialSpanBecomesTheBlock()
+        public void OwnThemesTitleLinkCarriesTheAuthorAndCategoryAndItsSocialSpanBecomesTheBlock()
         {
             File.WriteAllText(Path.Combine(site.MailFolder, "../../DesktopModules/LanraVexNews/Templates/Default/Own.html"), "[ArticleHeader]<a class=\"own\" href=\"[TITLELINK]\">[TITLE]</a>[/ArticleHeader]" +
                 "[ArticleFooter]<footer>[TSocial][preSocial]<h3>Share</h3>[/preSocial][postSocial]<hr/>[/postSocial][/TSocial]</footer>[/ArticleFooter]");
-            int tab = site.AddModule("ArticleDetailsTheme=Own.html", "UserIDInLink=True");
+            int tab = site.AddModule("ArticleDetailsTheme=Own.html", "UserIDInLink=True", "PassCategoryID=True");
             string html = site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=2&AID=" + tab).Html;
 
             Assert.Contains("<a class=\"own\" href=\"/Default.aspx?tabid=" + tab + "&ArticlesID=2&AID=" + tab + "&u=1\">", html);
             Assert.Matches("<footer><h3>Share</h3>\\s*<div class=\"edn_article edn_article2\">.*</div>\\s*<hr/></footer>", html.Replace("\n", " "));
             Assert.DoesNotContain("Social]", html);
+            Assert.Contains("&AID=" + tab + "&u=1&catid=2&did=5\">", site.Browse().Get("/Default.aspx?tabid=" + tab + "&ArticlesID=2&AID=" + tab + "&catid=2&did=5").Html);
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     if (StringHelpers.IsValidSqlPrimaryKey(Request.QueryString["catid"]) && Request.QueryString["did"] != null)
                     {
-                        qs += "&did=" + Request.QueryString["catid"] + "&ctl=" + Request.QueryString["did"];
+                        qs += "&catid=" + Request.QueryString["catid"] + "&did=" + HttpUtility.UrlEncode(Request.QueryString["did"]);
                     }
                 }
 
@@ -417,8 +417,8 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             if (!string.IsNullOrEmpty(cmntUrl))
                             {
-                                cmntUrl = "?" + cmntUrl.Remove(cmntUrl.Length - 1);
-                                cmntUrl = cmntUrl.Replace("/", "?");
+                                cmntUrl = "&" + cmntUrl.Remove(cmntUrl.Length - 1);
+                                cmntUrl = cmntUrl.Replace("/", "&");
                             }
                             cmntUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(this.TabId, this.PortalId, false), "~/Default.aspx?tabid=" + this.TabId.ToString() + cmntUrl, GetCurrentArticle().TitleLink + "/default.aspx");
                         }
