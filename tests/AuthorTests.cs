@@ -126,6 +126,9 @@ namespace LanraVexNews.Tests
             Assert.Contains("<a href=\"/Default.aspx?tabid=" + tab + "&mid=", site.Browse().Get(OpenArticle(other)).Html);
             Assert.Contains("<meta property=\"fb:app_id\" content=\"55555\"", page.Html);
             Assert.DoesNotContain("appId=0", page.Html);
+            site.Sql("INSERT INTO [Users] ([UserID], [PortalID], [Username], [DisplayName], [Email], [PasswordSalt], [PasswordHash]) VALUES (8, 0, 'ann', 'Ann \"Skipper\" Lee', 'ann@localhost', 's', 'h');" +
+                "INSERT INTO [LanraVexNews_AuthorProfile] ([UserID], [PortalID], [Website], [WebsiteUseDefaultPage]) VALUES (8, 0, 'https://ann.example/?a=1&b=2', 1);");
+            Assert.Contains("<a href=\"https://ann.example/?a=1&amp;b=2\" target=\"_blank\">Ann &quot;Skipper&quot; Lee</a>", site.Browse().Get(OpenArticle(tab) + "&authorid=8").Html);
             Assert.Matches("cvContactFormCaptcha\"[^>]*>Please confirm that you are not a robot.<", Send(page, tab, "mira@example.org", "Hello").Html);
         }
     }

@@ -303,7 +303,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 }
                                 else
                                     author = Utils.GetLocalizedResource(this, "DefaultManager");
-                                relatedArtHTML = relatedArtHTML.Replace("<{AuthorNameRelatedArticle}>", author);
+                                relatedArtHTML = relatedArtHTML.Replace("<{AuthorNameRelatedArticle}>", EncodeText(author));
                                 if (!relatedArtHTML.Contains("<{AuthorLinkRelatedArticle}>"))
                                     continue;
                                 if (dsProfile.Tables.Count > 0 && dsProfile.Tables[0].Rows.Count > 0)

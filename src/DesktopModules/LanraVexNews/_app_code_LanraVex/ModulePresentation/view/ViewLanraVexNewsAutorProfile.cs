@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Data;
 using System.IO;
+using System.Text.RegularExpressions;
 using DotNetNuke.Entities.Modules;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using DotNetNuke.Services.Localization;
@@ -38,7 +39,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     if (DataTemplateString.Contains("[author:displayname]"))
                                     {
-                                        DataTemplateString = DataTemplateString.Replace("[author:displayname]", dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString());
+                                        DataTemplateString = DataTemplateString.Replace("[author:displayname]", EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
                                     }
                                     if (DataTemplateString.Contains("[author:fullinfo]"))
                                     {
@@ -102,7 +103,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 this.ModuleId,
                                                 GetSortField(),
                                                 LocaleCode)
-                                                + "\">" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "</a>");
+                                                + "\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>");
                                     }
                                     if (DataTemplateString.Contains("[author:contact]"))
                                     {
@@ -192,7 +193,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 //Delete old file if exist
                                                 try
                                                 {
-                                                    if (ProfileImageResizing == "tofit")
+                                                    if (_ImageInfo.Resizing == "tofit")
                                                         File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + _ImageInfo.Width + _ImageInfo.Height + "/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
                                                     else
                                                         File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + _ImageInfo.Width + _ImageInfo.Height + "_crop/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
@@ -217,7 +218,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (ProfileImageResizing == "tocrop")
                                                 fileExtention = "_crop/";
 
-                                            String resizedImageRelativePath = "<img alt=\"" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "\" src=\"" + sharingInfo.HomeDirectory + "/" + NewsData.ResizedImagePath("authors/" + newsAuthor.UserId, ProfileImageWidth, ProfileImageHeight, ProfileImageResizing == "tofit" ? DNNStaticStrings.ProportionalResizeMode : "", ModuleId, "authors", NewsData.RelativeToHome(sharingInfo.HomeDirectory, SourceImageRelativePath)) + "\" />";
+                                            String resizedImageRelativePath = "<img alt=\"" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "\" src=\"" + sharingInfo.HomeDirectory + "/" + NewsData.ResizedImagePath("authors/" + newsAuthor.UserId, ProfileImageWidth, ProfileImageHeight, ProfileImageResizing == "tofit" ? DNNStaticStrings.ProportionalResizeMode : "", ModuleId, "authors", NewsData.RelativeToHome(sharingInfo.HomeDirectory, SourceImageRelativePath)) + "\" />";
 
                                             DataTemplateString = DataTemplateString.Replace(fulltoken64encodedString, resizedImageRelativePath);
                                             dsAuthor.Dispose();
@@ -230,9 +231,9 @@ namespace EvriRen.Modules.LanraVexNews
 
                                     if (DataTemplateString.Contains("[author:facebooklink]"))
                                     {
-                                        if (!String.IsNullOrEmpty(dsAuthor.Tables[0].Rows[0]["FacebookURL"].ToString()))
+                                        if (!String.IsNullOrEmpty(AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["FacebookURL"].ToString())))
                                         {
-                                            DataTemplateString = DataTemplateString.Replace("[author:facebooklink]", "<a href=\"" + dsAuthor.Tables[0].Rows[0]["FacebookURL"].ToString() + "\" target=\"_blank\">");
+                                            DataTemplateString = DataTemplateString.Replace("[author:facebooklink]", "<a href=\"" + AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["FacebookURL"].ToString()) + "\" target=\"_blank\">");
                                             DataTemplateString = DataTemplateString.Replace("[author:facebooklink]", dsAuthor.Tables[0].Rows[0]["FacebookURL"].ToString());
                                         }
                                         else
@@ -243,9 +244,9 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     if (DataTemplateString.Contains("[author:twitterlink]"))
                                     {
-                                        if (!String.IsNullOrEmpty(dsAuthor.Tables[0].Rows[0]["TwitterURL"].ToString()))
+                                        if (!String.IsNullOrEmpty(AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["TwitterURL"].ToString())))
                                         {
-                                            DataTemplateString = DataTemplateString.Replace("[author:twitterlink]", "<a href=\"" + dsAuthor.Tables[0].Rows[0]["TwitterURL"].ToString() + "\" target=\"_blank\">");
+                                            DataTemplateString = DataTemplateString.Replace("[author:twitterlink]", "<a href=\"" + AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["TwitterURL"].ToString()) + "\" target=\"_blank\">");
                                             DataTemplateString = DataTemplateString.Replace("[author:twitterlink]", dsAuthor.Tables[0].Rows[0]["TwitterURL"].ToString());
                                         }
                                         else
@@ -256,9 +257,9 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     if (DataTemplateString.Contains("[author:linkedinlink]"))
                                     {
-                                        if (!String.IsNullOrEmpty(dsAuthor.Tables[0].Rows[0]["LinkedInURL"].ToString()))
+                                        if (!String.IsNullOrEmpty(AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["LinkedInURL"].ToString())))
                                         {
-                                            DataTemplateString = DataTemplateString.Replace("[author:linkedinlink]", "<a href=\"" + dsAuthor.Tables[0].Rows[0]["LinkedInURL"].ToString() + "\" target=\"_blank\">");
+                                            DataTemplateString = DataTemplateString.Replace("[author:linkedinlink]", "<a href=\"" + AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["LinkedInURL"].ToString()) + "\" target=\"_blank\">");
                                             DataTemplateString = DataTemplateString.Replace("[author:linkedinlink]", dsAuthor.Tables[0].Rows[0]["LinkedInURL"].ToString());
                                         }
                                         else
@@ -269,9 +270,9 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     if (DataTemplateString.Contains("[author:sociallink]"))
                                     {
-                                        if (!String.IsNullOrEmpty(dsAuthor.Tables[0].Rows[0]["SocialURL"].ToString()))
+                                        if (!String.IsNullOrEmpty(AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["SocialURL"].ToString())))
                                         {
-                                            DataTemplateString = DataTemplateString.Replace("[author:sociallink]", "<a href=\"" + dsAuthor.Tables[0].Rows[0]["SocialURL"].ToString() + "\" target=\"_blank\">");
+                                            DataTemplateString = DataTemplateString.Replace("[author:sociallink]", "<a href=\"" + AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["SocialURL"].ToString()) + "\" target=\"_blank\">");
                                             DataTemplateString = DataTemplateString.Replace("[author:sociallink]", dsAuthor.Tables[0].Rows[0]["SocialURL"].ToString());
                                         }
                                         else
@@ -286,8 +287,8 @@ namespace EvriRen.Modules.LanraVexNews
                                         String authorWebsiteUrl = dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString();
                                         if (dsAuthor.Tables[0].Rows[0]["WebsiteUseDefaultPage"].ToString() == "True")
                                         {
-                                            authorWebsiteUrl = dsAuthor.Tables[0].Rows[0]["Website"].ToString();
-                                            authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "</a>";
+                                            authorWebsiteUrl = AuthorProfileUrl(dsAuthor.Tables[0].Rows[0]["Website"].ToString());
+                                            authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>";
                                         }
                                         else
                                         {
@@ -296,12 +297,12 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (GetIsAuthorized())
                                             {
                                                 authorWebsiteUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(tabId, this.PortalId, false), "/settings/author-" + tabId.ToString() + "/mid-" + targetTab + (String.IsNullOrEmpty(GetSortField()) ? "" : "/cat-" + GetSortField()) + "/authorid-" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString() + "/authorname-" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
-                                                authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "</a>";
+                                                authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>";
                                             }
                                             else
                                             {
                                                 authorWebsiteUrl = DotNetNuke.Common.Globals.NavigateURL(tabId, "", "mid=" + targetTab, (String.IsNullOrEmpty(GetSortField()) ? "" : "cat=" + GetSortField()), "authorid=" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString(), "authorname=" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
-                                                authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString() + "</a>";
+                                                authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>";
                                             }
 
                                         }
@@ -321,6 +322,8 @@ namespace EvriRen.Modules.LanraVexNews
                         StringHelpers.RemovePartTokensCaseInsensitive("[AUTHOR", "]", ref DataTemplateString);
                         return;
                     }
+                    else
+                        StringHelpers.RemovePartTokensCaseInsensitive("[AUTHOR", "]", ref DataTemplateString);
                 }
                 else
                 {
@@ -328,6 +331,12 @@ namespace EvriRen.Modules.LanraVexNews
                     StringHelpers.RemovePartTokensCaseInsensitive("[AUTHOR", "]", ref DataTemplateString);
                 }
             }
+        }
+
+        /// <summary>A profile's web address made safe for a link: encoded, and empty unless it is http(s) or has no scheme.</summary>
+        private static string AuthorProfileUrl(string url)
+        {
+            return Regex.IsMatch(url, "^(https?:|[^:/?#]*([/?#]|$))", RegexOptions.IgnoreCase) ? EncodeText(url) : string.Empty;
         }
     }
 }
