@@ -36,6 +36,10 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 error.Style.Remove("display");
             }
+            else if (error.Style["display"] == null)
+            {
+                error.Style["display"] = "none";
+            }
             return show;
         }
     }

@@ -71,7 +71,7 @@ namespace EvriRen.Modules.LanraVexNews
                 output = output.Replace("[DATE]", upd.ToShortDateString() + " " + upd.ToShortTimeString());
             }
 
-            StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, Convert.ToDateTime(DateAdded));
+            StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetParentCommentId()));
 
 
             if (output.Contains("[TEXT]"))
@@ -95,7 +95,7 @@ namespace EvriRen.Modules.LanraVexNews
             {
                     if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsAvatarProvider == "1" || Convert.ToInt32(UserID) == -1)
                     {
-                        string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim(), "MD5").Trim().ToLower();
+                        string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim().ToLower(), "MD5").Trim().ToLower();
                         output = output.Replace("[IMAGE:LESSTHAN70]", "<img src=\"" + string.Format("http://www.gravatar.com/avatar/{0}?s=52", hash) + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
                     }
                     else
@@ -109,7 +109,7 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsAvatarProvider == "1")
                 {
-                    string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim(), "MD5").Trim().ToLower();
+                    string hash = FormsAuthentication.HashPasswordForStoringInConfigFile(objEmail.ToString().Trim().ToLower(), "MD5").Trim().ToLower();
                     output = output.Replace("[IMG:LESSTHAN70]", "<img src=\"" + string.Format("http://www.gravatar.com/avatar/{0}?s=52", hash) + "\" title=\"" + "\" alt=\"" + "\" class=\"GravatarImage\"  />");
                 }
                 else if (Convert.ToInt32(UserID) == -1)

@@ -76,7 +76,10 @@ namespace EvriRen.Modules.LanraVexNews.Notifications
                     + Globals.NavigateURL(tabID, string.Empty, "ArticlesID=" + article.ArticleID, "AID=" + moduleID);
                 // Mono's SmtpClient does not take the delivery method and pickup folder from the configuration
                 SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
-                new SmtpClient { DeliveryMethod = smtp.DeliveryMethod, PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation }.Send(message);
+                using (SmtpClient client = new SmtpClient { DeliveryMethod = smtp.DeliveryMethod, PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation })
+                {
+                    client.Send(message);
+                }
             }
         }
     }
