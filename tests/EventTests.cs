@@ -7,7 +7,7 @@ namespace LanraVexNews.Tests
 {
     /// <summary>
     /// The site with one event article (id 10) of two dates: the first has a sign-up, the second its own text; and a
-    /// registered user jane (password admin).
+    /// registered user jane (password admin); article 11's and 13's dates have registration forms of custom fields.
     /// </summary>
     public sealed class EventSite : Site
     {
@@ -29,7 +29,12 @@ namespace LanraVexNews.Tests
                 "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [PublishDate], [EventArticle]) VALUES (12, 0, 1, 'Paid cruise', datetime('now', '-1 days'), 1);" +
                 "INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [PaymentEnabled], [PaymentByType], [FixedPrice], [CostsPerAttendeeXML]) VALUES " +
                 "(4, 12, '2099-08-01 10:00:00', '2099-08-01 18:00:00', 1, 1, 0, 20, NULL), (5, 12, '2099-09-01 10:00:00', '2099-09-01 18:00:00', 1, 1, 1, 0, " +
-                "'<Costs><Attendee><Name>Adult</Name><Amount>30</Amount></Attendee><Attendee><Name>Child</Name><Amount>10</Amount></Attendee></Costs>');");
+                "'<Costs><Attendee><Name>Adult</Name><Amount>30</Amount></Attendee><Attendee><Name>Child</Name><Amount>10</Amount></Attendee></Costs>');" +
+                "INSERT INTO [LanraVexNews_Articles] ([ArticleID], [PortalID], [UserID], [Title], [PublishDate], [EventArticle]) VALUES (13, 0, 1, 'Boat show', datetime('now', '-1 days'), 1);" +
+                "INSERT INTO [LanraVexNews_Events] ([RecurringID], [ArticleID], [StartDate], [EndDate], [EventType], [RegistrationCFtemplateID]) VALUES (6, 13, '2099-10-01 10:00:00', '2099-10-01 18:00:00', 1, 6);" +
+                "INSERT INTO [LanraVexNews_CustomFields] ([CustomFieldID], [TemplateGroupID], [ControlTypeID], [Label], [IsRequired], [Position]) VALUES " +
+                "(10, 6, 11, 'Arrival', 0, 1), (11, 6, 21, 'Parking', 0, 2), (12, 6, 22, 'Colour', 0, 3), (13, 6, 24, 'Plan', 0, 4), (14, 6, 7, 'Notes', 0, 5), (15, 6, 24, 'Photo', 0, 6);" +
+                "INSERT INTO [LanraVexNews_CustomFieldElements] ([FieldElementID], [CustomFieldID], [Text]) VALUES (10, 11, 'Yes'), (11, 11, 'No'), (12, 12, 'Red'), (13, 12, 'Blue');");
         }
     }
 
@@ -133,6 +138,23 @@ namespace LanraVexNews.Tests
             Assert.Contains("Thank you", page.Html);
             Assert.Equal("Ann Lee ann@example.com 2 0", site.Sql("SELECT [FirstName] || ' ' || [LastName] || ' ' || [Email] || ' ' || [NumberOfTickets] || ' ' || [Paid] FROM [LanraVexNews_EventRegistrations] WHERE [RecurringID] = 3"));
             Assert.Equal("1:Acme,2:1,3:3", site.Sql("SELECT group_concat([CustomFieldID] || ':' || coalesce([Value], [FieldElementID]), ',') FROM (SELECT * FROM [LanraVexNews_EventRegistrationValues] ORDER BY [CustomFieldID])"));
+
+            // article 13's form: a text area, a date that is none, a choice and a list left alone, a plan whose name has an encoded "/", no photo
+            page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=13&AID=" + tab);
+            Assert.Matches("<textarea[^>]*6_14_txtField", page.Html);
+            var fields = new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Di" }, { Field(page, "tbxLastName"), "Ek" }, { Field(page, "tbxEmail"), "di@example.com" },
+                { Field(page, "6_10_txtDatePicker"), "soon" }, { Field(page, "6_14_txtField"), "Bring a map" }, { Field(page, "btnRegisterEvent"), "Register" } };
+            page.Post(fields, "", new[] { Field(page, "6_13_fuField"), "Q1%2Fplan.txt", "plan" });
+            Assert.Contains("Thank you", page.Html);
+            string values = "SELECT group_concat([CustomFieldID] || ':' || coalesce([Value], [FieldElementID], [DateValue]), ',') FROM (SELECT * FROM [LanraVexNews_EventRegistrationValues] "
+                + "WHERE [EventRegistrationID] = (SELECT [EventRegistrationID] FROM [LanraVexNews_EventRegistrations] WHERE [Email] = '{0}') ORDER BY [CustomFieldID])";
+            Assert.Equal("13:Q1plan.txt,14:Bring a map", site.Sql(string.Format(values, "di@example.com")));
+
+            // a file of a type not allowed is not kept
+            page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=13&AID=" + tab);
+            fields = new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Ed" }, { Field(page, "tbxLastName"), "Ek" }, { Field(page, "tbxEmail"), "ed@example.com" }, { Field(page, "btnRegisterEvent"), "Register" } };
+            page.Post(fields, "", new[] { Field(page, "6_13_fuField"), "tool.exe", "x" });
+            Assert.DoesNotContain("13:", (string)site.Sql(string.Format(values, "ed@example.com")));
         }
 
         [Fact]

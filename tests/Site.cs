@@ -116,8 +116,8 @@ namespace LanraVexNews.Tests
             return Send(new HttpRequestMessage(HttpMethod.Get, Absolute(url)));
         }
 
-        /// <summary>Posts the page's form back with its hidden fields, the given fields and the event target.</summary>
-        public Browser Post(IDictionary<string, string> fields, string eventTarget = "")
+        /// <summary>Posts the page's form back with its hidden fields, the given fields and the event target (and a file: field, name, text).</summary>
+        public Browser Post(IDictionary<string, string> fields, string eventTarget = "", string[] file = null)
         {
             var values = new Dictionary<string, string>();
             foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
@@ -129,7 +129,15 @@ namespace LanraVexNews.Tests
             foreach (var field in fields) values[field.Key] = field.Value;
             string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             var uri = new Uri(new Uri(Url), action);
-            return Send(new HttpRequestMessage(HttpMethod.Post, uri) { Content = new FormUrlEncodedContent(values) });
+            HttpContent content = new FormUrlEncodedContent(values);
+            if (file != null)
+            {
+                var form = new MultipartFormDataContent();
+                foreach (var value in values) form.Add(new StringContent(value.Value), value.Key);
+                form.Add(new StringContent(file[2]), file[0], file[1]);
+                content = form;
+            }
+            return Send(new HttpRequestMessage(HttpMethod.Post, uri) { Content = content });
         }
 
         /// <summary>Posts the given fields to a URL, as a page's script does.</summary>

@@ -47,6 +47,7 @@ namespace EvriRen.Modules.LanraVexNews
                 CFControlType fieldType = (CFControlType)Convert.ToInt32(dr[NewsDB.tblFields.FIELD_TYPE]);
                 switch (fieldType)
                 {
+                    case CFControlType.TextArea:
                     case CFControlType.TEXTBOX_SL:
                         TextBox txtTextLine = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTextLine != null)
@@ -149,9 +150,8 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, null);
                             }
-                            else
+                            else if (DateTime.TryParse(txtDatePicker.Text, out DateTime dt))
                             {
-                                DateTime dt = Convert.ToDateTime(txtDatePicker.Text);
 
                                 int contentHour = 0;
                                 int contentMinute = 1;
@@ -199,16 +199,22 @@ namespace EvriRen.Modules.LanraVexNews
                         break;
                     case CFControlType.RADIOBUTTONLIST:
                         RadioButtonList rbRadioButtonList = (RadioButtonList)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_rbtnlRadioButton");
-                        if (rbRadioButtonList != null && rbRadioButtonList.SelectedValue != null)
+                        if (rbRadioButtonList != null && !string.IsNullOrEmpty(rbRadioButtonList.SelectedValue))
                         {
                             CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(rbRadioButtonList.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
                         }
                         break;
                     case CFControlType.MULTIDROPDOWN:
                         ListBox dllMultiDropdown = (ListBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_dllMultiDropdown");
-                        if (dllMultiDropdown != null && dllMultiDropdown.SelectedValue != null)
+                        if (dllMultiDropdown != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(dllMultiDropdown.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                            foreach (ListItem li in dllMultiDropdown.Items)
+                            {
+                                if (li.Selected)
+                                {
+                                    CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(li.Value), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                                }
+                            }
                         }
                         break;
                     case CFControlType.CHECKBOXLIST:
@@ -238,7 +244,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                         string folderToUpload = PortalSettings.HomeDirectory + "/EventRegistrationData/ArticleID/" + GetCurrentArticle().ArticleID + "/EventRegID/" + nEventRegistrationID + "/";
                         FileUpload fui = (FileUpload)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_fuFileUploader");
-                        if (fui == null || (!fui.HasFile && existingFileName != "DeleteThisFile"))
+                        if (fui == null || (!fui.HasFile && existingFileName == "DeleteThisFile"))
                         {
                             string existingFileNameDB = CustomFieldsDB.GetEventRegistrationCustomFieldTextValue(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
                             if (!string.IsNullOrEmpty(existingFileNameDB) && File.Exists(Server.MapPath(folderToUpload + existingFileNameDB)))
@@ -255,11 +261,11 @@ namespace EvriRen.Modules.LanraVexNews
                                 uploader.Style["display"] = "inline-block";
                             }
                         }
-                        else if (existingFileName != "DeleteThisFile")
+                        else if (fui.HasFile && DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(Path.GetExtension(fui.FileName)))
                         {
                             //Prepare the uploaded file for saving!
                             string extension = Path.GetExtension(fui.FileName);
-                            string fileName = HttpUtility.UrlDecode(StringHelpers.RemoveInvalidFileNameCharacters(Path.GetFileNameWithoutExtension(fui.FileName)));
+                            string fileName = StringHelpers.RemoveInvalidFileNameCharacters(HttpUtility.UrlDecode(Path.GetFileNameWithoutExtension(fui.FileName)));
 
                             if (!Directory.Exists(Server.MapPath(folderToUpload)))
                             {

@@ -525,6 +525,7 @@ namespace EvriRen.Modules.LanraVexNews
                         txtMultiLine.Text = field[
 						StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 						StringTable.StringLookup.Get(954)].ToString() : "";
+                        txtMultiLine.TextMode = TextBoxMode.MultiLine;
                         txtMultiLine.ValidationGroup = 
 						StringTable.StringLookup.Get(1172);
                         TextBox txtMultiLine2 = txtMultiLine;
