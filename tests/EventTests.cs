@@ -174,7 +174,9 @@ namespace LanraVexNews.Tests
 
             // per-attendee prices: the posted choice of two adults and a child, less the 10 % from 3 attendees, with tax: (70 - 7) * 1.1
             site.Sql("UPDATE [LanraVexNews_Events] SET [PaymentByType] = 1, [AttendeesDiscount] = '<Discounts><discount starFromAttendees=\"3\" Amount=\"10\" discount=\"Percent\" /></Discounts>' WHERE [RecurringID] = 5");
-            page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=5").Post(new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Cy" }, { Field(page, "tbxLastName"), "Ek" },
+            page.Get("/Default.aspx?tabid=" + tab + "&ArticlesID=12&AID=" + tab + "&RID=5");
+            Assert.Contains("<span class=\"registrationtranscriptvalue\"> - 10 %</span></div>'", page.Html);
+            page.Post(new Dictionary<string, string> { { Field(page, "tbxFirstName"), "Cy" }, { Field(page, "tbxLastName"), "Ek" },
                 { Field(page, "tbxEmail"), "cy@example.com" }, { Field(page, "hfSelectedPayment"), "{'costs':[2,1]}" }, { payPal + ".x", "3" }, { payPal + ".y", "4" } });
             Assert.Equal("69.3", site.Sql("SELECT [Amount] || '' FROM [LanraVexNews_EventRegistrations] WHERE [Email] = 'cy@example.com'"));
 

@@ -271,7 +271,7 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 initialPayment = initialPayment + "<span class=\"registrationtranscriptstart\">" + discount.Attribute("starFromAttendees").Value + "</span>" +
                                                                   "<span class=\"registrationtranscriptvalue\"> - " + discount.Attribute("Amount").Value + " " +
-                                                                  (discount.Attribute("discount").Value == "Amount" ? "" : "%") + @"</span>";
+                                                                  (discount.Attribute("discount").Value == "Amount" ? "" : "%") + @"</span> ";
                             }
 
                             initialPayment = initialPayment.Remove(initialPayment.Length - 1, 1);
