@@ -954,6 +954,7 @@ namespace EvriRen.Modules.LanraVexNews
                             if (recall)
                             {
                                 ddl.AutoPostBack = true;
+                                ddl.SelectedIndexChanged -= DdlSelectedIndexChangedCF;
                                 ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
                                 ddl.Attributes.Add(
 								StringTable.StringLookup.Get(3302), 
@@ -1320,6 +1321,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 if (recall2)
                                 {
                                     cblCB.AutoPostBack = true;
+                                    cblCB.SelectedIndexChanged -= CblSelectedIndexChangedCF;
                                     cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
                                     cblCB.Attributes.Add(
 									StringTable.StringLookup.Get(3302), 

@@ -272,8 +272,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                         for (int m = 0; m < this.customFieldTriggers.Count; m++)
                                                         {
                                                             if (this.customFieldTriggers[m].CustomFieldTypeID == (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList &&
-                                                                this.customFieldTriggers[m].TriggerdByCustomFieldID == selectedCustomFieldId &&
-                                                                this.customFieldTriggers[m].TriggeredCustomFieldID == item.CustomFieldID)
+                                                                this.customFieldTriggers[m].TriggerdByCustomFieldID == item.CustomFieldID &&
+                                                                this.customFieldTriggers[m].TriggeredCustomFieldID == Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]))
                                                             {
                                                                 this.customFieldTriggers.RemoveAt(m);
                                                                 break;
