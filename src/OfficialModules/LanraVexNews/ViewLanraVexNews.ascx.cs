@@ -525,6 +525,7 @@ namespace EvriRen.Modules.LanraVexNews
                         txtMultiLine.Text = field[
 						StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 						StringTable.StringLookup.Get(954)].ToString() : "";
+                        txtMultiLine.TextMode = TextBoxMode.MultiLine;
                         txtMultiLine.ValidationGroup = 
 						StringTable.StringLookup.Get(1172);
                         TextBox txtMultiLine2 = txtMultiLine;
@@ -953,6 +954,7 @@ namespace EvriRen.Modules.LanraVexNews
                             if (recall)
                             {
                                 ddl.AutoPostBack = true;
+                                ddl.SelectedIndexChanged -= DdlSelectedIndexChangedCF;
                                 ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
                                 ddl.Attributes.Add(
 								StringTable.StringLookup.Get(3302), 
@@ -1319,6 +1321,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 if (recall2)
                                 {
                                     cblCB.AutoPostBack = true;
+                                    cblCB.SelectedIndexChanged -= CblSelectedIndexChangedCF;
                                     cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
                                     cblCB.Attributes.Add(
 									StringTable.StringLookup.Get(3302), 
