@@ -94,6 +94,7 @@ namespace EvriRen.Modules.LanraVexNews {
                                     imageToken = renderedTemplate.Substring(renderedTemplate.IndexOf("[CATEGORY:IMAGE:"));
                                     imageToken = imageToken.Substring(0, imageToken.IndexOf("]") + 1);
                                     string[] _imageToken = imageToken.Split(':');
+                                    if (_imageToken.Length < 6) { break; } // [CATEGORY:IMAGE:DEFAULT] and [CATEGORY:IMAGE:END] are replaced below
                                     if (mediumImagePath.StartsWith(_imageToken[3] + _imageToken[5].Replace("]", "") + "&fr=0&m="))
                                     {
                                         if (!File.Exists(Server.MapPath(mediumImagePath)))
@@ -142,6 +143,7 @@ namespace EvriRen.Modules.LanraVexNews {
                                     }
 
                                 renderedTemplate = renderedTemplate.Replace("[CATEGORY:IMAGE:DEFAULT]", mediumImageSize);
+                                renderedTemplate = renderedTemplate.Replace("[CATEGORY:IMAGE:END]", "");
                                 }
                             }
                             else
@@ -186,7 +188,7 @@ namespace EvriRen.Modules.LanraVexNews {
 
     protected string CategoryEditUrl(int categoryId)
     {
-        return Globals.NavigateURL(TabId, "CategoryDetails", "categoryid=" + categoryId, "cat_module=" + ModuleId.ToString(), "returnurl=" + Request.RawUrl);
+        return Globals.NavigateURL(TabId, "CategoryDetails", "categoryid=" + categoryId, "cat_module=" + ModuleId.ToString(), "returnurl=" + HttpUtility.UrlEncode(Request.RawUrl));
     }
 
 
@@ -257,15 +259,15 @@ namespace EvriRen.Modules.LanraVexNews {
                 }
     #endregion
     #region ---------------- SEARCH CONTROL IN TEMPLATE
-                if (curHtml.Contains("[IF:SEARCH_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:FILTER_HIDEFORMHELPERTEXT]"))
+                if (curHtml.Contains("[IF:SEARCH_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:SEARCH_HIDEFORMHELPERTEXT]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
+                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:SEARCH_HIDEFORMHELPERTEXT]") + 31);
                     if (GetHasMoreComments())
                     { curHtml = curHtml.Replace(_fix_token1_, ""); }
                     else
                     {
                         string _fix_token2_ = _fix_token1_;
-                        _fix_token1_ = _fix_token1_.Replace("[IF:SEARCH_HIDEFORMHELPERTEXT]", "").Replace("[/IF:FILTER_HIDEFORMHELPERTEXT]", "");
+                        _fix_token1_ = _fix_token1_.Replace("[IF:SEARCH_HIDEFORMHELPERTEXT]", "").Replace("[/IF:SEARCH_HIDEFORMHELPERTEXT]", "");
                         curHtml = curHtml.Replace(_fix_token2_, _fix_token1_);
                     }
                 }

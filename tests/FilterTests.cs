@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -81,6 +82,12 @@ namespace LanraVexNews.Tests
             Assert.Contains("About the parent", visitor.Html);
             Assert.DoesNotContain("[Edit]", visitor.Html);
             Assert.Contains("[Edit]", admin.Html);
+
+            site.Sql("INSERT INTO [LanraVexNews_Categories] ([CategoryID], [PortalID], [CategoryName], [CategoryImage]) VALUES (13, 0, 'Pictured', 'LanraVexNews/Gallery/placeholder.png')");
+            File.WriteAllText(Path.Combine(site.MailFolder, "../../DesktopModules/LanraVexNews/Templates/Default/CategoryImage.html"),
+                "[REPEATER:START:CATEGORY]<h1 class=\"pictured\">[CATEGORY:NAME]<img src=\"[CATEGORY:IMAGE:DEFAULT]\" />[CATEGORY:IMAGE:END]</h1>[REPEATER:END:CATEGORY]");
+            int pictured = site.AddModule("ArticleListTheme=CategoryImage.html");
+            Assert.Matches("<h1 class=\"pictured\">Pictured<img src=\"[^\"]*WGF_Image.aspx\\?p=13[^\"]*\" /></h1>", site.Browse().Get("/Default.aspx?tabid=" + pictured + "&catid=13&cat_module=" + pictured).Html);
         }
 
         [Fact]

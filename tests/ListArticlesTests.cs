@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -112,6 +113,16 @@ namespace LanraVexNews.Tests
 
             Assert.DoesNotContain("edn_rssLink", plain.Html);
             Assert.Contains("edn_rssLink", withRss.Html);
+
+            // own list templates: the explorer block in a loop after plain text, with an image; the search help text hidden while the list has items
+            string folder = Path.Combine(site.MailFolder, "../../DesktopModules/LanraVexNews/Templates/Default/");
+            string item = "[REPEATER:START:ARTICLE]<a href=\"[TITLELINK]\">[TITLE]</a>[REPEATER:END:ARTICLE]";
+            File.WriteAllText(folder + "Loop.html", "<p>Intro</p>[LOOP:ITEMS]LOOPBY:SOURCE=[ARTICLEEXPLOREROPS]<img src=\"/images/remove-icon.png\" alt=\"ops\" />[LOOP:ITEMS]" + item);
+            File.WriteAllText(folder + "Help.html", item + "[ITEMS:START]<div class=\"help\">[IF:SEARCH_HIDEFORMHELPERTEXT]Search help[/IF:SEARCH_HIDEFORMHELPERTEXT]</div>[ITEMS:END]");
+            Browser loop = site.Browse().Get("/Default.aspx?tabid=" + site.AddModule("ArticleListTheme=Loop.html"));
+            Assert.Contains("<img src=\"/images/remove-icon.png\" alt=\"ops\" />", loop.Html);
+            Assert.Equal(Visible, Titles(loop));
+            Assert.Contains("<div class=\"help\"></div>", site.Browse().Get("/Default.aspx?tabid=" + site.AddModule("ArticleListTheme=Help.html")).Html);
         }
 
         [Fact]

@@ -36,7 +36,11 @@ namespace EvriRen.Modules.LanraVexNews
 
                 foreach (var innerString in tempTag)
                 {
+                    if (!innerString.Contains(LoopByBeginString))
+                        continue;
                     var tempInnerString = innerString.Substring(innerString.IndexOf(LoopByBeginString) + 13);
+                    if (!tempInnerString.Contains("]"))
+                        continue;
                     tempInnerString = tempInnerString.Substring(0, tempInnerString.IndexOf("]"));
                     if (tempInnerString.Contains("[ARTICLEEXPLOREROPS"))
                     {
@@ -162,7 +166,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 if (opsHtml.Contains("src=\"/"))
                 {
-                    opsHtml = opsHtml.Replace("src=\"/", Request.ApplicationPath.TrimEnd('/'));
+                    opsHtml = opsHtml.Replace("src=\"/", "src=\"" + Request.ApplicationPath.TrimEnd('/') + "/");
                 }
 
                 if (opsHtml.Contains("[MODULEID]"))

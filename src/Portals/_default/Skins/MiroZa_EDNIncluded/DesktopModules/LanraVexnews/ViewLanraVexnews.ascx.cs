@@ -201,7 +201,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
                     else
                     {
-                        sb.Append("</td><td>");
+                        sb.Append("</tr><tr><td>");
                         column = 1;
                     }
 
@@ -210,7 +210,7 @@ namespace EvriRen.Modules.LanraVexNews
                     sb.Append("</td>");
                 }
 
-                sb.Append("</table>");
+                sb.Append("</tr>");
                 sb.Append("</table>");
             }
             else
