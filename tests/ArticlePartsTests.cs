@@ -81,6 +81,12 @@ namespace LanraVexNews.Tests
             Assert.DoesNotContain("Unapproved story", page.Html);
             Assert.DoesNotContain("Related articles", site.Browse().Get(Url(site.AddModule(), 2)).Html);
             Assert.Matches("Older story</a> <a [^>]*>Harbour</a></li>", site.Browse().Get(Url(oneCategory, 2)).Html);
+
+            string own = Path.Combine(site.MailFolder, "../../DesktopModules/LanraVexNews/Templates/Own/");
+            Directory.CreateDirectory(own);
+            File.WriteAllText(own + "ArticleDetails.html", "[ArticleContent][RELATEDARTICLES][/ArticleContent]");
+            File.WriteAllText(own + "RelatedArticles.html", "[Header]Items[Header]<ol>[DetailPart]Items[DetailPart]{Detail@@RelatedArticleItem:Title]<li><{TitleRelatedArticle}></li>[DetailPart]Items[DetailPart][Footer]Items[Footer]</ol>[Footer]Items[Footer]");
+            Assert.Matches("<ol>\\s*<li>Older story</li>\\s*</ol>", site.Browse().Get(Url(site.AddModule("EnableRelatedArticles=True", "TemplatesFolderDetails=Own"), 2)).Html);
         }
 
         [Fact]

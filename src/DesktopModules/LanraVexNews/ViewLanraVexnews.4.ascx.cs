@@ -60,11 +60,13 @@ namespace EvriRen.Modules.LanraVexNews
                     // fill header
                     tokenIndex = tmpHTML.IndexOf(headerTemplateHtml) + 21;
                     headerTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(footerTemplateHtml) - tokenIndex);
+                    if (headerTemplateHTMLBackup.Contains(detailTemplateHtml))
+                        headerTemplateHTMLBackup = headerTemplateHTMLBackup.Substring(0, headerTemplateHTMLBackup.IndexOf(detailTemplateHtml));
                 }
                 if (tmpHTML.Contains(detailTemplateHtml) && tmpHTML.Contains(detailTemplateHtml))
                 {
                     // fill details
-                    tokenIndex = tmpHTML.IndexOf(detailTemplateHtml) + 30;
+                    tokenIndex = tmpHTML.IndexOf(detailTemplateHtml) + 29;
                     detailTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(detailTemplateHtml, tokenIndex) - tokenIndex);
                 }
 
@@ -223,7 +225,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 else
                                     summaryText = HttpUtility.HtmlDecode(relatedArticle.Summary);
                                 Tokens.TokenReplace.ReplaceDocumentToken(ref summaryText, PortalId, ModuleId, relatedArticle.ArticleID, _ControlPath, UserId);
-                                Tokens.TokenReplace.ReplaceLinkToken(ref summaryText, PortalId, ModuleId, TabId, a.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                Tokens.TokenReplace.ReplaceLinkToken(ref summaryText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
 
 
 
@@ -255,7 +257,7 @@ namespace EvriRen.Modules.LanraVexNews
 
 
                                 Tokens.TokenReplace.ReplaceDocumentToken(ref detailsText, PortalId, ModuleId, relatedArticle.ArticleID, _ControlPath, UserId);
-                                Tokens.TokenReplace.ReplaceLinkToken(ref detailsText, PortalId, ModuleId, TabId, a.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                Tokens.TokenReplace.ReplaceLinkToken(ref detailsText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
 
 
 
@@ -376,8 +378,9 @@ namespace EvriRen.Modules.LanraVexNews
                 RelatedNewsHTML.AppendLine(footerTemplateHTMLBackup);
                 return RelatedNewsHTML.ToString();
             }
-            catch
+            catch (Exception ex)
             {
+                EvriRen.Modules.LanraVexNews.Library.Data.DataAccess.LogMessage("LanraVexNews Exception: " + ex.Message + "Inner Exception:" + ex.InnerException, "BuildRelatedArticlesHtml", UserId, ModuleId, PortalSettings);
                 return string.Empty;
             }
         }
