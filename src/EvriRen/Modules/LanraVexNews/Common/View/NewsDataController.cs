@@ -79,17 +79,17 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
 
         public NewsArticles DisplayListByCalendarDateRange(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int viewMode, DateTime fromDateTime, DateTime toDateTime, DisplayListType displayListType, int? eventsLimitByDays)
         {
-            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
+            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents && !printMode, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
         }
 
         public NewsArticles DisplayListByArchiveDateRange(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int viewMode, DateTime fromDateTime, DateTime toDateTime, DisplayListType displayListType, int? eventsLimitByDays)
         {
-            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
+            return LoadFiltered(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents && !printMode, displayListType, eventsLimitByDays, DateRange(fromDateTime, toDateTime));
         }
 
         public NewsArticles DisplayListByTagId(SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, int filterModuleId, bool includeEvents, bool printMode, int tagAuthorCategoriesMode, int tagId, DisplayListType displayListType, EventsFilterType eventsFilterType, int? eventsLimitByDays)
         {
-            return LoadFiltered(settingsPortalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents, displayListType, eventsLimitByDays,
+            return LoadFiltered(settingsPortalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId, includeEvents && !printMode, displayListType, eventsLimitByDays,
                 "a.[ArticleID] IN (SELECT [ArticleID] FROM [LanraVexNews_ArticleTags] WHERE [TagID] = " + tagId + ")");
         }
 
@@ -132,6 +132,10 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
             if (eventsLimitByDays.HasValue)
             {
                 condition += " AND (a.[EventArticle] = 0 OR e.[EndDate] >= '" + DataConnection.ToDbDate(DateTime.UtcNow.AddDays(-eventsLimitByDays.Value)) + "')";
+            }
+            if (!includeEvents && displayListType == DisplayListType.EventInformation)
+            {
+                return new NewsArticles();
             }
             return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId,
                 displayListType != DisplayListType.EventInformation, includeEvents && displayListType != DisplayListType.ArticlesOnly, condition);
