@@ -616,8 +616,9 @@ namespace EvriRen.Modules.LanraVexNews
                 StrResult.AppendLine(StrPageTemplatePart1Html);
                 return StrResult.ToString();
             }
-            catch
+            catch (Exception ex)
             {
+                EvriRen.Modules.LanraVexNews.Library.Data.DataAccess.LogMessage("LanraVexNews Exception: " + ex.Message + "Inner Exception:" + ex.InnerException, "RenderArticleContent", UserId, ModuleId, PortalSettings);
                 return string.Empty;
             }
         }

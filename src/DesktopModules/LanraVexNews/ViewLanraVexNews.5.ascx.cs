@@ -196,7 +196,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         private string BuildCategoryUrl(string tabId, string forcedURL)
         {
-            if (tabId == "NewsMain")
+            if (tabId == "NewsMain" || tabId == "-1") // the root entry of the breadcrumb (key -1)
             {
                 return Globals.NavigateURL(""); // to the home page
             }

@@ -172,7 +172,8 @@ namespace EvriRen.Modules.LanraVexNews
                             else if (EnsureArticleLoaded(publicOpenArticleID, eventRecurringIDBackingField) && GetCurrentArticle() != null)
                             {
                                 newsArticles.listArticle.Insert(0, GetCurrentArticle());
-                                newsArticles.listArticle.RemoveAt(newsArticles.listArticle.Count -1);
+                                if (newsArticles.listArticle.Count > rowsForRightOrSecondFetch - rowsForLeftOrFirstFetch + 1)
+                                    newsArticles.listArticle.RemoveAt(newsArticles.listArticle.Count -1);
                                 SetCurrentArticle(null);
                             }
                         }
@@ -182,7 +183,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (this.eventRecurringIDBackingField.HasValue && newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value))
                         {
-                            newsArticles.listArticle.Remove(newsArticles.listArticle.FirstOrDefault(c => c.ArticleID == publicOpenArticleID));
+                            newsArticles.listArticle.Remove(newsArticles.listArticle.FirstOrDefault(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value));
                             newsArticles.listArticle.RemoveAt(newsArticles.listArticle.Count - 1);
                         }
                         else if (newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID))

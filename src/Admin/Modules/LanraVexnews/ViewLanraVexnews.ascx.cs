@@ -304,8 +304,9 @@ namespace EvriRen.Modules.LanraVexNews
                 bodyHolder.AppendLine(footer);
                 return bodyHolder.ToString();
             }
-            catch
+            catch (Exception ex)
             {
+                EvriRen.Modules.LanraVexNews.Library.Data.DataAccess.LogMessage("LanraVexNews Exception: " + ex.Message + "Inner Exception:" + ex.InnerException, "BuildDocumentListHtml", UserId, ModuleId, PortalSettings);
                 return string.Empty;
             }
         }

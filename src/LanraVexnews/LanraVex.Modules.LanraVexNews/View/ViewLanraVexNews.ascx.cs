@@ -637,8 +637,8 @@ namespace EvriRen.Modules.LanraVexNews
                                             var tmpDate = fromDateTime.AddMonths(1);
                                             var toDateTime = tmpDate.AddSeconds(-1);
 
-                                            fromDateTime = fromDateTime.AddHours(-PortalSettings.TimeZone.BaseUtcOffset.Hours);
-                                            toDateTime = toDateTime.AddHours(-PortalSettings.TimeZone.BaseUtcOffset.Hours);
+                                            fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
+                                            toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
                                             DisplayListType displayListType = GetDisplayListType();
                                             int? eventsLimitByDays = GetOptionalIntFromQuery();
                                             bool includeEvents = IsNotPrintMode();
@@ -728,8 +728,8 @@ namespace EvriRen.Modules.LanraVexNews
                                             var tmpDate = fromDateTime.AddYears(1);
                                             var toDateTime = tmpDate.AddSeconds(-1);
 
-                                            fromDateTime = fromDateTime.AddHours(-PortalSettings.TimeZone.BaseUtcOffset.Hours);
-                                            toDateTime = toDateTime.AddHours(-PortalSettings.TimeZone.BaseUtcOffset.Hours);
+                                            fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
+                                            toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
 
                                             DisplayListType displayListType = GetDisplayListType();
                                             int? eventsLimitByDays = GetOptionalIntFromQuery();
