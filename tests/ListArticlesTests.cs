@@ -106,7 +106,7 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void RssLinkShowsOnlyWhenSetAndTheListHasItems()
+        public void RssLinkShowsOnlyWhenSetAndTheListHasItemsAndOwnLoopTemplatesRender()
         {
             Browser plain = site.Browse().Get("/Default.aspx?tabid=" + site.AddModule());
             Browser withRss = site.Browse().Get("/Default.aspx?tabid=" + site.AddModule("ShowRSSLink=True"));
