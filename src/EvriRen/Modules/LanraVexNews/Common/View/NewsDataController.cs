@@ -129,13 +129,13 @@ namespace EvriRen.Modules.LanraVexNews.Common.View
         /// </summary>
         private NewsArticles LoadFiltered(int portalId, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int itemsFrom, int itemsTo, int socialUserId, int socialGroupId, bool includeEvents, DisplayListType displayListType, int? eventsLimitByDays, string condition)
         {
-            if (eventsLimitByDays.HasValue)
-            {
-                condition += " AND (a.[EventArticle] = 0 OR e.[EndDate] >= '" + DataConnection.ToDbDate(DateTime.UtcNow.AddDays(-eventsLimitByDays.Value)) + "')";
-            }
             if (!includeEvents && displayListType == DisplayListType.EventInformation)
             {
                 return new NewsArticles();
+            }
+            if (eventsLimitByDays.HasValue)
+            {
+                condition += " AND (a.[EventArticle] = 0 OR e.[EndDate] >= '" + DataConnection.ToDbDate(DateTime.UtcNow.AddDays(-eventsLimitByDays.Value)) + "')";
             }
             return LoadList(portalId, moduleSettings, permissions, itemsFrom, itemsTo, socialUserId, socialGroupId,
                 displayListType != DisplayListType.EventInformation, includeEvents && displayListType != DisplayListType.ArticlesOnly, condition);
