@@ -6,7 +6,7 @@ namespace EvriRen.Modules.LanraVexNews
     {
         internal static partial class StringLookup
         {
-            // Strings of the custom-field (event registration) form, StringLookup.Get.
+            // Strings of the custom-field (event registration) form.
             private static readonly Dictionary<int, string> formStrings = new Dictionary<int, string>
             {
                 { 692, "dnnFormItem cfRow" },

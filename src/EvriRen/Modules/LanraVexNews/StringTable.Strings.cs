@@ -6,7 +6,7 @@ namespace EvriRen.Modules.LanraVexNews
     {
         internal static partial class StringLookup
         {
-            // Strings of the page (Page_Load, OnPreRender, comments, gallery), StringLookup.GetString / tTVXHnELMg.
+            // Strings of the page (Page_Load, OnPreRender, comments, gallery).
             private static readonly Dictionary<int, string> pageStrings = new Dictionary<int, string>
             {
                 { 448, "ViewLanraVexNewsMainText.resx" },  // resx name (offsets allow 29 chars)

@@ -1,8 +1,7 @@
 namespace EvriRen.Modules.LanraVexNews
 {
     /// <summary>
-    /// The module's string table. Ids are the offsets the obfuscator gave each string; the three accessors
-    /// are names the obfuscator gave to one lookup.
+    /// The module's string table: each text by its id.
     /// </summary>
     internal static partial class StringTable
     {
@@ -16,16 +15,6 @@ namespace EvriRen.Modules.LanraVexNews
                     return value;
                 }
                 return string.Empty;
-            }
-
-            internal static string GetString(int id)
-            {
-                return Get(id);
-            }
-
-            internal static string tTVXHnELMg(int id)
-            {
-                return Get(id);
             }
         }
     }

@@ -148,52 +148,52 @@ namespace EvriRen.Modules.LanraVexNews
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
-            if (!StringTable.StringLookup.tTVXHnELMg(5426).Contains(currentCulture))
+            if (!StringTable.StringLookup.Get(5426).Contains(currentCulture))
                 currentCulture = "enUS";
 
 
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6368));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6420));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6528));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6620));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6692));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6770) + currentCulture + StringTable.StringLookup.tTVXHnELMg(6842) + title + StringTable.StringLookup.tTVXHnELMg(6890));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6898));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6978));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7064));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7136));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7158) + title + StringTable.StringLookup.tTVXHnELMg(7178));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7292));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7326) + message + StringTable.StringLookup.tTVXHnELMg(7402) + (string.IsNullOrEmpty(linkText) ? StringTable.StringLookup.tTVXHnELMg(7442) : linkText) + StringTable.StringLookup.tTVXHnELMg(7448) + link + StringTable.StringLookup.tTVXHnELMg(7492));
+            sb.Append(StringTable.StringLookup.Get(6368));
+            sb.Append(StringTable.StringLookup.Get(6420));
+            sb.Append(StringTable.StringLookup.Get(6528));
+            sb.Append(StringTable.StringLookup.Get(6620));
+            sb.Append(StringTable.StringLookup.Get(6692));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6898));
+            sb.Append(StringTable.StringLookup.Get(6978));
+            sb.Append(StringTable.StringLookup.Get(7064));
+            sb.Append(StringTable.StringLookup.Get(7136));
+            sb.Append(StringTable.StringLookup.Get(7158) + title + StringTable.StringLookup.Get(7178));
+            sb.Append(StringTable.StringLookup.Get(7292));
+            sb.Append(StringTable.StringLookup.Get(7304));
+            sb.Append(StringTable.StringLookup.Get(7326) + message + StringTable.StringLookup.Get(7402) + (string.IsNullOrEmpty(linkText) ? StringTable.StringLookup.Get(7442) : linkText) + StringTable.StringLookup.Get(7448) + link + StringTable.StringLookup.Get(7492));
 
             return sb.ToString();
         }
 
         private string WrapContent(string content)
         {
-            return StringTable.StringLookup.tTVXHnELMg(7512) + content + StringTable.StringLookup.tTVXHnELMg(7564);
+            return StringTable.StringLookup.Get(7512) + content + StringTable.StringLookup.Get(7564);
         }
 
         private string BuildPageHtml(string title)
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
-            if (!StringTable.StringLookup.tTVXHnELMg(5426).Contains(currentCulture))
+            if (!StringTable.StringLookup.Get(5426).Contains(currentCulture))
                 currentCulture = "enUS";
 
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6368));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6420));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6528));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6620));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6692));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6770) + currentCulture + StringTable.StringLookup.tTVXHnELMg(6842) + title + StringTable.StringLookup.tTVXHnELMg(6890));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(6898));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7614));
+            sb.Append(StringTable.StringLookup.Get(6368));
+            sb.Append(StringTable.StringLookup.Get(6420));
+            sb.Append(StringTable.StringLookup.Get(6528));
+            sb.Append(StringTable.StringLookup.Get(6620));
+            sb.Append(StringTable.StringLookup.Get(6692));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6898));
+            sb.Append(StringTable.StringLookup.Get(7614));
             return sb.ToString();
         }
 
@@ -201,20 +201,20 @@ namespace EvriRen.Modules.LanraVexNews
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7718));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7782));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7848) + heading + StringTable.StringLookup.tTVXHnELMg(7900));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7908) + title + StringTable.StringLookup.tTVXHnELMg(7900));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7962) + text + StringTable.StringLookup.tTVXHnELMg(7900));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8002) + itemID.ToString() + StringTable.StringLookup.tTVXHnELMg(3418));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8052));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8082));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8268));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8390));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8602));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8616));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(8872));
+            sb.Append(StringTable.StringLookup.Get(7718));
+            sb.Append(StringTable.StringLookup.Get(7782));
+            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7908) + title + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7962) + text + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(8002) + itemID.ToString() + StringTable.StringLookup.Get(3418));
+            sb.Append(StringTable.StringLookup.Get(8052));
+            sb.Append(StringTable.StringLookup.Get(8082));
+            sb.Append(StringTable.StringLookup.Get(8268));
+            sb.Append(StringTable.StringLookup.Get(8390));
+            sb.Append(StringTable.StringLookup.Get(8602));
+            sb.Append(StringTable.StringLookup.Get(7304));
+            sb.Append(StringTable.StringLookup.Get(8616));
+            sb.Append(StringTable.StringLookup.Get(8872));
 
             return sb.ToString();
         }
@@ -223,21 +223,21 @@ namespace EvriRen.Modules.LanraVexNews
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7782));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7848) + heading + StringTable.StringLookup.tTVXHnELMg(7900));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9096));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9128));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9246));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9304));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9422));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(9630));
-            sb.Append(StringTable.StringLookup.tTVXHnELMg(7304));
+            sb.Append(StringTable.StringLookup.Get(7782));
+            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(9096));
+            sb.Append(StringTable.StringLookup.Get(9128));
+            sb.Append(StringTable.StringLookup.Get(9246));
+            sb.Append(StringTable.StringLookup.Get(9304));
+            sb.Append(StringTable.StringLookup.Get(9422));
+            sb.Append(StringTable.StringLookup.Get(9630));
+            sb.Append(StringTable.StringLookup.Get(7304));
             return sb.ToString();
         }
 
         private string BuildAnchor(string text, string url)
         {
-            return StringTable.StringLookup.tTVXHnELMg(9644) + url + StringTable.StringLookup.tTVXHnELMg(9666) + text + StringTable.StringLookup.tTVXHnELMg(9750);
+            return StringTable.StringLookup.Get(9644) + url + StringTable.StringLookup.Get(9666) + text + StringTable.StringLookup.Get(9750);
         }
 
         private string GetEventFilter()
@@ -246,14 +246,14 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (newsSettings.ShowArticles && newsSettings.ShowOnlyEvents)
             {
-                if (newsSettings.PastEventsLimit == StringTable.StringLookup.tTVXHnELMg(9768))
+                if (newsSettings.PastEventsLimit == StringTable.StringLookup.Get(9768))
                     return BuildFilterClause(true, true, newsSettings.PastEventsLimitDays);
                 return BuildFilterClause(true, true, null);
             }
 
             if (newsSettings.ShowOnlyEvents)
             {
-                if (newsSettings.PastEventsLimit == StringTable.StringLookup.tTVXHnELMg(9768))
+                if (newsSettings.PastEventsLimit == StringTable.StringLookup.Get(9768))
                     return BuildFilterClause(false, true, newsSettings.PastEventsLimitDays);
                 return BuildFilterClause(false, true, null);
             }
@@ -277,34 +277,34 @@ namespace EvriRen.Modules.LanraVexNews
             if (showArticles && showEvents)
             {
                 if (pastDays.HasValue)
-                    return StringTable.StringLookup.tTVXHnELMg(9782) + pastDays.Value.ToString();
+                    return StringTable.StringLookup.Get(9782) + pastDays.Value.ToString();
                 return string.Empty;
             }
 
             if (showEvents)
             {
                 if (pastDays.HasValue)
-                    return StringTable.StringLookup.tTVXHnELMg(9796) + pastDays.Value.ToString();
-                return StringTable.StringLookup.tTVXHnELMg(9820);
+                    return StringTable.StringLookup.Get(9796) + pastDays.Value.ToString();
+                return StringTable.StringLookup.Get(9820);
             }
 
-            return StringTable.StringLookup.tTVXHnELMg(9834);
+            return StringTable.StringLookup.Get(9834);
         }
 
         #endregion
 
         private bool IsNotPrintMode()
         {
-            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9848)] == null)
+            if (Request.QueryString[StringTable.StringLookup.Get(9848)] == null)
                 return true;
 
-            return (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9848)] != StringTable.StringLookup.tTVXHnELMg(9856));
+            return (Request.QueryString[StringTable.StringLookup.Get(9848)] != StringTable.StringLookup.Get(9856));
         }
 
         private bool IsPrintMode()
         {
             return ((Request.QueryString["review"] != null) &&
-                (Request.QueryString["review"] == StringTable.StringLookup.tTVXHnELMg(9856)));
+                (Request.QueryString["review"] == StringTable.StringLookup.Get(9856)));
         }
 
         private int CategoryID()
@@ -319,7 +319,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             DisplayListType DLT = DisplayListType.ListAndEvent;
             int temp = 0;
-            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9884)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9884)], out temp))
+            if (Request.QueryString[StringTable.StringLookup.Get(9884)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9884)], out temp))
             {
                 if (temp == (int) DisplayListType.ListOnly)
                     DLT = DisplayListType.ListOnly;
@@ -334,7 +334,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             int tempMonth = 0;
             int? MonthQueryString = null;
-            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9892)], out tempMonth))
+            if (Request.QueryString[StringTable.StringLookup.Get(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9892)], out tempMonth))
                 MonthQueryString = tempMonth;
 
             return MonthQueryString;
@@ -343,10 +343,10 @@ namespace EvriRen.Modules.LanraVexNews
         private int GetViewMode()
         {
             int TempYear = 0;
-            if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] != null)
-                if(Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] == StringTable.StringLookup.tTVXHnELMg(9856))
+            if (Request.QueryString[StringTable.StringLookup.Get(9902)] != null)
+                if(Request.QueryString[StringTable.StringLookup.Get(9902)] == StringTable.StringLookup.Get(9856))
                     TempYear = 2;
-                else if (Request.QueryString[StringTable.StringLookup.tTVXHnELMg(9902)] == "2")
+                else if (Request.QueryString[StringTable.StringLookup.Get(9902)] == "2")
                     TempYear = 1;
 
             return TempYear;

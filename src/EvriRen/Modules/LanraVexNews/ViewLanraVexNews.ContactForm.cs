@@ -63,7 +63,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>Whether a reCAPTCHA answer passes the verify service (appSetting ReCaptchaVerifyUrl).</summary>
         private bool IsCaptchaAnswered(string response)
         {
-            string secret = DataAccess.DecodeData(GetPortalSettings().GoogleRecaptchaSecretKey, StringTable.StringLookup.tTVXHnELMg(21556), StringTable.StringLookup.tTVXHnELMg(21624), StringTable.StringLookup.tTVXHnELMg(21660), 2, ".", 128);
+            string secret = DataAccess.DecodeData(GetPortalSettings().GoogleRecaptchaSecretKey, StringTable.StringLookup.Get(21556), StringTable.StringLookup.Get(21624), StringTable.StringLookup.Get(21660), 2, ".", 128);
             using (WebClient client = new WebClient())
             {
                 string json = client.DownloadString(ConfigurationManager.AppSettings["ReCaptchaVerifyUrl"] + "?secret=" + Uri.EscapeDataString(secret) + "&response=" + Uri.EscapeDataString(response));

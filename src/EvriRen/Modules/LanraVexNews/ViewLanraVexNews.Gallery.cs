@@ -43,7 +43,7 @@ namespace EvriRen.Modules.LanraVexNews
     {
         private void ReplaceGalleryTokens(Article result, ref string articleContent, NewsViewMode newsMode, string currentTab)
         {
-            if (articleContent.Contains(StringTable.StringLookup.tTVXHnELMg(94050)))
+            if (articleContent.Contains(StringTable.StringLookup.Get(94050)))
             {
                 if (result.ArticleGalleryID.HasValue)
                 {
@@ -55,8 +55,8 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                         SharingInfo sharingInfoTemp = sharingInfoByArticle[result.PortalID];
 
-                        string beginString = StringTable.StringLookup.tTVXHnELMg(94050);
-                        string endString = StringTable.StringLookup.tTVXHnELMg(4612);
+                        string beginString = StringTable.StringLookup.Get(94050);
+                        string endString = StringTable.StringLookup.Get(4612);
                         List<int> galleryItemIds = new List<int>();
                         StringBuilder galleryItemIdList = new StringBuilder();
                         ContentStartIndex = articleContent.IndexOf(beginString);
@@ -72,7 +72,7 @@ namespace EvriRen.Modules.LanraVexNews
                             if (int.TryParse(articleContent.Substring(ContentStartIndex + beginString.Length, ContentEndIndex - (ContentStartIndex + beginString.Length)), out galleryItemID) && !galleryItemIds.Contains(galleryItemID))
                             {
                                 galleryItemIds.Add(galleryItemID);
-                                galleryItemIdList.Append(galleryItemID + StringTable.StringLookup.tTVXHnELMg(3248));
+                                galleryItemIdList.Append(galleryItemID + StringTable.StringLookup.Get(3248));
                             }
                             ContentStartIndex = articleContent.IndexOf(beginString, ContentEndIndex);
                         }
@@ -85,7 +85,7 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 foreach (DataRow galleryItem in galleryItems.Tables[0].Rows)
                                 {
-                                    galleryItemIds.Remove(Convert.ToInt32(galleryItem[StringTable.StringLookup.tTVXHnELMg(94124)]));
+                                    galleryItemIds.Remove(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94124)]));
 
                                     // If there is no size in the tag then we use the values from the settings.
                                     PictureData settings = new PictureData();
@@ -110,8 +110,8 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                     }
 
-                                    beginString = StringTable.StringLookup.tTVXHnELMg(94050) + galleryItem[StringTable.StringLookup.tTVXHnELMg(94124)].ToString() + StringTable.StringLookup.tTVXHnELMg(4612);
-                                    endString = StringTable.StringLookup.tTVXHnELMg(94144);
+                                    beginString = StringTable.StringLookup.Get(94050) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(4612);
+                                    endString = StringTable.StringLookup.Get(94144);
                                     ContentStartIndex = articleContent.IndexOf(beginString);
                                     if (ContentStartIndex != -1)
                                     {
@@ -123,8 +123,8 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                     }
 
-                                    beginString = StringTable.StringLookup.tTVXHnELMg(94212) + galleryItem[StringTable.StringLookup.tTVXHnELMg(94124)].ToString() + StringTable.StringLookup.tTVXHnELMg(94268);
-                                    endString = StringTable.StringLookup.tTVXHnELMg(4612);
+                                    beginString = StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(94268);
+                                    endString = StringTable.StringLookup.Get(4612);
                                     ContentStartIndex = articleContent.IndexOf(beginString);
                                     if (ContentStartIndex != -1)
                                     {
@@ -132,15 +132,15 @@ namespace EvriRen.Modules.LanraVexNews
                                         if (ContentEndIndex != -1)
                                         {
                                             string sizeSpec = articleContent.Substring(ContentStartIndex + beginString.Length, ContentEndIndex - (ContentStartIndex + beginString.Length));
-                                            ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.tTVXHnELMg(2752));
+                                            ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.Get(2752));
                                             int width;
                                             if (ContentStartIndex != -1 && int.TryParse(sizeSpec.Substring(0, ContentStartIndex), out width))
                                             {
-                                                ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.tTVXHnELMg(62774), ContentStartIndex);
+                                                ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.Get(62774), ContentStartIndex);
                                                 if (ContentStartIndex != -1)
                                                 {
-                                                    ContentStartIndex += StringTable.StringLookup.tTVXHnELMg(62774).Length;
-                                                    ContentEndIndex = sizeSpec.IndexOf(StringTable.StringLookup.tTVXHnELMg(2752), ContentStartIndex);
+                                                    ContentStartIndex += StringTable.StringLookup.Get(62774).Length;
+                                                    ContentEndIndex = sizeSpec.IndexOf(StringTable.StringLookup.Get(2752), ContentStartIndex);
                                                     int height;
                                                     if (ContentEndIndex != -1)
                                                     {
@@ -148,16 +148,16 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                             settings.width = width;
                                                             settings.height = height;
-                                                            ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.tTVXHnELMg(94286), ContentEndIndex);
+                                                            ContentStartIndex = sizeSpec.IndexOf(StringTable.StringLookup.Get(94286), ContentEndIndex);
                                                             if (ContentStartIndex != -1)
                                                             {
-                                                                ContentStartIndex += StringTable.StringLookup.tTVXHnELMg(94286).Length;
+                                                                ContentStartIndex += StringTable.StringLookup.Get(94286).Length;
                                                                 string resizeMode = sizeSpec.Substring(ContentStartIndex);
-                                                                if (resizeMode == StringTable.StringLookup.tTVXHnELMg(62812))
+                                                                if (resizeMode == StringTable.StringLookup.Get(62812))
                                                                 {
                                                                     settings.resizeImages = ResizeMethod.NONE;
                                                                 }
-                                                                else if (resizeMode == StringTable.StringLookup.tTVXHnELMg(62840))
+                                                                else if (resizeMode == StringTable.StringLookup.Get(62840))
                                                                 {
                                                                     settings.resizeImages = ResizeMethod.CROP;
                                                                 }
@@ -170,13 +170,13 @@ namespace EvriRen.Modules.LanraVexNews
                                                         settings.height = height;
                                                     }
 
-                                                    string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.tTVXHnELMg(94304)]), false, galleryItem[StringTable.StringLookup.tTVXHnELMg(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.tTVXHnELMg(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
-                                                    if (currentTab == StringTable.StringLookup.tTVXHnELMg(45930))
+                                                    string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
+                                                    if (currentTab == StringTable.StringLookup.Get(45930))
                                                     {
                                                         minLink = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, minLink);
                                                     }
-                                                    beginString = StringTable.StringLookup.tTVXHnELMg(94212) + galleryItem[StringTable.StringLookup.tTVXHnELMg(94124)].ToString() + StringTable.StringLookup.tTVXHnELMg(2752);
-                                                    endString = StringTable.StringLookup.tTVXHnELMg(4612);
+                                                    beginString = StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(2752);
+                                                    endString = StringTable.StringLookup.Get(4612);
                                                     ContentStartIndex = articleContent.IndexOf(beginString);
                                                     ContentEndIndex = articleContent.IndexOf(endString, ContentStartIndex);
                                                     articleContent = articleContent.Remove(ContentStartIndex, ContentEndIndex + endString.Length - ContentStartIndex);
@@ -187,12 +187,12 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     else
                                     {
-                                        string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.tTVXHnELMg(94304)]), false, galleryItem[StringTable.StringLookup.tTVXHnELMg(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.tTVXHnELMg(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
-                                        if (currentTab == StringTable.StringLookup.tTVXHnELMg(45930))
+                                        string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
+                                        if (currentTab == StringTable.StringLookup.Get(45930))
                                         {
                                             minLink = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, minLink);
                                         }
-                                        articleContent = articleContent.Replace(StringTable.StringLookup.tTVXHnELMg(94212) + galleryItem[StringTable.StringLookup.tTVXHnELMg(94124)].ToString() + StringTable.StringLookup.tTVXHnELMg(4612), minLink);
+                                        articleContent = articleContent.Replace(StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(4612), minLink);
                                     }
                                 }
                             }
@@ -200,8 +200,8 @@ namespace EvriRen.Modules.LanraVexNews
                             // Gallery items that were not found are removed from the content.
                             foreach (int missingItemID in galleryItemIds)
                             {
-                                beginString = StringTable.StringLookup.tTVXHnELMg(94050) + missingItemID + StringTable.StringLookup.tTVXHnELMg(4612);
-                                endString = StringTable.StringLookup.tTVXHnELMg(94144);
+                                beginString = StringTable.StringLookup.Get(94050) + missingItemID + StringTable.StringLookup.Get(4612);
+                                endString = StringTable.StringLookup.Get(94144);
                                 ContentStartIndex = articleContent.IndexOf(beginString);
                                 if (ContentStartIndex != -1)
                                 {
@@ -216,13 +216,13 @@ namespace EvriRen.Modules.LanraVexNews
                     }
                     catch (Exception ex)
                     {
-                        DataAccess.LogException(ex, StringTable.StringLookup.tTVXHnELMg(94368), UserId, PortalSettings);
+                        DataAccess.LogException(ex, StringTable.StringLookup.Get(94368), UserId, PortalSettings);
                     }
                 }
                 else
                 {
-                    string beginString = StringTable.StringLookup.tTVXHnELMg(94050);
-                    string endString = StringTable.StringLookup.tTVXHnELMg(94144);
+                    string beginString = StringTable.StringLookup.Get(94050);
+                    string endString = StringTable.StringLookup.Get(94144);
                     ContentStartIndex = articleContent.IndexOf(beginString);
                     while (ContentStartIndex != -1)
                     {

@@ -43,7 +43,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         private static bool IsNamedMethod(MethodInfo a)
         {
-            return a.Name.Equals(StringTable.StringLookup.tTVXHnELMg(119540));
+            return a.Name.Equals(StringTable.StringLookup.Get(119540));
         }
 
         #endregion

@@ -51,10 +51,10 @@ namespace EvriRen.Modules.LanraVexNews
                     bool settingsMetaFound = false;
                     foreach (Control headerControl in DefaultPage.Header.Controls)
                     {
-                        if (headerControl.GetType().Name == StringTable.StringLookup.GetString(17352))
+                        if (headerControl.GetType().Name == StringTable.StringLookup.Get(17352))
                         {
                             HtmlMeta settingsMeta = (HtmlMeta)headerControl;
-                            if (settingsMeta.Name == StringTable.StringLookup.GetString(17372))
+                            if (settingsMeta.Name == StringTable.StringLookup.Get(17372))
                             {
                                 settingsMetaFound = true;
                                 JavaScriptSerializer serializer = new JavaScriptSerializer();
@@ -72,12 +72,12 @@ namespace EvriRen.Modules.LanraVexNews
                     if (!settingsMetaFound)
                     {
                         HtmlMeta settingsMeta = new HtmlMeta();
-                        settingsMeta.Name = StringTable.StringLookup.GetString(17372);
-                        string settingsName = StringTable.StringLookup.GetString(17412);
+                        settingsMeta.Name = StringTable.StringLookup.Get(17372);
+                        string settingsName = StringTable.StringLookup.Get(17412);
                         string googleApiKey = string.IsNullOrEmpty(GetPortalSettings().GoogleAPIKey) ? "" : GetPortalSettings().GoogleAPIKey;
                         List<string> settingsItems = new List<string>();
-                        settingsItems.Add(StringTable.StringLookup.GetString(17472));
-                        settingsItems.Add(StringTable.StringLookup.GetString(17492));
+                        settingsItems.Add(StringTable.StringLookup.Get(17472));
+                        settingsItems.Add(StringTable.StringLookup.Get(17492));
                         settingsMeta.Content = JsonExtensionsWeb.ToJson(new EdsJs.EdsJsSettings(settingsName, googleApiKey, settingsItems));
                         DefaultPage.Header.Controls.Add(settingsMeta);
                     }
@@ -168,75 +168,75 @@ namespace EvriRen.Modules.LanraVexNews
 
                             if (((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType != MainNewsPaginationType.Paged && newsArticles.AllItemsCountForPageing > listRange.ItemsTo)
                             {
-                                string queryStringJson = StringTable.StringLookup.GetString(17508);
+                                string queryStringJson = StringTable.StringLookup.Get(17508);
                                 JavaScriptSerializer serializer = new JavaScriptSerializer();
                                 foreach (string key in Request.QueryString.AllKeys)
                                 {
                                     if (!string.IsNullOrEmpty(key)
-                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17514)
-                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17534)
-                                        && key.ToLowerInvariant() != StringTable.StringLookup.GetString(17548))
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.Get(17514)
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.Get(17534)
+                                        && key.ToLowerInvariant() != StringTable.StringLookup.Get(17548))
                                     {
-                                        queryStringJson = string.Concat(new string[] { queryStringJson, serializer.Serialize(key), StringTable.StringLookup.GetString(2752), serializer.Serialize(Request.QueryString[key]), StringTable.StringLookup.GetString(3248) });
+                                        queryStringJson = string.Concat(new string[] { queryStringJson, serializer.Serialize(key), StringTable.StringLookup.Get(2752), serializer.Serialize(Request.QueryString[key]), StringTable.StringLookup.Get(3248) });
                                     }
                                 }
 
                                 queryStringJson = string.Concat(new object[] {
                                     queryStringJson,
-                                    StringTable.StringLookup.GetString(17568), PortalId, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(17590), TabId, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(17606), ModuleId, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(17628), DefaultPage.Title.Replace(StringTable.StringLookup.GetString(17654), StringTable.StringLookup.GetString(17660)), StringTable.StringLookup.GetString(17668),
-                                    string.IsNullOrEmpty(GetReturnUrl()) ? "" : string.Concat(StringTable.StringLookup.GetString(17676), GetReturnUrl(), StringTable.StringLookup.GetString(17668)),
-                                    StringTable.StringLookup.GetString(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(17750) });
+                                    StringTable.StringLookup.Get(17568), PortalId, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(17590), TabId, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(17606), ModuleId, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(17628), DefaultPage.Title.Replace(StringTable.StringLookup.Get(17654), StringTable.StringLookup.Get(17660)), StringTable.StringLookup.Get(17668),
+                                    string.IsNullOrEmpty(GetReturnUrl()) ? "" : string.Concat(StringTable.StringLookup.Get(17676), GetReturnUrl(), StringTable.StringLookup.Get(17668)),
+                                    StringTable.StringLookup.Get(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.Get(17750) });
 
-                                GetResourceManager().RegisterScript(string.Concat(this._ControlPath, StringTable.StringLookup.GetString(17756)));
+                                GetResourceManager().RegisterScript(string.Concat(this._ControlPath, StringTable.StringLookup.Get(17756)));
 
                                 this.includeGetNewsArticlesJS = string.Concat(new object[] {
-                                    StringTable.StringLookup.GetString(17874),
-                                    StringTable.StringLookup.GetString(17926), ModuleId, StringTable.StringLookup.GetString(17946),
-                                    StringTable.StringLookup.GetString(18048), listRange.ItemsFrom + listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(18084), queryStringJson, StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(18102), this._ControlPath, StringTable.StringLookup.GetString(18128),
-                                    StringTable.StringLookup.GetString(18168), ModuleId, StringTable.StringLookup.GetString(17668),
-                                    StringTable.StringLookup.GetString(18282),
-                                    ((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType == MainNewsPaginationType.InfiniteScroll ? StringTable.StringLookup.GetString(18332) : StringTable.StringLookup.GetString(18318),
-                                    StringTable.StringLookup.GetString(18344), GetShowRatings().ToString().ToLower(), StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(18368), GetErrorMessage(), StringTable.StringLookup.GetString(17668),
-                                    StringTable.StringLookup.GetString(18412), (GetIsNewComment() && ((SettingsController.NewsSettings)GetModuleSettings()).EnableCAPTCHA).ToString().ToLower(), StringTable.StringLookup.GetString(3248),
-                                    StringTable.StringLookup.GetString(18442), ModuleId, StringTable.StringLookup.GetString(18464),
-                                    StringTable.StringLookup.GetString(18464) });
+                                    StringTable.StringLookup.Get(17874),
+                                    StringTable.StringLookup.Get(17926), ModuleId, StringTable.StringLookup.Get(17946),
+                                    StringTable.StringLookup.Get(18048), listRange.ItemsFrom + listRange.NumberOfItemsToList, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18084), queryStringJson, StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18102), this._ControlPath, StringTable.StringLookup.Get(18128),
+                                    StringTable.StringLookup.Get(18168), ModuleId, StringTable.StringLookup.Get(17668),
+                                    StringTable.StringLookup.Get(18282),
+                                    ((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType == MainNewsPaginationType.InfiniteScroll ? StringTable.StringLookup.Get(18332) : StringTable.StringLookup.Get(18318),
+                                    StringTable.StringLookup.Get(18344), GetShowRatings().ToString().ToLower(), StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18368), GetErrorMessage(), StringTable.StringLookup.Get(17668),
+                                    StringTable.StringLookup.Get(18412), (GetIsNewComment() && ((SettingsController.NewsSettings)GetModuleSettings()).EnableCAPTCHA).ToString().ToLower(), StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18442), ModuleId, StringTable.StringLookup.Get(18464),
+                                    StringTable.StringLookup.Get(18464) });
 
                                 int remainingArticles = newsArticles.AllItemsCountForPageing - listRange.ItemsTo;
                                 string loadMoreText = null;
                                 if (remainingArticles > listRange.NumberOfItemsToList)
                                 {
-                                    loadMoreText = Localization.GetString(StringTable.StringLookup.GetString(18474), MainControlResxFile);
+                                    loadMoreText = Localization.GetString(StringTable.StringLookup.Get(18474), MainControlResxFile);
                                     if (loadMoreText == null)
-                                        loadMoreText = StringTable.StringLookup.GetString(18528);
+                                        loadMoreText = StringTable.StringLookup.Get(18528);
                                 }
                                 else
                                 {
-                                    loadMoreText = Localization.GetString(StringTable.StringLookup.GetString(18602), MainControlResxFile);
+                                    loadMoreText = Localization.GetString(StringTable.StringLookup.Get(18602), MainControlResxFile);
                                     if (loadMoreText == null)
-                                        loadMoreText = StringTable.StringLookup.GetString(18672);
+                                        loadMoreText = StringTable.StringLookup.Get(18672);
                                 }
 
-                                string loadingText = Localization.GetString(StringTable.StringLookup.GetString(18724), MainControlResxFile);
+                                string loadingText = Localization.GetString(StringTable.StringLookup.Get(18724), MainControlResxFile);
                                 if (loadingText == null)
-                                    loadingText = StringTable.StringLookup.GetString(18794);
+                                    loadingText = StringTable.StringLookup.Get(18794);
 
                                 liDynamicScrollingMarkup.Visible = true;
                                 liDynamicScrollingMarkup.Text = string.Concat(new object[] {
-                                    StringTable.StringLookup.GetString(18818), ModuleId, StringTable.StringLookup.GetString(18900),
-                                    StringTable.StringLookup.GetString(19044),
-                                    StringTable.StringLookup.GetString(19170),
-                                    StringTable.StringLookup.GetString(3538), string.Format(loadMoreText, remainingArticles, listRange.NumberOfItemsToList), StringTable.StringLookup.GetString(4016),
-                                    StringTable.StringLookup.GetString(4016),
-                                    StringTable.StringLookup.GetString(19242), loadingText, StringTable.StringLookup.GetString(19316),
-                                    StringTable.StringLookup.GetString(19348),
-                                    StringTable.StringLookup.GetString(19370) });
+                                    StringTable.StringLookup.Get(18818), ModuleId, StringTable.StringLookup.Get(18900),
+                                    StringTable.StringLookup.Get(19044),
+                                    StringTable.StringLookup.Get(19170),
+                                    StringTable.StringLookup.Get(3538), string.Format(loadMoreText, remainingArticles, listRange.NumberOfItemsToList), StringTable.StringLookup.Get(4016),
+                                    StringTable.StringLookup.Get(4016),
+                                    StringTable.StringLookup.Get(19242), loadingText, StringTable.StringLookup.Get(19316),
+                                    StringTable.StringLookup.Get(19348),
+                                    StringTable.StringLookup.Get(19370) });
                             }
                         }
                         else
@@ -252,7 +252,7 @@ namespace EvriRen.Modules.LanraVexNews
             }
             catch (Exception ex)
             {
-                if (ex.Message != "Thread was being aborted.") DataAccess.LogException(ex, StringTable.StringLookup.GetString(19440), base.UserId, PortalSettings);
+                if (ex.Message != "Thread was being aborted.") DataAccess.LogException(ex, StringTable.StringLookup.Get(19440), base.UserId, PortalSettings);
             }
         }
     }

@@ -51,7 +51,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         resetSettingsAfterSuccessSubmit:false,
                                                         captchaResponseHiddenFieldClientId: '" + this.hfContactFormID.ClientID + @"',
                                                         onShowContactControlMessageSuccessSubmitVisible: function () { jQuery('#" + this.pnlContactInputForm.ClientID + @"').css('display', 'none'); jQuery('#" + this.pnlContactFormMessageSent.ClientID
-                                                        + StringTable.StringLookup.tTVXHnELMg(20042) + this.lblContactFormTitle.ClientID + StringTable.StringLookup.tTVXHnELMg(20136);
+                                                        + StringTable.StringLookup.Get(20042) + this.lblContactFormTitle.ClientID + StringTable.StringLookup.Get(20136);
                 }
                 #endregion
 
@@ -82,7 +82,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         @"
                             lanraVexnewsVar.recaptcha.contactForm=true;
                             lanraVexnewsVar.contactform.captchaResponseHiddenFieldClientId ='" + hfContactFormCaptchaResponse.ClientID
-                            + StringTable.StringLookup.tTVXHnELMg(20710) + hfContactFormCaptchaResponse.ClientID + StringTable.StringLookup.tTVXHnELMg(20920);
+                            + StringTable.StringLookup.Get(20710) + hfContactFormCaptchaResponse.ClientID + StringTable.StringLookup.Get(20920);
                     }
 
                     if (IsCaptchaEventRegistrationEnabled)
@@ -91,32 +91,32 @@ namespace EvriRen.Modules.LanraVexNews
                                                        @"
                             lanraVexnewsVar.recaptcha.eventRegistration=true;
                             lanraVexnewsVar.eventregistrationForm.captchaResponseHiddenFieldClientId ='" + hfEventRegistrationCaptchaResponse.ClientID
-                            + StringTable.StringLookup.tTVXHnELMg(20710) + hfEventRegistrationCaptchaResponse.ClientID + StringTable.StringLookup.tTVXHnELMg(20920);
+                            + StringTable.StringLookup.Get(20710) + hfEventRegistrationCaptchaResponse.ClientID + StringTable.StringLookup.Get(20920);
                     }
 
                     captchaToken = DataAccess.DecodeData(this.GetPortalSettings().GoogleRecaptchaSiteKey
-                                                           , StringTable.StringLookup.tTVXHnELMg(21556)
-                                                           , StringTable.StringLookup.tTVXHnELMg(21624)
-                                                           , StringTable.StringLookup.tTVXHnELMg(21660)
+                                                           , StringTable.StringLookup.Get(21556)
+                                                           , StringTable.StringLookup.Get(21624)
+                                                           , StringTable.StringLookup.Get(21660)
                                                            , 2, ".", 128);
 
-                    this.includeGoogleRecaptchJs += StringTable.StringLookup.tTVXHnELMg(21708)
-                        + (IsCaptchaEventRegistrationEnabled ? StringTable.StringLookup.tTVXHnELMg(21938) + captchaToken + StringTable.StringLookup.tTVXHnELMg(22362) : "")
-                        + (ShouldIncludeGoogleCaptchJs ? StringTable.StringLookup.tTVXHnELMg(22682) + captchaToken + StringTable.StringLookup.tTVXHnELMg(22928) : "")
+                    this.includeGoogleRecaptchJs += StringTable.StringLookup.Get(21708)
+                        + (IsCaptchaEventRegistrationEnabled ? StringTable.StringLookup.Get(21938) + captchaToken + StringTable.StringLookup.Get(22362) : "")
+                        + (ShouldIncludeGoogleCaptchJs ? StringTable.StringLookup.Get(22682) + captchaToken + StringTable.StringLookup.Get(22928) : "")
                         + (IsCaptchaPageComment
                             ? (this.GetIsNewComment()
-                                ? StringTable.StringLookup.tTVXHnELMg(23280) + captchaToken + StringTable.StringLookup.tTVXHnELMg(23862)
-                                : StringTable.StringLookup.tTVXHnELMg(23038) + captchaToken + StringTable.StringLookup.tTVXHnELMg(22928))
+                                ? StringTable.StringLookup.Get(23280) + captchaToken + StringTable.StringLookup.Get(23862)
+                                : StringTable.StringLookup.Get(23038) + captchaToken + StringTable.StringLookup.Get(22928))
                             : "")
-                        + StringTable.StringLookup.tTVXHnELMg(24172);
+                        + StringTable.StringLookup.Get(24172);
                 }
 
                 #endregion
 
-                this.GetNewsUIHelper().RegisterJqueryScript(StringTable.StringLookup.tTVXHnELMg(24688), this._ControlPath + "js/jquery-2.2.3.min.js");
+                this.GetNewsUIHelper().RegisterJqueryScript(StringTable.StringLookup.Get(24688), this._ControlPath + "js/jquery-2.2.3.min.js");
                 this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/lanravexnews.css");
                 this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/lanravexnews.js");
-                this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + StringTable.StringLookup.tTVXHnELMg(24906));
+                this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + StringTable.StringLookup.Get(24906));
 
                 #region Load JS (only for Article Details View)
                 if (this.GetCurrentArticle() != null)
@@ -155,12 +155,12 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/newsarticlevotingmodule.js");
                         this.includeArticleVotingJS =
-                               StringTable.StringLookup.tTVXHnELMg(17874) + StringTable.StringLookup.tTVXHnELMg(25340) + this.ModuleId
-                               + StringTable.StringLookup.tTVXHnELMg(25448) + StringTable.StringLookup.tTVXHnELMg(18102) + this._ControlPath
-                               + StringTable.StringLookup.tTVXHnELMg(25494) + StringTable.StringLookup.tTVXHnELMg(25548) + this.PortalId
-                               + StringTable.StringLookup.tTVXHnELMg(3248) + StringTable.StringLookup.tTVXHnELMg(18442) + this.ModuleId
-                               + StringTable.StringLookup.tTVXHnELMg(3248) + StringTable.StringLookup.tTVXHnELMg(25570) + this.TabId
-                               + StringTable.StringLookup.tTVXHnELMg(3248) + StringTable.StringLookup.tTVXHnELMg(25586) + this.GetCurrentArticle().ArticleID
+                               StringTable.StringLookup.Get(17874) + StringTable.StringLookup.Get(25340) + this.ModuleId
+                               + StringTable.StringLookup.Get(25448) + StringTable.StringLookup.Get(18102) + this._ControlPath
+                               + StringTable.StringLookup.Get(25494) + StringTable.StringLookup.Get(25548) + this.PortalId
+                               + StringTable.StringLookup.Get(3248) + StringTable.StringLookup.Get(18442) + this.ModuleId
+                               + StringTable.StringLookup.Get(3248) + StringTable.StringLookup.Get(25570) + this.TabId
+                               + StringTable.StringLookup.Get(3248) + StringTable.StringLookup.Get(25586) + this.GetCurrentArticle().ArticleID
                                + "}" + "}";
                     }
 
@@ -187,13 +187,13 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + "/js/fortaromautil-validator-1.0.3.js");
 
-                    if (this.GetCanManage() || this.isModerationRequired || this.GetCurrentArticle().DetailMediaType == StringTable.StringLookup.tTVXHnELMg(25872))
+                    if (this.GetCanManage() || this.isModerationRequired || this.GetCurrentArticle().DetailMediaType == StringTable.StringLookup.Get(25872))
                     {
-                        if (Request.Browser.Browser == StringTable.StringLookup.tTVXHnELMg(25886) || Request.Browser.Browser == StringTable.StringLookup.tTVXHnELMg(25894))
+                        if (Request.Browser.Browser == StringTable.StringLookup.Get(25886) || Request.Browser.Browser == StringTable.StringLookup.Get(25894))
                         {
                             if (Request.Browser.MajorVersion <= 10)
                             {
-                                this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + StringTable.StringLookup.tTVXHnELMg(25932));
+                                this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + StringTable.StringLookup.Get(25932));
                             }
                         }
                         this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/fortaromautil-validator-1.0.3.css");
@@ -210,7 +210,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 string themeName = string.Empty;
                 string themeStyle = string.Empty;
-                var themepath = StringTable.StringLookup.tTVXHnELMg(26252);
+                var themepath = StringTable.StringLookup.Get(26252);
                 string themeTemplateGroup = string.Empty;
 
                 if (this.GetCurrentArticle() != null)
@@ -260,9 +260,9 @@ namespace EvriRen.Modules.LanraVexNews
                 #region Is Theme Developer Mode on 
                 try
                 {
-                    var usingDefaultTheme = File.Exists(this.GetNewsUIHelper().ThemeServerBaseDirectory + StringTable.StringLookup.tTVXHnELMg(26352));
+                    var usingDefaultTheme = File.Exists(this.GetNewsUIHelper().ThemeServerBaseDirectory + StringTable.StringLookup.Get(26352));
 
-                    if (usingDefaultTheme || !File.Exists(this.GetNewsUIHelper().ThemeServerBaseDirectory + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.tTVXHnELMg(26406)))
+                    if (usingDefaultTheme || !File.Exists(this.GetNewsUIHelper().ThemeServerBaseDirectory + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.Get(26406)))
                     {
                         var ifFoundDevTheme = false;
                         Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
@@ -310,10 +310,10 @@ namespace EvriRen.Modules.LanraVexNews
 
                     this.MainDivClass = "LanraVexnewsMainDiv_" + this.ModuleId + " "
                                         + ((themestyleClasses == "") ? "" : "" + themestyleClasses)
-                                        + StringTable.StringLookup.tTVXHnELMg(26856)
-                                        + StringTable.StringLookup.tTVXHnELMg(26906)
+                                        + StringTable.StringLookup.Get(26856)
+                                        + StringTable.StringLookup.Get(26906)
                                         + this.GetNewsUIHelper().ThemeName
-                                        + StringTable.StringLookup.tTVXHnELMg(26930)
+                                        + StringTable.StringLookup.Get(26930)
                                         + themeName.Remove(themeName.IndexOf('.'))
                                         + ((String.IsNullOrEmpty(themeTemplateGroup)) ? "" : " " + themeTemplateGroup)
                                         + ((this.GetModuleSettings().ThemePMSource == true) ? "newsModuleDetailViewTheme" : "newsModuleTheme" + this.ModuleId.ToString());
@@ -354,10 +354,10 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (this.GetCanReply() || this.GetCanManage())
                     {
-                        this.GetNewsUIHelper().RegisterStyleSheet(this.GetNewsUIHelper().ThemeClientBaseDirectory + StringTable.StringLookup.tTVXHnELMg(28150) + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.tTVXHnELMg(26406));
-                        this.GetNewsUIHelper().RegisterScript(this._ControlPath + StringTable.StringLookup.tTVXHnELMg(28194));
+                        this.GetNewsUIHelper().RegisterStyleSheet(this.GetNewsUIHelper().ThemeClientBaseDirectory + StringTable.StringLookup.Get(28150) + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.Get(26406));
+                        this.GetNewsUIHelper().RegisterScript(this._ControlPath + StringTable.StringLookup.Get(28194));
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/jssor.slider.mini.js");
-                        this.GetNewsUIHelper().RegisterScript(this._ControlPath + StringTable.StringLookup.tTVXHnELMg(28294));
+                        this.GetNewsUIHelper().RegisterScript(this._ControlPath + StringTable.StringLookup.Get(28294));
                     }
                     #endregion
 
@@ -367,15 +367,15 @@ namespace EvriRen.Modules.LanraVexNews
                         if (this.GetCanEdit() || this.isPagingEnabled)
                         {
                             this.includeLightBoxJs =
-                                StringTable.StringLookup.tTVXHnELMg(17874) + StringTable.StringLookup.tTVXHnELMg(28392) + pnlViewArticle.ClientID
-                                + StringTable.StringLookup.tTVXHnELMg(28462) + StringTable.StringLookup.tTVXHnELMg(28472) + StringTable.StringLookup.tTVXHnELMg(28622)
-                                + StringTable.StringLookup.tTVXHnELMg(28672) + StringTable.StringLookup.tTVXHnELMg(28754) + StringTable.StringLookup.tTVXHnELMg(28770)
-                                + StringTable.StringLookup.tTVXHnELMg(28812) + StringTable.StringLookup.tTVXHnELMg(28854) + StringTable.StringLookup.tTVXHnELMg(28878)
-                                + StringTable.StringLookup.tTVXHnELMg(28918) + StringTable.StringLookup.tTVXHnELMg(28926) + StringTable.StringLookup.tTVXHnELMg(28986)
-                                + StringTable.StringLookup.tTVXHnELMg(29038) + StringTable.StringLookup.tTVXHnELMg(29096) + StringTable.StringLookup.tTVXHnELMg(29188)
-                                + "}" + StringTable.StringLookup.tTVXHnELMg(29200) + StringTable.StringLookup.tTVXHnELMg(29234)
-                                + StringTable.StringLookup.tTVXHnELMg(29266) + StringTable.StringLookup.tTVXHnELMg(3394) + StringTable.StringLookup.tTVXHnELMg(29300)
-                                + StringTable.StringLookup.tTVXHnELMg(29330) + "}";
+                                StringTable.StringLookup.Get(17874) + StringTable.StringLookup.Get(28392) + pnlViewArticle.ClientID
+                                + StringTable.StringLookup.Get(28462) + StringTable.StringLookup.Get(28472) + StringTable.StringLookup.Get(28622)
+                                + StringTable.StringLookup.Get(28672) + StringTable.StringLookup.Get(28754) + StringTable.StringLookup.Get(28770)
+                                + StringTable.StringLookup.Get(28812) + StringTable.StringLookup.Get(28854) + StringTable.StringLookup.Get(28878)
+                                + StringTable.StringLookup.Get(28918) + StringTable.StringLookup.Get(28926) + StringTable.StringLookup.Get(28986)
+                                + StringTable.StringLookup.Get(29038) + StringTable.StringLookup.Get(29096) + StringTable.StringLookup.Get(29188)
+                                + "}" + StringTable.StringLookup.Get(29200) + StringTable.StringLookup.Get(29234)
+                                + StringTable.StringLookup.Get(29266) + StringTable.StringLookup.Get(3394) + StringTable.StringLookup.Get(29300)
+                                + StringTable.StringLookup.Get(29330) + "}";
                         }
                     }
                     #endregion
@@ -387,14 +387,14 @@ namespace EvriRen.Modules.LanraVexNews
                         var articletitle = StringHelpers.EscapeJavaScriptString(this.GetCurrentArticle().Title);
 
                         includePrintJS =
-                            StringTable.StringLookup.tTVXHnELMg(29410) + this.pnlViewArticle.ClientID
-                            + StringTable.StringLookup.tTVXHnELMg(29504) + this.pnlViewArticle.ClientID
-                            + StringTable.StringLookup.tTVXHnELMg(29698) + articletitle
-                            + StringTable.StringLookup.tTVXHnELMg(29766) + articletitle
-                            + StringTable.StringLookup.tTVXHnELMg(30544)
-                            + DotNetNuke.Common.Globals.AddHTTP(Request.Url.Host + themepath.Replace(StringTable.StringLookup.tTVXHnELMg(30664), "") + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.tTVXHnELMg(26406))
-                            + StringTable.StringLookup.tTVXHnELMg(30670) + this.MainDivClass
-                            + StringTable.StringLookup.tTVXHnELMg(30810);
+                            StringTable.StringLookup.Get(29410) + this.pnlViewArticle.ClientID
+                            + StringTable.StringLookup.Get(29504) + this.pnlViewArticle.ClientID
+                            + StringTable.StringLookup.Get(29698) + articletitle
+                            + StringTable.StringLookup.Get(29766) + articletitle
+                            + StringTable.StringLookup.Get(30544)
+                            + DotNetNuke.Common.Globals.AddHTTP(Request.Url.Host + themepath.Replace(StringTable.StringLookup.Get(30664), "") + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.Get(26406))
+                            + StringTable.StringLookup.Get(30670) + this.MainDivClass
+                            + StringTable.StringLookup.Get(30810);
                     }
 
                     this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/jquery.cookie.js");
@@ -404,7 +404,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (this.GetShowRatings())
                     {
-                        this.includeAddThisJS = StringTable.StringLookup.tTVXHnELMg(31836) + StringTable.StringLookup.tTVXHnELMg(32058);
+                        this.includeAddThisJS = StringTable.StringLookup.Get(31836) + StringTable.StringLookup.Get(32058);
                     }
 
                     #endregion
@@ -419,10 +419,10 @@ namespace EvriRen.Modules.LanraVexNews
                             curculture = curculture.Substring(0, curculture.IndexOf("-"));
                         }
 
-                        this.includeAddThisJS += StringTable.StringLookup.tTVXHnELMg(32238) + curculture
-                            + StringTable.StringLookup.tTVXHnELMg(32488) + curculture
-                            + StringTable.StringLookup.tTVXHnELMg(32576) + this.GetErrorMessage()
-                            + StringTable.StringLookup.tTVXHnELMg(32798);
+                        this.includeAddThisJS += StringTable.StringLookup.Get(32238) + curculture
+                            + StringTable.StringLookup.Get(32488) + curculture
+                            + StringTable.StringLookup.Get(32576) + this.GetErrorMessage()
+                            + StringTable.StringLookup.Get(32798);
                     }
                     #endregion
 
@@ -465,7 +465,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                         if (btnClear != null && uploadAttachment != null)
                                         {
-                                            btnClear.Attributes.Add("onclick", StringTable.StringLookup.tTVXHnELMg(33212) + uploadAttachment.ClientID + StringTable.StringLookup.tTVXHnELMg(28462));
+                                            btnClear.Attributes.Add("onclick", StringTable.StringLookup.Get(33212) + uploadAttachment.ClientID + StringTable.StringLookup.Get(28462));
                                         }
                                     }
                                 }
@@ -475,8 +475,8 @@ namespace EvriRen.Modules.LanraVexNews
                                               lanraVexnewsVar.eventregistrationDefferedObjects ={};
                                               lanraVexnewsVar.components={};
                                                 var hfUploadFieldState = document.getElementById('" + this.hfUploadFieldState.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(34262) + this.hfUploadFieldState.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35202);
+                                                + StringTable.StringLookup.Get(34262) + this.hfUploadFieldState.ClientID
+                                                + StringTable.StringLookup.Get(35202);
 
                                     foreach (CommentItem eventRegistartionCustomField in commentItems)
                                     {
@@ -488,21 +488,21 @@ namespace EvriRen.Modules.LanraVexNews
                                         if (btnClear != null && btnAdd != null && pnlAttachment != null && pnlSelectedFile != null)
                                         {
                                             btnClear.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistartionCustomField.CustomFieldID
-                                                + StringTable.StringLookup.tTVXHnELMg(35538) + pnlSelectedFile.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35538) + pnlAttachment.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35548));
+                                                + StringTable.StringLookup.Get(35538) + pnlSelectedFile.ClientID
+                                                + StringTable.StringLookup.Get(35538) + pnlAttachment.ClientID
+                                                + StringTable.StringLookup.Get(35548));
 
                                             btnAdd.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistartionCustomField.CustomFieldID
-                                                + StringTable.StringLookup.tTVXHnELMg(35538) + pnlAttachment.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35538) + pnlSelectedFile.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35576));
+                                                + StringTable.StringLookup.Get(35538) + pnlAttachment.ClientID
+                                                + StringTable.StringLookup.Get(35538) + pnlSelectedFile.ClientID
+                                                + StringTable.StringLookup.Get(35576));
 
-                                            if (this.hfUploadFieldState.Value.Contains(StringTable.StringLookup.tTVXHnELMg(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.tTVXHnELMg(2752)))
+                                            if (this.hfUploadFieldState.Value.Contains(StringTable.StringLookup.Get(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)))
                                             {
-                                                var uploadFileState = this.hfUploadFieldState.Value.Substring(this.hfUploadFieldState.Value.IndexOf(StringTable.StringLookup.tTVXHnELMg(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.tTVXHnELMg(2752)) + 2 + eventRegistartionCustomField.CustomFieldID.ToString().Length);
-                                                if (uploadFileState.Contains(StringTable.StringLookup.tTVXHnELMg(3412)))
+                                                var uploadFileState = this.hfUploadFieldState.Value.Substring(this.hfUploadFieldState.Value.IndexOf(StringTable.StringLookup.Get(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)) + 2 + eventRegistartionCustomField.CustomFieldID.ToString().Length);
+                                                if (uploadFileState.Contains(StringTable.StringLookup.Get(3412)))
                                                 {
-                                                    uploadFileState = uploadFileState.Substring(0, uploadFileState.IndexOf(StringTable.StringLookup.tTVXHnELMg(3412)));
+                                                    uploadFileState = uploadFileState.Substring(0, uploadFileState.IndexOf(StringTable.StringLookup.Get(3412)));
                                                     if (uploadFileState == "0")
                                                     {
                                                         pnlAttachment.Style["display"] = "none";
@@ -532,29 +532,29 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         includeRegistrationDatePickerJS =
                                                         includeRegistrationDatePickerJS
-                                                + StringTable.StringLookup.tTVXHnELMg(35688) + customDatePicker.ClientID
-                                                + StringTable.StringLookup.tTVXHnELMg(35700) + new CultureInfo(Thread.CurrentThread.CurrentCulture.ToString()).DateTimeFormat.ShortDatePattern.ToLower()
-                                                + StringTable.StringLookup.tTVXHnELMg(35754);
+                                                + StringTable.StringLookup.Get(35688) + customDatePicker.ClientID
+                                                + StringTable.StringLookup.Get(35700) + new CultureInfo(Thread.CurrentThread.CurrentCulture.ToString()).DateTimeFormat.ShortDatePattern.ToLower()
+                                                + StringTable.StringLookup.Get(35754);
                                     }
                                     includeRegistrationDatePickerJS += "}";
                                 }
 
                                 this.includeRegistrationCusotmFieldsJS += @"} var hfParenSelectedValue = document.getElementById('" + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(35954) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(36294) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(37166) + this.hfLastSelectedIndexChanged.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(37364) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(37490) + this.hfLastSelectedIndexChanged.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(37668) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(37916) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(38806) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(39696) + this.hfLastSelectedIndexChanged.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(39892) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(40024) + this.hfLastSelectedIndexChanged.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(40200) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(40364) + this.hfParenSelectedValue.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(41242) + this.hfLastSelectedIndexChanged.ClientID
-                                    + StringTable.StringLookup.tTVXHnELMg(41346);
+                                    + StringTable.StringLookup.Get(35954) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(36294) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(37166) + this.hfLastSelectedIndexChanged.ClientID
+                                    + StringTable.StringLookup.Get(37364) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(37490) + this.hfLastSelectedIndexChanged.ClientID
+                                    + StringTable.StringLookup.Get(37668) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(37916) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(38806) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(39696) + this.hfLastSelectedIndexChanged.ClientID
+                                    + StringTable.StringLookup.Get(39892) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(40024) + this.hfLastSelectedIndexChanged.ClientID
+                                    + StringTable.StringLookup.Get(40200) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(40364) + this.hfParenSelectedValue.ClientID
+                                    + StringTable.StringLookup.Get(41242) + this.hfLastSelectedIndexChanged.ClientID
+                                    + StringTable.StringLookup.Get(41346);
                             }
                         }
                     }
@@ -577,11 +577,11 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/newsedsCommentsRecord.js");
                         this.includeedsCommentsInit =
-                                    StringTable.StringLookup.tTVXHnELMg(41958) + this.ModuleId +
-                                    StringTable.StringLookup.tTVXHnELMg(42016) + this.TabId +
+                                    StringTable.StringLookup.Get(41958) + this.ModuleId +
+                                    StringTable.StringLookup.Get(42016) + this.TabId +
                                     "',pId:'" + this.PortalId +
-                                    StringTable.StringLookup.tTVXHnELMg(42090) + (this.GetCurrentArticle() != null).ToString().ToLowerInvariant() +
-                                    StringTable.StringLookup.tTVXHnELMg(42134) + (((SettingsController.NewsSettings)this.GetModuleSettings()).CommentsSortingOrder == 1).ToString().ToLowerInvariant() +
+                                    StringTable.StringLookup.Get(42090) + (this.GetCurrentArticle() != null).ToString().ToLowerInvariant() +
+                                    StringTable.StringLookup.Get(42134) + (((SettingsController.NewsSettings)this.GetModuleSettings()).CommentsSortingOrder == 1).ToString().ToLowerInvariant() +
                                     "',mId:'" + this.ModuleId + "',cPath:'" + DotNetNuke.Common.Globals.ApplicationPath +
                                     "',guest:'" + (this.UserInfo.UserID == -1).ToString().ToLowerInvariant() + "',captcha:'" + (((SettingsController.NewsSettings)this.GetModuleSettings()).EnableCAPTCHA && !((SettingsController.NewsSettings)this.GetModuleSettings()).OpenArticleLinkInListMode).ToString().ToLowerInvariant() +
                                     "',showApproveAdmin:'" + this.GetPermissions2().ApproveComments.ToString().ToLowerInvariant() + "',showApprove:'" + this.GetPermissions2().ApproveComments.ToString().ToLowerInvariant() + @"'};";
