@@ -27,19 +27,19 @@ namespace EvriRen.Modules.LanraVexNews
     {
         protected string GenerateArticleHtml(string EDGPlaceHolder)
         {
-            ContentStartIndex = this.GetDateFormat().IndexOf(Constants.COL_START_PLACEHOLDER + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER);
+            ContentStartIndex = this.GetArticleDetailTemplate().IndexOf(Constants.COL_START_PLACEHOLDER + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER);
             if (ContentStartIndex == -1)
             {
                 return string.Empty;
             }
 
-            ContentEndIndex = this.GetDateFormat().IndexOf(Constants.PLACEHOLDER_START + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER, ContentStartIndex + EDGPlaceHolder.Length + 2);
+            ContentEndIndex = this.GetArticleDetailTemplate().IndexOf(Constants.PLACEHOLDER_START + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER, ContentStartIndex + EDGPlaceHolder.Length + 2);
             if (ContentEndIndex == -1)
             {
                 return string.Empty;
             }
 
-            string Template = this.GetDateFormat().Substring(ContentStartIndex + EDGPlaceHolder.Length + 2, (ContentEndIndex - (ContentStartIndex + EDGPlaceHolder.Length + 2)));
+            string Template = this.GetArticleDetailTemplate().Substring(ContentStartIndex + EDGPlaceHolder.Length + 2, (ContentEndIndex - (ContentStartIndex + EDGPlaceHolder.Length + 2)));
 
             return ReplaceArticleHtmlTokens(Template, EDGPlaceHolder);
         }
@@ -60,12 +60,12 @@ namespace EvriRen.Modules.LanraVexNews
                 }
 
                 string qsUserId = string.Empty;
-                if (this.GetCurrentArticle().UserID != null && ((SettingsController.NewsSettings)GetModuleSettings()).UserIDInLink && string.IsNullOrEmpty(GetSortField()))
+                if (this.GetCurrentArticle().UserID != null && ((SettingsController.NewsSettings)GetModuleSettings()).UserIDInLink && string.IsNullOrEmpty(GetSocialQueryString()))
                 {
                     qsUserId = "&u=" + this.GetCurrentArticle().UserID;
                 }
 
-                string articleLink = LanraVexNewsLinkManager.CreateArticleLink(GetIsAuthorized(), 
+                string articleLink = LanraVexNewsLinkManager.CreateArticleLink(GetUseFriendlyUrls(), 
                     base.PortalId, 
                     this.GetCurrentArticle().ArticleID.ToString(),
                     this.GetCurrentArticle().RecurringID,
@@ -74,7 +74,7 @@ namespace EvriRen.Modules.LanraVexNews
                     this.GetCurrentArticle().DetailType,
                     this.GetCurrentArticle().DetailTypeData,
                     base.ModuleId, base.TabId, 
-                    GetSortField() + qsUserId, 
+                    GetSocialQueryString() + qsUserId, 
                     qs,
                     null,
                     this.GetCurrentArticle().PortalID);
@@ -109,7 +109,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsSource == "WrittenInDNN")
             {
-                this.DisplayReplayTo = ((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments && this.GetPermissions2().AllowToComment;
+                this.DisplayReplayTo = ((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments && this.GetPermissions().AllowToComment;
 
                 this.lblAddCommentName.Text = Localization.GetString("AddCommentNameText", ControlResxFile);
                 this.lblAddCommentNameError.Text = Localization.GetString("AddCommentNameError", ControlResxFile);
@@ -150,13 +150,13 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     this.pnlComments.Visible = true;
                     bind = true;
-                    if (this.GetPermissions2().AllowToComment)
+                    if (this.GetPermissions().AllowToComment)
                     {
                         if (((SettingsController.NewsSettings)GetModuleSettings()).AllowArticleComments)
                         {
                             if (!this.GetCurrentArticle().AllowComments)
                             {
-                                this.GetPermissions2().AllowToComment = false;
+                                this.GetPermissions().AllowToComment = false;
                                 this.pnlAddComments.Visible = false;
                             }
                         }
@@ -191,7 +191,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
 
                     // check if user is permitted to comment an article
-                    if (this.GetPermissions2().AllowToComment)
+                    if (this.GetPermissions().AllowToComment)
                     {
                         this.pnlAddComments.Visible = true;
 
@@ -270,7 +270,7 @@ namespace EvriRen.Modules.LanraVexNews
                         StreamReader varStreamReader = new StreamReader(templateFilePath);
                         try
                         {
-                            SetSortOrder(varStreamReader.ReadToEnd());
+                            SetCommentItemTemplate(varStreamReader.ReadToEnd());
                         }
                         catch { }
                         finally
@@ -413,7 +413,7 @@ namespace EvriRen.Modules.LanraVexNews
                             }
                         }
 
-                        if (GetIsAuthorized())
+                        if (GetUseFriendlyUrls())
                         {
                             if (!string.IsNullOrEmpty(cmntUrl))
                             {

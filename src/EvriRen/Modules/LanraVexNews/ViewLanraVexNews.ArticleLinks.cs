@@ -29,15 +29,15 @@ namespace EvriRen.Modules.LanraVexNews
     {
  		private string RenderArticleContent(Article article, string TemplateFolder, string SelectedTemplate, bool ForceDefaultTemplate)
         {
-            string cachekey = DNNStaticStrings._cacheKey + PortalId.ToString() + "_links_" + GetCurrentArticle().ArticleID.ToString() + "_" + ModuleId.ToString() + "_" + GetReturnUrl();
+            string cachekey = DNNStaticStrings._cacheKey + PortalId.ToString() + "_links_" + GetCurrentArticle().ArticleID.ToString() + "_" + ModuleId.ToString() + "_" + GetCurrentLocale();
 
             List<LinkView> ALinks = DotNetNuke.Common.Utilities.DataCache.GetCache(cachekey) as List<LinkView>;
             if (ALinks == null)
             {
                 ALinks = NewsLinksDB.GetArticleLinks(article.ArticleID, article.PortalID, ModuleId, UserId,
-                                                    GetPermissions2().ShowAllCategories,
+                                                    GetPermissions().ShowAllCategories,
                                  (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName)),
-                                 GetModuleSettings().PermissionsPMSource, GetReturnUrl(), GetModuleSettings().ShowAllCategories, GetModuleSettings().ArticlePMSource);
+                                 GetModuleSettings().PermissionsPMSource, GetCurrentLocale(), GetModuleSettings().ShowAllCategories, GetModuleSettings().ArticlePMSource);
                 edsCacheManager.SetCache(cachekey, ALinks);
             }
             if (ALinks.Count == 0) return string.Empty;
@@ -179,12 +179,12 @@ namespace EvriRen.Modules.LanraVexNews
                                                 int ImageHeight = 0;
                                                 if (int.TryParse(tokenparts[3], out ImageWidth) && int.TryParse(tokenparts[5], out ImageHeight))
                                                 {
-                                                    FriendlyURL = ResolveUrl(string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, ImageWidth, ImageHeight, GetCulture(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc));
+                                                    FriendlyURL = ResolveUrl(string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, ImageWidth, ImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc));
                                                     if (!File.Exists(Server.MapPath(FriendlyURL)))
                                                     {
                                                         try
                                                         {
-                                                            if (GetCulture() == DNNStaticStrings.ProportionalResizeMode) 
+                                                            if (GetThumbImageSuffix() == DNNStaticStrings.ProportionalResizeMode) 
                                                             {
                                                                 NewsData.ProportionalyResizeImage(
                                                                 portalInfo.portalInfo.HomeDirectoryMapPath,
@@ -231,13 +231,13 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     else
                                     {
-                                        string thisarticleimageURL = string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetCulture(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc);
+                                        string thisarticleimageURL = string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc);
                                         FriendlyURL = ResolveUrl(thisarticleimageURL);
                                         if (!File.Exists(Server.MapPath(FriendlyURL)))
                                         {
                                             try
                                             {
-                                                if (GetCulture() == DNNStaticStrings.ProportionalResizeMode) 
+                                                if (GetThumbImageSuffix() == DNNStaticStrings.ProportionalResizeMode) 
                                                 {
                                                     NewsData.ProportionalyResizeImage(
                                                     portalInfo.portalInfo.HomeDirectoryMapPath,
@@ -329,7 +329,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Text] != null) TextOfArticle = NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Text].Value;
                                             TextOfArticle = HttpUtility.HtmlDecode(TextOfArticle);
                                             TokenReplace.ReplaceDocumentToken(ref TextOfArticle, PortalId, ModuleId, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value), _ControlPath, UserId);
-                                            TokenReplace.ReplaceLinkToken(ref TextOfArticle, PortalId, ModuleId, TabId, article.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                            TokenReplace.ReplaceLinkToken(ref TextOfArticle, PortalId, ModuleId, TabId, article.ArticleID, _ControlPath, GetCurrentLocale(), GetUseFriendlyUrls());
                                             startTag = TokenStrings.DOCUMENT_TEXT_WITH_LENGTH_START_Token;
                                             if (StrResultHtml.Contains(startTag))
                                             {
@@ -357,7 +357,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             }
                                             StringHelpers.RemoveSingleToken(TokenStrings.EMBEDDED_TOKEN_START, DNNStaticStrings.CommaSeparator, ref ContentOfArticle);
                                             TokenReplace.ReplaceDocumentToken(ref ContentOfArticle, PortalId, ModuleId, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value), _ControlPath, UserId);
-                                            TokenReplace.ReplaceLinkToken(ref ContentOfArticle, PortalId, ModuleId, TabId, article.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                            TokenReplace.ReplaceLinkToken(ref ContentOfArticle, PortalId, ModuleId, TabId, article.ArticleID, _ControlPath, GetCurrentLocale(), GetUseFriendlyUrls());
                                             startTag = TokenStrings.DOCUMENT_CONTENT_WITH_LENGTH_START_Token;
                                             if (StrResultHtml.Contains(startTag))
                                             {
@@ -418,15 +418,15 @@ namespace EvriRen.Modules.LanraVexNews
                                                     {
                                                         string LinktargetString = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.ZeroValue ? ModuleId.ToString() : string.Empty;
                                                         int detailTabID = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.ZeroValue || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf(DNNStaticStrings.HyphenSeparator)));
-                                                        if (GetIsAuthorized())
+                                                        if (GetUseFriendlyUrls())
                                                         {
                                                             DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider _urlProvider = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance();
                                                             TabInfo targetTab = new TabController().GetTab(detailTabID, PortalId, false);
-                                                            AuthorUrl = _urlProvider.FriendlyUrl(targetTab, DNNStaticStrings.QueryStringPath2Parts + detailTabID.ToString() + DNNStaticStrings.QueryStringWithQMarkUserProfileID + LinktargetString + (string.IsNullOrEmpty(GetSortField()) ? "" : DNNStaticStrings.QueryStringCategoryPageNameAmp + GetSortField()) + DNNStaticStrings.QueryWithQMarkItemID + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString() + DNNStaticStrings.QueryStringTitlePageAmp + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
+                                                            AuthorUrl = _urlProvider.FriendlyUrl(targetTab, DNNStaticStrings.QueryStringPath2Parts + detailTabID.ToString() + DNNStaticStrings.QueryStringWithQMarkUserProfileID + LinktargetString + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : DNNStaticStrings.QueryStringCategoryPageNameAmp + GetSocialQueryString()) + DNNStaticStrings.QueryWithQMarkItemID + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString() + DNNStaticStrings.QueryStringTitlePageAmp + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
                                                         }
                                                         else
                                                         {
-                                                            AuthorUrl = DotNetNuke.Common.Globals.NavigateURL(detailTabID, "", DNNStaticStrings.QueryStringApostrophe + LinktargetString, GetSortField(), DNNStaticStrings.QueryStringItemIDPage + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString(), DNNStaticStrings.QueryStringTitlePage + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
+                                                            AuthorUrl = DotNetNuke.Common.Globals.NavigateURL(detailTabID, "", DNNStaticStrings.QueryStringApostrophe + LinktargetString, GetSocialQueryString(), DNNStaticStrings.QueryStringItemIDPage + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString(), DNNStaticStrings.QueryStringTitlePage + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
                                                         }
                                                     }
                                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.AUTHOR_PROFILE_URL_Token, AuthorUrl);
@@ -448,7 +448,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             }
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_LINKED_FROM_ARTICLE_Token,
                                                 LanraVexNewsLinkManager.CreateArticleLink(
-                                                GetIsAuthorized(),
+                                                GetUseFriendlyUrls(),
                                                 PortalId,
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value,
                                                 null,
@@ -456,12 +456,12 @@ namespace EvriRen.Modules.LanraVexNews
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Project].Value,
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Category].Value,
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Assigned_UserID].Value,
-                                                modid, moduletabid, GetSortField(), "", null, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value)));
+                                                modid, moduletabid, GetSocialQueryString(), "", null, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value)));
                                             break;
                                         case DNNStaticStrings.DocumentTokenAttrib_Created:
                                             string StrCreatedDate = string.Empty;
                                             if (NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Created] != null) StrCreatedDate = NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Created].Value;
-                                            DateTime ArticleCreatedDate = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(StrCreatedDate), PortalSettings, GetParentCommentId());
+                                            DateTime ArticleCreatedDate = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(StrCreatedDate), PortalSettings, GetDisplayDaylightSavingHours());
                                             if (StrResultHtml.Contains(DNNStaticStrings.DocumentDateToken))
                                             {
                                                 StrResultHtml = StrResultHtml.Replace(DNNStaticStrings.DocumentDateToken, ArticleCreatedDate.ToLongDateString());
@@ -514,7 +514,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (NodeToProcess != null)
                                                         {
                                                              title = LanraVexNewsLinkManager.CreateArticleLink(
-                                                                GetIsAuthorized(),
+                                                                GetUseFriendlyUrls(),
                                                                 PortalId,
                                                                 link.ArticleID.ToString(),
                                                                 null,
@@ -562,7 +562,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     if (NodeToProcess != null)
                                                     {
                                                         location = LanraVexNewsLinkManager.CreateArticleLink(
-                                                                GetIsAuthorized(),
+                                                                GetUseFriendlyUrls(),
                                                                 PortalId,
                                                                 link.ArticleID.ToString(),
                                                                 null,

@@ -18,14 +18,14 @@ namespace EvriRen.Modules.LanraVexNews
 
         private string RenderArticleList(System.Collections.Generic.List<Article> articles, int articlesCountForPaging)
         {
-            ArticleListPaging paging = new ArticleListPaging(Request.QueryString, ModuleId, GetModuleSettings(), articlesCountForPaging, GetIsAuthorized(), TabId, this.PortalSettings.ActiveTab.TabName, this.PortalId, ControlResxFile);
+            ArticleListPaging paging = new ArticleListPaging(Request.QueryString, ModuleId, GetModuleSettings(), articlesCountForPaging, GetUseFriendlyUrls(), TabId, this.PortalSettings.ActiveTab.TabName, this.PortalId, ControlResxFile);
             litPaging.Text = paging.GetPagingHTML();
 
             string template = "";
             template = FileHelper.ReadFile(Server.MapPath(this._ControlPath + "Templates/" + GetModuleSettings().TemplatesFolder + "/" + GetModuleSettings().ArticleListTheme));
 
             StringBuilder sb = new StringBuilder();
-            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
+            ArticleList articleList = new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetListFilter(), _ControlPath, GetPageSize(), GetCurrentLocale(), GetSocialQueryString(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
 
             int index = 0;
             int customStart = -1;
@@ -47,9 +47,9 @@ namespace EvriRen.Modules.LanraVexNews
                 }
 
                 string breadCrumbs = string.Empty;
-                if (GetPageIndex2() > 0)
+                if (GetSelectedCategoryId() > 0)
                 {
-                    breadCrumbs = BuildBreadCrumbs(template, GetPageIndex2());
+                    breadCrumbs = BuildBreadCrumbs(template, GetSelectedCategoryId());
                 }
                 sb.Append("<input type=\"hidden\" id=\"hdListEdn\" value=\"" + breadCrumbs + "\" />");
             }
@@ -150,26 +150,26 @@ namespace EvriRen.Modules.LanraVexNews
             }
 
             //if list is cached then cache text and paging
-            if (GetAllowReplies())
+            if (GetStoreListInCache())
             {
                 //cache list
                 this.articleListCache.CachedContent = sb.ToString();
                 if (string.IsNullOrEmpty(paging.cleanQueryString))//don't cache paging if request is paged
                     this.articleListCache.CachedPaging = litPaging.Text;
-                edsCacheManager.SetCache(GetCommentsTitle(), this.articleListCache);
+                edsCacheManager.SetCache(GetListCacheKey(), this.articleListCache);
             }
 
-            SetIsEditMode(articleList.initContactForm || this.contactFormLoaded);
+            SetInitContactForm(articleList.initContactForm || this.contactFormLoaded);
 
-            SetAllowAnonymous(articleList.initAuthorFullInfo || this.authorInfoLoaded);
+            SetInitAuthorFullInfo(articleList.initAuthorFullInfo || this.authorInfoLoaded);
 
-            SetShowRatings(articleList.includeAddThis);
+            SetIncludeAddThis(articleList.includeAddThis);
 
-            SetErrorMessage(articleList.addThisProfileId);
+            SetAddThisProfileId(articleList.addThisProfileId);
 
-            SetIsNewComment(articleList.initHtmlComments);
+            SetInitListComments(articleList.initHtmlComments);
 
-            SetCanModerate(articleList.initGravityGallery);
+            SetIncludeGallery(articleList.initGravityGallery);
 
             return sb.ToString();
         }

@@ -66,12 +66,12 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (pageIndex < 11)
                         {
-                            SetCommentsTitle("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetIsModerated() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + eventRecurringIDBackingField : "") + ListCacheKeyScope);
+                            SetListCacheKey("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetAcceptsWebP() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + eventRecurringIDBackingField : "") + ListCacheKeyScope);
 
-                            this.articleListCache = DotNetNuke.Common.Utilities.DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                            this.articleListCache = DotNetNuke.Common.Utilities.DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
                             if (this.articleListCache != null)
                             {
-                                SetAllowComments(true);
+                                SetListFromCache(true);
                                 SetPageSize(this.articleListCache.NumberOfListArticles);
 
                                 if (newsArticles == null)
@@ -84,31 +84,31 @@ namespace EvriRen.Modules.LanraVexNews
                             else
                             {
                                 articleListCache = new ListContentCacheData();
-                                SetAllowReplies(true);
+                                SetStoreListInCache(true);
                             }
                         }
                     }
                 }
 
-                if (!GetAllowComments())
+                if (!GetListFromCache())
                 {
-                    SetArticleTitle(GetEventFilter());
+                    SetListFilter(GetEventFilter());
                     if (GetModuleSettings().ShowArticles && !GetModuleSettings().ShowOnlyEvents)
                     {
                         if (GetModuleSettings().IsSocialInstance)
                         {
                             if (currentPageIndex != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
                             }
                             else if (secondaryFilterId != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
                             }
                         }
                         else
                         {
-                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
+                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyArticles(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
                         }
                     }
                     else if (!GetModuleSettings().ShowArticles && GetModuleSettings().ShowOnlyEvents)
@@ -117,16 +117,16 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             if (currentPageIndex != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
                             }
                             else if (secondaryFilterId != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
                             }
                         }
                         else
                         {
-                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
+                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListOnlyEvents(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
                         }
                     }
                     else
@@ -135,16 +135,16 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             if (currentPageIndex != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, currentPageIndex);
                             }
                             else if (secondaryFilterId != 0)
                             {
-                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
+                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, secondaryFilterId, 0);
                             }
                         }
                         else
                         {
-                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions2(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
+                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).DisplayListAllContent(PortalId, GetModuleSettings(), GetPermissions(), rowsForLeftOrFirstFetch, rowsForRightOrSecondFetch, 0, 0);
                         }
                     }
                     if (openArticleLinkInListMode)
@@ -198,7 +198,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
 
                     }
-                    if (GetAllowReplies())
+                    if (GetStoreListInCache())
                     {
                         this.articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                         this.articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -218,7 +218,7 @@ namespace EvriRen.Modules.LanraVexNews
                 return true;
             }
 
-            SetCurrentArticle(new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), articleId, itemId));
+            SetCurrentArticle(new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).GetArticle(PortalId, GetModuleSettings(), GetPermissions(), articleId, itemId));
 
             if (GetCurrentArticle() == null)
             {
@@ -230,7 +230,7 @@ namespace EvriRen.Modules.LanraVexNews
                 sharingInfoByArticle.Add(GetCurrentArticle().PortalID, new SharingInfo(GetCurrentArticle().PortalID, Request.ApplicationPath));
             }
 
-            GetCurrentArticle().CheckEventArticle(itemId, GetReturnUrl());
+            GetCurrentArticle().CheckEventArticle(itemId, GetCurrentLocale());
 
             return true;
         }
@@ -284,14 +284,14 @@ namespace EvriRen.Modules.LanraVexNews
 
                             isInWorkflowFlow = true;
 
-                            if (!this.UserInfo.IsSuperUser && !(this.UserInfo.IsInRole(PortalSettings.AdministratorRoleName)) && GetPermissions2().ApproveArticles)
+                            if (!this.UserInfo.IsSuperUser && !(this.UserInfo.IsInRole(PortalSettings.AdministratorRoleName)) && GetPermissions().ApproveArticles)
                             {
                                 if (workflowArticleStateCurrent.AllUserEdit || workflowArticleStateCurrent.CanuserApprove)
                                 {
                                     userCanEdit = true;
                                 }
                             }
-                            if (!this.UserInfo.IsSuperUser && !(this.UserInfo.IsInRole(PortalSettings.AdministratorRoleName)) && !GetPermissions2().ApproveArticles)
+                            if (!this.UserInfo.IsSuperUser && !(this.UserInfo.IsInRole(PortalSettings.AdministratorRoleName)) && !GetPermissions().ApproveArticles)
                             {
                                 userCanEdit = false;
                             }
@@ -315,11 +315,11 @@ namespace EvriRen.Modules.LanraVexNews
 
                         if (isInWorkflowFlow)
                         {
-                            return "<a class=\"" + "basicEditLink" + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSortField() } : null) + "\">" + DotNetNuke.Services.Localization.Localization.GetString("EditLink.Text", this.ControlResxFile) + "</a>" + message;
+                            return "<a class=\"" + "basicEditLink" + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSocialQueryString() } : null) + "\">" + DotNetNuke.Services.Localization.Localization.GetString("EditLink.Text", this.ControlResxFile) + "</a>" + message;
                         }
                         else
                         {
-                            return "<a class=\"" + cssClass + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSortField() } : null) + "\">" + DotNetNuke.Services.Localization.Localization.GetString("EditLink.Text", this.ControlResxFile) + "</a>" + message;
+                            return "<a class=\"" + cssClass + "\" href=\"" + LinkManager.UrlResolve.GetArticleEditUrl(TabId, ModuleId, GetPortalSettings().UseAdminNoSkinUrl, GetCurrentArticle().ArticleID, GetCurrentArticle().EventInfo != null ? (int?)GetCurrentArticle().EventInfo.RecurringID : null, GetModuleSettings().IsSocialInstance ? new List<string>() { GetSocialQueryString() } : null) + "\">" + DotNetNuke.Services.Localization.Localization.GetString("EditLink.Text", this.ControlResxFile) + "</a>" + message;
                         }
                     }
                 }

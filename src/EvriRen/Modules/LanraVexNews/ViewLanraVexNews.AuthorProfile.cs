@@ -88,7 +88,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     if (DataTemplateString.Contains("[author:createddate]"))
                                     {
-                                        DateTime authorCreatedDate = CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(dsAuthor.Tables[0].Rows[0]["Created"]), PortalSettings, GetParentCommentId());
+                                        DateTime authorCreatedDate = CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(dsAuthor.Tables[0].Rows[0]["Created"]), PortalSettings, GetDisplayDaylightSavingHours());
                                         DataTemplateString = DataTemplateString.Replace("[author:createddate]", authorCreatedDate.ToShortDateString());
                                     }
                                     if (DataTemplateString.Contains("[author:searchforarticles]"))
@@ -97,11 +97,11 @@ namespace EvriRen.Modules.LanraVexNews
                                             + LanraVexNewsLinkManager.AuthorRSSUrl(
                                                 Convert.ToInt32(dsAuthor.Tables[0].Rows[0]["UserId"]),
                                                 dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString(),
-                                                GetIsAuthorized(),
+                                                GetUseFriendlyUrls(),
                                                 this.PortalId,
                                                 this.TabId,
                                                 this.ModuleId,
-                                                GetSortField(),
+                                                GetSocialQueryString(),
                                                 LocaleCode)
                                                 + "\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>");
                                     }
@@ -294,14 +294,14 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             String targetTab = GetModuleSettings().OpenLinksInPage == "Current" ? ModuleId.ToString() : "NEW";
                                             Int32 tabId = GetModuleSettings().OpenLinksInPage == "Current" || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf("-")));
-                                            if (GetIsAuthorized())
+                                            if (GetUseFriendlyUrls())
                                             {
-                                                authorWebsiteUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(tabId, this.PortalId, false), "/settings/author-" + tabId.ToString() + "/mid-" + targetTab + (String.IsNullOrEmpty(GetSortField()) ? "" : "/cat-" + GetSortField()) + "/authorid-" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString() + "/authorname-" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
+                                                authorWebsiteUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(tabId, this.PortalId, false), "/settings/author-" + tabId.ToString() + "/mid-" + targetTab + (String.IsNullOrEmpty(GetSocialQueryString()) ? "" : "/cat-" + GetSocialQueryString()) + "/authorid-" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString() + "/authorname-" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
                                                 authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>";
                                             }
                                             else
                                             {
-                                                authorWebsiteUrl = DotNetNuke.Common.Globals.NavigateURL(tabId, "", "mid=" + targetTab, (String.IsNullOrEmpty(GetSortField()) ? "" : "cat=" + GetSortField()), "authorid=" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString(), "authorname=" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
+                                                authorWebsiteUrl = DotNetNuke.Common.Globals.NavigateURL(tabId, "", "mid=" + targetTab, (String.IsNullOrEmpty(GetSocialQueryString()) ? "" : "cat=" + GetSocialQueryString()), "authorid=" + dsAuthor.Tables[0].Rows[0]["UserId"].ToString(), "authorname=" + StringHelpers.CleanNameForURLQuery(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()));
                                                 authorWebsiteContentHtml = "<a href=\"" + authorWebsiteUrl + "\" target=\"_blank\">" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "</a>";
                                             }
 

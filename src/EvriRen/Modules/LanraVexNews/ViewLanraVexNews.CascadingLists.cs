@@ -155,7 +155,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             // If the triggerd by control is not the first chice, show the child container
                             List<CFMultiElementInfo> childsOFParent = CustomFieldsDB.GetMultiControlsElementsByParent(selectedCustomFieldId, Convert.ToInt32(selectedDdl.SelectedValue),
-                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList, parentPlaceHolderID, string.Empty, GetReturnUrl());
+                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList, parentPlaceHolderID, string.Empty, GetCurrentLocale());
                             if (childsOFParent.Any())
                             {
                                 string oldtValue = string.Empty;
@@ -355,7 +355,7 @@ namespace EvriRen.Modules.LanraVexNews
                             // If the triggerd by control is not the first chice, show the child container
                             selectedChicesID = selectedChicesID.Remove(selectedChicesID.Length - 1, 1);
                             List<CFMultiElementInfo> childsOFParent = CustomFieldsDB.GetMultiControlsElementsByParent(selectedCustomFieldId, 0,
-                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList, parentPlaceHolderID, selectedChicesID, GetReturnUrl());
+                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList, parentPlaceHolderID, selectedChicesID, GetCurrentLocale());
                             if (childsOFParent.Any())
                             {
                                 for (int i = 0; i < childsOFParent.Count; i++)

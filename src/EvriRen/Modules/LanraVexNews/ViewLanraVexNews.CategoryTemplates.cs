@@ -23,7 +23,7 @@ namespace EvriRen.Modules.LanraVexNews {
         if (!(StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["catid"], out categoryId) && int.TryParse(Request.QueryString["cat_module"], out moduleBoundToCategory) && moduleBoundToCategory == ModuleId))
         { if (((SettingsController.NewsSettings)GetModuleSettings()).ModuleBoundToCategory != -1) { categoryId = ((SettingsController.NewsSettings)GetModuleSettings()).ModuleBoundToCategory; moduleBoundToCategory = ModuleId; } }
         if (categoryId > 0 && moduleBoundToCategory == ModuleId)
-        { CatalogCategory curCat = CategoryDB.GetNewsCategory(categoryId, GetReturnUrl());
+        { CatalogCategory curCat = CategoryDB.GetNewsCategory(categoryId, GetCurrentLocale());
             if (curCat != null) { List<CatalogCategory> curArr = new List<CatalogCategory>(); curArr.Add(curCat);
                 ReplaceCategoryTokens(ref curArr, "[REPEATER:START:CATEGORY]", "[REPEATER:END:CATEGORY]", templateId);
                 return curArr[0].ViewHtml; }
@@ -107,14 +107,14 @@ namespace EvriRen.Modules.LanraVexNews {
                                     {
                                         // Custom image token
                                         string usedExtension = category.CategoryImage;
-                                        if (GetIsModerated())
+                                        if (GetAcceptsWebP())
                                         {
                                             usedExtension = Path.GetFileNameWithoutExtension(usedExtension) + ".webp";
                                         }
                                         mediumImageSize = ResolveUrl(curSharingInfo.HomeDirectory + "/WGF_Image.aspx?p=" + category.CategoryID + "&MW=" + _imageToken[3] + (_imageToken[5].Replace("]", "")) + "&fr=0&m=" + ModuleId + "&tm=" + usedExtension);
                                         if (!File.Exists(Server.MapPath(mediumImageSize)))
                                         {
-                                            NewsData.SmartResizeAndCrop(curSharingInfo.portalInfo.HomeDirectoryMapPath, curSharingInfo.HomeDirectory, category.CategoryImage, System.Convert.ToInt32(_imageToken[3]), System.Convert.ToInt32(_imageToken[5].Replace("]", "")), "WGF_Image.aspx?p=" + category.CategoryID, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, "&tm=", ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, GetIsModerated(), 95);
+                                            NewsData.SmartResizeAndCrop(curSharingInfo.portalInfo.HomeDirectoryMapPath, curSharingInfo.HomeDirectory, category.CategoryImage, System.Convert.ToInt32(_imageToken[3]), System.Convert.ToInt32(_imageToken[5].Replace("]", "")), "WGF_Image.aspx?p=" + category.CategoryID, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, "&tm=", ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, GetAcceptsWebP(), 95);
                                         }
 
                                         renderedTemplate = renderedTemplate.Replace(imageToken, mediumImageSize);
@@ -154,7 +154,7 @@ namespace EvriRen.Modules.LanraVexNews {
                             break;
 
                         case "CATEGORYITEMURL":
-                            renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMURL]", category.GetURL(PortalId, TabId, ModuleId, characterReplacements, GetIsAuthorized(), GetArticleTitle()));
+                            renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMURL]", category.GetURL(PortalId, TabId, ModuleId, characterReplacements, GetUseFriendlyUrls(), GetListFilter()));
                             break;
 
                         case "EDITQUICK":
@@ -225,18 +225,18 @@ namespace EvriRen.Modules.LanraVexNews {
                 if (curHtml.Contains("[NEWSRSSURL]") && curHtml.Contains("[IF:RSSLINK]") && curHtml.Contains("[/IF:RSSLINK]"))
                 {
                     string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:RSSLINK]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:RSSLINK]") + 13);
-                    if (GetHasMoreComments() && ((SettingsController.NewsSettings)GetModuleSettings()).ShowRSSLink)
+                    if (GetListHasItems() && ((SettingsController.NewsSettings)GetModuleSettings()).ShowRSSLink)
                     {
                         string _fix_token2_ = _fix_token1_;
                         _fix_token1_ = _fix_token1_.Replace("[IF:RSSLINK]", "").Replace("[/IF:RSSLINK]", "");
 
-                        if (GetIsAuthorized())
+                        if (GetUseFriendlyUrls())
                         {
-                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "~/rss.aspx?tabid=" + TabId + "&mid=" + ModuleId + (string.IsNullOrEmpty(GetSortField()) ? "" : "&" + GetSortField())));
+                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "~/rss.aspx?tabid=" + TabId + "&mid=" + ModuleId + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : "&" + GetSocialQueryString())));
                         }
                         else
                         {
-                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", Globals.NavigateURL(TabId, "RSS", new string[] { "moduleid=" + ModuleId, GetSortField() }));
+                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", Globals.NavigateURL(TabId, "RSS", new string[] { "moduleid=" + ModuleId, GetSocialQueryString() }));
                         }
 
                         curHtml = curHtml.Replace(_fix_token2_, _fix_token1_);
@@ -249,7 +249,7 @@ namespace EvriRen.Modules.LanraVexNews {
                 if (curHtml.Contains("[IF:FILTER_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:FILTER_HIDEFORMHELPERTEXT]"))
                 {
                     string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:FILTER_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
-                    if (GetHasMoreComments())
+                    if (GetListHasItems())
                     {
                         string _fix_token2_ = _fix_token1_;
                         _fix_token1_ = _fix_token1_.Replace("[IF:FILTER_HIDEFORMHELPERTEXT]", "").Replace("[/IF:FILTER_HIDEFORMHELPERTEXT]", "");
@@ -262,7 +262,7 @@ namespace EvriRen.Modules.LanraVexNews {
                 if (curHtml.Contains("[IF:SEARCH_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:SEARCH_HIDEFORMHELPERTEXT]"))
                 {
                     string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:SEARCH_HIDEFORMHELPERTEXT]") + 31);
-                    if (GetHasMoreComments())
+                    if (GetListHasItems())
                     { curHtml = curHtml.Replace(_fix_token1_, ""); }
                     else
                     {

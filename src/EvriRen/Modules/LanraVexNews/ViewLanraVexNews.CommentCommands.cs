@@ -29,7 +29,7 @@ namespace EvriRen.Modules.LanraVexNews
         private void AddCommentProc()
         {
              // check if we should approve the comment or not
-            bool toApprove = !Convert.ToBoolean(((SettingsController.NewsSettings)GetModuleSettings()).ApproveComments) || GetPermissions2().ApproveComments;
+            bool toApprove = !Convert.ToBoolean(((SettingsController.NewsSettings)GetModuleSettings()).ApproveComments) || GetPermissions().ApproveComments;
             int repliedCommentId = -1;
             int.TryParse(hfReplayToComment.Value, out repliedCommentId);
 

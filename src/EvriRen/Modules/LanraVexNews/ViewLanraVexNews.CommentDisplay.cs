@@ -23,10 +23,10 @@ namespace EvriRen.Modules.LanraVexNews
     {
         protected string DisplayComments(object objCommentID, object objEmail, object ArticleID, object UserID, object AnonymName, object Comment, object DateAdded, object GoodVotes, object BadVotes, object Approved, object CommentersEmail, object PortalID, object IsDeleted)
         {
-            if(string.IsNullOrEmpty(GetSortOrder()))
+            if(string.IsNullOrEmpty(GetCommentItemTemplate()))
                  return string.Empty;
 
-            string output = HttpUtility.HtmlDecode(GetSortOrder());
+            string output = HttpUtility.HtmlDecode(GetCommentItemTemplate());
 
             if (output.Contains("[USER]") || output.Contains("[USER_EMAIL]") || output.Contains("[USER_URL]"))
             {
@@ -67,11 +67,11 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (output.Contains("[DATE]"))
             {
-                DateTime upd = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetParentCommentId());
+                DateTime upd = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours());
                 output = output.Replace("[DATE]", upd.ToShortDateString() + " " + upd.ToShortTimeString());
             }
 
-            StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetParentCommentId()));
+            StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours()));
 
 
             if (output.Contains("[TEXT]"))

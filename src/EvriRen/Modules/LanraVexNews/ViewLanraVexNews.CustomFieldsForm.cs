@@ -23,7 +23,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             if (_TemplateGroupID < 1) return;
             commentsPageSize = _TemplateGroupID;
-            customFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLoc(_TemplateGroupID, GetReturnUrl());
+            customFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLoc(_TemplateGroupID, GetCurrentLocale());
             if (customFieldsData.Tables[0].Rows.Count < 1) return;
             phCustomFields.Visible = true;
             PlaceHolder _Holder = new PlaceHolder();
@@ -577,7 +577,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 DateTime dtD;
                                 if (DateTime.TryParse(textDate.Text, out dtD))
                                 {
-                                    dtDate = DateTimeHelper.ConvertDateTimeFromUTC(dtD, PortalSettings, GetPageIndex());
+                                    dtDate = DateTimeHelper.ConvertDateTimeFromUTC(dtD, PortalSettings, GetDaylightSavingHours());
                                     textDate.Text = dtDate.Value.ToShortDateString();
                                 }
                                 else
@@ -806,7 +806,7 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 List<CFMultiElementInfo> dropdownlistvalues_add = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValue(
                                     0, Convert.ToInt32(field[
-									StringTable.StringLookup.Get(796)]), GetReturnUrl());
+									StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                                 if (dropdownlistvalues_add.Any())
                                 {
                                     foreach (CFMultiElementInfo item in dropdownlistvalues_add)
@@ -876,7 +876,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         List<CFMultiElementInfo> dropdownlistvalues = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementID(
                                             0, Convert.ToInt32(field[
-											StringTable.StringLookup.Get(796)]), GetReturnUrl(), 
+											StringTable.StringLookup.Get(796)]), GetCurrentLocale(), 
 										_Rparent);
                                         if (dropdownlistvalues.Count > 0)
                                         {
@@ -968,7 +968,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             List<CFMultiElementInfo> dropdownlistvalues2 = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValue(
                                 0, Convert.ToInt32(field[
-								StringTable.StringLookup.Get(796)]), GetReturnUrl());
+								StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                             if (dropdownlistvalues2.Any())
                             {
                                 foreach (CFMultiElementInfo item3 in dropdownlistvalues2)
@@ -1037,7 +1037,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             List<CFMultiElementInfo> cfMultiElementInfo = CustomFieldsDB.GetMultiControlsElementsLoc(
                                 Convert.ToInt32(field[
-								StringTable.StringLookup.Get(796)]), GetReturnUrl());
+								StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                             if (cfMultiElementInfo.Count > 0)
                             {
                                 RadioButtonList rbtnRadioButtonList = new RadioButtonList();
@@ -1095,7 +1095,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             List<CFMultiElementInfo> cfMultiElementInfo2 = CustomFieldsDB.GetMultiControlsElementsLoc(
                                 Convert.ToInt32(field[
-								StringTable.StringLookup.Get(796)]), GetReturnUrl());
+								StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                             if (cfMultiElementInfo2.Count > 0)
                             {
                                 ListBox lstListBox = new ListBox();
@@ -1209,7 +1209,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     List<CFMultiElementInfo> cblvalues_add_a = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValues(
                                         0, Convert.ToInt32(field[
-										StringTable.StringLookup.Get(796)]), GetReturnUrl());
+										StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                                     if (cblvalues_add_a.Any())
                                     {
                                         int i = 0;
@@ -1286,7 +1286,7 @@ namespace EvriRen.Modules.LanraVexNews
 											CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementIDs(
                                                 0, Convert.ToInt32(field[
 												StringTable.StringLookup.Get(796)]), 
-											GetReturnUrl(), _pString);
+											GetCurrentLocale(), _pString);
                                             if (cblvalues_addCompleteList.Any())
                                             {
                                                 foreach (CFMultiElementInfo item8 in cblvalues_addCompleteList)
@@ -1335,7 +1335,7 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 List<CFMultiElementInfo> cblvalues_add = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValues(
                                     0, Convert.ToInt32(field[
-									StringTable.StringLookup.Get(796)]), GetReturnUrl());
+									StringTable.StringLookup.Get(796)]), GetCurrentLocale());
                                 if (cblvalues_add.Any())
                                 {
                                     foreach (CFMultiElementInfo item9 in cblvalues_add)

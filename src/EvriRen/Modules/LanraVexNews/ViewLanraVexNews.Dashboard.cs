@@ -29,7 +29,7 @@ namespace EvriRen.Modules.LanraVexNews
 			ContentStartIndex = template.IndexOf("[TSocial]");
 			if (ContentStartIndex != -1 && template.IndexOf("[/TSocial]", ContentStartIndex) > ContentStartIndex)
 			{
-				SetIsRegistered(true);
+				SetInitOnePage(true);
 
 				var socialTemplate = new StringBuilder();
 				ContentStartIndex = template.IndexOf("[preSocial]");
@@ -42,7 +42,7 @@ namespace EvriRen.Modules.LanraVexNews
 					}
 				}
 
-				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
+				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetListFilter(), _ControlPath, GetPageSize(), GetCurrentLocale(), GetSocialQueryString(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
 
 				var i = 0;
 				foreach (var a in data)
@@ -92,19 +92,19 @@ namespace EvriRen.Modules.LanraVexNews
             lbApproveComments.Visible = false;
             lbCategoryEdit.Visible = false;
             lbApproveRoles.Visible = false;
-            var dbp = PermissionsController.GetCanAddEditArticles(PortalId, GetModuleSettings().PermissionsPMSource, ModuleId, UserId, UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable, GetPermissions2().AddArticleToAll, ((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles);
+            var dbp = PermissionsController.GetCanAddEditArticles(PortalId, GetModuleSettings().PermissionsPMSource, ModuleId, UserId, UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable, GetPermissions().AddArticleToAll, ((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles);
             if (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable)
 			{
                 this.pnlUserDashBoard.Visible = true;
                 this.lbAddArticles.Visible = true;
-				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 this.lbArticleEditor.Visible = true;
-                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				this.lbModuleSettings.Visible = true;
-				this.lbModuleSettings.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=moduleconfiguration", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbModuleSettings.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=moduleconfiguration", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 
 				this.lbDashboard.Visible = true;
-				this.lbDashboard.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=AdminDashboard", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbDashboard.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=AdminDashboard", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 
 				this.divThemeSelection.Visible = true;
 				this.themeSelectionWrapper.Visible = true;
@@ -112,7 +112,7 @@ namespace EvriRen.Modules.LanraVexNews
 				if (dbp.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
-					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				}
 
 				var resxResourceFile = LocalizationHelper.GetResxFile(base.LocalResourceFile + ".ascx", ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
@@ -148,17 +148,17 @@ namespace EvriRen.Modules.LanraVexNews
                 return;
             }
 
-			if (GetPermissions2().AddArticleToAll)
+			if (GetPermissions().AddArticleToAll)
 			{
                 this.pnlUserDashBoard.Visible = true;
                 this.lbAddArticles.Visible = true;
-				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 this.lbArticleEditor.Visible = true;
-                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 if (dbp.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
-					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				}
 			}
 			else
@@ -167,14 +167,14 @@ namespace EvriRen.Modules.LanraVexNews
 				{
                     this.pnlUserDashBoard.Visible = true;
                     this.lbAddArticles.Visible = true;
-					this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                     this.lbArticleEditor.Visible = true;
-                    this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+                    this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 }
 				if (dbp.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
-					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				}
 			}
 
@@ -186,31 +186,31 @@ namespace EvriRen.Modules.LanraVexNews
 					isOtherUsersProfile = true;
 				}
 
-			if (!isOtherUsersProfile && (GetPermissions2().ApproveArticles || GetPermissions2().ApproveComments || GetPermissions2().AddEditCategories))
+			if (!isOtherUsersProfile && (GetPermissions().ApproveArticles || GetPermissions().ApproveComments || GetPermissions().AddEditCategories))
 			{
 				this.pnlUserDashBoard.Visible = true;
 
-				if (GetPermissions2().ApproveArticles)
+				if (GetPermissions().ApproveArticles)
 				{
 					this.lbApproveRoles.Visible = true;
-					this.lbApproveRoles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string>(new string[2] { "mode=5", GetSortField() }));
+					this.lbApproveRoles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string>(new string[2] { "mode=5", GetSocialQueryString() }));
 				}
-				if (GetPermissions2().ApproveComments)
+				if (GetPermissions().ApproveComments)
 				{
 					this.lbApproveComments.Visible = true;
-					this.lbApproveComments.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_COMMENTS_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbApproveComments.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_COMMENTS_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				}
-				if (GetPermissions2().AddEditCategories)
+				if (GetPermissions().AddEditCategories)
 				{
 					this.lbCategoryEdit.Visible = true;
-					this.lbCategoryEdit.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_CATEGORIES_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+					this.lbCategoryEdit.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.EDIT_CATEGORIES_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 				}
 			}
 
 			if (((SettingsController.NewsSettings)GetModuleSettings()).AuthorsCanEditTheirOwnProfile && UserId != -1)
 			{
 				this.lbAboutMe.Visible = true;
-				this.lbAboutMe.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.USER_UPDATE_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSortField() });
+				this.lbAboutMe.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=" + Constants.USER_UPDATE_VIEW, GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
 			}
 		}
 		#endregion

@@ -394,6 +394,6 @@ namespace EvriRen.Modules.LanraVexNews
 
 
 
-        private int pageIndex;
+        private int selectedCategoryId;
     }
 }

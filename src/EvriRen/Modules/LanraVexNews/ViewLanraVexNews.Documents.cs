@@ -27,7 +27,7 @@ namespace EvriRen.Modules.LanraVexNews
             else
             {
                 //have to check permissions in DB
-                documents = DocumentDataDB.GetArticleDocumentsShortData(articleId, documentId, GetReturnUrl(), UserId);
+                documents = DocumentDataDB.GetArticleDocumentsShortData(articleId, documentId, GetCurrentLocale(), UserId);
             }
 
             if (!documents.Any())
@@ -97,7 +97,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             //article setting download
 
-                            if (!GetPermissions2().DocumentDownload)
+                            if (!GetPermissions().DocumentDownload)
                             {
                                 //remove from list
                                 documents.RemoveAt(i);
@@ -178,7 +178,7 @@ namespace EvriRen.Modules.LanraVexNews
                         break;
                     }
 
-                    GetPendingActions().Add(body_rep.Substring(start + (Constants.Constants.FieldStartPart.Length + Constants.Constants.TemplateItemToken.Length), end - (start + Constants.Constants.FieldStartPart.Length + Constants.Constants.TemplateItemToken.Length)));
+                    GetTemplateTokens().Add(body_rep.Substring(start + (Constants.Constants.FieldStartPart.Length + Constants.Constants.TemplateItemToken.Length), end - (start + Constants.Constants.FieldStartPart.Length + Constants.Constants.TemplateItemToken.Length)));
 
                     body_rep = body_rep.Remove(start, end - start);
                     start = body_rep.IndexOf(Constants.Constants.FieldStartPart, start);
@@ -194,7 +194,7 @@ namespace EvriRen.Modules.LanraVexNews
                         break;
                     }
 
-                    GetPendingActions().Add(Constants.Constants.ModalVideoLinkElement + body_rep.Substring(start + (Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length), end - (start + Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length)));
+                    GetTemplateTokens().Add(Constants.Constants.ModalVideoLinkElement + body_rep.Substring(start + (Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length), end - (start + Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length)));
 
                     body_rep = body_rep.Remove(start, end - start);
                     start = body_rep.IndexOf(Constants.Constants.LinkedFieldStartPart, start);
@@ -226,7 +226,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             //article setting download
 
-                            if (GetPermissions2().DocumentDownload)
+                            if (GetPermissions().DocumentDownload)
                                 canDownload = true;
                         }
                     }               
@@ -247,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews
                             Constants.Constants.NoDocumentDownloadEndModel, ref body_rep);
                     }
 
-                    foreach (var value in GetPendingActions())
+                    foreach (var value in GetTemplateTokens())
                     {
                         switch (value)
                         {
@@ -266,9 +266,9 @@ namespace EvriRen.Modules.LanraVexNews
                             case Constants.Constants.NewsDocumentDescriptionBig:
                                 body_rep = body_rep.Replace(Constants.Constants.NewsDocumentDescriptionBigToken, Server.HtmlEncode(item.Description)); break;
                             case Constants.Constants.NewsDocumentLink:
-                                body_rep = body_rep.Replace(Constants.Constants.NewsDocumentLinkToken, _ControlPath + Constants.Constants.GetDocLink + "&PortalId=" + PortalId + "&ModuleID=" + ModuleId + "&ArticleID=" + articleId + "&DocumentID=" + item.DocumentID + (string.IsNullOrEmpty(GetReturnUrl()) ? "" : "&ApplicationPath=" + GetReturnUrl())); break;
+                                body_rep = body_rep.Replace(Constants.Constants.NewsDocumentLinkToken, _ControlPath + Constants.Constants.GetDocLink + "&PortalId=" + PortalId + "&ModuleID=" + ModuleId + "&ArticleID=" + articleId + "&DocumentID=" + item.DocumentID + (string.IsNullOrEmpty(GetCurrentLocale()) ? "" : "&ApplicationPath=" + GetCurrentLocale())); break;
                             case Constants.Constants.NewsDocumentDate:
-                                body_rep = body_rep.Replace(Constants.Constants.NewsDocumentDateToken, CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(item.DateUploaded, PortalSettings, GetParentCommentId()).ToString()); break;
+                                body_rep = body_rep.Replace(Constants.Constants.NewsDocumentDateToken, CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(item.DateUploaded, PortalSettings, GetDisplayDaylightSavingHours()).ToString()); break;
                             case Constants.Constants.NewsDocumentDownloads:
                                 body_rep = body_rep.Replace(Constants.Constants.NewsDocumentDownloadsToken, item.NumberOfDownloads.ToString()); break;
                             case Constants.Constants.NewsDocumentFileName:

@@ -44,7 +44,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             return GetCurrentArticle().HasPermissions
                 ? PermissionsDB.HasRegistrationPermissionsByArtilcePermissions(PortalId, GetCurrentArticle().ArticleID, UserId)
-                : GetPermissions2().EventRegistration;
+                : GetPermissions().EventRegistration;
         }
 
         protected void BtnRegisterEvent_Click(object sender, EventArgs e)

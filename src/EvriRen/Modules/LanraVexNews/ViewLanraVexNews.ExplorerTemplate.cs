@@ -79,17 +79,17 @@ namespace EvriRen.Modules.LanraVexNews
                     tempRecyclBinBlock = tempRecyclBinBlock.Substring(0,
                         tempRecyclBinBlock.IndexOf(EndRecyclBin) + 23);
 
-                    if (GetHasMoreComments() && ((SettingsController.NewsSettings) GetModuleSettings()).ShowRSSLink)
+                    if (GetListHasItems() && ((SettingsController.NewsSettings) GetModuleSettings()).ShowRSSLink)
                     {
                         var tempreplacerecyclBin = tempRecyclBinBlock;
                         tempRecyclBinBlock = tempRecyclBinBlock.Replace(BeginRecyclBin, "")
                             .Replace(EndRecyclBin, "");
 
-                        if (GetIsAuthorized())
+                        if (GetUseFriendlyUrls())
                         {
                             tempRecyclBinBlock = tempRecyclBinBlock.Replace(BeginRecyclBinLink,
                                 FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(TabId, PortalId, false), "Default.aspx?tabId=" + TabId + "&mid=" + ModuleId +
-                                                                                                                                (string.IsNullOrEmpty(GetSortField()) ? "" : "&RecyclBin=" + GetSortField())));
+                                                                                                                                (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : "&RecyclBin=" + GetSocialQueryString())));
                         }
                         else
                         {
@@ -97,7 +97,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 DotNetNuke.Common.Globals.NavigateURL(TabId, "", new[]
                                 {
                                     "mid=" + ModuleId,
-                                    GetSortField()
+                                    GetSocialQueryString()
                                 }));
                         }
 
@@ -119,7 +119,7 @@ namespace EvriRen.Modules.LanraVexNews
                     tempApproveLinkBlock = tempApproveLinkBlock.Substring(0,
                         tempApproveLinkBlock.IndexOf(EndApproveLink) + 30);
 
-                    if (GetHasMoreComments())
+                    if (GetListHasItems())
                     {
                         var tempReplaceApproveLink = tempApproveLinkBlock;
                         tempApproveLinkBlock = tempApproveLinkBlock.Replace(BeginApproveLink, "")
@@ -143,7 +143,7 @@ namespace EvriRen.Modules.LanraVexNews
                     tempExportLinkBlock = tempExportLinkBlock.Substring(0,
                         tempExportLinkBlock.IndexOf(EndApproveLink) + 30);
 
-                    if (GetHasMoreComments())
+                    if (GetListHasItems())
                     {
                         opsHtml = opsHtml.Replace(tempExportLinkBlock, "");
                     }
@@ -207,7 +207,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 if (Request.QueryString["Category"] != null && StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["Category"], out categoryId))
                 {
-                    var category = CategoryDB.GetCategory(categoryId, GetReturnUrl());
+                    var category = CategoryDB.GetCategory(categoryId, GetCurrentLocale());
 
                     if (category != null)
                     {

@@ -44,8 +44,8 @@ namespace EvriRen.Modules.LanraVexNews
                 // Get Social QueryString
                 if (GetModuleSettings().IsSocialInstance)
                 {
-                    SetSortField(CommonView.GetSocialQueryString(Request, out secondaryFilterId, out currentPageIndex));
-                    if (string.IsNullOrEmpty(GetSortField()))
+                    SetSocialQueryString(CommonView.GetSocialQueryString(Request, out secondaryFilterId, out currentPageIndex));
+                    if (string.IsNullOrEmpty(GetSocialQueryString()))
                     {
                         isReady = false;
                     }
@@ -54,16 +54,16 @@ namespace EvriRen.Modules.LanraVexNews
                 if (GetIsVisible() && isReady)
                 {
                     ShowCommentsRatingascx = GetModuleSettings().ShowCommentsRating;
-                    SetIsAuthorized(base._UseFriendlyUrls);
+                    SetUseFriendlyUrls(base._UseFriendlyUrls);
 
                     if (GetModuleSettings().ShrinkThumb)
                     {
-                        SetCulture(CSS_Class_Thumb);
+                        SetThumbImageSuffix(CSS_Class_Thumb);
                     }
 
                     if (GetModuleSettings().ShrinkMain)
                     {
-                        SetThemeName(CSS_Class_Main);
+                        SetMainImageSuffix(CSS_Class_Main);
                     }
 
                     characterReplacements = edsCacheManager.GetSEOReplaceCharacters(PortalId);
@@ -71,13 +71,13 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (Request.AcceptTypes != null && GetModuleSettings().EnableWebpImages && Request.AcceptTypes.Contains("image/webp"))
                     {
-                        SetIsModerated(true);
+                        SetAcceptsWebP(true);
                     }
 
                     //Language
                     if (PortalSettings.DefaultLanguage != Thread.CurrentThread.CurrentCulture.Name)
                         if (new LocaleController().GetLocales(PortalId).Any())
-                            SetReturnUrl(Thread.CurrentThread.CurrentCulture.Name);
+                            SetCurrentLocale(Thread.CurrentThread.CurrentCulture.Name);
 
                     // Use Custom Resx Folder (if setting enabled)
                     ControlResxFile = LocalizationHelper.GetResxFile(LocalResourceFile + ControlResxFile, GetModuleSettings().CustomResxFolder);
@@ -87,11 +87,11 @@ namespace EvriRen.Modules.LanraVexNews
                     CommentsResxFile = LocalizationHelper.GetResxFile(LocalResourceFile + CommentsResxFile, GetModuleSettings().CustomResxFolder);
 
                     //SHARING CODE
-                    SetEmailAddress(Localization.GetString("TitleShareBy" + ".Text", ControlResxFile));
-                    SetAuthorName(Localization.GetString("TitleSubscribeHow" + ".Text", ControlResxFile));
+                    SetTitleShareBy(Localization.GetString("TitleShareBy" + ".Text", ControlResxFile));
+                    SetTitleSubscribeHow(Localization.GetString("TitleSubscribeHow" + ".Text", ControlResxFile));
                     LeaveAComment = Localization.GetString("LeaveAComment" + ".Text", ControlResxFile);
 
-                    if (GetPermissions2().AllowToComment && GetModuleSettings().AllowComments)
+                    if (GetPermissions().AllowToComment && GetModuleSettings().AllowComments)
                     {
                         if (GetModuleSettings().CommentsSource == "Disqus")
                         {
@@ -110,10 +110,10 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     }
 
-                    SetShowSharing(Request.Browser.IsMobileDevice);
-                    if (!GetShowSharing() && !String.IsNullOrEmpty(Request.UserAgent))
+                    SetIsMobileDevice(Request.Browser.IsMobileDevice);
+                    if (!GetIsMobileDevice() && !String.IsNullOrEmpty(Request.UserAgent))
                     {
-                        SetShowSharing(new Regex(@"(android|bb\d+|meego).+mobile|avantgo|bada\/|blackberry|blazer|compal|elaine|fennec|hiptop|iemobile|ip(hone|od)|iris|kindle|lge |maemo|midp|mmp|netfront|opera m(ob|in)i|palm( os)?|phone|p(ixi|re)\/|plucker|pocket|psp|series(4|6)0|symbian|treo|up\.(browser|link)|vodafone|wap|windows (ce|phone)|xda|xiino", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled).IsMatch(Request.UserAgent));
+                        SetIsMobileDevice(new Regex(@"(android|bb\d+|meego).+mobile|avantgo|bada\/|blackberry|blazer|compal|elaine|fennec|hiptop|iemobile|ip(hone|od)|iris|kindle|lge |maemo|midp|mmp|netfront|opera m(ob|in)i|palm( os)?|phone|p(ixi|re)\/|plucker|pocket|psp|series(4|6)0|symbian|treo|up\.(browser|link)|vodafone|wap|windows (ce|phone)|xda|xiino", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled).IsMatch(Request.UserAgent));
                     }
 
                     bool articleResolved = false;
@@ -175,7 +175,7 @@ namespace EvriRen.Modules.LanraVexNews
                         else
                         {
                             NewsDataController ndc = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime);
-                            newsArticles = ndc.NewsArticlesForDisplayListFilterByArticleIDs(PortalId, GetModuleSettings(), GetPermissions2(),
+                            newsArticles = ndc.NewsArticlesForDisplayListFilterByArticleIDs(PortalId, GetModuleSettings(), GetPermissions(),
                                 listRange.ItemsFrom, listRange.ItemsTo);
                             if (newsArticles.listArticle.Count > 0 && listRange.ItemsFrom <= 1)
                             {                            
@@ -235,27 +235,27 @@ namespace EvriRen.Modules.LanraVexNews
                             StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["Event"], out eventPortalModuleID);
                             if (StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["New"], out eventNewsID) && eventPortalModuleID == ModuleId)
                             {
-                                SetPageIndex(eventNewsID);
+                                SetSelectedCategoryId(eventNewsID);
                                 isSearchMode = true;
                             }
                             else if (GetModuleSettings().ModuleBoundToCategory != -1 && eventPortalModuleID != ModuleId)
                             {
-                                SetPageIndex(GetModuleSettings().ModuleBoundToCategory);
+                                SetSelectedCategoryId(GetModuleSettings().ModuleBoundToCategory);
                             }
-                            if (GetPageIndex2() != 0 || eventPortalModuleID == 0)
+                            if (GetSelectedCategoryId() != 0 || eventPortalModuleID == 0)
                             {
-                                categories = CategoryDB.GetCategories(PortalId, ModuleId, GetPageIndex2(), GetReturnUrl());
+                                categories = CategoryDB.GetCategories(PortalId, ModuleId, GetSelectedCategoryId(), GetCurrentLocale());
                             }
                             #endregion BreadCrumbs
                         }
                         #endregion GetRequestValues
 
                         #region MAIN PART GetModuleArticlesByCategory
-                        if (GetControlType() == NewsControlType.ArchiveControl && GetPageIndex2() != 0)
+                        if (GetControlType() == NewsControlType.ArchiveControl && GetSelectedCategoryId() != 0)
                         {
                             try
                             {
-                                SetArticleTitle(GetEventFilter());
+                                SetListFilter(GetEventFilter());
                                 bool includeEvents = IsNotPrintMode();
                                 DisplayListType displayListType = DisplayListType.All;
                                 int? eventsLimitByDays = null;
@@ -319,15 +319,15 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         if (listRange.PagingIndex < 6)
                                         {
-                                            SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + GetPageIndex2() + "_Pag_" +
+                                            SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + GetSelectedCategoryId() + "_Pag_" +
                                                 listRange.PagingIndex + "_inE_" + includeEvents + "_dLT_" + displayListType + "_eLim_" + eventsLimitByDays
-                                                + "_W_" + GetIsModerated() + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                + "_W_" + GetAcceptsWebP() + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                            articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                            articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                             if (articleListCache != null)
                                             {
-                                                SetAllowComments(true);
+                                                SetListFromCache(true);
                                                 // special code for the list
                                                 SetPageSize(articleListCache.NumberOfListArticles);
                                                 if (newsArticles == null)
@@ -339,7 +339,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             else
                                             {
                                                 articleListCache = new ListContentCacheData();
-                                                SetAllowReplies(true);
+                                                SetStoreListInCache(true);
                                             }
                                         }
                                     }
@@ -354,11 +354,11 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         if (GetModuleSettings().OpenCategoryArticleIfThereIsOnlyOne)
                                         {
-                                            if (!GetAllowComments())
+                                            if (!GetListFromCache())
                                             {
-                                                newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                                newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                     1, 3, secondaryFilterId, currentPageIndex,
-                                                    GetModuleSettings().HideUnlocalizedItems, GetPageIndex2(),
+                                                    GetModuleSettings().HideUnlocalizedItems, GetSelectedCategoryId(),
                                                     displayListType, eventsFilterType, eventsLimitByDays);
                                             }
                                             if (newsArticles.listArticle.Count == 1 
@@ -381,11 +381,11 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             isArticleMode = true;
                                             openFirstListItem = false;
-                                            if (!GetAllowComments())
+                                            if (!GetListFromCache())
                                             {
-                                                newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                                newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                     1, 1, secondaryFilterId, currentPageIndex,
-                                                    GetModuleSettings().HideUnlocalizedItems, GetPageIndex2(),
+                                                    GetModuleSettings().HideUnlocalizedItems, GetSelectedCategoryId(),
                                                     displayListType, eventsFilterType, eventsLimitByDays);
                                             }
                                             if (newsArticles.listArticle.Count == 1
@@ -417,27 +417,27 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         if (currentPageIndex != 0)
                                         {
-                                            newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                            newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                 listRange.ItemsFrom, listRange.ItemsTo, 0, currentPageIndex,
-                                                GetModuleSettings().HideUnlocalizedItems, GetPageIndex2(),
+                                                GetModuleSettings().HideUnlocalizedItems, GetSelectedCategoryId(),
                                                 displayListType, eventsFilterType, eventsLimitByDays);
                                         }
                                         else if (secondaryFilterId != 0)
                                         {
-                                            newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                            newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                 listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, 0,
-                                                GetModuleSettings().HideUnlocalizedItems, GetPageIndex2(),
+                                                GetModuleSettings().HideUnlocalizedItems, GetSelectedCategoryId(),
                                                 displayListType, eventsFilterType, eventsLimitByDays);
                                         }
                                     }
-                                    else if (!GetAllowComments())
+                                    else if (!GetListFromCache())
                                     {
-                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                             listRange.ItemsFrom, listRange.ItemsTo, 0, 0,
-                                            GetModuleSettings().HideUnlocalizedItems, GetPageIndex2(), displayListType,
+                                            GetModuleSettings().HideUnlocalizedItems, GetSelectedCategoryId(), displayListType,
                                             eventsFilterType, eventsLimitByDays);
                                     }
-                                    string categoryName = CategoryDB.GetCategoryName(PortalId, GetPageIndex2(), GetReturnUrl());
+                                    string categoryName = CategoryDB.GetCategoryName(PortalId, GetSelectedCategoryId(), GetCurrentLocale());
                                     if (GetModuleSettings().DynamicModuleConatinerTitle)
                                     {
                                         this.ModuleConfiguration.ModuleTitle = categoryName;
@@ -445,7 +445,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     //------------------------------------------ Title Modification -------------------
                                     if (GetModuleSettings().ModuleBoundToCategory != -1
-                                        && (GetPageIndex2() != GetModuleSettings().ModuleBoundToCategory) || (GetModuleSettings().ModuleBoundToCategory == -1))
+                                        && (GetSelectedCategoryId() != GetModuleSettings().ModuleBoundToCategory) || (GetModuleSettings().ModuleBoundToCategory == -1))
                                     {
                                         DefaultPage.Title = categoryName + " - " + PortalSettings.PortalName;
                                     }
@@ -490,7 +490,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         int viewMode = GetViewMode();
                                         bool printMode = IsPrintMode();
                                         bool retrieveArticles = true;
-                                        SetArticleTitle(GetFilterForDisplayType(displayListType, eventsLimitByDays));
+                                        SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                         #region List cache
                                         if (!GetModuleSettings().OrderPosts.Contains(StringHelpers.FILTER_VALUE_OrderByCustomField) && !GetModuleSettings().IsSocialInstance)
@@ -500,16 +500,16 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 if (listRange.PagingIndex < 6)
                                                 {
-                                                    SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_DateQS_" + Request.QueryString["Date"] + "_Pag_" +
+                                                    SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_DateQS_" + Request.QueryString["Date"] + "_Pag_" +
                                                         listRange.PagingIndex + "_fMID_" + currentPortalModuleIDDateMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
-                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetAcceptsWebP() + "_P_" + printMode + "_V_" + viewMode
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                    articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                    articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                     if (articleListCache != null)
                                                     {
-                                                        SetAllowComments(true);
+                                                        SetListFromCache(true);
                                                         // special code for the list
                                                         SetPageSize(articleListCache.NumberOfListArticles);
                                                         if (newsArticles == null)
@@ -521,7 +521,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     else
                                                     {
                                                         articleListCache = new ListContentCacheData();
-                                                        SetAllowReplies(true);
+                                                        SetStoreListInCache(true);
                                                     }
                                                 }
                                             }
@@ -534,10 +534,10 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 if (GetModuleSettings().OpenArticleByDateIfThereIsOnlyOne)
                                                 {
-                                                    if (!GetAllowComments())
+                                                    if (!GetListFromCache())
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions2(), 1, 2, secondaryFilterId, currentPageIndex,
+                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions(), 1, 2, secondaryFilterId, currentPageIndex,
                                                             currentPortalModuleIDDateMethod, includeEvents, printMode, viewMode,
                                                             fromDateTime, toDateTime,
                                                             displayListType, eventsLimitByDays);
@@ -559,10 +559,10 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     isArticleMode = true;
                                                     retrieveArticles = false;
-                                                    if (!GetAllowComments())
+                                                    if (!GetListFromCache())
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions2(), 1, 1, secondaryFilterId, currentPageIndex,
+                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions(), 1, 1, secondaryFilterId, currentPageIndex,
                                                             currentPortalModuleIDDateMethod, includeEvents, printMode, viewMode,
                                                             fromDateTime, toDateTime,
                                                             displayListType, eventsLimitByDays);
@@ -584,10 +584,10 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 try
                                                 {
-                                                    if (!GetAllowComments())
+                                                    if (!GetListFromCache())
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions2(), 
+                                                            .DisplayListByCalendarDateRange(PortalId, GetModuleSettings(), GetPermissions(), 
                                                             listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, currentPageIndex,
                                                             currentPortalModuleIDDateMethod, includeEvents, printMode, viewMode,
                                                             fromDateTime, toDateTime,
@@ -606,7 +606,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 currentFilter = new DateTime(yPart, tParts, fParts, 0, 0, 0).ToShortDateString();
                                             }
 
-                                            if (GetAllowReplies())
+                                            if (GetStoreListInCache())
                                             {
                                                 articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                 articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -644,7 +644,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
-                                            SetArticleTitle(GetFilterForDisplayType(displayListType, eventsLimitByDays));
+                                            SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                             #region List cache
                                             if (!GetModuleSettings().OrderPosts.Contains(StringHelpers.FILTER_VALUE_OrderByCustomField) && !GetModuleSettings().IsSocialInstance)
@@ -654,16 +654,16 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     if (listRange.PagingIndex < 6)
                                                     {
-                                                        SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_MonthQS_" + Request.QueryString["Month"] + "_Pag_" +
+                                                        SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_MonthQS_" + Request.QueryString["Month"] + "_Pag_" +
                                                             listRange.PagingIndex + "_fMID_" + currentPortalModuleIDYearMonthMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
-                                                            + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                            + "_eLim_" + eventsLimitByDays + "_W_" + GetAcceptsWebP() + "_P_" + printMode + "_V_" + viewMode
+                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                        articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                        articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                         if (articleListCache != null)
                                                         {
-                                                            SetAllowComments(true);
+                                                            SetListFromCache(true);
                                                             // special code for the list
                                                             SetPageSize(articleListCache.NumberOfListArticles);
                                                             if (newsArticles == null)
@@ -675,7 +675,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             articleListCache = new ListContentCacheData();
-                                                            SetAllowReplies(true);
+                                                            SetStoreListInCache(true);
                                                         }
                                                     }
                                                 }
@@ -684,15 +684,15 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             if (StringHelpers.CheckSQLDateTimeRange(toDateTime) && StringHelpers.CheckSQLDateTimeRange(fromDateTime))
                                             {
-                                                if (!GetAllowComments())
+                                                if (!GetListFromCache())
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .DisplayListByArchiveDateRange(PortalId, GetModuleSettings(), GetPermissions2(), 
+                                                        .DisplayListByArchiveDateRange(PortalId, GetModuleSettings(), GetPermissions(), 
                                                         listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, currentPageIndex,
                                                         currentPortalModuleIDYearMonthMethod, includeEvents, printMode, viewMode,
                                                         fromDateTime, toDateTime,
                                                         displayListType, eventsLimitByDays);
-                                                    if (GetAllowReplies())
+                                                    if (GetStoreListInCache())
                                                     {
                                                         articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                         articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -736,7 +736,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
-                                            SetArticleTitle(GetFilterForDisplayType(displayListType, eventsLimitByDays));
+                                            SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                             #region List cache
                                             if (!GetModuleSettings().OrderPosts.Contains(StringHelpers.FILTER_VALUE_OrderByCustomField) && !GetModuleSettings().IsSocialInstance)
@@ -746,16 +746,16 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     if (listRange.PagingIndex < 6)
                                                     {
-                                                        SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_ArchQS_" + Request.QueryString["Year"] + "_Pag_" +
+                                                        SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_ArchQS_" + Request.QueryString["Year"] + "_Pag_" +
                                                             listRange.PagingIndex + "_fMID_" + currentPortalModuleIDYearMethod + "_inE_" + includeEvents + "_dLT_" + displayListType
-                                                            + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + viewMode
-                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                            + "_eLim_" + eventsLimitByDays + "_W_" + GetAcceptsWebP() + "_P_" + printMode + "_V_" + viewMode
+                                                            + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                        articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                        articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                         if (articleListCache != null)
                                                         {
-                                                            SetAllowComments(true);
+                                                            SetListFromCache(true);
                                                             // special code for the list
                                                             SetPageSize(articleListCache.NumberOfListArticles);
                                                             if (newsArticles == null)
@@ -767,7 +767,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             articleListCache = new ListContentCacheData();
-                                                            SetAllowReplies(true);
+                                                            SetStoreListInCache(true);
                                                         }
                                                     }
                                                 }
@@ -776,16 +776,16 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             if (StringHelpers.CheckSQLDateTimeRange(toDateTime) && StringHelpers.CheckSQLDateTimeRange(fromDateTime))
                                             {
-                                                if (!GetAllowComments())
+                                                if (!GetListFromCache())
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .DisplayListByArchiveDateRange(PortalId, GetModuleSettings(), GetPermissions2(), 
+                                                        .DisplayListByArchiveDateRange(PortalId, GetModuleSettings(), GetPermissions(), 
                                                         listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, currentPageIndex,
                                                         currentPortalModuleIDYearMethod, includeEvents, printMode, viewMode,
                                                         fromDateTime, toDateTime,
                                                         displayListType, eventsLimitByDays);
 
-                                                    if (GetAllowReplies())
+                                                    if (GetStoreListInCache())
                                                     {
                                                         articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                         articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -829,7 +829,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             includeEvents = IsNotPrintMode();
                                         }
-                                        SetArticleTitle(GetFilterForDisplayType(displayListType, eventsLimitByDays));
+                                        SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                         #region List cache
                                         if (!GetModuleSettings().OrderPosts.Contains(StringHelpers.FILTER_VALUE_OrderByCustomField) && !GetModuleSettings().IsSocialInstance)
@@ -839,16 +839,16 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 if (listRange.PagingIndex < 6)
                                                 {
-                                                    SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + newsCategoryID + "_Pag_" +
+                                                    SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_NCatID_" + newsCategoryID + "_Pag_" +
                                                         listRange.PagingIndex + "_fMID_" + menuModuleID + "_inE_" + includeEvents + "_dLT_" + displayListType
-                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetAcceptsWebP() + "_P_" + printMode
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                    articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                    articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                     if (articleListCache != null)
                                                     {
-                                                        SetAllowComments(true);
+                                                        SetListFromCache(true);
                                                         // special code for the list
                                                         SetPageSize(articleListCache.NumberOfListArticles);
                                                         if (newsArticles == null)
@@ -860,7 +860,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     else
                                                     {
                                                         articleListCache = new ListContentCacheData();
-                                                        SetAllowReplies(true);
+                                                        SetStoreListInCache(true);
                                                     }
                                                 }
                                             }
@@ -876,9 +876,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                 NewsDataController nc = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime);
                                                 if (GetModuleSettings().OpenCategoryArticleIfThereIsOnlyOne)
                                                 {
-                                                    if (!GetAllowComments())
+                                                    if (!GetListFromCache())
                                                     {
-                                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                         1, 3, secondaryFilterId, currentPageIndex,
                                                         printMode, newsCategoryID,
                                                         displayListType, eventsFilterType, eventsLimitByDays);
@@ -900,9 +900,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     isArticleMode = true;
                                                     openFirstListItem = false;
-                                                    if (!GetAllowComments())
+                                                    if (!GetListFromCache())
                                                     {
-                                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                                        newsArticles = nc.DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                         1, 1, secondaryFilterId, currentPageIndex,
                                                         printMode, newsCategoryID,
                                                         displayListType, eventsFilterType, eventsLimitByDays);
@@ -929,10 +929,10 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             try
                                             {
-                                                if (!GetAllowComments())
+                                                if (!GetListFromCache())
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions2(),
+                                                        .DisplayListByCategoryMenu(GetModuleSettings(), GetPermissions(),
                                                         listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, currentPageIndex,
                                                         printMode, newsCategoryID,
                                                         displayListType, eventsFilterType, eventsLimitByDays);
@@ -940,7 +940,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle || GetPortalSettings().PageTitleTemplate.Length > 5 || GetPortalSettings().PageTitleTemplate == "*")
                                                 {
-                                                    var categoryName = CategoryDB.GetCategoryName(PortalId, newsCategoryID, GetReturnUrl());
+                                                    var categoryName = CategoryDB.GetCategoryName(PortalId, newsCategoryID, GetCurrentLocale());
                                                     if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                     {
                                                         this.ModuleConfiguration.ModuleTitle = categoryName;
@@ -989,7 +989,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             }
                                         }
 
-                                        if (GetAllowReplies())
+                                        if (GetStoreListInCache())
                                         {
                                             articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                             articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -1020,7 +1020,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         int tagAuthorCategoriesMode = GetViewMode();
                                         DisplayListType displayListType = GetDisplayListType();
                                         int? eventsLimitByDays = GetOptionalIntFromQuery();
-                                        SetArticleTitle(GetFilterForDisplayType(displayListType, eventsLimitByDays));
+                                        SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                         #region List cache
                                         if (!GetModuleSettings().OrderPosts.Contains(StringHelpers.FILTER_VALUE_OrderByCustomField) && !GetModuleSettings().IsSocialInstance)
@@ -1030,16 +1030,16 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 if (listRange.PagingIndex < 6)
                                                 {
-                                                    SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_TID_" + tagID + "_Pag_" +
+                                                    SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_TID_" + tagID + "_Pag_" +
                                                         listRange.PagingIndex + "_tPMID_" + tagFilterPortalModuleID + "_inE_" + includeEvents + "_dLT_" + displayListType
-                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetIsModerated() + "_P_" + printMode + "_V_" + tagAuthorCategoriesMode
-                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                        + "_eLim_" + eventsLimitByDays + "_W_" + GetAcceptsWebP() + "_P_" + printMode + "_V_" + tagAuthorCategoriesMode
+                                                        + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                    articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                    articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                     if (articleListCache != null)
                                                     {
-                                                        SetAllowComments(true);
+                                                        SetListFromCache(true);
                                                         // special code for the list
                                                         SetPageSize(articleListCache.NumberOfListArticles);
                                                         if (newsArticles == null)
@@ -1051,7 +1051,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     else
                                                     {
                                                         articleListCache = new ListContentCacheData();
-                                                        SetAllowReplies(true);
+                                                        SetStoreListInCache(true);
                                                     }
                                                 }
                                             }
@@ -1066,7 +1066,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     if (currentPageIndex != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, 0, currentPageIndex,
                                                             tagFilterPortalModuleID, includeEvents, printMode, tagAuthorCategoriesMode, tagID,
                                                             displayListType, eventsFilterType, eventsLimitByDays);
@@ -1074,16 +1074,16 @@ namespace EvriRen.Modules.LanraVexNews
                                                     else if (secondaryFilterId != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, 0,
                                                             tagFilterPortalModuleID, includeEvents, printMode, tagAuthorCategoriesMode, tagID,
                                                             displayListType, eventsFilterType, eventsLimitByDays);
                                                     }
                                                 }
-                                                else if (!GetAllowComments())
+                                                else if (!GetListFromCache())
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                        .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                         listRange.ItemsFrom, listRange.ItemsTo, 0, 0,
                                                         tagFilterPortalModuleID, includeEvents, printMode, tagAuthorCategoriesMode, tagID,
                                                         displayListType, eventsFilterType, eventsLimitByDays);
@@ -1109,7 +1109,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     if (currentPageIndex != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, 0, currentPageIndex,
                                                             0, GetModuleSettings().ShowAllAuthors, printMode, tagAuthorCategoriesMode, tagID,
                                                             displayListType, eventsFilterType, eventsLimitByDays);
@@ -1117,23 +1117,23 @@ namespace EvriRen.Modules.LanraVexNews
                                                     else if (secondaryFilterId != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                            .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, 0,
                                                             0, GetModuleSettings().ShowAllAuthors, printMode, tagAuthorCategoriesMode, tagID,
                                                             displayListType, eventsFilterType, eventsLimitByDays);
                                                     }
                                                 }
-                                                else if (!GetAllowComments())
+                                                else if (!GetListFromCache())
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .DisplayListByTagId(GetModuleSettings(), GetPermissions2(),
+                                                        .DisplayListByTagId(GetModuleSettings(), GetPermissions(),
                                                         listRange.ItemsFrom, listRange.ItemsTo, 0, 0,
                                                         0, GetModuleSettings().ShowAllAuthors, printMode, tagAuthorCategoriesMode, tagID,
                                                         displayListType, eventsFilterType, eventsLimitByDays);
                                                 }
                                             }
 
-                                            if (GetAllowReplies())
+                                            if (GetStoreListInCache())
                                             {
                                                 articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                 articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -1143,7 +1143,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                 {
-                                                    currentFilter = TagCloudDB.GetTagName(tagID, GetReturnUrl());
+                                                    currentFilter = TagCloudDB.GetTagName(tagID, GetCurrentLocale());
                                                     this.ModuleConfiguration.ModuleTitle = currentFilter;
                                                 }
 
@@ -1152,7 +1152,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     DefaultPage.Title = GetPortalSettings().PageTitleTemplate.
                                                                   Replace("*", "")
                                                                   .Replace(GetPortalSettings().TitleItemSeparator + " (/)", "")
-                                                                  .Replace("(/)", TagCloudDB.GetTagName(tagID, GetReturnUrl()))
+                                                                  .Replace("(/)", TagCloudDB.GetTagName(tagID, GetCurrentLocale()))
                                                                   .Replace(GetPortalSettings().TitleItemSeparator + " (///)", "")
                                                                   .Replace(GetPortalSettings().TitleItemSeparator + " (//)", "")
                                                                   .Replace("(///)", PortalSettings.PortalName)
@@ -1162,7 +1162,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 else if (GetPortalSettings().PageTitleTemplate == "*")
                                                 {
-                                                    DefaultPage.Title = PortalSettings.PortalName + " - " + TagCloudDB.GetTagName(tagID, GetReturnUrl());
+                                                    DefaultPage.Title = PortalSettings.PortalName + " - " + TagCloudDB.GetTagName(tagID, GetCurrentLocale());
                                                 }
 
                                                 if (GetPortalSettings().IncludePageNumberInPageTitle && !string.IsNullOrEmpty(DefaultPage.Title)
@@ -1199,14 +1199,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     if (listRange.PagingIndex < 6)
                                                     {
-                                                        SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorID_" + userID + "_W_" + GetIsModerated() + "_Pag_" +
-                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                        SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorID_" + userID + "_W_" + GetAcceptsWebP() + "_Pag_" +
+                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                        articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                        articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                         if (articleListCache != null)
                                                         {
-                                                            SetAllowComments(true);
+                                                            SetListFromCache(true);
                                                             // special code for the list
                                                             SetPageSize(articleListCache.NumberOfListArticles);
                                                             if (newsArticles == null)
@@ -1218,36 +1218,36 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             articleListCache = new ListContentCacheData();
-                                                            SetAllowReplies(true);
+                                                            SetStoreListInCache(true);
                                                         }
                                                     }
                                                 }
                                             }
                                             #endregion
-                                            if (!GetAllowComments())
+                                            if (!GetListFromCache())
                                             {
                                                 if (GetModuleSettings().IsSocialInstance)
                                                 {
                                                     if (currentPageIndex != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions2(),
+                                                            .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, 0, currentPageIndex, userID);
                                                     }
                                                     else if (secondaryFilterId != 0)
                                                     {
                                                         newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                            .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions2(),
+                                                            .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions(),
                                                             listRange.ItemsFrom, listRange.ItemsTo, secondaryFilterId, 0, userID);
                                                     }
                                                 }
                                                 else
                                                 {
                                                     newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                        .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions2(),
+                                                        .NewsArticlesByAuthor(PortalId, GetModuleSettings(), GetPermissions(),
                                                         listRange.ItemsFrom, listRange.ItemsTo, 0, 0, userID);
                                                 }
-                                                if (GetAllowReplies())
+                                                if (GetStoreListInCache())
                                                 {
                                                     articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                     articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -1315,14 +1315,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                 {
                                                     if (listRange.PagingIndex < 6)
                                                     {
-                                                        SetCommentsTitle("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorGrpID_" + GetIsModerated() + "_" + authorGroupID + "_Pag_" +
-                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetShowSharing() ? "_M_m" : "") + ListCacheKeyScope);
+                                                        SetListCacheKey("List_PID_" + PortalId + "_MID_" + ModuleId + "_AuthorGrpID_" + GetAcceptsWebP() + "_" + authorGroupID + "_Pag_" +
+                                                            listRange.PagingIndex + "_D_" + Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_M_m" : "") + ListCacheKeyScope);
 
-                                                        articleListCache = DataCache.GetCache(GetCommentsTitle()) as ListContentCacheData;
+                                                        articleListCache = DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
 
                                                         if (articleListCache != null)
                                                         {
-                                                            SetAllowComments(true);
+                                                            SetListFromCache(true);
                                                             // special code for the list
                                                             SetPageSize(articleListCache.NumberOfListArticles);
                                                             if (newsArticles == null)
@@ -1334,18 +1334,18 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             articleListCache = new ListContentCacheData();
-                                                            SetAllowReplies(true);
+                                                            SetStoreListInCache(true);
                                                         }
                                                     }
                                                 }
                                             }
                                             #endregion
-                                            if (!GetAllowComments())
+                                            if (!GetListFromCache())
                                             {
                                                 newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime)
-                                                    .NewsArticlesByAuthorGroup(PortalId, GetModuleSettings(), GetPermissions2(),
+                                                    .NewsArticlesByAuthorGroup(PortalId, GetModuleSettings(), GetPermissions(),
                                                     listRange.ItemsFrom, listRange.ItemsTo, authorGroupID);
-                                                if (GetAllowReplies())
+                                                if (GetStoreListInCache())
                                                 {
                                                     articleListCache.NumberOfListArticles = newsArticles.listArticle.Count;
                                                     articleListCache.AllContentCount = newsArticles.AllItemsCountForPageing;
@@ -1387,7 +1387,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 //Basic Search Query
                                                 if (searchStringCondition.Count > 0)
                                                 {
-                                                    SetArticleTitle(BuildFilterClause(search.SearchArticles, search.SearchEvents, search.SearchEventsLimitByDays));
+                                                    SetListFilter(BuildFilterClause(search.SearchArticles, search.SearchEvents, search.SearchEventsLimitByDays));
                                                     try
                                                     {
                                                         CustomFieldsFilter filterCF = new CustomFieldsFilter();
@@ -1397,7 +1397,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         searchCFDB.ItemsFrom = listRange.ItemsFrom;
                                                         searchCFDB.ItemsTo = listRange.ItemsTo;
                                                         searchCFDB.NumberOfItemsToList = listRange.NumberOfItemsToList;
-                                                        searchCFDB.LocaleCode = GetReturnUrl();
+                                                        searchCFDB.LocaleCode = GetCurrentLocale();
                                                         searchCFDB.DaylightSavingTime = GetPortalSettings().DaylightSavingTime;
 
                                                         if (secondaryFilterId > 0) searchCFDB.DNNUserID = secondaryFilterId;
@@ -1427,7 +1427,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                                             if (!string.IsNullOrEmpty(filterCF.ByLetter))
                                                             {
-                                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                                     , search, filterCF, searchCFDB);
                                                             }
                                                         }
@@ -1438,13 +1438,13 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 filterCF.SearchFieldValue += " " + s;
                                                             }
 
-                                                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                                 , search, filterCF, searchCFDB);
                                                         }
                                                         else
                                                         {
                                                             filterCF.SearchFieldValue += " " + searchQuotationCondition;
-                                                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                            newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                                 , search, filterCF, searchCFDB);
 
                                                             // nothing found for the whole phrase: search by the single words
@@ -1456,7 +1456,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                                     filterCF.SearchFieldValue += " " + s;
                                                                 }
 
-                                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                                     , search, filterCF, searchCFDB);
                                                             }
                                                             else if (newsArticles.listArticle.Count < 50)
@@ -1468,7 +1468,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                                     filterCF.SearchFieldValue += " " + s;
                                                                 }
 
-                                                                NewsDataController.NewsArticles newsArticles2 = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                                NewsDataController.NewsArticles newsArticles2 = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                                     , search, filterCF, searchCFDB);
                                                                 if (newsArticles2.listArticle.Count > 0)
                                                                 {
@@ -1790,12 +1790,12 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
                                                                         datetoParse.Value.Month, datetoParse.Value.Day, 0, 0, 0),
-                                                                        PortalSettings, GetPageIndex());
+                                                                        PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
                                                                         datetoParse.Value.Month, datetoParse.Value.Day, 23, 59, 59),
-                                                                        PortalSettings, GetPageIndex());
+                                                                        PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
@@ -1805,11 +1805,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                             {
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1819,7 +1819,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                             var dateFromDt =
                                                                 DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
-                                                                PortalSettings, GetPageIndex());
+                                                                PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1827,7 +1827,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                             var dateToDt =
                                                                 DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
-                                                                PortalSettings, GetPageIndex());
+                                                                PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1858,12 +1858,12 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
                                                                     datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 0, 0, 0),
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
                                                                     datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 23, 59, 59),
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
@@ -1873,11 +1873,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                             {
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
-                                                                    PortalSettings, GetPageIndex());
+                                                                    PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1887,7 +1887,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                             var dateFromDt =
                                                                 DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
-                                                                PortalSettings, GetPageIndex());
+                                                                PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1895,7 +1895,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                             var dateToDt =
                                                                 DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
-                                                                PortalSettings, GetPageIndex());
+                                                                PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1925,11 +1925,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                             {
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 0, 0, 0), PortalSettings, GetPageIndex());
+                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 23, 59, 59), PortalSettings, GetPageIndex());
+                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
@@ -1938,10 +1938,10 @@ namespace EvriRen.Modules.LanraVexNews
                                                             else if (datetoParseExp.Value < datefromParseExp.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1950,14 +1950,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else if (datetoParseExp.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1987,11 +1987,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                             {
                                                                 var dateFromDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 0, 0, 0), PortalSettings, GetPageIndex());
+                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 23, 59, 59), PortalSettings, GetPageIndex());
+                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
@@ -2000,10 +2000,10 @@ namespace EvriRen.Modules.LanraVexNews
                                                             else if (datetoParseModified.Value < datefromParseModified.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -2012,14 +2012,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else if (datetoParseModified.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -2051,29 +2051,29 @@ namespace EvriRen.Modules.LanraVexNews
                                                             {
                                                                 filterCF.EventFromDateTime =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 0, 0, 0), PortalSettings, GetPageIndex());
+                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.EventToDateTime =
                                                                     DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 23, 59, 59), PortalSettings, GetPageIndex());
+                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
                                                             }
                                                             else if (datetoParseEventStart.Value < datefromParseEventStart.Value)
                                                             {
                                                                 filterCF.EventFromDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.EventToDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetPageIndex());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                             }
                                                         }
                                                         else if (datetoParseEventStart.HasValue)
                                                         {
                                                             filterCF.EventFromDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
                                                         else
                                                         {
                                                             filterCF.EventToDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetPageIndex());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
 
                                                         if (filterCF.EventFromDateTime != null || filterCF.EventToDateTime != null)
@@ -2261,14 +2261,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                 searchCFDB.ItemsFrom = listRange.ItemsFrom;
                                                 searchCFDB.ItemsTo = listRange.ItemsTo;
                                                 searchCFDB.NumberOfItemsToList = listRange.NumberOfItemsToList;
-                                                searchCFDB.LocaleCode = GetReturnUrl();
+                                                searchCFDB.LocaleCode = GetCurrentLocale();
                                                 searchCFDB.DaylightSavingTime = GetPortalSettings().DaylightSavingTime;
                                                 searchCFDB.IsOrBetweenElements = orSearchElements && !string.IsNullOrEmpty(searchCFDB.ArticlesQuery) && !string.IsNullOrEmpty(filterCF.SearchFieldValue);
 
                                                 if (secondaryFilterId > 0) searchCFDB.DNNUserID = secondaryFilterId;
                                                 if (currentPageIndex > 0) searchCFDB.DNNGroupID = currentPageIndex;
 
-                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions2()
+                                                newsArticles = new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).SearchNewsContent(PortalId, GetModuleSettings(), GetPermissions()
                                                     , settings, filterCF, searchCFDB);
                                                 litSearchInfo.Text = string.Format(
                                                     Localization.GetString("FoundArticles.Label", ControlResxFile),
@@ -2301,7 +2301,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             if (newsArticles.AllItemsCountForPageing > 0)
                             {
-                                SetHasMoreComments(true);
+                                SetListHasItems(true);
                             }
 
                             if (newsArticles.AllItemsCountForPageing > listRange.TotalNumberOfItems)
@@ -2309,7 +2309,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 newsArticles.AllItemsCountForPageing = listRange.TotalNumberOfItems;
                             }
 
-                            if (!GetAllowComments() && GetModuleSettings().OpenFirstArticle && newsArticles.listArticle.Count > 0)
+                            if (!GetListFromCache() && GetModuleSettings().OpenFirstArticle && newsArticles.listArticle.Count > 0)
                             {
                                 isArticleMode = true;
                                 SetPageSize(1);
@@ -2347,7 +2347,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     allowRegistration = true;
                                 }
                             }
-                            else if (GetPermissions2().EventRegistration)
+                            else if (GetPermissions().EventRegistration)
                             {
                                 allowRegistration = true;
                             }

@@ -21,14 +21,14 @@ namespace EvriRen.Modules.LanraVexNews
 {
     public partial class ViewLanraVexNews : EvriRen.Modules.LanraVexNews.Library.Core.NewsBase
     {
-        private int GetPageIndex2()
+        private int GetSelectedCategoryId()
         {
-            return pageIndex;
+            return selectedCategoryId;
         }
 
-        private void SetPageIndex(int value)
+        private void SetSelectedCategoryId(int value)
         {
-            pageIndex = value;
+            selectedCategoryId = value;
         }
 
         protected void Page_Load(object sender, EventArgs e)
@@ -106,7 +106,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                         if (newsArticles != null)
                         {
-                            if (GetAllowComments())
+                            if (GetListFromCache())
                             {
                                 SetPageSize(articleListCache.NumberOfListArticles);
                                 litListContent.Text = BannersModuleIntegration.BannersController.ReplaceBannersModuleToken(Request, PortalId, ModuleId, PortalSettings.HomeDirectory, articleListCache.CachedContent, 0, ref bannerIds);
@@ -117,36 +117,36 @@ namespace EvriRen.Modules.LanraVexNews
                                 }
                                 else
                                 {
-                                    ArticleListPaging articleListPaging = new ArticleListPaging(Request.QueryString, ModuleId, GetModuleSettings(), newsArticles.AllItemsCountForPageing, GetIsAuthorized(), TabId, PortalSettings.ActiveTab.TabName, PortalId, ControlResxFile);
+                                    ArticleListPaging articleListPaging = new ArticleListPaging(Request.QueryString, ModuleId, GetModuleSettings(), newsArticles.AllItemsCountForPageing, GetUseFriendlyUrls(), TabId, PortalSettings.ActiveTab.TabName, PortalId, ControlResxFile);
                                     litPaging.Text = articleListPaging.GetPagingHTML();
                                 }
 
-                                SetShowRatings(articleListCache.IncludeAddThis);
-                                SetErrorMessage(articleListCache.AddThisProfileId);
-                                SetIsNewComment(articleListCache.InitHtmlComments);
-                                SetIsEditMode(articleListCache.InitContactForm);
-                                SetAllowAnonymous(articleListCache.InitAuthorFullInfo);
-                                SetCanModerate(articleListCache.IncludeGravityGalleryInList);
-                                SetIsRegistered(articleListCache.InitSecondaryList);
+                                SetIncludeAddThis(articleListCache.IncludeAddThis);
+                                SetAddThisProfileId(articleListCache.AddThisProfileId);
+                                SetInitListComments(articleListCache.InitHtmlComments);
+                                SetInitContactForm(articleListCache.InitContactForm);
+                                SetInitAuthorFullInfo(articleListCache.InitAuthorFullInfo);
+                                SetIncludeGallery(articleListCache.IncludeGravityGalleryInList);
+                                SetInitOnePage(articleListCache.InitSecondaryList);
                             }
                             else
                             {
                                 SetPageSize(newsArticles.listArticle.Count);
                                 litListContent.Text = BannersModuleIntegration.BannersController.ReplaceBannersModuleToken(Request, PortalId, ModuleId, PortalSettings.HomeDirectory, RenderArticleList(newsArticles.listArticle, newsArticles.AllItemsCountForPageing), 0, ref bannerIds);
 
-                                if (GetAllowReplies())
+                                if (GetStoreListInCache())
                                 {
-                                    articleListCache.IncludeAddThis = GetShowRatings();
-                                    articleListCache.AddThisProfileId = GetErrorMessage();
-                                    articleListCache.InitContactForm = GetIsEditMode();
-                                    articleListCache.InitAuthorFullInfo = GetAllowAnonymous();
-                                    articleListCache.IncludeGravityGalleryInList = GetCanModerate();
-                                    articleListCache.InitSecondaryList = GetIsRegistered();
-                                    articleListCache.InitHtmlComments = GetIsNewComment();
+                                    articleListCache.IncludeAddThis = GetIncludeAddThis();
+                                    articleListCache.AddThisProfileId = GetAddThisProfileId();
+                                    articleListCache.InitContactForm = GetInitContactForm();
+                                    articleListCache.InitAuthorFullInfo = GetInitAuthorFullInfo();
+                                    articleListCache.IncludeGravityGalleryInList = GetIncludeGallery();
+                                    articleListCache.InitSecondaryList = GetInitOnePage();
+                                    articleListCache.InitHtmlComments = GetInitListComments();
                                 }
                             }
 
-                            if (GetCanModerate())
+                            if (GetIncludeGallery())
                             {
                                 GravityGallerySettings gallerySettings = null;
                                 edsCacheManager.GetGravityGallerySettingsFromCache(ref gallerySettings, ((SettingsController.NewsSettings)GetModuleSettings()).UseGalleryDefault, PortalId, ModuleId, null);
@@ -154,14 +154,14 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     if (gallerySettings.GalleryLightbox == GalleryLightboxType.PrettyPhoto || gallerySettings.GalleryLightbox == GalleryLightboxType.BlueSlideShow)
                                     {
-                                        SetCanEdit(true);
+                                        SetLoadLightBoxScripts(true);
                                     }
                                     else if (gallerySettings.GalleryLightbox == GalleryLightboxType.ColorBox)
                                     {
-                                        if (GetShowSharing())
-                                            SetCanEdit(true);
+                                        if (GetIsMobileDevice())
+                                            SetLoadLightBoxScripts(true);
                                         else
-                                            SetCanDelete(true);
+                                            SetLoadColorBoxScripts(true);
                                     }
                                 }
                             }
@@ -187,7 +187,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     StringTable.StringLookup.Get(17590), TabId, StringTable.StringLookup.Get(3248),
                                     StringTable.StringLookup.Get(17606), ModuleId, StringTable.StringLookup.Get(3248),
                                     StringTable.StringLookup.Get(17628), DefaultPage.Title.Replace(StringTable.StringLookup.Get(17654), StringTable.StringLookup.Get(17660)), StringTable.StringLookup.Get(17668),
-                                    string.IsNullOrEmpty(GetReturnUrl()) ? "" : string.Concat(StringTable.StringLookup.Get(17676), GetReturnUrl(), StringTable.StringLookup.Get(17668)),
+                                    string.IsNullOrEmpty(GetCurrentLocale()) ? "" : string.Concat(StringTable.StringLookup.Get(17676), GetCurrentLocale(), StringTable.StringLookup.Get(17668)),
                                     StringTable.StringLookup.Get(17704), listRange.NumberOfItemsToList, StringTable.StringLookup.Get(17750) });
 
                                 GetResourceManager().RegisterScript(string.Concat(this._ControlPath, StringTable.StringLookup.Get(17756)));
@@ -202,9 +202,9 @@ namespace EvriRen.Modules.LanraVexNews
                                     StringTable.StringLookup.Get(18168), ModuleId, StringTable.StringLookup.Get(17668),
                                     StringTable.StringLookup.Get(18282),
                                     ((SettingsController.NewsSettings)GetModuleSettings()).MainNewsPaginationType == MainNewsPaginationType.InfiniteScroll ? StringTable.StringLookup.Get(18332) : StringTable.StringLookup.Get(18318),
-                                    StringTable.StringLookup.Get(18344), GetShowRatings().ToString().ToLower(), StringTable.StringLookup.Get(3248),
-                                    StringTable.StringLookup.Get(18368), GetErrorMessage(), StringTable.StringLookup.Get(17668),
-                                    StringTable.StringLookup.Get(18412), (GetIsNewComment() && ((SettingsController.NewsSettings)GetModuleSettings()).EnableCAPTCHA).ToString().ToLower(), StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18344), GetIncludeAddThis().ToString().ToLower(), StringTable.StringLookup.Get(3248),
+                                    StringTable.StringLookup.Get(18368), GetAddThisProfileId(), StringTable.StringLookup.Get(17668),
+                                    StringTable.StringLookup.Get(18412), (GetInitListComments() && ((SettingsController.NewsSettings)GetModuleSettings()).EnableCAPTCHA).ToString().ToLower(), StringTable.StringLookup.Get(3248),
                                     StringTable.StringLookup.Get(18442), ModuleId, StringTable.StringLookup.Get(18464),
                                     StringTable.StringLookup.Get(18464) });
 

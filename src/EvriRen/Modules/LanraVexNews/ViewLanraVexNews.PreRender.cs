@@ -38,7 +38,7 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 #region Load Contact Form Js 
                 bool ShouldIncludeGoogleCaptchJs = false;
-                if (this.GetIsEditMode())
+                if (this.GetInitContactForm())
                 {
                     ShouldIncludeGoogleCaptchJs = (((SettingsController.NewsSettings)this.GetModuleSettings()).ContactFormEnableCaptcha
                                                         && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSiteKey) && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSecretKey));
@@ -59,7 +59,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 bool IsCaptchaEventRegistrationEnabled = false;
 
-                bool IsCaptchaPageComment = (pnlAddComments.Visible || this.GetIsNewComment()) && (((SettingsController.NewsSettings)this.GetModuleSettings()).EnableCAPTCHA && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSiteKey)) && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSecretKey);
+                bool IsCaptchaPageComment = (pnlAddComments.Visible || this.GetInitListComments()) && (((SettingsController.NewsSettings)this.GetModuleSettings()).EnableCAPTCHA && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSiteKey)) && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSecretKey);
 
                 if (this.GetCurrentArticle() != null 
                     && this.GetCurrentArticle().EventArticle 
@@ -104,7 +104,7 @@ namespace EvriRen.Modules.LanraVexNews
                         + (IsCaptchaEventRegistrationEnabled ? StringTable.StringLookup.Get(21938) + captchaToken + StringTable.StringLookup.Get(22362) : "")
                         + (ShouldIncludeGoogleCaptchJs ? StringTable.StringLookup.Get(22682) + captchaToken + StringTable.StringLookup.Get(22928) : "")
                         + (IsCaptchaPageComment
-                            ? (this.GetIsNewComment()
+                            ? (this.GetInitListComments()
                                 ? StringTable.StringLookup.Get(23280) + captchaToken + StringTable.StringLookup.Get(23862)
                                 : StringTable.StringLookup.Get(23038) + captchaToken + StringTable.StringLookup.Get(22928))
                             : "")
@@ -145,7 +145,7 @@ namespace EvriRen.Modules.LanraVexNews
                     #region Form Picker (Datepicker)
                     if (dynamicControls.Count > 0)
                     {
-                        this.GetNewsUIHelper().LoadDatePicker(this.ControlPath, this.GetReturnUrl());
+                        this.GetNewsUIHelper().LoadDatePicker(this.ControlPath, this.GetCurrentLocale());
                     }
                     #endregion
 
@@ -320,7 +320,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     #region Lightbox and social box Js
 
-                    if (this.GetCanEdit() || this.isPagingEnabled)
+                    if (this.GetLoadLightBoxScripts() || this.isPagingEnabled)
                     {
                         this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/lightbox.css");
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/jssor.slider.mini.js");
@@ -336,7 +336,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     }
 
-                    if (this.GetCanDelete())
+                    if (this.GetLoadColorBoxScripts())
                     {
                         this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/jqui/jquery-ui.min.css");
                         this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/jqui/jquery-ui.skin.css");
@@ -364,7 +364,7 @@ namespace EvriRen.Modules.LanraVexNews
                     #region Jssor.js
                     if (this.GetCurrentArticle() != null)
                     {
-                        if (this.GetCanEdit() || this.isPagingEnabled)
+                        if (this.GetLoadLightBoxScripts() || this.isPagingEnabled)
                         {
                             this.includeLightBoxJs =
                                 StringTable.StringLookup.Get(17874) + StringTable.StringLookup.Get(28392) + pnlViewArticle.ClientID
@@ -382,7 +382,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     #region Print Js on Article Details
 
-                    if (this.GetCurrentArticle() != null && this.GetDateFormat().Contains("print.jpg"))
+                    if (this.GetCurrentArticle() != null && this.GetArticleDetailTemplate().Contains("print.jpg"))
                     {
                         var articletitle = StringHelpers.EscapeJavaScriptString(this.GetCurrentArticle().Title);
 
@@ -402,7 +402,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     #region AddThis Js
 
-                    if (this.GetShowRatings())
+                    if (this.GetIncludeAddThis())
                     {
                         this.includeAddThisJS = StringTable.StringLookup.Get(31836) + StringTable.StringLookup.Get(32058);
                     }
@@ -411,7 +411,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     #region Google Search Js
 
-                    if (!string.IsNullOrEmpty(this.GetErrorMessage()))
+                    if (!string.IsNullOrEmpty(this.GetAddThisProfileId()))
                     {
                         var curculture = Thread.CurrentThread.CurrentCulture.Name;
                         if (curculture.Contains("-"))
@@ -421,7 +421,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                         this.includeAddThisJS += StringTable.StringLookup.Get(32238) + curculture
                             + StringTable.StringLookup.Get(32488) + curculture
-                            + StringTable.StringLookup.Get(32576) + this.GetErrorMessage()
+                            + StringTable.StringLookup.Get(32576) + this.GetAddThisProfileId()
                             + StringTable.StringLookup.Get(32798);
                     }
                     #endregion
@@ -561,7 +561,7 @@ namespace EvriRen.Modules.LanraVexNews
                     #endregion
 
                     #region Article Voting Single Article on Page Js
-                    if (this.GetIsRegistered())
+                    if (this.GetInitOnePage())
                     {
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/autocomplete_groups.jquery-ui.min.js");
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/newslanravexnewsonepage.js");
@@ -573,7 +573,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
                     #endregion
 
-                    if (this.GetIsNewComment())
+                    if (this.GetInitListComments())
                     {
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/newsedsCommentsRecord.js");
                         this.includeedsCommentsInit =
@@ -584,7 +584,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     StringTable.StringLookup.Get(42134) + (((SettingsController.NewsSettings)this.GetModuleSettings()).CommentsSortingOrder == 1).ToString().ToLowerInvariant() +
                                     "',mId:'" + this.ModuleId + "',cPath:'" + DotNetNuke.Common.Globals.ApplicationPath +
                                     "',guest:'" + (this.UserInfo.UserID == -1).ToString().ToLowerInvariant() + "',captcha:'" + (((SettingsController.NewsSettings)this.GetModuleSettings()).EnableCAPTCHA && !((SettingsController.NewsSettings)this.GetModuleSettings()).OpenArticleLinkInListMode).ToString().ToLowerInvariant() +
-                                    "',showApproveAdmin:'" + this.GetPermissions2().ApproveComments.ToString().ToLowerInvariant() + "',showApprove:'" + this.GetPermissions2().ApproveComments.ToString().ToLowerInvariant() + @"'};";
+                                    "',showApproveAdmin:'" + this.GetPermissions().ApproveComments.ToString().ToLowerInvariant() + "',showApprove:'" + this.GetPermissions().ApproveComments.ToString().ToLowerInvariant() + @"'};";
                     }
                 }
             }

@@ -35,7 +35,7 @@ namespace EvriRen.Modules.LanraVexNews
             if (!GetModuleSettings().EnableRelatedArticles)
                 return string.Empty;
             GetCurrentArticle().RelatedArticleList(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime,
-                                               GetModuleSettings(), GetPermissions2());
+                                               GetModuleSettings(), GetPermissions());
             if (!GetCurrentArticle()._relatedArticleList.Any())
                 return string.Empty;
             try
@@ -89,18 +89,18 @@ namespace EvriRen.Modules.LanraVexNews
                     var tok = searchIndex.Substring(startIndex + 28, endIndex - (startIndex + 28));
                     if (tok.Contains("-"))
                         tok = tok.Substring(0, tok.IndexOf("-"));
-                    if (!GetPendingActions().Contains(tok))
-                        GetPendingActions().Add(tok);
+                    if (!GetTemplateTokens().Contains(tok))
+                        GetTemplateTokens().Add(tok);
                     searchIndex = searchIndex.Remove(startIndex, endIndex - startIndex);
                     startIndex = searchIndex.IndexOf("{Detail@@", startIndex);
                 }
 
                 var RelatedNewsHTML = new StringBuilder();
                 RelatedNewsHTML.AppendLine(headerTemplateHTMLBackup);
-                var cfTokenReplacer = new CFTokenReplacer(NewsViewMode.Normal, PortalSettings, GetReturnUrl(), GetModuleSettings().CFShowOnlyFilledItems, _ControlPath);
+                var cfTokenReplacer = new CFTokenReplacer(NewsViewMode.Normal, PortalSettings, GetCurrentLocale(), GetModuleSettings().CFShowOnlyFilledItems, _ControlPath);
 
                 List<Category> categoriesCache = null;
-                if (GetPendingActions().Contains("CategoryList") && !GetPermissions2().ShowAllCategories && !UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName))
+                if (GetTemplateTokens().Contains("CategoryList") && !GetPermissions().ShowAllCategories && !UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName))
                 {
                     categoriesCache = NewsDataDB.GetViewCategories(ModuleId, PortalId, UserId, GetModuleSettings().PermissionsPMSource);
                 }
@@ -114,7 +114,7 @@ namespace EvriRen.Modules.LanraVexNews
                     var local_sharingInfo = sharingInfoByArticle[relatedArticle.PortalID];
                     var relatedArtHTML = detailTemplateHTMLBackup;
                     relatedArtHTML = cfTokenReplacer.ArticleTokenReplace(relatedArtHTML, relatedArticle.ArticleID, relatedArticle.CFGroupeID, local_sharingInfo, "");
-                    var imgSrcLink = Tokens.TokenReplace.ReplaceImageToken(GetModuleSettings(), ref relatedArtHTML, "{Detail@@", ModuleId, relatedArticle.ArticleID, relatedArticle.ArticleImage, GetCulture(), local_sharingInfo.HomeDirectory, local_sharingInfo.portalInfo.HomeDirectoryMapPath);
+                    var imgSrcLink = Tokens.TokenReplace.ReplaceImageToken(GetModuleSettings(), ref relatedArtHTML, "{Detail@@", ModuleId, relatedArticle.ArticleID, relatedArticle.ArticleImage, GetThumbImageSuffix(), local_sharingInfo.HomeDirectory, local_sharingInfo.portalInfo.HomeDirectoryMapPath);
 
                     if (
                         relatedArtHTML.Contains("<{LinkRelatedEvent}>") ||
@@ -130,14 +130,14 @@ namespace EvriRen.Modules.LanraVexNews
                             //General časti
                             StringHelpers.RemovePartTokens("<{DateRelatedEvent:", ">", ref relatedArtHTML);
                             StringHelpers.RemoveOnlyTokens("<{DateRelatedEvent}>", ">", ref relatedArtHTML);
-                            StringHelpers.ReplaceTokenWithDateFormat("<{DateRelatedEvent", "]", ref relatedArtHTML, DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.StartDate, PortalSettings, GetParentCommentId()));
+                            StringHelpers.ReplaceTokenWithDateFormat("<{DateRelatedEvent", "]", ref relatedArtHTML, DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.StartDate, PortalSettings, GetDisplayDaylightSavingHours()));
 
 
                             //Range
                             if (relatedArticle.EventInfo.ShowEndDate)
                             {
                                 StringHelpers.RemoveOnlyTokens("<{DateRelatedEventRange}>", "<{DateRelatedEventRange}>", ref relatedArtHTML);
-                                StringHelpers.ReplaceTokenWithDateFormat("<{DateRelatedEventRange", "]", ref relatedArtHTML, DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.EndDate, PortalSettings, GetParentCommentId()));
+                                StringHelpers.ReplaceTokenWithDateFormat("<{DateRelatedEventRange", "]", ref relatedArtHTML, DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.EndDate, PortalSettings, GetDisplayDaylightSavingHours()));
                             }
                             else
                             {
@@ -147,8 +147,8 @@ namespace EvriRen.Modules.LanraVexNews
 
                             if (relatedArtHTML.Contains("<{DateRelatedPublish}>"))
                             {
-                                var eventDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.StartDate, PortalSettings, GetParentCommentId());
-                                var eventEndDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.EndDate, PortalSettings, GetParentCommentId());
+                                var eventDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.StartDate, PortalSettings, GetDisplayDaylightSavingHours());
+                                var eventEndDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.EventInfo.EndDate, PortalSettings, GetDisplayDaylightSavingHours());
                                 var eventDateReplacement = eventDate.ToString();
                                 //if no time 
                                 if ((eventDate.Date == eventEndDate.Date) && relatedArticle.EventInfo.WhloeDay)
@@ -185,7 +185,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     }
 
-                    foreach (var dToken in GetPendingActions())
+                    foreach (var dToken in GetTemplateTokens())
                     {
                         switch (dToken)
                         {
@@ -225,7 +225,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 else
                                     summaryText = HttpUtility.HtmlDecode(relatedArticle.Summary);
                                 Tokens.TokenReplace.ReplaceDocumentToken(ref summaryText, PortalId, ModuleId, relatedArticle.ArticleID, _ControlPath, UserId);
-                                Tokens.TokenReplace.ReplaceLinkToken(ref summaryText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                Tokens.TokenReplace.ReplaceLinkToken(ref summaryText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetCurrentLocale(), GetUseFriendlyUrls());
 
 
 
@@ -257,7 +257,7 @@ namespace EvriRen.Modules.LanraVexNews
 
 
                                 Tokens.TokenReplace.ReplaceDocumentToken(ref detailsText, PortalId, ModuleId, relatedArticle.ArticleID, _ControlPath, UserId);
-                                Tokens.TokenReplace.ReplaceLinkToken(ref detailsText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetReturnUrl(), GetIsAuthorized());
+                                Tokens.TokenReplace.ReplaceLinkToken(ref detailsText, PortalId, ModuleId, TabId, relatedArticle.ArticleID, _ControlPath, GetCurrentLocale(), GetUseFriendlyUrls());
 
 
 
@@ -318,15 +318,15 @@ namespace EvriRen.Modules.LanraVexNews
                                         var newsPageMode = GetModuleSettings().OpenLinksInPage == "Current" ? ModuleId.ToString() : "NEWS_ID";
                                         var newsTabID = GetModuleSettings().OpenLinksInPage == "Current" || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf("-")));
 
-                                        if (GetIsAuthorized())
+                                        if (GetUseFriendlyUrls())
                                         {
                                             authorLink = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(newsTabID, PortalId, false),
-                                                                "/ArticleID/" + newsTabID + DnnFriendlyURL.GetDefault(newsPageMode, "News") + (string.IsNullOrEmpty(GetSortField()) ? "" : "/Key/" + GetSortField()) + DnnFriendlyURL.Get(20) + dsProfile.Tables[0].Rows[0]["UserID"] + DnnFriendlyURL.Get(21) + StringHelpers.CleanNameForURLQuery(author));
+                                                                "/ArticleID/" + newsTabID + DnnFriendlyURL.GetDefault(newsPageMode, "News") + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : "/Key/" + GetSocialQueryString()) + DnnFriendlyURL.Get(20) + dsProfile.Tables[0].Rows[0]["UserID"] + DnnFriendlyURL.Get(21) + StringHelpers.CleanNameForURLQuery(author));
                                         }
                                         else
                                         {
                                             authorLink = Globals.NavigateURL(newsTabID, "", DnnFriendlyURL.GetDefault(newsPageMode, "News"),
-                                                GetSortField(),
+                                                GetSocialQueryString(),
                                                 DnnFriendlyURL.Get(20) + dsProfile.Tables[0].Rows[0]["UserID"],
                                                 DnnFriendlyURL.Get(21) + StringHelpers.CleanNameForURLQuery(author));
                                         }
@@ -347,7 +347,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     destModuleId = Convert.ToInt32(destTabInfo[0]);
                                 }
 
-                                relatedArtHTML = relatedArtHTML.Replace("<{DetailsPageRelatedArticle}>", LanraVexNewsLinkManager.CreateArticleLink(GetIsAuthorized(), 
+                                relatedArtHTML = relatedArtHTML.Replace("<{DetailsPageRelatedArticle}>", LanraVexNewsLinkManager.CreateArticleLink(GetUseFriendlyUrls(), 
                                                                                                                                                   PortalId,
                                                                                                                                                   relatedArticle.ArticleID.ToString(),
                                                                                                                                                   relatedArticle.RecurringID,
@@ -355,10 +355,10 @@ namespace EvriRen.Modules.LanraVexNews
                                                                                                                                                   relatedArticle.TitleLink,
                                                                                                                                                   relatedArticle.DetailType, relatedArticle.DetailTypeData,
                                                                                                                                                   destModuleId, destTabID,
-                                                                                                                                                  GetSortField(), "", null, relatedArticle.PortalID));
+                                                                                                                                                  GetSocialQueryString(), "", null, relatedArticle.PortalID));
                                 break;
                             case "PublishDate":
-                                var publishDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.PublishDate, PortalSettings, GetParentCommentId());
+                                var publishDate = DateTimeHelper.ConvertDateTimeFromUTC(relatedArticle.PublishDate, PortalSettings, GetDisplayDaylightSavingHours());
                                 if (relatedArtHTML.Contains("<{PublishDateRelatedArticle}>"))
                                 {
                                     relatedArtHTML = relatedArtHTML.Replace("<{PublishDateRelatedArticle}>", publishDate.ToLongDateString());

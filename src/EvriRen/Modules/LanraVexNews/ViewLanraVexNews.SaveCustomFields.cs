@@ -177,7 +177,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
 
-                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, DateTimeHelper.ConvertDateTimeToUTC(new DateTime(dt.Year, dt.Month, dt.Day, contentHour, contentMinute, 0), PortalSettings, GetPageIndex()));
+                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, DateTimeHelper.ConvertDateTimeToUTC(new DateTime(dt.Year, dt.Month, dt.Day, contentHour, contentMinute, 0), PortalSettings, GetDaylightSavingHours()));
 
 
                             }
@@ -297,7 +297,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected bool IsComentModerator()
         {
-            return GetPermissions2().ApproveComments;
+            return GetPermissions().ApproveComments;
         }
 
     }

@@ -160,9 +160,9 @@ namespace EvriRen.Modules.LanraVexNews
                 UserID = UserId,
                 ArticleID = ArticleId,
                 NewsModuleID = ModuleId,
-                Perm_ViewAllCategores = GetPermissions2().ShowAllCategories,
+                Perm_ViewAllCategores = GetPermissions().ShowAllCategories,
                 AdminOrSuperUser = UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName),
-                UserCanApprove = GetPermissions2().ApproveArticles,
+                UserCanApprove = GetPermissions().ApproveArticles,
                 PermissionSettingsSource = GetModuleSettings().PermissionsPMSource,
                 
                 ForceState = true
@@ -172,7 +172,7 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 DataAccess.UpdateAuthorArticleCountByArticleID(ArticleId, PortalId);
 
-                EdsNotifications.SendNotificationAfterArticleApproveToggle(Page, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), PortalId, TabId, ModuleId, ArticleId, SharedResxFile, GetSortField(), GetIsAuthorized());
+                EdsNotifications.SendNotificationAfterArticleApproveToggle(Page, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), PortalId, TabId, ModuleId, ArticleId, SharedResxFile, GetSocialQueryString(), GetUseFriendlyUrls());
 
                 // clear the cache because something has changed
                 edsCacheManager.ClearNewsAndRotatorCacheByPortal(PortalId);
@@ -188,7 +188,7 @@ namespace EvriRen.Modules.LanraVexNews
             int sharedId;
             if (GetCurrentArticle() != null && StringHelpers.TryParseIntPrimaryKeySql(Request.QueryString["ArticlesID"], out sharedId))
             {
-                return BuildBreadCrumbs(GetDateFormat(), sharedId);
+                return BuildBreadCrumbs(GetArticleDetailTemplate(), sharedId);
             }
 
             return string.Empty;
@@ -203,12 +203,12 @@ namespace EvriRen.Modules.LanraVexNews
 
             string htmlClean = StringHelpers.ReplaceCharacters(forcedURL, this.characterReplacements);
 
-            if (GetIsAuthorized())
+            if (GetUseFriendlyUrls())
             {
                 var instance = FriendlyUrlProvider.Instance();
                 TabInfo def = new TabController().GetTab(TabId, PortalId, false);
                 return instance.FriendlyUrl(
-                    def, "tabId=" + TabId.ToString() + "&Event=" + this.ModuleId + GetArticleTitle() + "&New=" + tabId + "&SRC&ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean));
+                    def, "tabId=" + TabId.ToString() + "&Event=" + this.ModuleId + GetListFilter() + "&New=" + tabId + "&SRC&ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean));
             }
 
             return Globals.NavigateURL(
@@ -218,7 +218,7 @@ namespace EvriRen.Modules.LanraVexNews
                        "Event=" + ModuleId.ToString(),
                        "New=" + tabId,
                        "SRC",
-                       string.IsNullOrEmpty(GetArticleTitle()) ? string.Empty : GetArticleTitle().Replace("sc=", string.Empty),
+                       string.IsNullOrEmpty(GetListFilter()) ? string.Empty : GetListFilter().Replace("sc=", string.Empty),
                        "ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean)
                     });
         }
@@ -261,7 +261,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         string breadCrumb = "<div class='eds-breadcrumb'>";
 
-                        OrderedDictionary categories = CategoryDB.GetCategoriesForBreadCrumb(PortalId, ModuleId, currentArticleId, GetReturnUrl());
+                        OrderedDictionary categories = CategoryDB.GetCategoriesForBreadCrumb(PortalId, ModuleId, currentArticleId, GetCurrentLocale());
 
                         if (categories != null)
                         {
@@ -315,16 +315,16 @@ namespace EvriRen.Modules.LanraVexNews
             if (GetCurrentArticle() != null)
             {
                 const string startstring = "<!--##breadcrumb##-->";
-                int indx = GetDateFormat().IndexOf(startstring);
+                int indx = GetArticleDetailTemplate().IndexOf(startstring);
 
                 if (indx != -1)
                 {
                     const string endstring = "<!--##/breadcrumb##-->";
-                    int endindx = GetDateFormat().IndexOf(endstring, indx);
+                    int endindx = GetArticleDetailTemplate().IndexOf(endstring, indx);
 
                     if (endindx != -1)
                     {
-                        str = GetDateFormat().Substring(indx + startstring.Length, endindx - indx - startstring.Length);
+                        str = GetArticleDetailTemplate().Substring(indx + startstring.Length, endindx - indx - startstring.Length);
                     }
                 }
             }
@@ -352,7 +352,7 @@ namespace EvriRen.Modules.LanraVexNews
 
             string breadcrumb = string.Empty;
 
-            OrderedDictionary categories = CategoryDB.GetCategoriesForBreadCrumb(PortalId, ModuleId, currentArticleId, GetReturnUrl());
+            OrderedDictionary categories = CategoryDB.GetCategoriesForBreadCrumb(PortalId, ModuleId, currentArticleId, GetCurrentLocale());
 
             if (categories.Count > 0)
             {

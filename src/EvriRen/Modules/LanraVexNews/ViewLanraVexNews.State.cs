@@ -63,46 +63,46 @@ namespace EvriRen.Modules.LanraVexNews
 
         private NewsControlType controlType;
         private string moduleTitle = string.Empty;
-        private bool allowComments;
-        private bool allowReplies;
-        private bool isModerated;
-        private string commentsTitle;
-        private string articleTitle2 = string.Empty;
+        private bool listFromCache;
+        private bool storeListInCache;
+        private bool acceptsWebP;
+        private string listCacheKey;
+        private string listFilter = string.Empty;
         private SettingsController.NewsModuleSettings moduleSettings;
         private SettingsController.NewsPortalSettings portalSettings;
         private PermissionsController.Permissions permissions;
         private Article currentArticle;
-        private int currentPage;
-        private int? parentCommentId;
-        private string articleSlug = string.Empty;
-        private string articleTitle = string686;
-        private string tagFilter = string686;
-        private bool isAuthorized;
-        private bool isAdminUser = true;
-        private string emailAddress = string.Empty;
-        private bool hasMoreComments;
-        private List<string> imageUrls = new List<string>();
-        private string articleUrl = string.Empty;
-        private string redirectUrl;
+        private int daylightSavingHours;
+        private int? displayDaylightSavingHours;
+        private string socialQueryString = string.Empty;
+        private string thumbImageSuffix = string686;
+        private string mainImageSuffix = string686;
+        private bool useFriendlyUrls;
+        private bool isVisible = true;
+        private string currentLocale = string.Empty;
+        private bool listHasItems;
+        private List<string> templateTokens = new List<string>();
+        private string articleDetailTemplate = string.Empty;
+        private string commentItemTemplate;
         private int pageSize;
         private bool isAjaxRequest;
         private ResourceManager localizationResources;
         private bool isFormSubmitted;
-        private bool canEdit;
-        private bool canDelete;
+        private bool loadLightBoxScripts;
+        private bool loadColorBoxScripts;
         private bool canReply;
-        private bool canModerate;
+        private bool includeGallery;
         private bool isReadOnly;
-        private bool isNested;
-        private bool isCookieAccepted;
-        private string currentLanguage;
-        private bool isEditMode;
-        private bool allowAnonymous;
-        private bool isGdprAccepted;
-        private bool isVotingEnabled;
-        private bool isCaptchaRequired;
-        private string authorName = string.Empty;
-        private string authorEmail;
+        private bool isChameleonNested;
+        private bool includeAddThis;
+        private string addThisProfileId;
+        private bool initContactForm;
+        private bool initAuthorFullInfo;
+        private bool initOnePage;
+        private bool isMobileDevice;
+        private bool initListComments;
+        private string titleShareBy = string.Empty;
+        private string titleSubscribeHow;
         private string mainResxFile = string448;
         private string controlResxFile = string510;
         private string sharedResxFile = string564;
@@ -131,54 +131,54 @@ namespace EvriRen.Modules.LanraVexNews
             moduleTitle = value;
         }
 
-        private bool GetAllowComments()
+        private bool GetListFromCache()
         {
-            return allowComments;
+            return listFromCache;
         }
 
-        private void SetAllowComments(bool value)
+        private void SetListFromCache(bool value)
         {
-            allowComments = value;
+            listFromCache = value;
         }
 
-        private bool GetAllowReplies()
+        private bool GetStoreListInCache()
         {
-            return allowReplies;
+            return storeListInCache;
         }
 
-        private void SetAllowReplies(bool value)
+        private void SetStoreListInCache(bool value)
         {
-            allowReplies = value;
+            storeListInCache = value;
         }
 
-        private bool GetIsModerated()
+        private bool GetAcceptsWebP()
         {
-            return isModerated;
+            return acceptsWebP;
         }
 
-        private void SetIsModerated(bool value)
+        private void SetAcceptsWebP(bool value)
         {
-            isModerated = value;
+            acceptsWebP = value;
         }
 
-        private string GetCommentsTitle()
+        private string GetListCacheKey()
         {
-            return commentsTitle;
+            return listCacheKey;
         }
 
-        private void SetCommentsTitle(string value)
+        private void SetListCacheKey(string value)
         {
-            commentsTitle = value;
+            listCacheKey = value;
         }
 
-        private string GetArticleTitle()
+        private string GetListFilter()
         {
-            return articleTitle2;
+            return listFilter;
         }
 
-        private void SetArticleTitle(string value)
+        private void SetListFilter(string value)
         {
-            articleTitle2 = value;
+            listFilter = value;
         }
 
         private SettingsController.NewsModuleSettings GetModuleSettings()
@@ -201,7 +201,7 @@ namespace EvriRen.Modules.LanraVexNews
             portalSettings = value;
         }
 
-        private PermissionsController.Permissions GetPermissions2()
+        private PermissionsController.Permissions GetPermissions()
         {
             return permissions;
         }
@@ -221,124 +221,124 @@ namespace EvriRen.Modules.LanraVexNews
             currentArticle = value;
         }
 
-        private int GetPageIndex()
+        private int GetDaylightSavingHours()
         {
-            return currentPage;
+            return daylightSavingHours;
         }
 
-        private void SetPageIndex2(int value)
+        private void SetDaylightSavingHours(int value)
         {
-            currentPage = value;
+            daylightSavingHours = value;
         }
 
-        private int? GetParentCommentId()
+        private int? GetDisplayDaylightSavingHours()
         {
-            return parentCommentId;
+            return displayDaylightSavingHours;
         }
 
-        private void SetParentCommentId(int? value)
+        private void SetDisplayDaylightSavingHours(int? value)
         {
-            parentCommentId = value;
+            displayDaylightSavingHours = value;
         }
 
-        private string GetSortField()
+        private string GetSocialQueryString()
         {
-            return articleSlug;
+            return socialQueryString;
         }
 
-        private void SetSortField(string value)
+        private void SetSocialQueryString(string value)
         {
-            articleSlug = value;
+            socialQueryString = value;
         }
 
-        private string GetCulture()
+        private string GetThumbImageSuffix()
         {
-            return articleTitle;
+            return thumbImageSuffix;
         }
 
-        private void SetCulture(string value)
+        private void SetThumbImageSuffix(string value)
         {
-            articleTitle = value;
+            thumbImageSuffix = value;
         }
 
-        private string GetThemeName()
+        private string GetMainImageSuffix()
         {
-            return tagFilter;
+            return mainImageSuffix;
         }
 
-        private void SetThemeName(string value)
+        private void SetMainImageSuffix(string value)
         {
-            tagFilter = value;
+            mainImageSuffix = value;
         }
 
-        private bool GetIsAuthorized()
+        private bool GetUseFriendlyUrls()
         {
-            return isAuthorized;
+            return useFriendlyUrls;
         }
 
-        private void SetIsAuthorized(bool value)
+        private void SetUseFriendlyUrls(bool value)
         {
-            isAuthorized = value;
+            useFriendlyUrls = value;
         }
 
         private bool GetIsVisible()
         {
-            return isAdminUser;
+            return isVisible;
         }
 
         private void SetIsVisible(bool value)
         {
-            isAdminUser = value;
+            isVisible = value;
         }
 
-        private string GetReturnUrl()
+        private string GetCurrentLocale()
         {
-            return emailAddress;
+            return currentLocale;
         }
 
-        private void SetReturnUrl(string value)
+        private void SetCurrentLocale(string value)
         {
-            emailAddress = value;
+            currentLocale = value;
         }
 
-        private bool GetHasMoreComments()
+        private bool GetListHasItems()
         {
-            return hasMoreComments;
+            return listHasItems;
         }
 
-        private void SetHasMoreComments(bool value)
+        private void SetListHasItems(bool value)
         {
-            hasMoreComments = value;
+            listHasItems = value;
         }
 
-        private List<string> GetPendingActions()
+        private List<string> GetTemplateTokens()
         {
-            return imageUrls;
+            return templateTokens;
         }
 
-        private void SetPendingActions(List<string> value)
+        private void SetTemplateTokens(List<string> value)
         {
-            imageUrls = value;
+            templateTokens = value;
         }
 
-        private string GetDateFormat()
+        private string GetArticleDetailTemplate()
         {
-            return articleUrl;
+            return articleDetailTemplate;
         }
 
-        private void SetDateFormat(string value)
+        private void SetArticleDetailTemplate(string value)
         {
-            articleUrl = value;
+            articleDetailTemplate = value;
         }
 
-        private string GetSortOrder()
+        private string GetCommentItemTemplate()
         {
-            return redirectUrl;
+            return commentItemTemplate;
         }
 
-        private void SetSortOrder(string value)
+        private void SetCommentItemTemplate(string value)
         {
-            redirectUrl = value;
+            commentItemTemplate = value;
         }
 
         private int GetPageSize()
@@ -381,24 +381,24 @@ namespace EvriRen.Modules.LanraVexNews
             isFormSubmitted = value;
         }
 
-        private bool GetCanEdit()
+        private bool GetLoadLightBoxScripts()
         {
-            return canEdit;
+            return loadLightBoxScripts;
         }
 
-        private void SetCanEdit(bool value)
+        private void SetLoadLightBoxScripts(bool value)
         {
-            canEdit = value;
+            loadLightBoxScripts = value;
         }
 
-        private bool GetCanDelete()
+        private bool GetLoadColorBoxScripts()
         {
-            return canDelete;
+            return loadColorBoxScripts;
         }
 
-        private void SetCanDelete(bool value)
+        private void SetLoadColorBoxScripts(bool value)
         {
-            canDelete = value;
+            loadColorBoxScripts = value;
         }
 
         private bool GetCanReply()
@@ -411,14 +411,14 @@ namespace EvriRen.Modules.LanraVexNews
             canReply = value;
         }
 
-        private bool GetCanModerate()
+        private bool GetIncludeGallery()
         {
-            return canModerate;
+            return includeGallery;
         }
 
-        private void SetCanModerate(bool value)
+        private void SetIncludeGallery(bool value)
         {
-            canModerate = value;
+            includeGallery = value;
         }
 
         private bool GetIsSubscribed()
@@ -431,107 +431,107 @@ namespace EvriRen.Modules.LanraVexNews
             isReadOnly = value;
         }
 
-        private bool IsChameleonNeasted
+        private bool IsChameleonNested
         {
             get
             {
-                return isNested;
+                return isChameleonNested;
             }
 
             set
             {
-                isNested = value;
+                isChameleonNested = value;
             }
         }
 
-        private bool GetShowRatings()
+        private bool GetIncludeAddThis()
         {
-            return isCookieAccepted;
+            return includeAddThis;
         }
 
-        private void SetShowRatings(bool value)
+        private void SetIncludeAddThis(bool value)
         {
-            isCookieAccepted = value;
+            includeAddThis = value;
         }
 
-        private string GetErrorMessage()
+        private string GetAddThisProfileId()
         {
-            return currentLanguage;
+            return addThisProfileId;
         }
 
-        private void SetErrorMessage(string value)
+        private void SetAddThisProfileId(string value)
         {
-            currentLanguage = value;
+            addThisProfileId = value;
         }
 
-        private bool GetIsEditMode()
+        private bool GetInitContactForm()
         {
-            return isEditMode;
+            return initContactForm;
         }
 
-        private void SetIsEditMode(bool value)
+        private void SetInitContactForm(bool value)
         {
-            isEditMode = value;
+            initContactForm = value;
         }
 
-        private bool GetAllowAnonymous()
+        private bool GetInitAuthorFullInfo()
         {
-            return allowAnonymous;
+            return initAuthorFullInfo;
         }
 
-        private void SetAllowAnonymous(bool value)
+        private void SetInitAuthorFullInfo(bool value)
         {
-            allowAnonymous = value;
+            initAuthorFullInfo = value;
         }
 
-        private bool GetIsRegistered()
+        private bool GetInitOnePage()
         {
-            return isGdprAccepted;
+            return initOnePage;
         }
 
-        private void SetIsRegistered(bool value)
+        private void SetInitOnePage(bool value)
         {
-            isGdprAccepted = value;
+            initOnePage = value;
         }
 
-        private bool GetShowSharing()
+        private bool GetIsMobileDevice()
         {
-            return isVotingEnabled;
+            return isMobileDevice;
         }
 
-        private void SetShowSharing(bool value)
+        private void SetIsMobileDevice(bool value)
         {
-            isVotingEnabled = value;
+            isMobileDevice = value;
         }
 
-        private bool GetIsNewComment()
+        private bool GetInitListComments()
         {
-            return isCaptchaRequired;
+            return initListComments;
         }
 
-        private void SetIsNewComment(bool value)
+        private void SetInitListComments(bool value)
         {
-            isCaptchaRequired = value;
+            initListComments = value;
         }
 
-        private string GetEmailAddress()
+        private string GetTitleShareBy()
         {
-            return authorName;
+            return titleShareBy;
         }
 
-        private void SetEmailAddress(string value)
+        private void SetTitleShareBy(string value)
         {
-            authorName = value;
+            titleShareBy = value;
         }
 
-        private string GetAuthorName()
+        private string GetTitleSubscribeHow()
         {
-            return authorEmail;
+            return titleSubscribeHow;
         }
 
-        private void SetAuthorName(string value)
+        private void SetTitleSubscribeHow(string value)
         {
-            authorEmail = value;
+            titleSubscribeHow = value;
         }
         #endregion
 

@@ -93,7 +93,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>The page holds a form (the contact form) whose validators and scripts must be loaded.</summary>
         private bool GetCanManage()
         {
-            return GetIsEditMode();
+            return GetInitContactForm();
         }
 
         /// <summary>Renders the articles into the [ARTICLELIST] token of a template part.</summary>
@@ -116,7 +116,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>The list renderer of the module's main list, for the given template.</summary>
         private ArticleList CreateArticleList(string template)
         {
-            return new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions2(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetArticleTitle(), _ControlPath, GetPageSize(), GetReturnUrl(), GetSortField(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
+            return new ArticleList(this.Request, this.PortalSettings, this.UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, GetModuleSettings().ShowAllCategories), GetModuleSettings().TokenAnalizerOptions(), GetListFilter(), _ControlPath, GetPageSize(), GetCurrentLocale(), GetSocialQueryString(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, false, template);
         }
 
         /// <summary>Replaces the "showing from - to of total" tokens of the explorer-operations block.</summary>
@@ -149,7 +149,7 @@ namespace EvriRen.Modules.LanraVexNews
             string theme = settings.EnableThemeChange && article.DetailsTheme != "0"
                 ? article.DetailsTemplate + "/" + article.DetailsTheme
                 : settings.TemplatesFolderDetails + "/" + settings.ArticleDetailsTheme;
-            SetDateFormat(FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + theme)));
+            SetArticleDetailTemplate(FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + theme)));
             DefaultPage.Title = article.Title;
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
@@ -159,12 +159,12 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ListHelpers.GravityGallerySettings gallerySettings = null;
                 edsCacheManager.GetGravityGallerySettingsFromCache(ref gallerySettings, settings.UseGalleryDefault, PortalId, ModuleId, article.ArticleGalleryID);
-                SetCanEdit(gallerySettings.GalleryLightbox != ListHelpers.GalleryLightboxType.ColorBox || GetShowSharing());
-                SetCanDelete(!GetCanEdit());
+                SetLoadLightBoxScripts(gallerySettings.GalleryLightbox != ListHelpers.GalleryLightboxType.ColorBox || GetIsMobileDevice());
+                SetLoadColorBoxScripts(!GetLoadLightBoxScripts());
             }
 
             // the theme's [author:contact] link opens the contact form, which OnPreRender binds
-            SetIsEditMode(settings.ShowAuthorsProfile && GetDateFormat().Contains("[author:contact]"));
+            SetInitContactForm(settings.ShowAuthorsProfile && GetArticleDetailTemplate().Contains("[author:contact]"));
             LoadCommentsSection();
             if (article.EventInfo != null && article.EventInfo.EventType.HasValue)
             {
