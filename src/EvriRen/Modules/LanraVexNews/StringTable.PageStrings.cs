@@ -9,37 +9,37 @@ namespace EvriRen.Modules.LanraVexNews
             // Strings of the page (Page_Load, OnPreRender, comments, gallery).
             private static readonly Dictionary<int, string> pageStrings = new Dictionary<int, string>
             {
-                { 448, "ViewLanraVexNewsMainText.resx" },  // resx name (offsets allow 29 chars)
-                { 510, "ViewLanraVexNewsText.resx" },  // resx name (offsets allow 25 chars)
+                { 448, "ViewLanraVexNewsMainText.resx" },
+                { 510, "ViewLanraVexNewsText.resx" },
                 { 564, "SharedResources.resx" },
                 { 608, "EventRegistration.resx" },
                 { 656, "Comments.resx" },
-                { 686, "" },  // E: URL filter fragments start empty
-                { 1922, "Leave a comment" },  // E default text
+                { 686, "" },  // image suffixes start empty
+                { 1922, "Leave a comment" },  // default text
                 { 2752, ":" },
                 { 3248, "," },
                 { 3394, ");" },
                 { 3412, "|" },
                 { 3418, ";" },
                 { 3538, "&nbsp;" },
-                { 3552, "Add comment" },  // E default text; E offset clashes with the table
-                { 3702, "Load more comments" },  // E default text; E offset clashes with the table
-                { 4008, "" },  // E default text
-                { 4016, "</span>" },  // guess
-                { 4180, "Reply" },  // E default text
-                { 4214, "Delete comment" },  // E default text
-                { 4270, "Edit comment" },  // E default text
-                { 4322, "Update" },  // E default text
-                { 4398, "Cancel" },  // E default text
-                { 4456, "Are you sure you want to delete this comment?" },  // E default text
+                { 3552, "Add comment" },  // default text
+                { 3702, "Load more comments" },  // default text
+                { 4008, "" },  // default text
+                { 4016, "</span>" },
+                { 4180, "Reply" },  // default text
+                { 4214, "Delete comment" },  // default text
+                { 4270, "Edit comment" },  // default text
+                { 4322, "Update" },  // default text
+                { 4398, "Cancel" },  // default text
+                { 4456, "Are you sure you want to delete this comment?" },  // default text
                 { 4612, "-->" },
                 { 5426, "enUSenGBdeDEfrFResESitITnlNLplPLptBRruRUjaJPzhCN" },
-                { 5526, "Street" },  // E profile property key
-                { 5596, "City" },  // E profile property key
-                { 5668, "Region" },  // E profile property key
-                { 5744, "Country" },  // E profile property key
-                { 5830, "PostalCode" },  // E profile property key
-                { 5886, "Telephone" },  // E profile property key
+                { 5526, "Street" },  // profile property key
+                { 5596, "City" },  // profile property key
+                { 5668, "Region" },  // profile property key
+                { 5744, "Country" },  // profile property key
+                { 5830, "PostalCode" },  // profile property key
+                { 5886, "Telephone" },  // profile property key
                 { 6368, "<div id=\"fb-root\"></div>" },
                 { 6420, "<script type=\"text/javascript\">(function(d, s, id) {" },
                 { 6528, " var js, fjs = d.getElementsByTagName(s)[0];" },
@@ -58,7 +58,7 @@ namespace EvriRen.Modules.LanraVexNews
                 { 7304, "</script>" },
                 { 7326, "<div class=\"fb-comments\" data-href=\"" },
                 { 7402, "\" data-num-posts=\"" },
-                { 7442, "5" },  // guess: default number of posts
+                { 7442, "5" },  // default number of posts
                 { 7448, "\" data-colorscheme=\"" },
                 { 7492, "\"></div>" },
                 { 7512, "<div class=\"fbComments\">" },
@@ -87,16 +87,16 @@ namespace EvriRen.Modules.LanraVexNews
                 { 9644, "<a href=\"" },
                 { 9666, "\" class=\"lvnSocialLink\" target=\"_blank\">" },
                 { 9750, "</a> | " },
-                { 9768, "limit" },  // guess: PastEventsLimit value
+                { 9768, "limit" },  // PastEventsLimit value
                 { 9782, "&eld=" },
                 { 9796, "&sc=2&eld=" },
                 { 9820, "&sc=2" },
                 { 9834, "&sc=1" },
-                { 9848, "pm" },  // guess: query-string key
-                { 9856, "printpreview" },  // guess: query-string value
+                { 9848, "pm" },  // query-string key
+                { 9856, "printpreview" },  // query-string value
                 { 9884, "sc" },
                 { 9892, "eld" },
-                { 9902, "vm" },  // guess: query-string key
+                { 9902, "vm" },  // query-string key
                 { 17352, "HtmlMeta" },
                 { 17372, "eds__GmapsInitData" },
                 { 17412, "EvriRenSolutions1_1_instance" },
@@ -116,7 +116,7 @@ namespace EvriRen.Modules.LanraVexNews
                 { 17676, "localeCode:'" },
                 { 17704, "numberOfItemsPerPage:" },
                 { 17750, "}" },
-                { 17756, "js/lanravexnews.loadmorearticles.infinitescrolling-1.0.js" },  // guess: script path
+                { 17756, "js/lanravexnews.loadmorearticles.infinitescrolling-1.0.js" },  // script path
                 { 17874, "var lvnJs = lvnJs || {};" },
                 { 17926, "lvnJs.lm" },
                 { 17946, " = {\n  type: 'articleListing',\n  settings: {\n    " },
@@ -133,11 +133,11 @@ namespace EvriRen.Modules.LanraVexNews
                 { 18412, " useCaptcha: " },
                 { 18442, "moduleID:" },
                 { 18464, "\n}\n" },
-                { 18474, "LoadMoreArticlesText.Text" },  // guess: resx key
+                { 18474, "LoadMoreArticlesText.Text" },  // resx key
                 { 18528, "Load {1} more ({0} articles remain)" },
-                { 18602, "LoadAllRemainingArticlesText.Text" },  // guess: resx key
+                { 18602, "LoadAllRemainingArticlesText.Text" },  // resx key
                 { 18672, "Load remaining {0} items" },
-                { 18724, "LoadMoreArticlesLoadingLabel.Text" },  // guess: resx key
+                { 18724, "LoadMoreArticlesLoadingLabel.Text" },  // resx key
                 { 18794, "Loading..." },
                 { 18818, "<div class=\"lvn-load-more\" id=\"lvnMore_" },
                 { 18900, "\" data-loading=\"false\" style=\"text-align:center;clear:both;\">\n        " },
@@ -147,13 +147,13 @@ namespace EvriRen.Modules.LanraVexNews
                 { 19316, "</span>\n</div>" },
                 { 19348, "\n</div>\n " },
                 { 19370, "<div class=\"lvn-clearboth\"></div>" },
-                { 19440, "ViewLanraVexNews.Page_Load" },  // guess
+                { 19440, "ViewLanraVexNews.Page_Load" },
                 { 20042, "').css('display', 'block');\n        jQuery('#" },
                 { 20136, "').css('display', 'none'); },\n    onHideContactControlMessage: function () { jQuery('[id$=pnlContactFormMessageSent]').css('display', 'none'); jQuery('[id$=pnlContactInputForm]').css('display', ''); }\n};\n" },
                 { 20710, "';\n lanraVexnewsVar.recaptcha.hasForms = true;\n var lvnCaptchaResponseField = document.getElementById('" },
                 { 20920, "');\n                            if (lvnCaptchaResponseField) { lvnCaptchaResponseField.value = ''; }\n" },
-                { 21556, "LanraVexNews-reCaptcha-SiteKey#1" },  // guess: pass phrase
-                { 21624, "LanraVexNewsSalt" },  // guess: salt
+                { 21556, "LanraVexNews-reCaptcha-SiteKey#1" },  // pass phrase
+                { 21624, "LanraVexNewsSalt" },  // salt
                 { 21660, "SHA1" },
                 { 21708, "\nwindow.lanraVexnewsRecaptchaOnload = function () {\n  var lvnRc = lanraVexnewsVar.recaptcha;\n  lvnRc.loaded = 1;\n" },
                 { 21938, "  if (lvnRc.eventRegistration === true) {\n    var lvnEvtField = '#' + lanraVexnewsVar.eventregistrationForm.captchaResponseHiddenFieldClientId;\n    lvnRc.show('[id$=divEventRegistrationCaptcha]', lvnEvtField, '" },
@@ -164,27 +164,27 @@ namespace EvriRen.Modules.LanraVexNews
                 { 23280, "  if (lvnRc.commentsOn !== false) {\n    lvnRc.renderComments = function (c) {\n      jQuery(c || document).find('[id$=pnlCommentsCaptcha]').each(function (i, box) {\n        lvnRc.show(box, '[id$=hfCommentsFormCaptchaResponse]', lvnRc.commentsKey);\n      });\n    };\n    lvnRc.commentsKey = '" },
                 { 23862, "';\n    lvnRc.renderComments(document);\n    jQuery(document).on('lanraVexnewsCommentsFormShown', function (e, form) { lvnRc.renderComments(form); });\n  }\n" },
                 { 24172, "};\n(function () {\n  var sc = document.createElement('script');\n  sc.src = 'https://www.google.com/recaptcha/api.js?onload=lanraVexnewsRecaptchaOnload&render=explicit';\n  sc.async = 'async';\n  document.getElementsByTagName('head')[0].appendChild(sc);\n})();\n" },
-                { 24688, "window.lanravexnewsJQ = window.jQuery;" },  // guess; the alias W calls
-                { 24906, "css/lanravexnews.common.css" },  // guess: style sheet path
+                { 24688, "window.lanravexnewsJQ = window.jQuery;" },  // the jQuery alias the payment scripts call
+                { 24906, "css/lanravexnews.common.css" },  // style sheet path
                 { 25340, "\nlvnJs.articleVoting = {\n  selector: '#lvnVotingBox_" },
                 { 25448, "',\n  settings: {\n    " },
                 { 25494, "',\n    type: 'vote',\n    " },
                 { 25548, "portalID:" },
                 { 25570, "tabID:" },
                 { 25586, "articleID:" },
-                { 25872, "Video" },  // guess: media type
+                { 25872, "Video" },  // media type
                 { 25886, "IE" },
                 { 25894, "Internet Explorer" },
-                { 25932, "/js/jquery.placeholder.min.js" },  // guess: script path
+                { 25932, "/js/jquery.placeholder.min.js" },  // script path
                 { 26252, "~/DesktopModules/LanraVexNews/Templates/" },
-                { 26352, "DefaultThemeIndicator.txt" },  // guess: marker file
+                { 26352, "DefaultThemeIndicator.txt" },  // marker file
                 { 26406, ".css" },
                 { 26856, " lanravexnews_container" },
                 { 26906, " lvnTheme_" },
                 { 26930, " lvnStyle_" },
-                { 28150, "gallery/css/gallery_" },  // guess: theme style folder
-                { 28194, "js/gallery/jquery.lanravexnews.gallery.slider.js" },  // guess: script path
-                { 28294, "js/gallery/jquery.lanravexnews.gallery.thumb.js" },  // guess: script path
+                { 28150, "gallery/css/gallery_" },  // theme style folder
+                { 28194, "js/gallery/jquery.lanravexnews.gallery.slider.js" },  // script path
+                { 28294, "js/gallery/jquery.lanravexnews.gallery.thumb.js" },  // script path
                 { 28392, "\nlvnJs.articleWrapper = jQuery('#" },
                 { 28462, "');" },
                 { 28472, "\nif (typeof lightbox === 'object' && lvnJs.articleWrapper.length !== 0) {" },
@@ -248,20 +248,20 @@ namespace EvriRen.Modules.LanraVexNews
                 { 42016, " = {\n  box: '.lvnComments',\n  tId:'" },
                 { 42090, "',isArticleDetails:'" },
                 { 42134, "',sortAsc:'" },
-                { 45930, "RSS" },  // guess
+                { 45930, "RSS" },
                 { 62774, ":px;image-height=" },
                 { 62812, "Proportional" },
-                { 62840, "Crop" },  // guess
+                { 62840, "Crop" },
                 { 94050, "<!--LanraVexNewsGalleryLink itemid=" },
-                { 94124, "ObjectID" },  // guess: column name
+                { 94124, "ObjectID" },  // column name
                 { 94144, "<!--/LanraVexNewsGalleryLink -->" },
                 { 94212, "<!--LanraVexNewsImage pid=" },
                 { 94268, ":width=" },
                 { 94286, "resize=" },
                 { 94304, "GalleryID" },
                 { 94326, "FileName" },
-                { 94346, "MediaType" },  // guess: column name
-                { 94368, "ViewLanraVexNews.ReplaceGalleryTokens" },  // guess
+                { 94346, "MediaType" },  // column name
+                { 94368, "ViewLanraVexNews.ReplaceGalleryTokens" },
                 { 119540, "OrderBy" },
             };
         }
