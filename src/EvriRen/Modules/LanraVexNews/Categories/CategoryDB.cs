@@ -62,7 +62,6 @@ namespace EvriRen.Modules.LanraVexNews.Categories
             return name == null || name == DBNull.Value ? string.Empty : Convert.ToString(name);
         }
 
-        /// <summary>The categories of the article's breadcrumb (category id to name), top category first.</summary>
         /// <summary>The path (category id to name) from the top category down to the article's first category.</summary>
         public static OrderedDictionary GetCategoriesForBreadCrumb(int portalId, int moduleId, int articleId, string localeCode)
         {

@@ -1,7 +1,7 @@
 namespace EvriRen.Modules.LanraVexNews.CommonHelper
 {
     /// <summary>
-    /// What a list shows. The callers name each kind in two ways (two versions of the code); the query-string value
+    /// What a list shows. Each kind has two names, both in use; the query-string value
     /// "View" carries the number (1 articles, 2 events).
     /// </summary>
     public enum DisplayListType

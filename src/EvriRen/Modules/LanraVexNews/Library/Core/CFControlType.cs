@@ -1,8 +1,8 @@
 namespace EvriRen.Modules.LanraVexNews.Library.Core
 {
     /// <summary>
-    /// Control type of a custom field (the ControlTypeID of its row). Two versions of the code name the kinds
-    /// differently; names of the same kind share a value.
+    /// Control type of a custom field (the ControlTypeID of its row). Most kinds have two names, both in use;
+    /// names of the same kind share a value.
     /// </summary>
     public enum CFControlType
     {

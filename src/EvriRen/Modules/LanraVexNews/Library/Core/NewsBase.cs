@@ -10,7 +10,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
     /// </summary>
     public class NewsBase : PortalModuleBase
     {
-        // strings the controls use in their field initialisers (same offsets as the string table)
+        // strings of the string table that the controls use in their field initialisers
         protected static readonly string string448 = StringTable.StringLookup.Get(448);
         protected static readonly string string510 = StringTable.StringLookup.Get(510);
         protected static readonly string string564 = StringTable.StringLookup.Get(564);
@@ -76,7 +76,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
             get { return ControlPath; }
         }
 
-        /// <summary>The stand-in host serves plain (non-friendly) URLs.</summary>
+        /// <summary>Friendly URLs are off: the module's links are plain URLs.</summary>
         protected bool _UseFriendlyUrls
         {
             get { return false; }

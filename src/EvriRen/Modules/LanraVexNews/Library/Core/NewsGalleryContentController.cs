@@ -10,7 +10,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
     /// </summary>
     public static class NewsGalleryContentController
     {
-        /// <summary>Gallery counts of listed articles (the files only name the type).</summary>
+        /// <summary>Gallery counts of listed articles.</summary>
         public class ArticleGalleryCount
         {
         }

@@ -1,7 +1,7 @@
 namespace EvriRen.Modules.LanraVexNews.Library.Support
 {
     /// <summary>
-    /// The module's localization helpers (the 24 files only name the type).
+    /// The module's localization helpers.
     /// </summary>
     public static class Localization
     {
