@@ -85,7 +85,7 @@ namespace EvriRen.Modules.LanraVexNews
                 int strEnd = -1;
                 while (strStart != -1)
                 {
-                    strEnd = StrResultHtml.IndexOf(DNNStaticStrings.CommaSeparator, strStart + 18);
+                    strEnd = StrResultHtml.IndexOf(DNNStaticStrings.TokenEnd, strStart + 18);
                     if (strEnd == -1) break;
                     StrResutHtmIssueFilterParts.Add(StrResultHtml.Substring(strStart + 18, strEnd - (strStart + 18)));
                     StrResultHtml = StrResultHtml.Remove(strStart, strEnd - strStart);
@@ -99,7 +99,7 @@ namespace EvriRen.Modules.LanraVexNews
                     strEnd = -1;
                     while (strStart != -1)
                     {
-                        strEnd = StrResultHtml.IndexOf(DNNStaticStrings.CommaSeparator, strStart + 13);
+                        strEnd = StrResultHtml.IndexOf(DNNStaticStrings.TokenEnd, strStart + 13);
                         if (strEnd == -1) break;
                         linkissuefilterparts.Add(StrResultHtml.Substring(strStart + 13, strEnd - (strStart + 13)));
                         StrResultHtml = StrResultHtml.Remove(strStart, strEnd - strStart);
@@ -155,7 +155,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.IMAGE_IN_DOCUMENT_WRAPPER_CLOSE_TAG, string.Empty);
                                     string sizeddocopenttag = string.Concat(DNNStaticStrings.DocumentImagesFolderPrefix, NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value, DNNStaticStrings.ForwardSlash);
                                     startTag = TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_START_Token;
-                                    endTag = DNNStaticStrings.CommaSeparator;
+                                    endTag = DNNStaticStrings.TokenEnd;
                                     strStart = StrResultHtml.IndexOf(startTag);
                                     strEnd = -1;
                                     int sizedImageDocumentTokenLength = Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value);
@@ -171,7 +171,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         if (strEnd != -1)
                                         {
                                             string thistoken = StrResultHtml.Substring(strStart, strEnd + endTag.Length - strStart);
-                                            string[] tokenparts = thistoken.Replace(DNNStaticStrings.CommaSeparator, string.Empty).Split(new char[] { ':' });
+                                            string[] tokenparts = thistoken.Replace(DNNStaticStrings.TokenEnd, string.Empty).Split(new char[] { ':' });
 
                                             if (tokenparts.Length >= 7)
                                             {
@@ -291,15 +291,15 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (StrResultHtml.Contains(startTag))
                                             {
                                                 string LengthString = StrResultHtml.Substring(StrResultHtml.IndexOf(startTag) + startTag.Length);
-                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.CommaSeparator));
+                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.TokenEnd));
                                                 int ShowLength = 0;
                                                 if (int.TryParse(LengthString, out ShowLength) && TitleOfArticle.Length > ShowLength)
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, StringHelpers.StringCut(TitleOfArticle, ShowLength).Replace(DNNStaticStrings.DoubleQuote, DNNStaticStrings.DoubleQuoteEscaped));
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, StringHelpers.StringCut(TitleOfArticle, ShowLength).Replace(DNNStaticStrings.DoubleQuote, DNNStaticStrings.DoubleQuoteEscaped));
                                                 }
                                                 else
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, TitleOfArticle.Replace(DNNStaticStrings.DoubleQuote, DNNStaticStrings.DoubleQuoteEscaped));
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, TitleOfArticle.Replace(DNNStaticStrings.DoubleQuote, DNNStaticStrings.DoubleQuoteEscaped));
                                                 }
                                             }
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_TITLE_START_Token, TitleOfArticle.Replace(DNNStaticStrings.DoubleQuote, DNNStaticStrings.DoubleQuoteEscaped));
@@ -311,15 +311,15 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (StrResultHtml.Contains(startTag))
                                             {
                                                 string LengthString = StrResultHtml.Substring(StrResultHtml.IndexOf(startTag) + startTag.Length);
-                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.CommaSeparator));
+                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.TokenEnd));
                                                 int ShowLength = 0;
                                                 if (int.TryParse(LengthString, out ShowLength) && SummaryOfArticle.Length > ShowLength)
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, StringHelpers.StringCut(SummaryOfArticle, ShowLength));
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, StringHelpers.StringCut(SummaryOfArticle, ShowLength));
                                                 }
                                                 else
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, SummaryOfArticle);
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, SummaryOfArticle);
                                                 }
                                             }
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_SUMMARY_START_Token, SummaryOfArticle);
@@ -334,15 +334,15 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (StrResultHtml.Contains(startTag))
                                             {
                                                 string LengthString = StrResultHtml.Substring(StrResultHtml.IndexOf(startTag) + startTag.Length);
-                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.CommaSeparator));
+                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.TokenEnd));
                                                 int ShowLength = 0;
                                                 if (int.TryParse(LengthString, out ShowLength) && TextOfArticle.Length > ShowLength)
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, StringHelpers.StringCut(TextOfArticle, ShowLength));
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, StringHelpers.StringCut(TextOfArticle, ShowLength));
                                                 }
                                                 else
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, TextOfArticle);
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, TextOfArticle);
                                                 }
                                             }
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_TEXT_START_Token, TextOfArticle);
@@ -355,22 +355,22 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 ContentOfArticle = ContentOfArticle.Substring(0, ContentOfArticle.IndexOf(DNNStaticStrings.ContentBreakMarker));
                                             }
-                                            StringHelpers.RemoveSingleToken(TokenStrings.EMBEDDED_TOKEN_START, DNNStaticStrings.CommaSeparator, ref ContentOfArticle);
+                                            StringHelpers.RemoveSingleToken(TokenStrings.EMBEDDED_TOKEN_START, DNNStaticStrings.TokenEnd, ref ContentOfArticle);
                                             TokenReplace.ReplaceDocumentToken(ref ContentOfArticle, PortalId, ModuleId, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value), _ControlPath, UserId);
                                             TokenReplace.ReplaceLinkToken(ref ContentOfArticle, PortalId, ModuleId, TabId, article.ArticleID, _ControlPath, GetCurrentLocale(), GetUseFriendlyUrls());
                                             startTag = TokenStrings.DOCUMENT_CONTENT_WITH_LENGTH_START_Token;
                                             if (StrResultHtml.Contains(startTag))
                                             {
                                                 string LengthString = StrResultHtml.Substring(StrResultHtml.IndexOf(startTag) + startTag.Length);
-                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.CommaSeparator));
+                                                LengthString = LengthString.Substring(0, LengthString.IndexOf(DNNStaticStrings.TokenEnd));
                                                 int ShowLength = 0;
                                                 if (int.TryParse(LengthString, out ShowLength) && ContentOfArticle.Length > ShowLength)
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, StringHelpers.StringCut(ContentOfArticle, ShowLength));
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, StringHelpers.StringCut(ContentOfArticle, ShowLength));
                                                 }
                                                 else
                                                 {
-                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.CommaSeparator, ContentOfArticle);
+                                                    StrResultHtml = StrResultHtml.Replace(startTag + LengthString + DNNStaticStrings.TokenEnd, ContentOfArticle);
                                                 }
                                             }
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_CONTENT_START_Token, ContentOfArticle);
@@ -410,23 +410,23 @@ namespace EvriRen.Modules.LanraVexNews
                                                 if (Author_UserID != 0 && dsAuthor.Tables.Count > 0 && dsAuthor.Tables[0].Rows.Count > 0)
                                                 {
                                                     string AuthorUrl = string.Empty;
-                                                    if (dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UseCustomUrlField].ToString() == DNNStaticStrings.One)
+                                                    if (dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UseCustomUrlField].ToString() == DNNStaticStrings.TrueText)
                                                     {
                                                         AuthorUrl = dsAuthor.Tables[0].Rows[0][DNNStaticStrings.CustomUrlField].ToString();
                                                     }
                                                     else
                                                     {
-                                                        string LinktargetString = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.ZeroValue ? ModuleId.ToString() : string.Empty;
-                                                        int detailTabID = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.ZeroValue || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf(DNNStaticStrings.HyphenSeparator)));
+                                                        string LinktargetString = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.CurrentPageValue ? ModuleId.ToString() : string.Empty;
+                                                        int detailTabID = GetModuleSettings().OpenLinksInPage == DNNStaticStrings.CurrentPageValue || string.IsNullOrEmpty(GetModuleSettings().OpenLinksInPage) ? TabId : Convert.ToInt32(GetModuleSettings().OpenLinksInPage.Substring(0, GetModuleSettings().OpenLinksInPage.IndexOf(DNNStaticStrings.HyphenSeparator)));
                                                         if (GetUseFriendlyUrls())
                                                         {
                                                             DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider _urlProvider = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance();
                                                             TabInfo targetTab = new TabController().GetTab(detailTabID, PortalId, false);
-                                                            AuthorUrl = _urlProvider.FriendlyUrl(targetTab, DNNStaticStrings.QueryStringPath2Parts + detailTabID.ToString() + DNNStaticStrings.QueryStringWithQMarkUserProfileID + LinktargetString + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : DNNStaticStrings.QueryStringCategoryPageNameAmp + GetSocialQueryString()) + DNNStaticStrings.QueryWithQMarkItemID + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString() + DNNStaticStrings.QueryStringTitlePageAmp + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
+                                                            AuthorUrl = _urlProvider.FriendlyUrl(targetTab, DNNStaticStrings.TabIdQuery + detailTabID.ToString() + DNNStaticStrings.AndEventQuery + LinktargetString + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : DNNStaticStrings.Ampersand + GetSocialQueryString()) + DNNStaticStrings.AndAuthorIdQuery + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString() + DNNStaticStrings.AndAuthorNameQuery + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
                                                         }
                                                         else
                                                         {
-                                                            AuthorUrl = DotNetNuke.Common.Globals.NavigateURL(detailTabID, "", DNNStaticStrings.QueryStringApostrophe + LinktargetString, GetSocialQueryString(), DNNStaticStrings.QueryStringItemIDPage + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString(), DNNStaticStrings.QueryStringTitlePage + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
+                                                            AuthorUrl = DotNetNuke.Common.Globals.NavigateURL(detailTabID, "", DNNStaticStrings.EventQuery + LinktargetString, GetSocialQueryString(), DNNStaticStrings.AuthorIdQuery + dsAuthor.Tables[0].Rows[0][DNNStaticStrings.UserProfileIDField].ToString(), DNNStaticStrings.AuthorNameQuery + StringHelpers.CleanNameForURLQuery(AuthorDisplayName));
                                                         }
                                                     }
                                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.AUTHOR_PROFILE_URL_Token, AuthorUrl);
@@ -453,9 +453,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value,
                                                 null,
                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Name].Value,
-                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Project].Value,
-                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Category].Value,
-                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Assigned_UserID].Value,
+                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_TitleLink].Value,
+                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailType].Value,
+                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailTypeData].Value,
                                                 modid, moduletabid, GetSocialQueryString(), "", null, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value)));
                                             break;
                                         case DNNStaticStrings.DocumentTokenAttrib_Created:
@@ -470,8 +470,8 @@ namespace EvriRen.Modules.LanraVexNews
                                             if (StrResultHtml.Contains(startTag))
                                             {
                                                 string customformat = StrResultHtml.Substring(StrResultHtml.IndexOf(startTag) + startTag.Length);
-                                                customformat = customformat.Substring(0, customformat.IndexOf(DNNStaticStrings.CommaSeparator));
-                                                StrResultHtml = StrResultHtml.Replace(startTag + customformat + DNNStaticStrings.CommaSeparator, ArticleCreatedDate.ToString(customformat));
+                                                customformat = customformat.Substring(0, customformat.IndexOf(DNNStaticStrings.TokenEnd));
+                                                StrResultHtml = StrResultHtml.Replace(startTag + customformat + DNNStaticStrings.TokenEnd, ArticleCreatedDate.ToString(customformat));
                                             }
                                             break;
                                         case DNNStaticStrings.LinkTargetToken:
@@ -519,9 +519,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 link.ArticleID.ToString(),
                                                                 null,
                                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Name].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Project].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Category].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Assigned_UserID].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_TitleLink].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailType].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailTypeData].Value,
                                                                 ModuleId, TabId, "", "", null, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value));
                                                         }
                                                     }
@@ -567,9 +567,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 link.ArticleID.ToString(),
                                                                 null,
                                                                 NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Name].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Project].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Category].Value,
-                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Assigned_UserID].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_TitleLink].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailType].Value,
+                                                                NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_DetailTypeData].Value,
                                                                 ModuleId, TabId, "", "", null, Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value));
                                                     }
                                                 }
@@ -590,14 +590,14 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 foreach (ExpressionInfo ExpressionToken in LinkPartloopHtmlTokenParts.ExpressionTokenList.Where(T => T.Token.Contains(TokenStrings.LinkTargetToken)).ToList())
                                 {
-                                    if (ExpressionToken.Operator == DNNStaticStrings.NotEqualOperator)
+                                    if (ExpressionToken.Operator == DNNStaticStrings.EqualityOperator)
                                     {
                                         if (link.Target.ToString() == ExpressionToken.Value.Trim())
                                             StringHelpers.RemoveOnlyAsPairTokens(ExpressionToken.Token, ExpressionToken.EndToken, ref StrResultHtml);
                                         else
                                             StringHelpers.RemovePartTokens(ExpressionToken.Token, ExpressionToken.EndToken, ref StrResultHtml);
                                     }
-                                    else if (ExpressionToken.Operator == DNNStaticStrings.EqualOperator)
+                                    else if (ExpressionToken.Operator == DNNStaticStrings.InequalityOperator)
                                     {
                                         if (link.Target.ToString() == ExpressionToken.Value.Trim())
                                             StringHelpers.RemovePartTokens(ExpressionToken.Token, ExpressionToken.EndToken, ref StrResultHtml);

@@ -18,9 +18,9 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         public const string DocumentTokenAttrib_AuthorDisplayName = "AUTHORALIASNAME";
         /// <summary>"moduleId-tabId" of the page the article opens in; empty for the current one.</summary>
         public const string DocumentTokenAttrib_Source_TabIDAndModuleID = "WHERETOOPENLINK";
-        public const string DocumentTokenAttrib_Project = "TITLELINK";
-        public const string DocumentTokenAttrib_Category = "DETAILTYPE";
-        public const string DocumentTokenAttrib_Assigned_UserID = "DETAILTYPEDATA";
+        public const string DocumentTokenAttrib_TitleLink = "TITLELINK";
+        public const string DocumentTokenAttrib_DetailType = "DETAILTYPE";
+        public const string DocumentTokenAttrib_DetailTypeData = "DETAILTYPEDATA";
 
         // attributes that are also field names of the template
         public const string DocumentTokenAttrib_Name = "TITLE";
@@ -43,17 +43,17 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         public const string ModuleTimezoneToken = "[ARTICLEDATA:TIMEZONE]";
 
         /// <summary>End of a template token; a sized or formatted token is [PREFIX:value] up to it.</summary>
-        public const string CommaSeparator = "]";
+        public const string TokenEnd = "]";
         public const string HyphenSeparator = "-";
         public const string ForwardSlash = "/";
         public const string SlashSlash = "//";
         public const string DoubleQuote = "\"";
         public const string DoubleQuoteEscaped = "&quot;";
 
-        // the expression operators of [IF:field=value] / [IF:field!=value]; the callers keep the block when the
-        // value matches on NotEqualOperator and remove it on EqualOperator, so the two names carry the opposite signs
-        public const string NotEqualOperator = "=";
-        public const string EqualOperator = "!=";
+        // the expression operators of [IF:field=value] / [IF:field!=value]: the block is kept when the value
+        // matches (EqualityOperator) or when it does not (InequalityOperator)
+        public const string EqualityOperator = "=";
+        public const string InequalityOperator = "!=";
 
         /// <summary>Marks where the short part of an article's content ends.</summary>
         public const string ContentBreakMarker = "<!--articles splitter-->";
@@ -67,19 +67,19 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         public const string UseCustomUrlField = "WebsiteUseDefaultPage";
         public const string CustomUrlField = "Website";
         public const string UserProfileIDField = "UserID";
-        public const string One = "True";
+        public const string TrueText = "True";
 
         /// <summary>OpenLinksInPage value for "the current page" (else "tabId-...").</summary>
-        public const string ZeroValue = "Current";
+        public const string CurrentPageValue = "Current";
 
         // the author's article list: tabid=..&Event=<module>&AuthorIDQS=<user>&AuthorName=<name>
-        public const string QueryStringPath2Parts = "tabid=";
-        public const string QueryStringWithQMarkUserProfileID = "&Event=";
-        public const string QueryStringCategoryPageNameAmp = "&";
-        public const string QueryWithQMarkItemID = "&AuthorIDQS=";
-        public const string QueryStringTitlePageAmp = "&AuthorName=";
-        public const string QueryStringApostrophe = "Event=";
-        public const string QueryStringItemIDPage = "AuthorIDQS=";
-        public const string QueryStringTitlePage = "AuthorName=";
+        public const string TabIdQuery = "tabid=";
+        public const string AndEventQuery = "&Event=";
+        public const string Ampersand = "&";
+        public const string AndAuthorIdQuery = "&AuthorIDQS=";
+        public const string AndAuthorNameQuery = "&AuthorName=";
+        public const string EventQuery = "Event=";
+        public const string AuthorIdQuery = "AuthorIDQS=";
+        public const string AuthorNameQuery = "AuthorName=";
     }
 }

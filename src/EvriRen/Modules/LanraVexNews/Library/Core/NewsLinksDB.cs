@@ -43,9 +43,9 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
                         new XAttribute(DNNStaticStrings.DocumentTokenAttrib_ArticleID, link.ArticleID),
                         new XAttribute(DNNStaticStrings.DocumentTokenAttrib_Source_PortalID, row["PortalID"]),
                         new XAttribute(DNNStaticStrings.DocumentTokenAttrib_Name, Convert.ToString(row["ArticleTitle"])),
-                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_Project, Convert.ToString(row["TitleLink"])),
-                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_Category, Convert.ToString(row["DetailType"])),
-                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_Assigned_UserID, Convert.ToString(row["DetailTypeData"]))).ToString();
+                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_TitleLink, Convert.ToString(row["TitleLink"])),
+                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_DetailType, Convert.ToString(row["DetailType"])),
+                        new XAttribute(DNNStaticStrings.DocumentTokenAttrib_DetailTypeData, Convert.ToString(row["DetailTypeData"]))).ToString();
                 }
                 links.Add(link);
             }
