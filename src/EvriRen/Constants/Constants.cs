@@ -41,7 +41,7 @@ namespace EvriRen.Constants
         // a conditional field: [IF:DOCUMENT:NAME] ... [/IF:DOCUMENT:NAME]; it is listed as "IF:" + NAME
         public const string LinkedFieldStartPart = "[IF:DOCUMENT";
         public const string TemplateLinkedItemToken = ":";
-        public const string ModalVideoLinkElement = "IF:";
+        public const string LinkedFieldPrefix = "IF:";
 
         // blocks shown when the user may / may not download the document
         public const string DocumentDownloadModel = "[IF:DOCUMENT:CANDOWNLOAD]";
@@ -53,7 +53,7 @@ namespace EvriRen.Constants
         public const string NewsDocumentTitleToken = "[DOCUMENT:TITLE]";
         public const string NewsDocumentDescription = "IF:DESCRIPTION";
         public const string NewsDocumentDescriptionStart = "[IF:DOCUMENT:DESCRIPTION]";
-        public const string ModalVideoLinkEnd = "[/IF:DOCUMENT:DESCRIPTION]";
+        public const string NewsDocumentDescriptionEnd = "[/IF:DOCUMENT:DESCRIPTION]";
         public const string NewsDocumentDescriptionBig = "DESCRIPTION";
         public const string NewsDocumentDescriptionBigToken = "[DOCUMENT:DESCRIPTION]";
         public const string NewsDocumentLink = "LINK";

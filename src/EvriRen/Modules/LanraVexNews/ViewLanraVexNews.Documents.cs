@@ -194,7 +194,7 @@ namespace EvriRen.Modules.LanraVexNews
                         break;
                     }
 
-                    GetTemplateTokens().Add(Constants.Constants.ModalVideoLinkElement + body_rep.Substring(start + (Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length), end - (start + Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length)));
+                    GetTemplateTokens().Add(Constants.Constants.LinkedFieldPrefix + body_rep.Substring(start + (Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length), end - (start + Constants.Constants.LinkedFieldStartPart.Length + Constants.Constants.TemplateLinkedItemToken.Length)));
 
                     body_rep = body_rep.Remove(start, end - start);
                     start = body_rep.IndexOf(Constants.Constants.LinkedFieldStartPart, start);
@@ -256,11 +256,11 @@ namespace EvriRen.Modules.LanraVexNews
                             case Constants.Constants.NewsDocumentDescription:
                                 if (string.IsNullOrEmpty(item.Description))
                                 {
-                                    StringHelpers.StringHelpers.RemovePartTokens(Constants.Constants.NewsDocumentDescriptionStart, Constants.Constants.ModalVideoLinkEnd, ref body_rep);
+                                    StringHelpers.StringHelpers.RemovePartTokens(Constants.Constants.NewsDocumentDescriptionStart, Constants.Constants.NewsDocumentDescriptionEnd, ref body_rep);
                                 }
                                 else
                                 {
-                                    StringHelpers.StringHelpers.RemoveOnlyTokens(Constants.Constants.NewsDocumentDescriptionStart, Constants.Constants.ModalVideoLinkEnd, ref body_rep);
+                                    StringHelpers.StringHelpers.RemoveOnlyTokens(Constants.Constants.NewsDocumentDescriptionStart, Constants.Constants.NewsDocumentDescriptionEnd, ref body_rep);
                                 }
                                 break;
                             case Constants.Constants.NewsDocumentDescriptionBig:

@@ -176,7 +176,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 opsHtml = opsHtml.Replace("[MODULE_TITLE]", ModuleConfiguration.ModuleTitle);
 
-                if (opsHtml.Contains(SupTokenCommnetsMessages))
+                if (opsHtml.Contains(BreadcrumbTokenStart))
                 {
                     ReplaceBreadCrumbTokens(ref opsHtml, null);
                 }

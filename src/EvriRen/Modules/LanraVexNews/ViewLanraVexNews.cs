@@ -180,7 +180,7 @@ namespace EvriRen.Modules.LanraVexNews
             ReplaceAuthorTokens(ref html);
             // the text of the [author:contact] link (ReplaceAuthorTokens removes it with the other [author:*] tokens when it shows no author)
             html = html.Replace("[author:contactlabel]", DotNetNuke.Services.Localization.Localization.GetString("ContactSubject", MainControlResxFile));
-            if (html.Contains(SupTokenCommnetsMessages))
+            if (html.Contains(BreadcrumbTokenStart))
             {
                 ReplaceBreadCrumbTokens(ref html, GetCurrentArticle());
             }

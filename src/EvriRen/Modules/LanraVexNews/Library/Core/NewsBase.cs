@@ -48,7 +48,7 @@ namespace EvriRen.Modules.LanraVexNews.Library.Core
         protected const string EndApproveLink = "[/IF:EXPLOREROP:HIDEHELPTEXTS]";
         protected const string BeginExportLink = "[IF:EXPLOREROP:SEARCHHELPTEXT]";
         protected const string SupShowingTokens = "[EXPLOREROP:SHOWING";
-        protected const string SupTokenCommnetsMessages = "[breadcrumb";
+        protected const string BreadcrumbTokenStart = "[breadcrumb";
 
         protected EdsCacheManager edsCacheManager = new EdsCacheManager();
 
