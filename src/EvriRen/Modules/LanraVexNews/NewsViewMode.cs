@@ -1,6 +1,6 @@
 namespace EvriRen.Modules.LanraVexNews
 {
-    /// <summary>What the control shows: an article (ARTICLE is the older name of ArticleDetail) or a list.</summary>
+    /// <summary>What the control shows: an article (ARTICLE is a second name of ArticleDetail) or a list.</summary>
     public enum NewsViewMode
     {
         Normal,
