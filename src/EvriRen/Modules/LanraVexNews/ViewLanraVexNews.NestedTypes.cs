@@ -26,29 +26,29 @@ namespace EvriRen.Modules.LanraVexNews
     {
         #region
 
-        private static DateTime GetDateUploaded(ArticleDocumentShortData a)
+        private static DateTime GetDateUploaded(ArticleDocumentShortData document)
         {
-            return a.DateUploaded;
+            return document.DateUploaded;
         }
 
-        private static string GetTitle(ArticleDocumentShortData a)
+        private static string GetTitle(ArticleDocumentShortData document)
         {
-            return a.Title;
+            return document.Title;
         }
 
-        private static string GetDocumentTitle(ArticleDocumentShortData a)
+        private static string GetDocumentTitle(ArticleDocumentShortData document)
         {
-            return a.Title;
+            return document.Title;
         }
 
-        private static bool IsNamedMethod(MethodInfo a)
+        private static bool IsNamedMethod(MethodInfo method)
         {
-            return a.Name.Equals(StringTable.StringLookup.Get(119540));
+            return method.Name.Equals(StringTable.StringLookup.Get(119540));
         }
 
         #endregion
 
-        #region Methods
+        #region List cache
 
         [Serializable]
         private sealed class ListContentCacheData
@@ -92,11 +92,11 @@ namespace EvriRen.Modules.LanraVexNews
             private string key;
             private string value;
 
-            public ArticleTitleSource(string a, string e)
+            public ArticleTitleSource(string key, string value)
             {
                 this = default(ArticleTitleSource);
-                this.Key = a;
-                this.Value = e;
+                this.Key = key;
+                this.Value = value;
             }
 
             public string Key
@@ -139,13 +139,13 @@ namespace EvriRen.Modules.LanraVexNews
             public TemplateGroupScope GroupScope;
             public DataRow field;
 
-            public bool MatchesGroupRowLower(string str)
+            public bool MatchesGroupRowLower(string controlId)
             {
-                return str.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
+                return controlId.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
             }
-            public bool MatchesGroupRow(string str)
+            public bool MatchesGroupRow(string controlId)
             {
-                return str.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
+                return controlId.ToLower().Contains(GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_");
             }
         }
         private sealed class LabelFieldContext
@@ -153,9 +153,9 @@ namespace EvriRen.Modules.LanraVexNews
             public TemplateGroupScope GroupScope;
             public DataRow field;
 
-            public bool MatchesKey(ArticleTitleSource l)
+            public bool MatchesKey(ArticleTitleSource source)
             {
-                return l.Key == GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_custom_";
+                return source.Key == GroupScope._TemplateGroupID + @"_" + field[Library.Support.DatabaseSchema.ArticleTemplateFields.FIELD_NAME_FieldID].ToString() + @"_custom_";
             }
         }
         #endregion
@@ -166,9 +166,9 @@ namespace EvriRen.Modules.LanraVexNews
         {
             public string urlSearchTerm;
 
-            public bool MatchesSearchTerm(string l)
+            public bool MatchesSearchTerm(string term)
             {
-                return string.Equals(l, urlSearchTerm, StringComparison.InvariantCultureIgnoreCase);
+                return string.Equals(term, urlSearchTerm, StringComparison.InvariantCultureIgnoreCase);
             }
         }
 
@@ -188,12 +188,12 @@ namespace EvriRen.Modules.LanraVexNews
         {
             public List<string> categoryIds;
 
-            public bool MatchesCategory(Article.Category a)
+            public bool MatchesCategory(Article.Category category)
             {
-                ViewLanraVexNews.CategoryFilter.CategoryClosure e = new ViewLanraVexNews.CategoryFilter.CategoryClosure();
-                e.Owner = this;
-                e.Category = a;
-                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(e.MatchesId));
+                ViewLanraVexNews.CategoryFilter.CategoryClosure closure = new ViewLanraVexNews.CategoryFilter.CategoryClosure();
+                closure.Owner = this;
+                closure.Category = category;
+                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(closure.MatchesId));
             }
 
             private sealed class CategoryClosure
@@ -201,9 +201,9 @@ namespace EvriRen.Modules.LanraVexNews
                 public ViewLanraVexNews.CategoryFilter Owner;
                 public Article.Category Category;
 
-                public bool MatchesId(string a)
+                public bool MatchesId(string id)
                 {
-                    return a == Category.Id.ToString();
+                    return id == Category.Id.ToString();
                 }
             }
         }
@@ -211,12 +211,12 @@ namespace EvriRen.Modules.LanraVexNews
         {
             public List<string> categoryIds;
 
-            public bool MatchesCategoryId(Article.Category a)
+            public bool MatchesCategoryId(Article.Category category)
             {
-                ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure e = new ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure();
-                e.Owner = this;
-                e.Category = a;
-                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(e.MatchesId));
+                ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure closure = new ViewLanraVexNews.CategoryIdFilter.CategoryIdClosure();
+                closure.Owner = this;
+                closure.Category = category;
+                return Enumerable.Any<string>(this.categoryIds, new Func<string, bool>(closure.MatchesId));
             }
 
             private sealed class CategoryIdClosure
@@ -224,9 +224,9 @@ namespace EvriRen.Modules.LanraVexNews
                 public ViewLanraVexNews.CategoryIdFilter Owner;
                 public Article.Category Category;
 
-                public bool MatchesId(string a)
+                public bool MatchesId(string id)
                 {
-                    return a == Category.Id.ToString();
+                    return id == Category.Id.ToString();
                 }
             }
         }
@@ -239,51 +239,51 @@ namespace EvriRen.Modules.LanraVexNews
         {
             public KeyValuePair<string, DotNetNuke.Services.Localization.Locale> locale;
 
-            public bool MatchesLocale(Article.Localization x)
+            public bool MatchesLocale(Article.Localization localization)
             {
-                return x.LocaleCode == locale.Key;
+                return localization.LocaleCode == locale.Key;
             }
-            public bool MatchesLocaleKey(Article.Localization x)
+            public bool MatchesLocaleKey(Article.Localization localization)
             {
-                return x.LocaleCode == locale.Key;
+                return localization.LocaleCode == locale.Key;
             }
         }
         private sealed class LocaleKeyFilter
         {
             public KeyValuePair<string, DotNetNuke.Services.Localization.Locale> locale;
 
-            public bool MatchesArticleLocale(Article.Localization x)
+            public bool MatchesArticleLocale(Article.Localization localization)
             {
-                return x.LocaleCode == locale.Key;
+                return localization.LocaleCode == locale.Key;
             }
-            public bool MatchesArticleLocaleKey(Article.Localization x)
+            public bool MatchesArticleLocaleKey(Article.Localization localization)
             {
-                return x.LocaleCode == locale.Key;
+                return localization.LocaleCode == locale.Key;
             }
         }
 
         #endregion
         #region
-        private sealed class CategoryFilter2
+        private sealed class CategoryListFilter
         {
             public List<int> categoryList;
 
-            public bool MatchesCategoryList(Article.Category x)
+            public bool MatchesCategoryList(Article.Category category)
             {
-                ViewLanraVexNews.CategoryFilter2.CategoryListClosure e = new ViewLanraVexNews.CategoryFilter2.CategoryListClosure();
-                e.Owner = this;
-                e.Category = x;
-                return Enumerable.Any<int>(this.categoryList, new Func<int, bool>(e.MatchesId));
+                ViewLanraVexNews.CategoryListFilter.CategoryListClosure closure = new ViewLanraVexNews.CategoryListFilter.CategoryListClosure();
+                closure.Owner = this;
+                closure.Category = category;
+                return Enumerable.Any<int>(this.categoryList, new Func<int, bool>(closure.MatchesId));
             }
 
             private sealed class CategoryListClosure
             {
-                public ViewLanraVexNews.CategoryFilter2 Owner;
+                public ViewLanraVexNews.CategoryListFilter Owner;
                 public Article.Category Category;
 
-                public bool MatchesId(int a)
+                public bool MatchesId(int id)
                 {
-                    return a == Category.Id;
+                    return id == Category.Id;
                 }
             }
         }
@@ -291,13 +291,13 @@ namespace EvriRen.Modules.LanraVexNews
         {
             public CatalogCategory category;
 
-            public bool MatchesCatalogId(EvriRen.Modules.LanraVexNews.Categories.Category x)
+            public bool MatchesCatalogId(EvriRen.Modules.LanraVexNews.Categories.Category candidate)
             {
-                return x.CategoryID == category.CategoryID;
+                return candidate.CategoryID == category.CategoryID;
             }
-            public bool MatchesCatalogCategoryId(EvriRen.Modules.LanraVexNews.Categories.Category x)
+            public bool MatchesCatalogCategoryId(EvriRen.Modules.LanraVexNews.Categories.Category candidate)
             {
-                return x.CategoryID == category.CategoryID;
+                return candidate.CategoryID == category.CategoryID;
             }
         }
 
