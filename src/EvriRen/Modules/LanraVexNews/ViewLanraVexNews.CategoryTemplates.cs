@@ -16,7 +16,7 @@ namespace EvriRen.Modules.LanraVexNews {
     using EvriRen.Modules.LanraVexNews.Tokens;
     public partial class ViewLanraVexNews : NewsBase
     {
-    private string RenderCategory(string templateId)
+    private string RenderCategory(string template)
     {
         int categoryId = 0;
         int moduleBoundToCategory = 0;
@@ -25,18 +25,18 @@ namespace EvriRen.Modules.LanraVexNews {
         if (categoryId > 0 && moduleBoundToCategory == ModuleId)
         { CatalogCategory curCat = CategoryDB.GetNewsCategory(categoryId, GetCurrentLocale());
             if (curCat != null) { List<CatalogCategory> curArr = new List<CatalogCategory>(); curArr.Add(curCat);
-                ReplaceCategoryTokens(ref curArr, "[REPEATER:START:CATEGORY]", "[REPEATER:END:CATEGORY]", templateId);
+                ReplaceCategoryTokens(ref curArr, "[REPEATER:START:CATEGORY]", "[REPEATER:END:CATEGORY]", template);
                 return curArr[0].ViewHtml; }
             else return string.Empty; }
         else return string.Empty;
     }
-    private void ReplaceCategoryTokens(ref List<CatalogCategory> curArr, string StartToken, string EndToken, string templateId)
+    private void ReplaceCategoryTokens(ref List<CatalogCategory> curArr, string startToken, string endToken, string template)
     {
-        bool haveToApplyCount = templateId.Contains("[CATEGORYITEMCOUNT]");
-        List<Category> CategoryMenuItems = null;
-        int iStart = templateId.IndexOf(StartToken); if (iStart == -1) { return; }
-        int iEnd = templateId.IndexOf(EndToken, iStart); if (iEnd == -1) { return; }
-        string singleTemplate = templateId.Substring(iStart + StartToken.Length, iEnd - (iStart + StartToken.Length));
+        bool haveToApplyCount = template.Contains("[CATEGORYITEMCOUNT]");
+        List<Category> categoryMenuItems = null;
+        int iStart = template.IndexOf(startToken); if (iStart == -1) { return; }
+        int iEnd = template.IndexOf(endToken, iStart); if (iEnd == -1) { return; }
+        string singleTemplate = template.Substring(iStart + startToken.Length, iEnd - (iStart + startToken.Length));
         List<string> tokensList = new List<string>();
         if (singleTemplate.Contains("[CATEGORY:NAME]")) { tokensList.Add("NAME"); }
         if (singleTemplate.Contains("[CATEGORY:DESCRIPTION]")) { tokensList.Add("DESCRIPTION"); }
@@ -47,17 +47,17 @@ namespace EvriRen.Modules.LanraVexNews {
         if (singleTemplate.Contains("[CATEGORYITEMCOUNT]")) { tokensList.Add("CATEGORYITEMCOUNT"); }
 
         if (haveToApplyCount)
-        { MenuController.MenuSettings curMemuSettings = new MenuController.MenuSettings();
-            curMemuSettings.ModuleID = ModuleId;
-            curMemuSettings.ShowEmptyCategories = false;
-            curMemuSettings.CountArticles = true;
-            curMemuSettings.CountEvents = true;
-            curMemuSettings.EventsFilterType = EventsFilterType.AllFutureEvents;
-            curMemuSettings.CountEventsLimitByDays = 0;
-            curMemuSettings.PermissionSource = SecuritySettings.PermissionSources.ModuleLevelPermissions;
-            curMemuSettings.PermissionSourceID = ModuleId;
-            curMemuSettings.ShowAllCategories = true; 
-            CategoryMenuItems  = CategoryController.ItemsForCategoryMenuWithFilterAndCount(PortalSettings, UserInfo, curMemuSettings, LocaleCode, TabId, ModuleId, true, 0, 0);
+        { MenuController.MenuSettings curMenuSettings = new MenuController.MenuSettings();
+            curMenuSettings.ModuleID = ModuleId;
+            curMenuSettings.ShowEmptyCategories = false;
+            curMenuSettings.CountArticles = true;
+            curMenuSettings.CountEvents = true;
+            curMenuSettings.EventsFilterType = EventsFilterType.AllFutureEvents;
+            curMenuSettings.CountEventsLimitByDays = 0;
+            curMenuSettings.PermissionSource = SecuritySettings.PermissionSources.ModuleLevelPermissions;
+            curMenuSettings.PermissionSourceID = ModuleId;
+            curMenuSettings.ShowAllCategories = true; 
+            categoryMenuItems  = CategoryController.ItemsForCategoryMenuWithFilterAndCount(PortalSettings, UserInfo, curMenuSettings, LocaleCode, TabId, ModuleId, true, 0, 0);
         }
 
         if (tokensList.Count > 0)
@@ -83,19 +83,19 @@ namespace EvriRen.Modules.LanraVexNews {
                             SharingInfo curSharingInfo = sharingInfoByArticle[category.PortalID];
                             string mediumImageSize = category.CategoryImage;
                             string mediumImagePath = ResolveUrl(curSharingInfo.HomeDirectory + "/WGF_Image.aspx?p=" + category.CategoryID + "&MW=" + ((SettingsController.NewsSettings)GetModuleSettings()).ThumbImageWidth + ((SettingsController.NewsSettings)GetModuleSettings()).ThumbImageHeight + "&fr=0&m=" + ModuleId + "&tm=" + category.CategoryImage);
-                            int rI_ = 0;
-                            while (renderedTemplate.Contains("[CATEGORY:IMAGE:") && rI_ < 15)
+                            int imageTokenPasses = 0;
+                            while (renderedTemplate.Contains("[CATEGORY:IMAGE:") && imageTokenPasses < 15)
                             {
-                                rI_++;
+                                imageTokenPasses++;
                                 string imageToken = renderedTemplate.Substring(renderedTemplate.IndexOf("[CATEGORY:IMAGE:"));
                                 imageToken = imageToken.Substring(0, imageToken.IndexOf("]") + 1);
                                 if (mediumImageSize.Length > 4)
                                 {
                                     imageToken = renderedTemplate.Substring(renderedTemplate.IndexOf("[CATEGORY:IMAGE:"));
                                     imageToken = imageToken.Substring(0, imageToken.IndexOf("]") + 1);
-                                    string[] _imageToken = imageToken.Split(':');
-                                    if (_imageToken.Length < 6) { break; } // [CATEGORY:IMAGE:DEFAULT] and [CATEGORY:IMAGE:END] are replaced below
-                                    if (mediumImagePath.StartsWith(_imageToken[3] + _imageToken[5].Replace("]", "") + "&fr=0&m="))
+                                    string[] imageTokenParts = imageToken.Split(':');
+                                    if (imageTokenParts.Length < 6) { break; } // [CATEGORY:IMAGE:DEFAULT] and [CATEGORY:IMAGE:END] are replaced below
+                                    if (mediumImagePath.StartsWith(imageTokenParts[3] + imageTokenParts[5].Replace("]", "") + "&fr=0&m="))
                                     {
                                         if (!File.Exists(Server.MapPath(mediumImagePath)))
                                         {
@@ -111,10 +111,10 @@ namespace EvriRen.Modules.LanraVexNews {
                                         {
                                             usedExtension = Path.GetFileNameWithoutExtension(usedExtension) + ".webp";
                                         }
-                                        mediumImageSize = ResolveUrl(curSharingInfo.HomeDirectory + "/WGF_Image.aspx?p=" + category.CategoryID + "&MW=" + _imageToken[3] + (_imageToken[5].Replace("]", "")) + "&fr=0&m=" + ModuleId + "&tm=" + usedExtension);
+                                        mediumImageSize = ResolveUrl(curSharingInfo.HomeDirectory + "/WGF_Image.aspx?p=" + category.CategoryID + "&MW=" + imageTokenParts[3] + (imageTokenParts[5].Replace("]", "")) + "&fr=0&m=" + ModuleId + "&tm=" + usedExtension);
                                         if (!File.Exists(Server.MapPath(mediumImageSize)))
                                         {
-                                            NewsData.SmartResizeAndCrop(curSharingInfo.portalInfo.HomeDirectoryMapPath, curSharingInfo.HomeDirectory, category.CategoryImage, System.Convert.ToInt32(_imageToken[3]), System.Convert.ToInt32(_imageToken[5].Replace("]", "")), "WGF_Image.aspx?p=" + category.CategoryID, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, "&tm=", ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, GetAcceptsWebP(), 95);
+                                            NewsData.SmartResizeAndCrop(curSharingInfo.portalInfo.HomeDirectoryMapPath, curSharingInfo.HomeDirectory, category.CategoryImage, System.Convert.ToInt32(imageTokenParts[3]), System.Convert.ToInt32(imageTokenParts[5].Replace("]", "")), "WGF_Image.aspx?p=" + category.CategoryID, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, "&tm=", ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, GetAcceptsWebP(), 95);
                                         }
 
                                         renderedTemplate = renderedTemplate.Replace(imageToken, mediumImageSize);
@@ -166,9 +166,9 @@ namespace EvriRen.Modules.LanraVexNews {
                             break;
 
                         case "CATEGORYITEMCOUNT":
-                            if (CategoryMenuItems != null)
-                            { if (CategoryMenuItems.Any(cI => cI.CategoryID == category.CategoryID))
-                                { renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMCOUNT]", CategoryMenuItems.FirstOrDefault(cI => cI.CategoryID == category.CategoryID).Count.ToString()); }
+                            if (categoryMenuItems != null)
+                            { if (categoryMenuItems.Any(cI => cI.CategoryID == category.CategoryID))
+                                { renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMCOUNT]", categoryMenuItems.FirstOrDefault(cI => cI.CategoryID == category.CategoryID).Count.ToString()); }
                                 else renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMCOUNT]", string.Empty);
                             } else renderedTemplate = renderedTemplate.Replace("[CATEGORYITEMCOUNT]", "");
                             break;
@@ -192,15 +192,15 @@ namespace EvriRen.Modules.LanraVexNews {
     }
 
 
-    #region BulletCode
+    #region List template parts
     private string RenderTemplate(string html, List<Article> articles)
     {
         if (string.IsNullOrEmpty(html)) { return string.Empty; }
         string curHtml = string.Empty;
         if (html.Contains("[ITEMS:DELIMITER:PARTIAL]"))
         {
-            string[] arr_TemplatesPartial = html.Split(new string[] {"[ITEMS:DELIMITER:PARTIAL]"}, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string temp in arr_TemplatesPartial)
+            string[] partialTemplates = html.Split(new string[] {"[ITEMS:DELIMITER:PARTIAL]"}, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string temp in partialTemplates)
             {
                 string paginationRange = temp.Substring(temp.IndexOf("range:") + 13);
                 paginationRange = paginationRange.Substring(0, paginationRange.IndexOf('"'));
@@ -224,51 +224,51 @@ namespace EvriRen.Modules.LanraVexNews {
     #region ---------------- RSS LINK CONTROL IN TEMPLATE
                 if (curHtml.Contains("[NEWSRSSURL]") && curHtml.Contains("[IF:RSSLINK]") && curHtml.Contains("[/IF:RSSLINK]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:RSSLINK]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:RSSLINK]") + 13);
+                    string conditionalBlock = curHtml.Substring(curHtml.IndexOf("[IF:RSSLINK]")); conditionalBlock = conditionalBlock.Substring(0, conditionalBlock.IndexOf("[/IF:RSSLINK]") + 13);
                     if (GetListHasItems() && ((SettingsController.NewsSettings)GetModuleSettings()).ShowRSSLink)
                     {
-                        string _fix_token2_ = _fix_token1_;
-                        _fix_token1_ = _fix_token1_.Replace("[IF:RSSLINK]", "").Replace("[/IF:RSSLINK]", "");
+                        string originalBlock = conditionalBlock;
+                        conditionalBlock = conditionalBlock.Replace("[IF:RSSLINK]", "").Replace("[/IF:RSSLINK]", "");
 
                         if (GetUseFriendlyUrls())
                         {
-                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "~/rss.aspx?tabid=" + TabId + "&mid=" + ModuleId + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : "&" + GetSocialQueryString())));
+                            conditionalBlock = conditionalBlock.Replace("[NEWSRSSURL]", DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "~/rss.aspx?tabid=" + TabId + "&mid=" + ModuleId + (string.IsNullOrEmpty(GetSocialQueryString()) ? "" : "&" + GetSocialQueryString())));
                         }
                         else
                         {
-                            _fix_token1_ = _fix_token1_.Replace("[NEWSRSSURL]", Globals.NavigateURL(TabId, "RSS", new string[] { "moduleid=" + ModuleId, GetSocialQueryString() }));
+                            conditionalBlock = conditionalBlock.Replace("[NEWSRSSURL]", Globals.NavigateURL(TabId, "RSS", new string[] { "moduleid=" + ModuleId, GetSocialQueryString() }));
                         }
 
-                        curHtml = curHtml.Replace(_fix_token2_, _fix_token1_);
+                        curHtml = curHtml.Replace(originalBlock, conditionalBlock);
                     }
-                    else { curHtml = curHtml.Replace(_fix_token1_, ""); }
+                    else { curHtml = curHtml.Replace(conditionalBlock, ""); }
                 }
     #endregion
 
     #region ---------------- FILTER CONTROL IN TEMPLATE
                 if (curHtml.Contains("[IF:FILTER_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:FILTER_HIDEFORMHELPERTEXT]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:FILTER_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
+                    string conditionalBlock = curHtml.Substring(curHtml.IndexOf("[IF:FILTER_HIDEFORMHELPERTEXT]")); conditionalBlock = conditionalBlock.Substring(0, conditionalBlock.IndexOf("[/IF:FILTER_HIDEFORMHELPERTEXT]") + 31);
                     if (GetListHasItems())
                     {
-                        string _fix_token2_ = _fix_token1_;
-                        _fix_token1_ = _fix_token1_.Replace("[IF:FILTER_HIDEFORMHELPERTEXT]", "").Replace("[/IF:FILTER_HIDEFORMHELPERTEXT]", "");
-                        curHtml = curHtml.Replace(_fix_token2_, _fix_token1_);
+                        string originalBlock = conditionalBlock;
+                        conditionalBlock = conditionalBlock.Replace("[IF:FILTER_HIDEFORMHELPERTEXT]", "").Replace("[/IF:FILTER_HIDEFORMHELPERTEXT]", "");
+                        curHtml = curHtml.Replace(originalBlock, conditionalBlock);
                     }
-                    else { curHtml = curHtml.Replace(_fix_token1_, ""); }
+                    else { curHtml = curHtml.Replace(conditionalBlock, ""); }
                 }
     #endregion
     #region ---------------- SEARCH CONTROL IN TEMPLATE
                 if (curHtml.Contains("[IF:SEARCH_HIDEFORMHELPERTEXT]") && curHtml.Contains("[/IF:SEARCH_HIDEFORMHELPERTEXT]"))
                 {
-                    string _fix_token1_ = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); _fix_token1_ = _fix_token1_.Substring(0, _fix_token1_.IndexOf("[/IF:SEARCH_HIDEFORMHELPERTEXT]") + 31);
+                    string conditionalBlock = curHtml.Substring(curHtml.IndexOf("[IF:SEARCH_HIDEFORMHELPERTEXT]")); conditionalBlock = conditionalBlock.Substring(0, conditionalBlock.IndexOf("[/IF:SEARCH_HIDEFORMHELPERTEXT]") + 31);
                     if (GetListHasItems())
-                    { curHtml = curHtml.Replace(_fix_token1_, ""); }
+                    { curHtml = curHtml.Replace(conditionalBlock, ""); }
                     else
                     {
-                        string _fix_token2_ = _fix_token1_;
-                        _fix_token1_ = _fix_token1_.Replace("[IF:SEARCH_HIDEFORMHELPERTEXT]", "").Replace("[/IF:SEARCH_HIDEFORMHELPERTEXT]", "");
-                        curHtml = curHtml.Replace(_fix_token2_, _fix_token1_);
+                        string originalBlock = conditionalBlock;
+                        conditionalBlock = conditionalBlock.Replace("[IF:SEARCH_HIDEFORMHELPERTEXT]", "").Replace("[/IF:SEARCH_HIDEFORMHELPERTEXT]", "");
+                        curHtml = curHtml.Replace(originalBlock, conditionalBlock);
                     }
                 }
     #endregion
