@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews
         /// <summary>
         /// This Method Does All the Control Logic re: Event Date Registrations.
         /// </summary>
-        private void RenderEventRegistration(int ArticleID, int? RecurringID, ref string NewsMessage)
+        private void RenderEventRegistration(int articleId, int? recurringId, ref string newsMessage)
         {
             if (eventSignUpData == null)
             {
@@ -28,32 +28,32 @@ namespace EvriRen.Modules.LanraVexNews
                 eventSignUpParameters.News_ModuleID = ModuleId;
                 eventSignUpParameters.PortalID = PortalId;
                 eventSignUpParameters.UserID = UserInfo.UserID;
-                eventSignUpParameters.ArticleID = ArticleID;
-                eventSignUpParameters.RecurringID = RecurringID;
+                eventSignUpParameters.ArticleID = articleId;
+                eventSignUpParameters.RecurringID = recurringId;
                 eventSignUpParameters.IsAdminOrSuperUser = UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName);
                 eventSignUpData = EventsDataDB.HasEventSignUpViewPermission(eventSignUpParameters);
             }
 
             if (eventSignUpData != null && eventSignUpData.CanViewArticle && eventSignUpData.IsRegistrationEnabled)
             {
-                string RegistrationMessage = string.Empty;
+                string registrationMessage = string.Empty;
                 if (eventSignUpData.HasRegistrationRights)
                 {
-                    string replyModal = "#msgWindow" + ModuleId + "_" + ArticleID;
-                    string replyPopUp = "#regPopupWindow" + ModuleId + "_" + ArticleID;
+                    string replyModal = "#msgWindow" + ModuleId + "_" + articleId;
+                    string replyPopUp = "#regPopupWindow" + ModuleId + "_" + articleId;
                     string registrationHandlerUrl = _ControlPath + "ExternalServices/EventRegistrationHandler.ashx";
-                    string articleUrl = "?TabID=" + TabId + "&PortalID=" + PortalId + "&mid=" + ModuleId + "&ArticleID=" + ArticleID +
-                                        (RecurringID.HasValue ? ("&RecurringID=" + RecurringID + "#Form") : "#Form");
+                    string articleUrl = "?TabID=" + TabId + "&PortalID=" + PortalId + "&mid=" + ModuleId + "&ArticleID=" + articleId +
+                                        (recurringId.HasValue ? ("&RecurringID=" + recurringId + "#Form") : "#Form");
                     string dataAttributes = " data-serviceurl='" + registrationHandlerUrl + "' data-replypopup='" + replyPopUp + "' data-permalink='" + articleUrl + "'";
 
                     if (!IsPostBack)
                     {
                         //get the users state for this event from the database
-                        short registrationStatus = EventsDataDB.GetEventRegistratedUserStatus(ArticleID, RecurringID, UserId);
+                        short registrationStatus = EventsDataDB.GetEventRegistratedUserStatus(articleId, recurringId, UserId);
                         if (registrationStatus != -1)
                         {
                             //user has already registered for this event.
-                            RegistrationMessage =
+                            registrationMessage =
                                 "<div class='eds-eventRegistration'><input type='radio' id='" + replyModal + "_1' name='" + replyModal + "' value='1'" +
                                 (registrationStatus == 1 ? " checked='checked'" : string.Empty) + dataAttributes +
                                 " /><label for='" + replyModal + "_1'>" + Localization.GetString("EventRegistrationAttending", this.ControlResxFile) + "</label>" +
@@ -67,7 +67,7 @@ namespace EvriRen.Modules.LanraVexNews
                         else
                         {
                             //user has not registered for this event.
-                            RegistrationMessage =
+                            registrationMessage =
                                 "<div class='eds-eventRegistration'><input type='radio' id='" + replyModal + "_1' name='" + replyModal + "' value='1'" + dataAttributes +
                                 " /><label for='" + replyModal + "_1'>" + Localization.GetString("EventRegistrationAttending", this.ControlResxFile) + "</label>" +
                                 "<input type='radio' id='" + replyModal + "_0' name='" + replyModal + "' value='0'" + dataAttributes +
@@ -78,7 +78,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
                     else
                     {
-                        RegistrationMessage =
+                        registrationMessage =
                             "<div class='eds-eventRegistration'><input type='radio' id='" + replyModal + "_1' name='" + replyModal + "' value='1'" + dataAttributes +
                             " disabled='disabled' /><label for='" + replyModal + "_1'>" + Localization.GetString("EventRegistrationAttending", this.ControlResxFile) + "</label>" +
                             "<input type='radio' id='" + replyModal + "_0' name='" + replyModal + "' value='0'" + dataAttributes +
@@ -93,20 +93,20 @@ namespace EvriRen.Modules.LanraVexNews
                     //not logged in
                     if (UserId == -1)
                     {
-                        RegistrationMessage = "<p>" + Localization.GetString("EventRegistrationMessageForNonMembers", this.EventRegistrationResxFile);
-                        ReplaceLinkTokens(ref RegistrationMessage);
+                        registrationMessage = "<p>" + Localization.GetString("EventRegistrationMessageForNonMembers", this.EventRegistrationResxFile);
+                        ReplaceLinkTokens(ref registrationMessage);
                     }
                     else
                     {
                         //logged in but without registration rights
-                        RegistrationMessage = "<p>" + Localization.GetString("EventRegistrationWrongRole", this.EventRegistrationResxFile);
+                        registrationMessage = "<p>" + Localization.GetString("EventRegistrationWrongRole", this.EventRegistrationResxFile);
                     }
                 }
 
                 //remove the areas that are not needed for an event registration request
-                StringHelpers.RemovePartTokens("<!--##body_part_start##-->", "<!--##body_part_end##-->", ref NewsMessage);
-                StringHelpers.RemoveOnlyTokens("<!--##normalbody_part_start##-->", "<!--##body_part_end##-->", ref NewsMessage);
-                NewsMessage = NewsMessage.Replace("[BODY]", RegistrationMessage);
+                StringHelpers.RemovePartTokens("<!--##body_part_start##-->", "<!--##body_part_end##-->", ref newsMessage);
+                StringHelpers.RemoveOnlyTokens("<!--##normalbody_part_start##-->", "<!--##body_part_end##-->", ref newsMessage);
+                newsMessage = newsMessage.Replace("[BODY]", registrationMessage);
             }
         }
 
@@ -152,13 +152,13 @@ namespace EvriRen.Modules.LanraVexNews
             return Globals.NavigateURL("", urlparam.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
-        private void ApproveArticle(int ArticleId)
+        private void ApproveArticle(int articleId)
         {
             var moderateApproved = new DataAccess.ModerateApproved
             {
                 PortalID = PortalId,
                 UserID = UserId,
-                ArticleID = ArticleId,
+                ArticleID = articleId,
                 NewsModuleID = ModuleId,
                 Perm_ViewAllCategores = GetPermissions().ShowAllCategories,
                 AdminOrSuperUser = UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName),
@@ -170,9 +170,9 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (DataAccess.EditArticleApproveState(moderateApproved) == 1)
             {
-                DataAccess.UpdateAuthorArticleCountByArticleID(ArticleId, PortalId);
+                DataAccess.UpdateAuthorArticleCountByArticleID(articleId, PortalId);
 
-                EdsNotifications.SendNotificationAfterArticleApproveToggle(Page, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), PortalId, TabId, ModuleId, ArticleId, SharedResxFile, GetSocialQueryString(), GetUseFriendlyUrls());
+                EdsNotifications.SendNotificationAfterArticleApproveToggle(Page, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), PortalId, TabId, ModuleId, articleId, SharedResxFile, GetSocialQueryString(), GetUseFriendlyUrls());
 
                 // clear the cache because something has changed
                 edsCacheManager.ClearNewsAndRotatorCacheByPortal(PortalId);
@@ -194,21 +194,21 @@ namespace EvriRen.Modules.LanraVexNews
             return string.Empty;
         }
 
-        private string BuildCategoryUrl(string tabId, string forcedURL)
+        private string BuildCategoryUrl(string categoryId, string categoryName)
         {
-            if (tabId == "NewsMain" || tabId == "-1") // the root entry of the breadcrumb (key -1)
+            if (categoryId == "NewsMain" || categoryId == "-1") // the root entry of the breadcrumb (key -1)
             {
                 return Globals.NavigateURL(""); // to the home page
             }
 
-            string htmlClean = StringHelpers.ReplaceCharacters(forcedURL, this.characterReplacements);
+            string cleanName = StringHelpers.ReplaceCharacters(categoryName, this.characterReplacements);
 
             if (GetUseFriendlyUrls())
             {
                 var instance = FriendlyUrlProvider.Instance();
-                TabInfo def = new TabController().GetTab(TabId, PortalId, false);
+                TabInfo tab = new TabController().GetTab(TabId, PortalId, false);
                 return instance.FriendlyUrl(
-                    def, "tabId=" + TabId.ToString() + "&Event=" + this.ModuleId + GetListFilter() + "&New=" + tabId + "&SRC&ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean));
+                    tab, "tabId=" + TabId.ToString() + "&Event=" + this.ModuleId + GetListFilter() + "&New=" + categoryId + "&SRC&ArticleName=" + StringHelpers.CleanNameForURLQuery(cleanName));
             }
 
             return Globals.NavigateURL(
@@ -216,10 +216,10 @@ namespace EvriRen.Modules.LanraVexNews
                 new[]
                     {
                        "Event=" + ModuleId.ToString(),
-                       "New=" + tabId,
+                       "New=" + categoryId,
                        "SRC",
                        string.IsNullOrEmpty(GetListFilter()) ? string.Empty : GetListFilter().Replace("sc=", string.Empty),
-                       "ArticleName=" + StringHelpers.CleanNameForURLQuery(htmlClean)
+                       "ArticleName=" + StringHelpers.CleanNameForURLQuery(cleanName)
                     });
         }
 
@@ -310,7 +310,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         private string BuildBreadCrumbs(string newsMessage, int currentArticleId)
         {
-            string str = string.Empty;
+            string breadcrumbTemplate = string.Empty;
 
             if (GetCurrentArticle() != null)
             {
@@ -324,7 +324,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (endindx != -1)
                     {
-                        str = GetArticleDetailTemplate().Substring(indx + startstring.Length, endindx - indx - startstring.Length);
+                        breadcrumbTemplate = GetArticleDetailTemplate().Substring(indx + startstring.Length, endindx - indx - startstring.Length);
                     }
                 }
             }
@@ -340,12 +340,12 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (endindx != -1)
                     {
-                        str = newsMessage.Substring(indx + startstring.Length, endindx - indx - startstring.Length);
+                        breadcrumbTemplate = newsMessage.Substring(indx + startstring.Length, endindx - indx - startstring.Length);
                     }
                 }
             }
 
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(breadcrumbTemplate))
             {
                 return string.Empty;
             }
@@ -357,7 +357,7 @@ namespace EvriRen.Modules.LanraVexNews
             if (categories.Count > 0)
             {
                 categories.Insert(0, -1, PortalSettings.ActiveTab.TabName);
-                string tmpBread = str;
+                string tmpBread = breadcrumbTemplate;
 
                 if (GetModuleSettings().ModuleBoundToCategory != -1)
                 {
@@ -366,7 +366,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (foundBound || (int)catInfo.Key == -1)
                         {
-                            tmpBread = str;
+                            tmpBread = breadcrumbTemplate;
 
                             if (tmpBread.Contains("[RX]"))
                             {
@@ -398,7 +398,7 @@ namespace EvriRen.Modules.LanraVexNews
                 
                 foreach (DictionaryEntry catInfo in categories)
                 {
-                    tmpBread = str;
+                    tmpBread = breadcrumbTemplate;
 
                     if (tmpBread.Contains("[RX]"))
                     {
