@@ -23,11 +23,11 @@ namespace EvriRen.Modules.LanraVexNews
         private int secondaryFilterId;
 
 
-        #region Backing Fields
+        #region Article List Fields
 
-        private int? eventRecurringIDBackingField;
+        private int? openArticleRecurringID;
 
-        private string notUsedBackingField;
+        private string articlesIdQueryValue;
 
         private NewsDataController.NewsArticles newsArticles;
 
@@ -39,9 +39,9 @@ namespace EvriRen.Modules.LanraVexNews
             try
             {
                 bool openArticleLinkInListMode = false;
-                if (GetModuleSettings().OpenArticleLinkInListMode && !string.IsNullOrEmpty(notUsedBackingField))
+                if (GetModuleSettings().OpenArticleLinkInListMode && !string.IsNullOrEmpty(articlesIdQueryValue))
                 {
-                    if (Request.QueryString["PublicOpenArticleModuleId"] != null && Request.QueryString["PublicOpenArticleModuleId"] == ModuleId.ToString() && StringHelpers.ConvertToIntSql(notUsedBackingField, out publicOpenArticleID))
+                    if (Request.QueryString["PublicOpenArticleModuleId"] != null && Request.QueryString["PublicOpenArticleModuleId"] == ModuleId.ToString() && StringHelpers.ConvertToIntSql(articlesIdQueryValue, out publicOpenArticleID))
                     {
                         openArticleLinkInListMode = true;
                         if (Request.QueryString["PublicOpenArticleRecurringEventID"] != null)
@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
                             int eventRecurringIDTemp;
                             if (Int32.TryParse(Request.QueryString["PublicOpenArticleRecurringEventID"], out eventRecurringIDTemp) && eventRecurringIDTemp > 0)
                             {
-                                this.eventRecurringIDBackingField = eventRecurringIDTemp;
+                                this.openArticleRecurringID = eventRecurringIDTemp;
                             }
                         }
                         if (pageIndex > 1)
@@ -66,7 +66,7 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (pageIndex < 11)
                         {
-                            SetListCacheKey("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetAcceptsWebP() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + eventRecurringIDBackingField : "") + ListCacheKeyScope);
+                            SetListCacheKey("ModuleNews|" + PortalId + "_" + ModuleId + "|" + pageIndex + "|" + GetAcceptsWebP() + "_" + DotNetNuke.Services.Localization.Localization.GetPageLocale(PortalSettings).Name + (GetIsMobileDevice() ? "_" : "") + (openArticleLinkInListMode ? "_" + publicOpenArticleID + "_" + openArticleRecurringID : "") + ListCacheKeyScope);
 
                             this.articleListCache = DotNetNuke.Common.Utilities.DataCache.GetCache(GetListCacheKey()) as ListContentCacheData;
                             if (this.articleListCache != null)
@@ -151,9 +151,9 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (pageIndex == 0 || pageIndex == 1)
                         {
-                            if (this.eventRecurringIDBackingField.HasValue && newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value))
+                            if (this.openArticleRecurringID.HasValue && newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.openArticleRecurringID.Value))
                             {
-                                int contentIndex = newsArticles.listArticle.FindIndex(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value);
+                                int contentIndex = newsArticles.listArticle.FindIndex(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.openArticleRecurringID.Value);
 
                                 Article singleContent = newsArticles.listArticle[contentIndex];
                                 newsArticles.listArticle.RemoveAt(contentIndex);
@@ -169,7 +169,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                                 newsArticles.listArticle.Insert(0, singleContent);
                             }
-                            else if (EnsureArticleLoaded(publicOpenArticleID, eventRecurringIDBackingField) && GetCurrentArticle() != null)
+                            else if (EnsureArticleLoaded(publicOpenArticleID, openArticleRecurringID) && GetCurrentArticle() != null)
                             {
                                 newsArticles.listArticle.Insert(0, GetCurrentArticle());
                                 if (newsArticles.listArticle.Count > rowsForRightOrSecondFetch - rowsForLeftOrFirstFetch + 1)
@@ -181,9 +181,9 @@ namespace EvriRen.Modules.LanraVexNews
                     
                     if (openArticleLinkInListMode && pageIndex > 1 && newsArticles.listArticle.Count >= (rowsForRightOrSecondFetch - rowsForLeftOrFirstFetch))
                     {
-                        if (this.eventRecurringIDBackingField.HasValue && newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value))
+                        if (this.openArticleRecurringID.HasValue && newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.openArticleRecurringID.Value))
                         {
-                            newsArticles.listArticle.Remove(newsArticles.listArticle.FirstOrDefault(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.eventRecurringIDBackingField.Value));
+                            newsArticles.listArticle.Remove(newsArticles.listArticle.FirstOrDefault(c => c.ArticleID == publicOpenArticleID && c.EventInfo != null && c.EventInfo.RecurringID == this.openArticleRecurringID.Value));
                             newsArticles.listArticle.RemoveAt(newsArticles.listArticle.Count - 1);
                         }
                         else if (newsArticles.listArticle.Any(c => c.ArticleID == publicOpenArticleID))
@@ -211,14 +211,14 @@ namespace EvriRen.Modules.LanraVexNews
             }
         }
 
-        private bool EnsureArticleLoaded(int articleId, int? itemId)
+        private bool EnsureArticleLoaded(int articleId, int? recurringId)
         {
             if (GetCurrentArticle() != null)
             {
                 return true;
             }
 
-            SetCurrentArticle(new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).GetArticle(PortalId, GetModuleSettings(), GetPermissions(), articleId, itemId));
+            SetCurrentArticle(new NewsDataController(PortalSettings, UserInfo, GetPortalSettings().DaylightSavingTime).GetArticle(PortalId, GetModuleSettings(), GetPermissions(), articleId, recurringId));
 
             if (GetCurrentArticle() == null)
             {
@@ -230,7 +230,7 @@ namespace EvriRen.Modules.LanraVexNews
                 sharingInfoByArticle.Add(GetCurrentArticle().PortalID, new SharingInfo(GetCurrentArticle().PortalID, Request.ApplicationPath));
             }
 
-            GetCurrentArticle().CheckEventArticle(itemId, GetCurrentLocale());
+            GetCurrentArticle().CheckEventArticle(recurringId, GetCurrentLocale());
 
             return true;
         }

@@ -75,7 +75,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             Context.Items[ContextItemsKey + ModuleId] = this;
             newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).Concat(Request.QueryString.GetValues(null) ?? new string[0]).ToList();
-            notUsedBackingField = Request.QueryString["ArticlesID"];
+            articlesIdQueryValue = Request.QueryString["ArticlesID"];
             base.OnInit(e);
         }
 
