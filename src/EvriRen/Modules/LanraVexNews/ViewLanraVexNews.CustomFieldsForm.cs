@@ -22,7 +22,7 @@ namespace EvriRen.Modules.LanraVexNews
         private void BuildCustomFields(Int32 _TemplateGroupID, bool IsPreview)
         {
             if (_TemplateGroupID < 1) return;
-            commentsPageSize = _TemplateGroupID;
+            customFieldsTemplateGroupId = _TemplateGroupID;
             customFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLoc(_TemplateGroupID, GetCurrentLocale());
             if (customFieldsData.Tables[0].Rows.Count < 1) return;
             phCustomFields.Visible = true;
@@ -1235,7 +1235,7 @@ namespace EvriRen.Modules.LanraVexNews
 											StringTable.StringLookup.Get(3620) + field[
 											StringTable.StringLookup.Get(796)].ToString() 
 											+ StringTable.StringLookup.Get(3394));
-                                            isArticleLoaded2 = true;
+                                            isCheckBoxListPostBack = true;
                                         }
                                         done = true;
                                     }
@@ -1311,7 +1311,7 @@ namespace EvriRen.Modules.LanraVexNews
 													StringTable.StringLookup.Get(3620) + field[
 													StringTable.StringLookup.Get(796)].ToString()
 													+ StringTable.StringLookup.Get(3394));
-                                                    isArticleLoaded2 = true;
+                                                    isCheckBoxListPostBack = true;
                                                 }
                                                 done = true;
                                             }
@@ -1328,7 +1328,7 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(3620) + field[
 									StringTable.StringLookup.Get(796)].ToString() + 
 									StringTable.StringLookup.Get(3394));
-                                    isArticleLoaded2 = true;
+                                    isCheckBoxListPostBack = true;
                                 }
                             }
                             else
@@ -1351,7 +1351,7 @@ namespace EvriRen.Modules.LanraVexNews
 										3302), StringTable.StringLookup.Get(3620) + field[
 										StringTable.StringLookup.Get(796)].ToString()
 										+ StringTable.StringLookup.Get(3394));
-                                        isArticleLoaded2 = true;
+                                        isCheckBoxListPostBack = true;
                                     }
                                     done = true;
                                 }
@@ -1427,7 +1427,7 @@ namespace EvriRen.Modules.LanraVexNews
                             string cf = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            contactFormErrors.Add(cf);
+                            uploadFieldIds.Add(cf);
                             HtmlInputButton btnRemove = new HtmlInputButton();
                             btnRemove.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1457,7 +1457,7 @@ namespace EvriRen.Modules.LanraVexNews
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
                             CommentItem _icf = _importCF;
-                            commentItems.Add(_icf);
+                            uploadFields.Add(_icf);
                             myDiv.Controls.Add(pnlI);
                             break;
                         }

@@ -293,13 +293,13 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected string includeArticleVotingJS;
 
-        private int commentsPageSize;
+        private int customFieldsTemplateGroupId;
 
 
 
         private bool isCustomFieldsPostBack;
 
-        private bool isArticleLoaded2;
+        private bool isCheckBoxListPostBack;
 
 
 

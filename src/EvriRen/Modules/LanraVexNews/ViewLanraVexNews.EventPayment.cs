@@ -88,7 +88,7 @@ namespace EvriRen.Modules.LanraVexNews
                     { "Telephone", 6 }
                 };
 
-                    foreach (string userInfoKey in categoryKeys)
+                    foreach (string userInfoKey in profilePropertyKeys)
                     {
                         int index;
 

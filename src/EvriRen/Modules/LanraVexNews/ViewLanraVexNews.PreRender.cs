@@ -456,9 +456,9 @@ namespace EvriRen.Modules.LanraVexNews
 
                             if (this.GetCurrentArticle().EventInfo.RegistrationCFtemplateID != null)
                             {
-                                if (contactFormErrors.Count > 0)
+                                if (uploadFieldIds.Count > 0)
                                 {
-                                    foreach (string templateComponentID in contactFormErrors)
+                                    foreach (string templateComponentID in uploadFieldIds)
                                     {
                                         var btnClear = (HtmlInputButton)phCustomFields.FindControl(templateComponentID + "_btnClear");
                                         var uploadAttachment = (FileUpload)phCustomFields.FindControl(templateComponentID + "_uploadAttachment");
@@ -469,7 +469,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                     }
                                 }
-                                if (commentItems.Count > 0)
+                                if (uploadFields.Count > 0)
                                 {
                                     this.includeRegistrationCusotmFieldsJS += @"
                                               lanraVexnewsVar.eventregistrationDefferedObjects ={};
@@ -478,7 +478,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 + StringTable.StringLookup.Get(34262) + this.hfUploadFieldState.ClientID
                                                 + StringTable.StringLookup.Get(35202);
 
-                                    foreach (CommentItem eventRegistartionCustomField in commentItems)
+                                    foreach (CommentItem eventRegistartionCustomField in uploadFields)
                                     {
                                         var btnClear = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnClear");
                                         var btnAdd = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnAdd");

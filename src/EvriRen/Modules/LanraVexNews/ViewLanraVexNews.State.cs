@@ -46,14 +46,14 @@ namespace EvriRen.Modules.LanraVexNews
         protected string EDNViewArticleID = string.Empty;
         private DataSet customFieldsData = new DataSet();
         private List<CFLastTriggerdByList> customFieldTriggers = new List<CFLastTriggerdByList>();
-        private List<string> contactFormErrors = new List<string>();
-        private List<CommentItem> commentItems = new List<CommentItem>();
+        private List<string> uploadFieldIds = new List<string>();
+        private List<CommentItem> uploadFields = new List<CommentItem>();
         private List<Control> dynamicControls = new List<Control>();
         private Dictionary<int, SharingInfo> sharingInfoByArticle = new Dictionary<int, SharingInfo>();
         private List<CatalogCategory> categories = new List<CatalogCategory>();
         private int ContentStartIndex = -1;
         private int ContentEndIndex = -1;
-        private string[] categoryKeys = { string5526, string5596, string5668, string5744, string5830, string5886 };
+        private string[] profilePropertyKeys = { string5526, string5596, string5668, string5744, string5830, string5886 };
         protected string lbReplayToCommentloc = string4180;
         protected string lbDeleteCommentLoc = string4214;
         protected string lbEditCommentLoc = string4270;
@@ -110,7 +110,7 @@ namespace EvriRen.Modules.LanraVexNews
         private string commentsResxFile = string656;
         private string basePathValue;
 
-        #region Protected Properties
+        #region Accessors
         private NewsControlType GetControlType()
         {
             return controlType;
