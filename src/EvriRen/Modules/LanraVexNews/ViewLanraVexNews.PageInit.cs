@@ -2194,14 +2194,14 @@ namespace EvriRen.Modules.LanraVexNews
 
                                                 bool orSearchElements = settings.CFUseORBetweenElements;
 
-                                                if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] != null)
+                                                if (Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] != null)
                                                 {
                                                     if (
-                                                        Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_AND
-                                                        || Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR
+                                                        Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_AND
+                                                        || Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_OR
                                                         )
                                                     {
-                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR)
+                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_OR)
                                                         {
                                                             orSearchElements = true;
                                                         }

@@ -13,9 +13,9 @@ namespace EvriRen.Modules.LanraVexNews
     public partial class ViewLanraVexNews : NewsBase
     {
         // query-string key of the advanced custom-field search operator and its two values
-        public const string URL_OPERATIOR_ADV_CF = "cfoperator";
-        public const string URL_OPERATIOR_ADV_CF_AND = "and";
-        public const string URL_OPERATIOR_ADV_CF_OR = "or";
+        public const string URL_OPERATOR_ADV_CF = "cfoperator";
+        public const string URL_OPERATOR_ADV_CF_AND = "and";
+        public const string URL_OPERATOR_ADV_CF_OR = "or";
 
         // a filtered list (Event=<module id>) writes its item count into [REPLACE]
         private const string NewsUrlParameter = "Event";
