@@ -8,7 +8,7 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 namespace EvriRen.Modules.LanraVexNews
 {
     /// <summary>
-    /// Members of the view control that the other slices call and none of them holds.
+    /// Members of the view control that its other partial files call: search constants, the load-more list, opening an article.
     /// </summary>
     public partial class ViewLanraVexNews : NewsBase
     {
@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
             get { return liDynamicScrollingMarkup.Visible; }
         }
 
-        /// <summary>The load-more button B wrote for the items that follow the rendered list (its text counts them), empty after the last.</summary>
+        /// <summary>The load-more button Page_Load wrote for the items that follow the rendered list (its text counts them), empty after the last.</summary>
         internal string ListMoreMarkup
         {
             get { return ListHasMore ? liDynamicScrollingMarkup.Text : string.Empty; }
@@ -154,7 +154,7 @@ namespace EvriRen.Modules.LanraVexNews
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
 
-            // an article with a gallery loads the lightbox of the gallery settings (as B does for a list with a gallery), which OnPreRender registers
+            // an article with a gallery loads the lightbox of the gallery settings (as Page_Load does for a list with a gallery), which OnPreRender registers
             if (article.ArticleGalleryID.HasValue)
             {
                 ListHelpers.GravityGallerySettings gallerySettings = null;
