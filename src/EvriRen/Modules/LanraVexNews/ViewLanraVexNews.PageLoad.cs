@@ -98,9 +98,9 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 this.ModuleConfiguration.ModuleTitle = currentFilter;
                             }
-                            else if (!string.IsNullOrEmpty(((DotNetNuke.Entities.Content.ContentItem)this.ModuleContext.Configuration).Content))
+                            else if (!string.IsNullOrEmpty(this.ModuleContext.Configuration.Content))
                             {
-                                this.ModuleConfiguration.ModuleTitle = ((DotNetNuke.Entities.Content.ContentItem)this.ModuleContext.Configuration).Content;
+                                this.ModuleConfiguration.ModuleTitle = this.ModuleContext.Configuration.Content;
                             }
                         }
 
