@@ -191,8 +191,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     publicRecurringID = newsArticles.listArticle[0].RecurringID;
                                     if (UserId == -1)
                                     {
-                                        object cache = new ViewLanraVexNews.FilterArticleByIdCache {ArticleExists = true, ArticleID = publicOpenArticleID, RecurringID = publicRecurringID };
-                                        edsCacheManager.SetCache(filteringCacheKey, cache);
+                                        edsCacheManager.SetCache(filteringCacheKey, new ViewLanraVexNews.FilterArticleByIdCache {ArticleExists = true, ArticleID = publicOpenArticleID, RecurringID = publicRecurringID });
                                     }
                                 }
                                 else
@@ -634,8 +633,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             var fromDateTime = new DateTime(yPart, tPart, 1, 0, 0, 0);
 
-                                            var tmpDate = fromDateTime.AddMonths(1);
-                                            var toDateTime = tmpDate.AddSeconds(-1);
+                                            var toDateTime = fromDateTime.AddMonths(1).AddSeconds(-1);
 
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
@@ -725,8 +723,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         {
                                             var fromDateTime = new DateTime(yPart, 1, 1, 0, 0, 0);
 
-                                            var tmpDate = fromDateTime.AddYears(1);
-                                            var toDateTime = tmpDate.AddSeconds(-1);
+                                            var toDateTime = fromDateTime.AddYears(1).AddSeconds(-1);
 
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
