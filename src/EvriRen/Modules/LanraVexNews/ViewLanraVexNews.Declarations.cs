@@ -347,12 +347,6 @@ namespace EvriRen.Modules.LanraVexNews
 
 
 
-        /// <summary>
-        /// Module Settings
-        /// </summary>
-        /// <summary>
-        /// Portal Settings
-        /// </summary>
 
 
 
