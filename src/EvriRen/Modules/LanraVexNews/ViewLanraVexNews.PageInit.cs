@@ -1767,55 +1767,55 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsPublishDate))
                                                             break;
 
-                                                        var datetoParse =
+                                                        var parsedFrom =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewspubdatefrom_" + sParams[1]]));
-                                                        var datefromParse =
+                                                        var parsedTo =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewspubdateto_" + sParams[1]]));
 
-                                                        if (!datetoParse.HasValue && !datefromParse.HasValue)
+                                                        if (!parsedFrom.HasValue && !parsedTo.HasValue)
                                                             break;
-                                                        if (datetoParse.HasValue && datefromParse.HasValue)
+                                                        if (parsedFrom.HasValue && parsedTo.HasValue)
                                                         {
-                                                            if (datetoParse.Value > datefromParse.Value)
+                                                            if (parsedFrom.Value > parsedTo.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParse.Value == datefromParse.Value)
+                                                            else if (parsedFrom.Value == parsedTo.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
-                                                                        datetoParse.Value.Month, datetoParse.Value.Day, 0, 0, 0),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFrom.Value.Year,
+                                                                        parsedFrom.Value.Month, parsedFrom.Value.Day, 0, 0, 0),
                                                                         PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
-                                                                        datetoParse.Value.Month, datetoParse.Value.Day, 23, 59, 59),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFrom.Value.Year,
+                                                                        parsedFrom.Value.Month, parsedFrom.Value.Day, 23, 59, 59),
                                                                         PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParse.Value < datefromParse.Value)
+                                                            else if (parsedFrom.Value < parsedTo.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFrom.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedTo.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParse.HasValue)
+                                                        else if (parsedFrom.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFrom.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1823,7 +1823,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedTo.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1835,55 +1835,55 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsDateAdded))
                                                             break;
 
-                                                        var datetoParseAdded =
+                                                        var parsedFromAdded =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewsdateaddedfrom_" + sParams[1]]));
-                                                        var datefromParseAdded =
+                                                        var parsedToAdded =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewsdateaddedto_" + sParams[1]]));
 
-                                                        if (!datetoParseAdded.HasValue && !datefromParseAdded.HasValue)
+                                                        if (!parsedFromAdded.HasValue && !parsedToAdded.HasValue)
                                                             break;
-                                                        if (datetoParseAdded.HasValue && datefromParseAdded.HasValue)
+                                                        if (parsedFromAdded.HasValue && parsedToAdded.HasValue)
                                                         {
-                                                            if (datetoParseAdded.Value > datefromParseAdded.Value)
+                                                            if (parsedFromAdded.Value > parsedToAdded.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseAdded.Value == datefromParseAdded.Value)
+                                                            else if (parsedFromAdded.Value == parsedToAdded.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
-                                                                    datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 0, 0, 0),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromAdded.Value.Year,
+                                                                    parsedFromAdded.Value.Month, parsedFromAdded.Value.Day, 0, 0, 0),
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
-                                                                    datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 23, 59, 59),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromAdded.Value.Year,
+                                                                    parsedFromAdded.Value.Month, parsedFromAdded.Value.Day, 23, 59, 59),
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseAdded.Value < datefromParseAdded.Value)
+                                                            else if (parsedFromAdded.Value < parsedToAdded.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromAdded.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToAdded.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseAdded.HasValue)
+                                                        else if (parsedFromAdded.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromAdded.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1891,7 +1891,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToAdded.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1903,58 +1903,58 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsExpireDate))
                                                             break;
 
-                                                        var datetoParseExp =
+                                                        var parsedFromExp =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewsexpiryfrom_" + sParams[1]]));
-                                                        var datefromParseExp =
+                                                        var parsedToExp =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewsexpiryto_" + sParams[1]]));
 
-                                                        if (!datetoParseExp.HasValue && !datefromParseExp.HasValue)
+                                                        if (!parsedFromExp.HasValue && !parsedToExp.HasValue)
                                                             break;
-                                                        if (datetoParseExp.HasValue && datefromParseExp.HasValue)
+                                                        if (parsedFromExp.HasValue && parsedToExp.HasValue)
                                                         {
-                                                            if (datetoParseExp.Value > datefromParseExp.Value)
+                                                            if (parsedFromExp.Value > parsedToExp.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseExp.Value == datefromParseExp.Value)
+                                                            else if (parsedFromExp.Value == parsedToExp.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromExp.Value.Year,
+                                                                        parsedFromExp.Value.Month, parsedFromExp.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromExp.Value.Year,
+                                                                        parsedFromExp.Value.Month, parsedFromExp.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseExp.Value < datefromParseExp.Value)
+                                                            else if (parsedFromExp.Value < parsedToExp.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromExp.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToExp.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseExp.HasValue)
+                                                        else if (parsedFromExp.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1965,58 +1965,58 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsLastModified))
                                                             break;
 
-                                                        var datetoParseModified =
+                                                        var parsedFromModified =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewslastmodifiedfrom_" + sParams[1]]));
-                                                        var datefromParseModified =
+                                                        var parsedToModified =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewslastmodifiedto_" + sParams[1]]));
 
-                                                        if (!datetoParseModified.HasValue && !datefromParseModified.HasValue)
+                                                        if (!parsedFromModified.HasValue && !parsedToModified.HasValue)
                                                             break;
-                                                        if (datetoParseModified.HasValue && datefromParseModified.HasValue)
+                                                        if (parsedFromModified.HasValue && parsedToModified.HasValue)
                                                         {
-                                                            if (datetoParseModified.Value > datefromParseModified.Value)
+                                                            if (parsedFromModified.Value > parsedToModified.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseModified.Value == datefromParseModified.Value)
+                                                            else if (parsedFromModified.Value == parsedToModified.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromModified.Value.Year,
+                                                                        parsedFromModified.Value.Month, parsedFromModified.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromModified.Value.Year,
+                                                                        parsedFromModified.Value.Month, parsedFromModified.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseModified.Value < datefromParseModified.Value)
+                                                            else if (parsedFromModified.Value < parsedToModified.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromModified.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToModified.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseModified.HasValue)
+                                                        else if (parsedFromModified.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -2028,49 +2028,49 @@ namespace EvriRen.Modules.LanraVexNews
                                                             || !settings.SearchEvents)
                                                             break;
 
-                                                        var datetoParseEventStart =
+                                                        var parsedFromEventStart =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["borderfrom_" + sParams[1]]));
-                                                        var datefromParseEventStart =
+                                                        var parsedToEventStart =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["borderto_" + sParams[1]]));
 
-                                                        if (!datetoParseEventStart.HasValue && !datefromParseEventStart.HasValue)
+                                                        if (!parsedFromEventStart.HasValue && !parsedToEventStart.HasValue)
                                                             break;
 
-                                                        if (datetoParseEventStart.HasValue && datefromParseEventStart.HasValue)
+                                                        if (parsedFromEventStart.HasValue && parsedToEventStart.HasValue)
                                                         {
-                                                            if (datetoParseEventStart.Value > datefromParseEventStart.Value)
+                                                            if (parsedFromEventStart.Value > parsedToEventStart.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseEventStart.Value == datefromParseEventStart.Value)
+                                                            else if (parsedFromEventStart.Value == parsedToEventStart.Value)
                                                             {
                                                                 filterCF.EventFromDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromEventStart.Value.Year,
+                                                                    parsedFromEventStart.Value.Month, parsedFromEventStart.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.EventToDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromEventStart.Value.Year,
+                                                                    parsedFromEventStart.Value.Month, parsedFromEventStart.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
                                                             }
-                                                            else if (datetoParseEventStart.Value < datefromParseEventStart.Value)
+                                                            else if (parsedFromEventStart.Value < parsedToEventStart.Value)
                                                             {
                                                                 filterCF.EventFromDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.EventToDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                             }
                                                         }
-                                                        else if (datetoParseEventStart.HasValue)
+                                                        else if (parsedFromEventStart.HasValue)
                                                         {
                                                             filterCF.EventFromDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
                                                         else
                                                         {
                                                             filterCF.EventToDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
 
                                                         if (filterCF.EventFromDateTime != null || filterCF.EventToDateTime != null)
