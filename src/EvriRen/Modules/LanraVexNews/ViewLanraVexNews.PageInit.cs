@@ -465,23 +465,23 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     #region Date
                                     //display filter by Year, Month and Day
-                                    string[] dtTmpStr = Request.QueryString["Date"].Split(NewsHelpers.DateValueSep.ToCharArray(),
+                                    string[] dateParts = Request.QueryString["Date"].Split(NewsHelpers.DateValueSep.ToCharArray(),
                                         StringSplitOptions.RemoveEmptyEntries);
 
-                                    var fParts = 0;
-                                    var tParts = 0;
-                                    var yPart = 0;
+                                    var day = 0;
+                                    var month = 0;
+                                    var year = 0;
                                     int currentPortalModuleIDDateMethod = GetFilterModuleID();
 
                                     //one - day view
-                                    if (currentPortalModuleIDDateMethod > 0 && dtTmpStr.Length == 3 && CommonHelper.DateTimeHelper.SqlValidDate(dtTmpStr[2],
-                                            dtTmpStr[1], dtTmpStr[0], out yPart, out tParts, out fParts))
+                                    if (currentPortalModuleIDDateMethod > 0 && dateParts.Length == 3 && CommonHelper.DateTimeHelper.SqlValidDate(dateParts[2],
+                                            dateParts[1], dateParts[0], out year, out month, out day))
                                     {
                                         var fromDateTime =
-                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(yPart, tParts, fParts, 0, 0, 0),
+                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(year, month, day, 0, 0, 0),
                                                 PortalSettings.TimeZone);
                                         var toDateTime =
-                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(yPart, tParts, fParts, 23, 59, 59),
+                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(year, month, day, 23, 59, 59),
                                                 PortalSettings.TimeZone);
                                         DisplayListType displayListType = GetDisplayListType();
                                         int? eventsLimitByDays = GetOptionalIntFromQuery();
@@ -601,8 +601,8 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             if (GetModuleSettings().DynamicModuleConatinerTitle)
                                             {
-                                                this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, tParts, fParts, 0, 0, 0).ToShortDateString();
-                                                currentFilter = new DateTime(yPart, tParts, fParts, 0, 0, 0).ToShortDateString();
+                                                this.ModuleConfiguration.ModuleTitle = new DateTime(year, month, day, 0, 0, 0).ToShortDateString();
+                                                currentFilter = new DateTime(year, month, day, 0, 0, 0).ToShortDateString();
                                             }
 
                                             if (GetStoreListInCache())
@@ -618,20 +618,20 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     #region Month
                                     //display filter by Year and Month
-                                    string[] dtTmpStr = Request.QueryString["Month"].Split(NewsHelpers.DateValueSep.ToCharArray(),
+                                    string[] dateParts = Request.QueryString["Month"].Split(NewsHelpers.DateValueSep.ToCharArray(),
                                         StringSplitOptions.RemoveEmptyEntries);
 
-                                    int yPart = 0;
-                                    int tPart = 0;
+                                    int year = 0;
+                                    int month = 0;
                                     int currentPortalModuleIDYearMonthMethod = GetFilterModuleID();
 
                                     if (currentPortalModuleIDYearMonthMethod > 0
-                                        && dtTmpStr.Length == 2 && CommonHelper.DateTimeHelper.SqlValidDate(
-                                        dtTmpStr[1], dtTmpStr[0], out yPart, out tPart))
+                                        && dateParts.Length == 2 && CommonHelper.DateTimeHelper.SqlValidDate(
+                                        dateParts[1], dateParts[0], out year, out month))
                                     {
                                         try
                                         {
-                                            var fromDateTime = new DateTime(yPart, tPart, 1, 0, 0, 0);
+                                            var fromDateTime = new DateTime(year, month, 1, 0, 0, 0);
 
                                             var toDateTime = fromDateTime.AddMonths(1).AddSeconds(-1);
 
@@ -698,8 +698,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                 {
-                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, tPart, 1, 0, 0, 0).ToString("MMMM yyyy");
-                                                    currentFilter = new DateTime(yPart, tPart, 1, 0, 0, 0).ToString("MMMM yyyy");
+                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(year, month, 1, 0, 0, 0).ToString("MMMM yyyy");
+                                                    currentFilter = new DateTime(year, month, 1, 0, 0, 0).ToString("MMMM yyyy");
                                                 }
                                             }
                                         }
@@ -713,15 +713,15 @@ namespace EvriRen.Modules.LanraVexNews
                                 else if (Request.QueryString["Year"] != null)
                                 {
                                     #region Year
-                                    int yPart = 0;
+                                    int year = 0;
                                     int currentPortalModuleIDYearMethod = GetFilterModuleID();
 
                                     if (currentPortalModuleIDYearMethod > 0 && CommonHelper.DateTimeHelper.SqlValidYear(
-                                        Request.QueryString["Year"], out yPart))
+                                        Request.QueryString["Year"], out year))
                                     {
                                         try
                                         {
-                                            var fromDateTime = new DateTime(yPart, 1, 1, 0, 0, 0);
+                                            var fromDateTime = new DateTime(year, 1, 1, 0, 0, 0);
 
                                             var toDateTime = fromDateTime.AddYears(1).AddSeconds(-1);
 
@@ -790,8 +790,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                 {
-                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, 1, 1, 0, 0, 0).ToString("yyyy");
-                                                    currentFilter = new DateTime(yPart, 1, 1, 0, 0, 0).ToString("yyyy");
+                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(year, 1, 1, 0, 0, 0).ToString("yyyy");
+                                                    currentFilter = new DateTime(year, 1, 1, 0, 0, 0).ToString("yyyy");
                                                 }
                                             }
                                         }
