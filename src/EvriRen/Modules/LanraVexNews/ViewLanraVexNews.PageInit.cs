@@ -1607,9 +1607,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "between":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string querySearchElementElementQuery = Request.QueryString["between_to_" + sParams[1]];
+                                                        string betweenToQueryValue = Request.QueryString["between_to_" + sParams[1]];
 
-                                                        if (int.TryParse(useQueryValue, out int ValueToVerifyFrom) && int.TryParse(querySearchElementElementQuery, out int ValueToVerifyTo))
+                                                        if (int.TryParse(useQueryValue, out int ValueToVerifyFrom) && int.TryParse(betweenToQueryValue, out int ValueToVerifyTo))
                                                         {
                                                             if (ValueToVerifyFrom <= ValueToVerifyTo)
                                                             {
@@ -1620,11 +1620,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && int.TryParse(querySearchElementElementQuery, out ValueToVerifyTo))
+                                                        else if (useQueryValue == "false" && int.TryParse(betweenToQueryValue, out ValueToVerifyTo))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.NumericValue <> '') AND CAST(x.NumericValue AS INT) <=" + ValueToVerifyTo + ")");
                                                         }
-                                                        else if (querySearchElementElementQuery == "false" && int.TryParse(useQueryValue, out ValueToVerifyFrom))
+                                                        else if (betweenToQueryValue == "false" && int.TryParse(useQueryValue, out ValueToVerifyFrom))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.NumericValue <> '') AND CAST(x.NumericValue AS INT) >= " + ValueToVerifyFrom + ")");
                                                         }
@@ -1646,31 +1646,31 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "floatbetween":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string URLFltFrm = Request.QueryString["floatbetween_to_" + sParams[1]];
+                                                        string floatToQueryValue = Request.QueryString["floatbetween_to_" + sParams[1]];
 
-                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal tmpUseQueryValue) && decimal.TryParse(URLFltFrm, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal tmpURLFltFrm))
+                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal parsedFloatFrom) && decimal.TryParse(floatToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal parsedFloatTo))
                                                         {
-                                                            decimal floatTo = tmpURLFltFrm;
-                                                            if (tmpUseQueryValue == tmpURLFltFrm)
+                                                            decimal floatTo = parsedFloatTo;
+                                                            if (parsedFloatFrom == parsedFloatTo)
                                                             {
-                                                                tmpURLFltFrm += (decimal)0.0001;
+                                                                parsedFloatTo += (decimal)0.0001;
                                                             }
-                                                            if (tmpUseQueryValue <= tmpURLFltFrm)
+                                                            if (parsedFloatFrom <= parsedFloatTo)
                                                             {
-                                                                querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + tmpUseQueryValue.ToString(CultureInfo.InvariantCulture) + " and CAST(x.DecimalValue AS DECIMAL(12,4)) <=" + floatTo.ToString(CultureInfo.InvariantCulture) + ")");
+                                                                querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + parsedFloatFrom.ToString(CultureInfo.InvariantCulture) + " and CAST(x.DecimalValue AS DECIMAL(12,4)) <=" + floatTo.ToString(CultureInfo.InvariantCulture) + ")");
                                                             }
                                                             else
                                                             {
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && decimal.TryParse(URLFltFrm, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out tmpURLFltFrm))
+                                                        else if (useQueryValue == "false" && decimal.TryParse(floatToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out parsedFloatTo))
                                                         {
-                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + tmpURLFltFrm.ToString(CultureInfo.InvariantCulture) + ")");
+                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + parsedFloatTo.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
-                                                        else if (URLFltFrm == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out tmpUseQueryValue))
+                                                        else if (floatToQueryValue == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out parsedFloatFrom))
                                                         {
-                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + tmpUseQueryValue.ToString(CultureInfo.InvariantCulture) + ")");
+                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + parsedFloatFrom.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
                                                         else
                                                         {
@@ -1681,9 +1681,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "datetime":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string qFloatbetweentoSfID = Request.QueryString["floatbetween_to_" + sParams[1]];
+                                                        string rangeToQueryValue = Request.QueryString["floatbetween_to_" + sParams[1]];
 
-                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal useQueryDecimalValue) && decimal.TryParse(qFloatbetweentoSfID, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal toDecimalValue))
+                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal useQueryDecimalValue) && decimal.TryParse(rangeToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal toDecimalValue))
                                                         {
                                                             decimal decimalTo = toDecimalValue;
                                                             if (useQueryDecimalValue == toDecimalValue)
@@ -1699,11 +1699,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && decimal.TryParse(qFloatbetweentoSfID, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out toDecimalValue))
+                                                        else if (useQueryValue == "false" && decimal.TryParse(rangeToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out toDecimalValue))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + toDecimalValue.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
-                                                        else if (qFloatbetweentoSfID == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out useQueryDecimalValue))
+                                                        else if (rangeToQueryValue == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out useQueryDecimalValue))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + useQueryDecimalValue.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
