@@ -293,13 +293,13 @@ namespace EvriRen.Modules.LanraVexNews
 
         protected string includeArticleVotingJS;
 
-        private int commentsPageSize;
+        private int customFieldsTemplateGroupId;
 
 
 
         private bool isCustomFieldsPostBack;
 
-        private bool isArticleLoaded2;
+        private bool isCheckBoxListPostBack;
 
 
 
@@ -347,12 +347,6 @@ namespace EvriRen.Modules.LanraVexNews
 
 
 
-        /// <summary>
-        /// Module Settings
-        /// </summary>
-        /// <summary>
-        /// Portal Settings
-        /// </summary>
 
 
 

@@ -191,8 +191,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     publicRecurringID = newsArticles.listArticle[0].RecurringID;
                                     if (UserId == -1)
                                     {
-                                        object cache = new ViewLanraVexNews.FilterArticleByIdCache {ArticleExists = true, ArticleID = publicOpenArticleID, RecurringID = publicRecurringID };
-                                        edsCacheManager.SetCache(filteringCacheKey, cache);
+                                        edsCacheManager.SetCache(filteringCacheKey, new ViewLanraVexNews.FilterArticleByIdCache {ArticleExists = true, ArticleID = publicOpenArticleID, RecurringID = publicRecurringID });
                                     }
                                 }
                                 else
@@ -466,23 +465,23 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     #region Date
                                     //display filter by Year, Month and Day
-                                    string[] dtTmpStr = Request.QueryString["Date"].Split(NewsHelpers.DateValueSep.ToCharArray(),
+                                    string[] dateParts = Request.QueryString["Date"].Split(NewsHelpers.DateValueSep.ToCharArray(),
                                         StringSplitOptions.RemoveEmptyEntries);
 
-                                    var fParts = 0;
-                                    var tParts = 0;
-                                    var yPart = 0;
+                                    var day = 0;
+                                    var month = 0;
+                                    var year = 0;
                                     int currentPortalModuleIDDateMethod = GetFilterModuleID();
 
                                     //one - day view
-                                    if (currentPortalModuleIDDateMethod > 0 && dtTmpStr.Length == 3 && CommonHelper.DateTimeHelper.SqlValidDate(dtTmpStr[2],
-                                            dtTmpStr[1], dtTmpStr[0], out yPart, out tParts, out fParts))
+                                    if (currentPortalModuleIDDateMethod > 0 && dateParts.Length == 3 && CommonHelper.DateTimeHelper.SqlValidDate(dateParts[2],
+                                            dateParts[1], dateParts[0], out year, out month, out day))
                                     {
                                         var fromDateTime =
-                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(yPart, tParts, fParts, 0, 0, 0),
+                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(year, month, day, 0, 0, 0),
                                                 PortalSettings.TimeZone);
                                         var toDateTime =
-                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(yPart, tParts, fParts, 23, 59, 59),
+                                            TimeZoneInfo.ConvertTimeToUtc(new DateTime(year, month, day, 23, 59, 59),
                                                 PortalSettings.TimeZone);
                                         DisplayListType displayListType = GetDisplayListType();
                                         int? eventsLimitByDays = GetOptionalIntFromQuery();
@@ -602,8 +601,8 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             if (GetModuleSettings().DynamicModuleConatinerTitle)
                                             {
-                                                this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, tParts, fParts, 0, 0, 0).ToShortDateString();
-                                                currentFilter = new DateTime(yPart, tParts, fParts, 0, 0, 0).ToShortDateString();
+                                                this.ModuleConfiguration.ModuleTitle = new DateTime(year, month, day, 0, 0, 0).ToShortDateString();
+                                                currentFilter = new DateTime(year, month, day, 0, 0, 0).ToShortDateString();
                                             }
 
                                             if (GetStoreListInCache())
@@ -619,23 +618,22 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     #region Month
                                     //display filter by Year and Month
-                                    string[] dtTmpStr = Request.QueryString["Month"].Split(NewsHelpers.DateValueSep.ToCharArray(),
+                                    string[] dateParts = Request.QueryString["Month"].Split(NewsHelpers.DateValueSep.ToCharArray(),
                                         StringSplitOptions.RemoveEmptyEntries);
 
-                                    int yPart = 0;
-                                    int tPart = 0;
+                                    int year = 0;
+                                    int month = 0;
                                     int currentPortalModuleIDYearMonthMethod = GetFilterModuleID();
 
                                     if (currentPortalModuleIDYearMonthMethod > 0
-                                        && dtTmpStr.Length == 2 && CommonHelper.DateTimeHelper.SqlValidDate(
-                                        dtTmpStr[1], dtTmpStr[0], out yPart, out tPart))
+                                        && dateParts.Length == 2 && CommonHelper.DateTimeHelper.SqlValidDate(
+                                        dateParts[1], dateParts[0], out year, out month))
                                     {
                                         try
                                         {
-                                            var fromDateTime = new DateTime(yPart, tPart, 1, 0, 0, 0);
+                                            var fromDateTime = new DateTime(year, month, 1, 0, 0, 0);
 
-                                            var tmpDate = fromDateTime.AddMonths(1);
-                                            var toDateTime = tmpDate.AddSeconds(-1);
+                                            var toDateTime = fromDateTime.AddMonths(1).AddSeconds(-1);
 
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
@@ -700,8 +698,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                 {
-                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, tPart, 1, 0, 0, 0).ToString("MMMM yyyy");
-                                                    currentFilter = new DateTime(yPart, tPart, 1, 0, 0, 0).ToString("MMMM yyyy");
+                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(year, month, 1, 0, 0, 0).ToString("MMMM yyyy");
+                                                    currentFilter = new DateTime(year, month, 1, 0, 0, 0).ToString("MMMM yyyy");
                                                 }
                                             }
                                         }
@@ -715,18 +713,17 @@ namespace EvriRen.Modules.LanraVexNews
                                 else if (Request.QueryString["Year"] != null)
                                 {
                                     #region Year
-                                    int yPart = 0;
+                                    int year = 0;
                                     int currentPortalModuleIDYearMethod = GetFilterModuleID();
 
                                     if (currentPortalModuleIDYearMethod > 0 && CommonHelper.DateTimeHelper.SqlValidYear(
-                                        Request.QueryString["Year"], out yPart))
+                                        Request.QueryString["Year"], out year))
                                     {
                                         try
                                         {
-                                            var fromDateTime = new DateTime(yPart, 1, 1, 0, 0, 0);
+                                            var fromDateTime = new DateTime(year, 1, 1, 0, 0, 0);
 
-                                            var tmpDate = fromDateTime.AddYears(1);
-                                            var toDateTime = tmpDate.AddSeconds(-1);
+                                            var toDateTime = fromDateTime.AddYears(1).AddSeconds(-1);
 
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
@@ -793,8 +790,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 if (GetModuleSettings().DynamicModuleConatinerTitle)
                                                 {
-                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(yPart, 1, 1, 0, 0, 0).ToString("yyyy");
-                                                    currentFilter = new DateTime(yPart, 1, 1, 0, 0, 0).ToString("yyyy");
+                                                    this.ModuleConfiguration.ModuleTitle = new DateTime(year, 1, 1, 0, 0, 0).ToString("yyyy");
+                                                    currentFilter = new DateTime(year, 1, 1, 0, 0, 0).ToString("yyyy");
                                                 }
                                             }
                                         }
@@ -1610,9 +1607,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "between":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string querySearchElementElementQuery = Request.QueryString["between_to_" + sParams[1]];
+                                                        string betweenToQueryValue = Request.QueryString["between_to_" + sParams[1]];
 
-                                                        if (int.TryParse(useQueryValue, out int ValueToVerifyFrom) && int.TryParse(querySearchElementElementQuery, out int ValueToVerifyTo))
+                                                        if (int.TryParse(useQueryValue, out int ValueToVerifyFrom) && int.TryParse(betweenToQueryValue, out int ValueToVerifyTo))
                                                         {
                                                             if (ValueToVerifyFrom <= ValueToVerifyTo)
                                                             {
@@ -1623,11 +1620,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && int.TryParse(querySearchElementElementQuery, out ValueToVerifyTo))
+                                                        else if (useQueryValue == "false" && int.TryParse(betweenToQueryValue, out ValueToVerifyTo))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.NumericValue <> '') AND CAST(x.NumericValue AS INT) <=" + ValueToVerifyTo + ")");
                                                         }
-                                                        else if (querySearchElementElementQuery == "false" && int.TryParse(useQueryValue, out ValueToVerifyFrom))
+                                                        else if (betweenToQueryValue == "false" && int.TryParse(useQueryValue, out ValueToVerifyFrom))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.NumericValue <> '') AND CAST(x.NumericValue AS INT) >= " + ValueToVerifyFrom + ")");
                                                         }
@@ -1649,31 +1646,31 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "floatbetween":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string URLFltFrm = Request.QueryString["floatbetween_to_" + sParams[1]];
+                                                        string floatToQueryValue = Request.QueryString["floatbetween_to_" + sParams[1]];
 
-                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal tmpUseQueryValue) && decimal.TryParse(URLFltFrm, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal tmpURLFltFrm))
+                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal parsedFloatFrom) && decimal.TryParse(floatToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal parsedFloatTo))
                                                         {
-                                                            decimal floatTo = tmpURLFltFrm;
-                                                            if (tmpUseQueryValue == tmpURLFltFrm)
+                                                            decimal floatTo = parsedFloatTo;
+                                                            if (parsedFloatFrom == parsedFloatTo)
                                                             {
-                                                                tmpURLFltFrm += (decimal)0.0001;
+                                                                parsedFloatTo += (decimal)0.0001;
                                                             }
-                                                            if (tmpUseQueryValue <= tmpURLFltFrm)
+                                                            if (parsedFloatFrom <= parsedFloatTo)
                                                             {
-                                                                querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + tmpUseQueryValue.ToString(CultureInfo.InvariantCulture) + " and CAST(x.DecimalValue AS DECIMAL(12,4)) <=" + floatTo.ToString(CultureInfo.InvariantCulture) + ")");
+                                                                querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + parsedFloatFrom.ToString(CultureInfo.InvariantCulture) + " and CAST(x.DecimalValue AS DECIMAL(12,4)) <=" + floatTo.ToString(CultureInfo.InvariantCulture) + ")");
                                                             }
                                                             else
                                                             {
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && decimal.TryParse(URLFltFrm, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out tmpURLFltFrm))
+                                                        else if (useQueryValue == "false" && decimal.TryParse(floatToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out parsedFloatTo))
                                                         {
-                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + tmpURLFltFrm.ToString(CultureInfo.InvariantCulture) + ")");
+                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + parsedFloatTo.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
-                                                        else if (URLFltFrm == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out tmpUseQueryValue))
+                                                        else if (floatToQueryValue == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out parsedFloatFrom))
                                                         {
-                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + tmpUseQueryValue.ToString(CultureInfo.InvariantCulture) + ")");
+                                                            querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + parsedFloatFrom.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
                                                         else
                                                         {
@@ -1684,9 +1681,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                     case "datetime":
                                                         if (!keyIsNumeric) break;
                                                         useQueryValue = Request.QueryString[qStringKey];
-                                                        string qFloatbetweentoSfID = Request.QueryString["floatbetween_to_" + sParams[1]];
+                                                        string rangeToQueryValue = Request.QueryString["floatbetween_to_" + sParams[1]];
 
-                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal useQueryDecimalValue) && decimal.TryParse(qFloatbetweentoSfID, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal toDecimalValue))
+                                                        if (decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal useQueryDecimalValue) && decimal.TryParse(rangeToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out decimal toDecimalValue))
                                                         {
                                                             decimal decimalTo = toDecimalValue;
                                                             if (useQueryDecimalValue == toDecimalValue)
@@ -1702,11 +1699,11 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 queryIsMalformed = true;
                                                             }
                                                         }
-                                                        else if (useQueryValue == "false" && decimal.TryParse(qFloatbetweentoSfID, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out toDecimalValue))
+                                                        else if (useQueryValue == "false" && decimal.TryParse(rangeToQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out toDecimalValue))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) <= " + toDecimalValue.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
-                                                        else if (qFloatbetweentoSfID == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out useQueryDecimalValue))
+                                                        else if (rangeToQueryValue == "false" && decimal.TryParse(useQueryValue, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out useQueryDecimalValue))
                                                         {
                                                             querySearchElement.Add("(x.FieldTemplateID = " + keyID + " AND (x.DecimalValue <> '') AND CAST(x.DecimalValue AS DECIMAL(12,4)) >= " + useQueryDecimalValue.ToString(CultureInfo.InvariantCulture) + ")");
                                                         }
@@ -1770,55 +1767,55 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsPublishDate))
                                                             break;
 
-                                                        var datetoParse =
+                                                        var parsedFrom =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewspubdatefrom_" + sParams[1]]));
-                                                        var datefromParse =
+                                                        var parsedTo =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewspubdateto_" + sParams[1]]));
 
-                                                        if (!datetoParse.HasValue && !datefromParse.HasValue)
+                                                        if (!parsedFrom.HasValue && !parsedTo.HasValue)
                                                             break;
-                                                        if (datetoParse.HasValue && datefromParse.HasValue)
+                                                        if (parsedFrom.HasValue && parsedTo.HasValue)
                                                         {
-                                                            if (datetoParse.Value > datefromParse.Value)
+                                                            if (parsedFrom.Value > parsedTo.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParse.Value == datefromParse.Value)
+                                                            else if (parsedFrom.Value == parsedTo.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
-                                                                        datetoParse.Value.Month, datetoParse.Value.Day, 0, 0, 0),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFrom.Value.Year,
+                                                                        parsedFrom.Value.Month, parsedFrom.Value.Day, 0, 0, 0),
                                                                         PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParse.Value.Year,
-                                                                        datetoParse.Value.Month, datetoParse.Value.Day, 23, 59, 59),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFrom.Value.Year,
+                                                                        parsedFrom.Value.Month, parsedFrom.Value.Day, 23, 59, 59),
                                                                         PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParse.Value < datefromParse.Value)
+                                                            else if (parsedFrom.Value < parsedTo.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFrom.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedTo.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsPublishDate =
                                                                     "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [date]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParse.HasValue)
+                                                        else if (parsedFrom.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParse.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFrom.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1826,7 +1823,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParse.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedTo.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsPublishDate =
                                                                 "[date]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1838,55 +1835,55 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsDateAdded))
                                                             break;
 
-                                                        var datetoParseAdded =
+                                                        var parsedFromAdded =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewsdateaddedfrom_" + sParams[1]]));
-                                                        var datefromParseAdded =
+                                                        var parsedToAdded =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewsdateaddedto_" + sParams[1]]));
 
-                                                        if (!datetoParseAdded.HasValue && !datefromParseAdded.HasValue)
+                                                        if (!parsedFromAdded.HasValue && !parsedToAdded.HasValue)
                                                             break;
-                                                        if (datetoParseAdded.HasValue && datefromParseAdded.HasValue)
+                                                        if (parsedFromAdded.HasValue && parsedToAdded.HasValue)
                                                         {
-                                                            if (datetoParseAdded.Value > datefromParseAdded.Value)
+                                                            if (parsedFromAdded.Value > parsedToAdded.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseAdded.Value == datefromParseAdded.Value)
+                                                            else if (parsedFromAdded.Value == parsedToAdded.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
-                                                                    datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 0, 0, 0),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromAdded.Value.Year,
+                                                                    parsedFromAdded.Value.Month, parsedFromAdded.Value.Day, 0, 0, 0),
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseAdded.Value.Year,
-                                                                    datetoParseAdded.Value.Month, datetoParseAdded.Value.Day, 23, 59, 59),
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromAdded.Value.Year,
+                                                                    parsedFromAdded.Value.Month, parsedFromAdded.Value.Day, 23, 59, 59),
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseAdded.Value < datefromParseAdded.Value)
+                                                            else if (parsedFromAdded.Value < parsedToAdded.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromAdded.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToAdded.Value,
                                                                     PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsDateAdded =
                                                                     "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [DateAdded]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseAdded.HasValue)
+                                                        else if (parsedFromAdded.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseAdded.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromAdded.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1894,7 +1891,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseAdded.Value,
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToAdded.Value,
                                                                 PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsDateAdded =
                                                                 "[DateAdded]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
@@ -1906,58 +1903,58 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsExpireDate))
                                                             break;
 
-                                                        var datetoParseExp =
+                                                        var parsedFromExp =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewsexpiryfrom_" + sParams[1]]));
-                                                        var datefromParseExp =
+                                                        var parsedToExp =
                                                             DateTimeHelper.GetValidatedValue(
                                                                 HttpUtility.UrlDecode(Request.QueryString["bynewsexpiryto_" + sParams[1]]));
 
-                                                        if (!datetoParseExp.HasValue && !datefromParseExp.HasValue)
+                                                        if (!parsedFromExp.HasValue && !parsedToExp.HasValue)
                                                             break;
-                                                        if (datetoParseExp.HasValue && datefromParseExp.HasValue)
+                                                        if (parsedFromExp.HasValue && parsedToExp.HasValue)
                                                         {
-                                                            if (datetoParseExp.Value > datefromParseExp.Value)
+                                                            if (parsedFromExp.Value > parsedToExp.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseExp.Value == datefromParseExp.Value)
+                                                            else if (parsedFromExp.Value == parsedToExp.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromExp.Value.Year,
+                                                                        parsedFromExp.Value.Month, parsedFromExp.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseExp.Value.Year,
-                                                                        datetoParseExp.Value.Month, datetoParseExp.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromExp.Value.Year,
+                                                                        parsedFromExp.Value.Month, parsedFromExp.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseExp.Value < datefromParseExp.Value)
+                                                            else if (parsedFromExp.Value < parsedToExp.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromExp.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToExp.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsExpireDate =
                                                                     "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [expdate]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseExp.HasValue)
+                                                        else if (parsedFromExp.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseExp.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToExp.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsExpireDate =
                                                                 "[expdate]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -1968,58 +1965,58 @@ namespace EvriRen.Modules.LanraVexNews
                                                         if (!string.IsNullOrEmpty(filterCF.ByNewsLastModified))
                                                             break;
 
-                                                        var datetoParseModified =
+                                                        var parsedFromModified =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewslastmodifiedfrom_" + sParams[1]]));
-                                                        var datefromParseModified =
+                                                        var parsedToModified =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["bynewslastmodifiedto_" + sParams[1]]));
 
-                                                        if (!datetoParseModified.HasValue && !datefromParseModified.HasValue)
+                                                        if (!parsedFromModified.HasValue && !parsedToModified.HasValue)
                                                             break;
-                                                        if (datetoParseModified.HasValue && datefromParseModified.HasValue)
+                                                        if (parsedFromModified.HasValue && parsedToModified.HasValue)
                                                         {
-                                                            if (datetoParseModified.Value > datefromParseModified.Value)
+                                                            if (parsedFromModified.Value > parsedToModified.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseModified.Value == datefromParseModified.Value)
+                                                            else if (parsedFromModified.Value == parsedToModified.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromModified.Value.Year,
+                                                                        parsedFromModified.Value.Month, parsedFromModified.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseModified.Value.Year,
-                                                                        datetoParseModified.Value.Month, datetoParseModified.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromModified.Value.Year,
+                                                                        parsedFromModified.Value.Month, parsedFromModified.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
-                                                            else if (datetoParseModified.Value < datefromParseModified.Value)
+                                                            else if (parsedFromModified.Value < parsedToModified.Value)
                                                             {
                                                                 var dateFromDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromModified.Value, PortalSettings, GetDaylightSavingHours());
 
                                                                 var dateToDt =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToModified.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.ByNewsLastModified =
                                                                     "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime) and [LastModified]<=CAST('" +
                                                                     dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                             }
                                                         }
-                                                        else if (datetoParseModified.HasValue)
+                                                        else if (parsedFromModified.HasValue)
                                                         {
                                                             var dateFromDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]>=CAST('" + dateFromDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
                                                         else
                                                         {
                                                             var dateToDt =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseModified.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToModified.Value, PortalSettings, GetDaylightSavingHours());
                                                             filterCF.ByNewsLastModified =
                                                                 "[LastModified]<=CAST('" + dateToDt.ToString(CultureInfo.InvariantCulture) + "' AS datetime)";
                                                         }
@@ -2031,49 +2028,49 @@ namespace EvriRen.Modules.LanraVexNews
                                                             || !settings.SearchEvents)
                                                             break;
 
-                                                        var datetoParseEventStart =
+                                                        var parsedFromEventStart =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["borderfrom_" + sParams[1]]));
-                                                        var datefromParseEventStart =
+                                                        var parsedToEventStart =
                                                             DateTimeHelper.GetValidatedValue(
                                                             HttpUtility.UrlDecode(Request.QueryString["borderto_" + sParams[1]]));
 
-                                                        if (!datetoParseEventStart.HasValue && !datefromParseEventStart.HasValue)
+                                                        if (!parsedFromEventStart.HasValue && !parsedToEventStart.HasValue)
                                                             break;
 
-                                                        if (datetoParseEventStart.HasValue && datefromParseEventStart.HasValue)
+                                                        if (parsedFromEventStart.HasValue && parsedToEventStart.HasValue)
                                                         {
-                                                            if (datetoParseEventStart.Value > datefromParseEventStart.Value)
+                                                            if (parsedFromEventStart.Value > parsedToEventStart.Value)
                                                             {
                                                                 break; //invalid input - ignore
                                                             }
-                                                            else if (datetoParseEventStart.Value == datefromParseEventStart.Value)
+                                                            else if (parsedFromEventStart.Value == parsedToEventStart.Value)
                                                             {
                                                                 filterCF.EventFromDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromEventStart.Value.Year,
+                                                                    parsedFromEventStart.Value.Month, parsedFromEventStart.Value.Day, 0, 0, 0), PortalSettings, GetDaylightSavingHours());
 
                                                                 filterCF.EventToDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(datetoParseEventStart.Value.Year,
-                                                                    datetoParseEventStart.Value.Month, datetoParseEventStart.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(new DateTime(parsedFromEventStart.Value.Year,
+                                                                    parsedFromEventStart.Value.Month, parsedFromEventStart.Value.Day, 23, 59, 59), PortalSettings, GetDaylightSavingHours());
                                                             }
-                                                            else if (datetoParseEventStart.Value < datefromParseEventStart.Value)
+                                                            else if (parsedFromEventStart.Value < parsedToEventStart.Value)
                                                             {
                                                                 filterCF.EventFromDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedFromEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                                 filterCF.EventToDateTime =
-                                                                    DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                    DateTimeHelper.ConvertDateTimeToUTC(parsedToEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                             }
                                                         }
-                                                        else if (datetoParseEventStart.HasValue)
+                                                        else if (parsedFromEventStart.HasValue)
                                                         {
                                                             filterCF.EventFromDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datetoParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedFromEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
                                                         else
                                                         {
                                                             filterCF.EventToDateTime =
-                                                                DateTimeHelper.ConvertDateTimeToUTC(datefromParseEventStart.Value, PortalSettings, GetDaylightSavingHours());
+                                                                DateTimeHelper.ConvertDateTimeToUTC(parsedToEventStart.Value, PortalSettings, GetDaylightSavingHours());
                                                         }
 
                                                         if (filterCF.EventFromDateTime != null || filterCF.EventToDateTime != null)
@@ -2194,14 +2191,14 @@ namespace EvriRen.Modules.LanraVexNews
 
                                                 bool orSearchElements = settings.CFUseORBetweenElements;
 
-                                                if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] != null)
+                                                if (Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] != null)
                                                 {
                                                     if (
-                                                        Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_AND
-                                                        || Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR
+                                                        Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_AND
+                                                        || Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_OR
                                                         )
                                                     {
-                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATIOR_ADV_CF] == ViewLanraVexNews.URL_OPERATIOR_ADV_CF_OR)
+                                                        if (Request.QueryString[ViewLanraVexNews.URL_OPERATOR_ADV_CF] == ViewLanraVexNews.URL_OPERATOR_ADV_CF_OR)
                                                         {
                                                             orSearchElements = true;
                                                         }

@@ -8,14 +8,14 @@ using EvriRen.Modules.LanraVexNews.Library.Core;
 namespace EvriRen.Modules.LanraVexNews
 {
     /// <summary>
-    /// Members of the view control that the other slices call and none of them holds.
+    /// Members of the view control that its other partial files call: search constants, the load-more list, opening an article.
     /// </summary>
     public partial class ViewLanraVexNews : NewsBase
     {
         // query-string key of the advanced custom-field search operator and its two values
-        public const string URL_OPERATIOR_ADV_CF = "cfoperator";
-        public const string URL_OPERATIOR_ADV_CF_AND = "and";
-        public const string URL_OPERATIOR_ADV_CF_OR = "or";
+        public const string URL_OPERATOR_ADV_CF = "cfoperator";
+        public const string URL_OPERATOR_ADV_CF_AND = "and";
+        public const string URL_OPERATOR_ADV_CF_OR = "or";
 
         // a filtered list (Event=<module id>) writes its item count into [REPLACE]
         private const string NewsUrlParameter = "Event";
@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
             get { return liDynamicScrollingMarkup.Visible; }
         }
 
-        /// <summary>The load-more button B wrote for the items that follow the rendered list (its text counts them), empty after the last.</summary>
+        /// <summary>The load-more button Page_Load wrote for the items that follow the rendered list (its text counts them), empty after the last.</summary>
         internal string ListMoreMarkup
         {
             get { return ListHasMore ? liDynamicScrollingMarkup.Text : string.Empty; }
@@ -75,7 +75,7 @@ namespace EvriRen.Modules.LanraVexNews
         {
             Context.Items[ContextItemsKey + ModuleId] = this;
             newsQueryStrings = Request.QueryString.AllKeys.Where(key => key != null).Concat(Request.QueryString.GetValues(null) ?? new string[0]).ToList();
-            notUsedBackingField = Request.QueryString["ArticlesID"];
+            articlesIdQueryValue = Request.QueryString["ArticlesID"];
             base.OnInit(e);
         }
 
@@ -154,7 +154,7 @@ namespace EvriRen.Modules.LanraVexNews
             EDNViewArticleID = article.ArticleID.ToString();
             ConfigureUserDashBoard(NewsViewMode.ArticleDetail);
 
-            // an article with a gallery loads the lightbox of the gallery settings (as B does for a list with a gallery), which OnPreRender registers
+            // an article with a gallery loads the lightbox of the gallery settings (as Page_Load does for a list with a gallery), which OnPreRender registers
             if (article.ArticleGalleryID.HasValue)
             {
                 ListHelpers.GravityGallerySettings gallerySettings = null;
