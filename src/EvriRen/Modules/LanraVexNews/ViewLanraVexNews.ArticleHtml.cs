@@ -430,7 +430,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                         if ((((SettingsController.NewsSettings)GetModuleSettings()).FacebookID.Trim() != "-") && (!string.IsNullOrEmpty(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID.Trim())))
                         {
-                            socComments.Text = BuildEmailHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
+                            socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
                             HtmlMeta UIDfb = new HtmlMeta();
                             UIDfb.Attributes.Add("property", "fb:admins");
                             UIDfb.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookID;
@@ -444,7 +444,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 UIDfb.Attributes.Add("property", "fb:app_id");
                                 UIDfb.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID;
                                 DefaultPage.Header.Controls.Add(UIDfb);
-                                socComments.Text = BuildEmailHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
+                                socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
                             }
                         }
                     }
@@ -455,7 +455,7 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     socComments.Visible = true;
 
-                    socComments.Text = BuildNotificationTemplate("article" + this.GetCurrentArticle().ArticleID.ToString(), ((SettingsController.NewsSettings)GetModuleSettings()).DisqusID, Request.Url.AbsoluteUri, ((SettingsController.NewsSettings)GetModuleSettings()).DisqusOnline ? 0 :1,"" ,"");
+                    socComments.Text = BuildDisqusCommentsHtml("article" + this.GetCurrentArticle().ArticleID.ToString(), ((SettingsController.NewsSettings)GetModuleSettings()).DisqusID, Request.Url.AbsoluteUri, ((SettingsController.NewsSettings)GetModuleSettings()).DisqusOnline ? 0 :1,"" ,"");
                 }
             }
         }

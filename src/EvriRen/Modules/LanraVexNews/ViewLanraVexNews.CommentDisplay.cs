@@ -144,7 +144,7 @@ namespace EvriRen.Modules.LanraVexNews
             return new UserController().GetUser(portalID, userID);
         }
 
-        private string BuildEmailHtml(string title, string message, string linkText, string link)
+        private string BuildFacebookCommentsHtml(string appId, string url, string numberOfPosts, string colorScheme)
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
@@ -159,15 +159,15 @@ namespace EvriRen.Modules.LanraVexNews
             sb.Append(StringTable.StringLookup.Get(6528));
             sb.Append(StringTable.StringLookup.Get(6620));
             sb.Append(StringTable.StringLookup.Get(6692));
-            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + appId + StringTable.StringLookup.Get(6890));
             sb.Append(StringTable.StringLookup.Get(6898));
             sb.Append(StringTable.StringLookup.Get(6978));
             sb.Append(StringTable.StringLookup.Get(7064));
             sb.Append(StringTable.StringLookup.Get(7136));
-            sb.Append(StringTable.StringLookup.Get(7158) + title + StringTable.StringLookup.Get(7178));
+            sb.Append(StringTable.StringLookup.Get(7158) + appId + StringTable.StringLookup.Get(7178));
             sb.Append(StringTable.StringLookup.Get(7292));
             sb.Append(StringTable.StringLookup.Get(7304));
-            sb.Append(StringTable.StringLookup.Get(7326) + message + StringTable.StringLookup.Get(7402) + (string.IsNullOrEmpty(linkText) ? StringTable.StringLookup.Get(7442) : linkText) + StringTable.StringLookup.Get(7448) + link + StringTable.StringLookup.Get(7492));
+            sb.Append(StringTable.StringLookup.Get(7326) + url + StringTable.StringLookup.Get(7402) + (string.IsNullOrEmpty(numberOfPosts) ? StringTable.StringLookup.Get(7442) : numberOfPosts) + StringTable.StringLookup.Get(7448) + colorScheme + StringTable.StringLookup.Get(7492));
 
             return sb.ToString();
         }
@@ -177,7 +177,7 @@ namespace EvriRen.Modules.LanraVexNews
             return StringTable.StringLookup.Get(7512) + content + StringTable.StringLookup.Get(7564);
         }
 
-        private string BuildPageHtml(string title)
+        private string BuildFacebookCountScript(string appId)
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
@@ -191,22 +191,22 @@ namespace EvriRen.Modules.LanraVexNews
             sb.Append(StringTable.StringLookup.Get(6528));
             sb.Append(StringTable.StringLookup.Get(6620));
             sb.Append(StringTable.StringLookup.Get(6692));
-            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + appId + StringTable.StringLookup.Get(6890));
             sb.Append(StringTable.StringLookup.Get(6898));
             sb.Append(StringTable.StringLookup.Get(7614));
             return sb.ToString();
         }
 
-        private string BuildNotificationTemplate(string title, string heading, string text, int itemID, string link, string userName)
+        private string BuildDisqusCommentsHtml(string identifier, string shortname, string url, int developer, string link, string userName)
         {
             StringBuilder sb = new StringBuilder();
 
             sb.Append(StringTable.StringLookup.Get(7718));
             sb.Append(StringTable.StringLookup.Get(7782));
-            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(7908) + title + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(7962) + text + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(8002) + itemID.ToString() + StringTable.StringLookup.Get(3418));
+            sb.Append(StringTable.StringLookup.Get(7848) + shortname + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7908) + identifier + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7962) + url + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(8002) + developer.ToString() + StringTable.StringLookup.Get(3418));
             sb.Append(StringTable.StringLookup.Get(8052));
             sb.Append(StringTable.StringLookup.Get(8082));
             sb.Append(StringTable.StringLookup.Get(8268));
@@ -219,12 +219,12 @@ namespace EvriRen.Modules.LanraVexNews
             return sb.ToString();
         }
 
-        private string BuildMessageFooter(string heading)
+        private string BuildDisqusCountScript(string shortname)
         {
             StringBuilder sb = new StringBuilder();
 
             sb.Append(StringTable.StringLookup.Get(7782));
-            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7848) + shortname + StringTable.StringLookup.Get(7900));
             sb.Append(StringTable.StringLookup.Get(9096));
             sb.Append(StringTable.StringLookup.Get(9128));
             sb.Append(StringTable.StringLookup.Get(9246));

@@ -95,17 +95,17 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (GetModuleSettings().CommentsSource == "Disqus")
                         {
-                            countdisqusJS.Text = BuildMessageFooter(GetModuleSettings().DisqusID);
+                            countdisqusJS.Text = BuildDisqusCountScript(GetModuleSettings().DisqusID);
                         }
                         else if (GetModuleSettings().CommentsSource == "Facebook")
                         {
                             if (GetModuleSettings().FacebookID.Trim() != "0" && !string.IsNullOrEmpty(GetModuleSettings().FacebookID.Trim()))
                             {
-                                countfacebookJS.Text = BuildPageHtml(GetModuleSettings().FacebookID);
+                                countfacebookJS.Text = BuildFacebookCountScript(GetModuleSettings().FacebookID);
                             }
                             else if (GetModuleSettings().FacebookUserID.Trim() != "0" && !string.IsNullOrEmpty(GetModuleSettings().FacebookUserID.Trim()))
                             {
-                                countfacebookJS.Text = BuildPageHtml(GetModuleSettings().FacebookUserID);
+                                countfacebookJS.Text = BuildFacebookCountScript(GetModuleSettings().FacebookUserID);
                             }
                         }
                     }
