@@ -67,8 +67,8 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (output.Contains("[DATE]"))
             {
-                DateTime upd = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours());
-                output = output.Replace("[DATE]", upd.ToShortDateString() + " " + upd.ToShortTimeString());
+                DateTime commentDate = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours());
+                output = output.Replace("[DATE]", commentDate.ToShortDateString() + " " + commentDate.ToShortTimeString());
             }
 
             StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours()));
@@ -76,20 +76,20 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (output.Contains("[TEXT]"))
             {
-                string CommnetData = string.Empty;
+                string commentHtml = string.Empty;
                 if (Convert.ToBoolean(IsDeleted))
                 {
-                    CommnetData = Localization.GetString("lblCommentDelete", CommentsResxFile);
+                    commentHtml = Localization.GetString("lblCommentDelete", CommentsResxFile);
                 }
                 else
                 {
-                    CommnetData = "<p>" + EncodeText(Comment.ToString()) + "</p>";
-                    CommnetData = CommnetData.Replace(Environment.NewLine, "</br>");
-                    CommnetData = CommnetData.Replace("\r", "</br>").Replace("\n", "</br>").Replace("\r\n", "</br>");
+                    commentHtml = "<p>" + EncodeText(Comment.ToString()) + "</p>";
+                    commentHtml = commentHtml.Replace(Environment.NewLine, "</br>");
+                    commentHtml = commentHtml.Replace("\r", "</br>").Replace("\n", "</br>").Replace("\r\n", "</br>");
 
                 }
 
-                output = output.Replace("[TEXT]", CommnetData);
+                output = output.Replace("[TEXT]", commentHtml);
             }
             if (output.Contains("[IMAGE:LESSTHAN70]"))
             {
@@ -317,39 +317,39 @@ namespace EvriRen.Modules.LanraVexNews
 
         private DisplayListType GetDisplayListType()
         {
-            DisplayListType DLT = DisplayListType.ListAndEvent;
+            DisplayListType displayListType = DisplayListType.ListAndEvent;
             int temp = 0;
             if (Request.QueryString[StringTable.StringLookup.Get(9884)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9884)], out temp))
             {
                 if (temp == (int) DisplayListType.ListOnly)
-                    DLT = DisplayListType.ListOnly;
+                    displayListType = DisplayListType.ListOnly;
                 else if (temp == (int) DisplayListType.EventOnly)
-                    DLT = DisplayListType.EventOnly;
+                    displayListType = DisplayListType.EventOnly;
             }
 
-            return DLT;
+            return displayListType;
         }
 
-        private int? GetOptionalIntFromQuery()
+        private int? GetEventsLimitByDays()
         {
-            int tempMonth = 0;
-            int? MonthQueryString = null;
-            if (Request.QueryString[StringTable.StringLookup.Get(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9892)], out tempMonth))
-                MonthQueryString = tempMonth;
+            int days = 0;
+            int? eventsLimitByDays = null;
+            if (Request.QueryString[StringTable.StringLookup.Get(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9892)], out days))
+                eventsLimitByDays = days;
 
-            return MonthQueryString;
+            return eventsLimitByDays;
         }
 
         private int GetViewMode()
         {
-            int TempYear = 0;
+            int viewMode = 0;
             if (Request.QueryString[StringTable.StringLookup.Get(9902)] != null)
                 if(Request.QueryString[StringTable.StringLookup.Get(9902)] == StringTable.StringLookup.Get(9856))
-                    TempYear = 2;
+                    viewMode = 2;
                 else if (Request.QueryString[StringTable.StringLookup.Get(9902)] == "2")
-                    TempYear = 1;
+                    viewMode = 1;
 
-            return TempYear;
+            return viewMode;
         }
     }
 }

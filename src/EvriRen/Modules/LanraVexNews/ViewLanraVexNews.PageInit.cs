@@ -485,7 +485,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             TimeZoneInfo.ConvertTimeToUtc(new DateTime(yPart, tParts, fParts, 23, 59, 59),
                                                 PortalSettings.TimeZone);
                                         DisplayListType displayListType = GetDisplayListType();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         bool includeEvents = IsNotPrintMode();
                                         int viewMode = GetViewMode();
                                         bool printMode = IsPrintMode();
@@ -640,7 +640,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
                                             DisplayListType displayListType = GetDisplayListType();
-                                            int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                            int? eventsLimitByDays = GetEventsLimitByDays();
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
@@ -732,7 +732,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
 
                                             DisplayListType displayListType = GetDisplayListType();
-                                            int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                            int? eventsLimitByDays = GetEventsLimitByDays();
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
@@ -823,7 +823,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                         DisplayListType displayListType = GetDisplayListType();
                                         bool printMode = IsPrintMode();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         bool includeEvents = true;
                                         if (menuModuleID > 0)
                                         {
@@ -1019,7 +1019,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         bool includeEvents = IsNotPrintMode();
                                         int tagAuthorCategoriesMode = GetViewMode();
                                         DisplayListType displayListType = GetDisplayListType();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                         #region List cache
