@@ -25,23 +25,23 @@ namespace EvriRen.Modules.LanraVexNews
 
     public partial class ViewLanraVexNews : NewsBase
     {
-        protected string GenerateArticleHtml(string EDGPlaceHolder)
+        protected string GenerateArticleHtml(string placeholder)
         {
-            ContentStartIndex = this.GetArticleDetailTemplate().IndexOf(Constants.COL_START_PLACEHOLDER + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER);
+            ContentStartIndex = this.GetArticleDetailTemplate().IndexOf(Constants.COL_START_PLACEHOLDER + placeholder + Constants.COL_END_PLACEHOLDER);
             if (ContentStartIndex == -1)
             {
                 return string.Empty;
             }
 
-            ContentEndIndex = this.GetArticleDetailTemplate().IndexOf(Constants.PLACEHOLDER_START + EDGPlaceHolder + Constants.COL_END_PLACEHOLDER, ContentStartIndex + EDGPlaceHolder.Length + 2);
+            ContentEndIndex = this.GetArticleDetailTemplate().IndexOf(Constants.PLACEHOLDER_START + placeholder + Constants.COL_END_PLACEHOLDER, ContentStartIndex + placeholder.Length + 2);
             if (ContentEndIndex == -1)
             {
                 return string.Empty;
             }
 
-            string Template = this.GetArticleDetailTemplate().Substring(ContentStartIndex + EDGPlaceHolder.Length + 2, (ContentEndIndex - (ContentStartIndex + EDGPlaceHolder.Length + 2)));
+            string Template = this.GetArticleDetailTemplate().Substring(ContentStartIndex + placeholder.Length + 2, (ContentEndIndex - (ContentStartIndex + placeholder.Length + 2)));
 
-            return ReplaceArticleHtmlTokens(Template, EDGPlaceHolder);
+            return ReplaceArticleHtmlTokens(Template, placeholder);
         }
 
         private void ReplaceLinkTokens(ref string html)
@@ -267,38 +267,38 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (File.Exists(templateFilePath))
                     {
-                        StreamReader varStreamReader = new StreamReader(templateFilePath);
+                        StreamReader templateReader = new StreamReader(templateFilePath);
                         try
                         {
-                            SetCommentItemTemplate(varStreamReader.ReadToEnd());
+                            SetCommentItemTemplate(templateReader.ReadToEnd());
                         }
                         catch { }
                         finally
                         {
-                            varStreamReader.Close();
+                            templateReader.Close();
                         }
                     }
 
                     DataSet comments = new DataSet();
-                    int startCommentSerial = 0;
+                    int commentCount = 0;
                     if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) //load more comment
                     {
                         var postbackControl = ControlMethods.GetPostBackControl(this.Page);
                         if (postbackControl != null && postbackControl.ID == "lbLoadMoreComments")
                         {
                             var CommentsPage = Request.Form[this.hfCommentsPage.UniqueID].ToString();
-                            startCommentSerial = (int.Parse(CommentsPage) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
+                            commentCount = (int.Parse(CommentsPage) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
                         }
                         else
                         {
-                            startCommentSerial = int.Parse(this.hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
+                            commentCount = int.Parse(this.hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
                         }
                     }
 
                     if (UserId == -1)
                     {
                         //Anonymous users
-                        cacheKey = Constants.ModuleName + "-Article-" + base.PortalId + "Comments-" + this.GetCurrentArticle().ArticleID + "-" + base.ModuleId.ToString() + "-Key-" + startCommentSerial;
+                        cacheKey = Constants.ModuleName + "-Article-" + base.PortalId + "Comments-" + this.GetCurrentArticle().ArticleID + "-" + base.ModuleId.ToString() + "-Key-" + commentCount;
                         comments = (DataSet)DataCache.GetCache(cacheKey);
 
                         if (comments == null)
@@ -306,12 +306,12 @@ namespace EvriRen.Modules.LanraVexNews
                             if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments)
                             {
                                 comments = DataAccess.GetCommentsbyArticleID(base.PortalId, this.GetCurrentArticle().ArticleID,
-                                    ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, startCommentSerial);
+                                    ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                             }
                             else
                             {
                                 comments = DataAccess.GetComments(base.PortalId, this.GetCurrentArticle().ArticleID,
-                                    ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, startCommentSerial);
+                                    ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                             }
 
                             edsCacheManager.SetCache(cacheKey, comments);
@@ -323,12 +323,12 @@ namespace EvriRen.Modules.LanraVexNews
                         if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments)
                         {
                             comments = DataAccess.GetCommentsbyArticleID(base.PortalId, this.GetCurrentArticle().ArticleID,
-                                ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, startCommentSerial);
+                                ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                         }
                         else
                         {
                             comments = DataAccess.GetComments(base.PortalId, this.GetCurrentArticle().ArticleID,
-                                ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, startCommentSerial);
+                                ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                         }
                     }
 
@@ -359,10 +359,10 @@ namespace EvriRen.Modules.LanraVexNews
                             if (comments.Tables[0] != null && comments.Tables[0].Rows.Count > 0)
                             {
                                 // total comment
-                                int totalCommentsInDistinxt = DataAccess.GetNumberOfParentCommentsByArticle(base.PortalId, this.GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
+                                int totalParentComments = DataAccess.GetNumberOfParentCommentsByArticle(base.PortalId, this.GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
                                 int currentLoaded = comments.Tables[0].Select("IsParent = 1").Length;
 
-                                if (comments.Tables[0] != null && currentLoaded < totalCommentsInDistinxt)
+                                if (comments.Tables[0] != null && currentLoaded < totalParentComments)
                                 {
                                     pnlLoadMoreComment.Visible = true;
                                 }
@@ -401,7 +401,7 @@ namespace EvriRen.Modules.LanraVexNews
                     if (!((SettingsController.NewsSettings)GetModuleSettings()).AllowArticleComments || (((SettingsController.NewsSettings)GetModuleSettings()).AllowArticleComments && this.GetCurrentArticle().AllowComments))
                     {
                         socComments.Visible = true;
-                        var cmntUrl = "";
+                        var commentsUrl = "";
                         for (var i = 0; i < Request.QueryString.Keys.Count; i++)
                         {
                             var item = Request.QueryString.Keys[i];
@@ -409,42 +409,42 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 var QS = Request.QueryString[item];
                                 if (!StringHelpers.IsXSSAttack(QS))
-                                    cmntUrl += Server.UrlEncode(item) + "=" + Server.UrlEncode(QS) + "/";
+                                    commentsUrl += Server.UrlEncode(item) + "=" + Server.UrlEncode(QS) + "/";
                             }
                         }
 
                         if (GetUseFriendlyUrls())
                         {
-                            if (!string.IsNullOrEmpty(cmntUrl))
+                            if (!string.IsNullOrEmpty(commentsUrl))
                             {
-                                cmntUrl = "&" + cmntUrl.Remove(cmntUrl.Length - 1);
-                                cmntUrl = cmntUrl.Replace("/", "&");
+                                commentsUrl = "&" + commentsUrl.Remove(commentsUrl.Length - 1);
+                                commentsUrl = commentsUrl.Replace("/", "&");
                             }
-                            cmntUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(this.TabId, this.PortalId, false), "~/Default.aspx?tabid=" + this.TabId.ToString() + cmntUrl, GetCurrentArticle().TitleLink + "/default.aspx");
+                            commentsUrl = DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(this.TabId, this.PortalId, false), "~/Default.aspx?tabid=" + this.TabId.ToString() + commentsUrl, GetCurrentArticle().TitleLink + "/default.aspx");
                         }
                         else
                         {
-                            char[] spInd = "/".ToCharArray();
-                            var qsArr = cmntUrl.Split(spInd, StringSplitOptions.RemoveEmptyEntries);
-                            cmntUrl = Globals.NavigateURL(this.TabId, "", qsArr);
+                            char[] separators = "/".ToCharArray();
+                            var qsArr = commentsUrl.Split(separators, StringSplitOptions.RemoveEmptyEntries);
+                            commentsUrl = Globals.NavigateURL(this.TabId, "", qsArr);
                         }
                         if ((((SettingsController.NewsSettings)GetModuleSettings()).FacebookID.Trim() != "-") && (!string.IsNullOrEmpty(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID.Trim())))
                         {
-                            socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
-                            HtmlMeta UIDfb = new HtmlMeta();
-                            UIDfb.Attributes.Add("property", "fb:admins");
-                            UIDfb.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookID;
-                            DefaultPage.Header.Controls.Add(UIDfb);
+                            socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookID, commentsUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
+                            HtmlMeta facebookMeta = new HtmlMeta();
+                            facebookMeta.Attributes.Add("property", "fb:admins");
+                            facebookMeta.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookID;
+                            DefaultPage.Header.Controls.Add(facebookMeta);
                         }
                         else
                         {
                             if ((((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID.Trim() != "-") && (!string.IsNullOrEmpty(((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID.Trim())))
                             {
-                                HtmlMeta UIDfb = new HtmlMeta();
-                                UIDfb.Attributes.Add("property", "fb:app_id");
-                                UIDfb.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID;
-                                DefaultPage.Header.Controls.Add(UIDfb);
-                                socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID, cmntUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
+                                HtmlMeta facebookMeta = new HtmlMeta();
+                                facebookMeta.Attributes.Add("property", "fb:app_id");
+                                facebookMeta.Content = ((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID;
+                                DefaultPage.Header.Controls.Add(facebookMeta);
+                                socComments.Text = BuildFacebookCommentsHtml(((SettingsController.NewsSettings)GetModuleSettings()).FacebookUserID, commentsUrl, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookNumOfComments, ((SettingsController.NewsSettings)GetModuleSettings()).FacebookColorScheme);
                             }
                         }
                     }
