@@ -95,14 +95,12 @@ namespace EvriRen.Modules.LanraVexNews
 
         private string GetLoginUrl()
         {
-            string retUrl = HttpUtility.UrlEncode(Request.RawUrl);
-            return Globals.LoginURL(retUrl, false);
+            return Globals.LoginURL(HttpUtility.UrlEncode(Request.RawUrl), false);
         }
 
         private string GetRegisterUrl()
         {
-            string retUrl = HttpUtility.UrlEncode(Request.RawUrl);
-            return Globals.RegisterURL(retUrl, Null.NullString);
+            return Globals.RegisterURL(HttpUtility.UrlEncode(Request.RawUrl), Null.NullString);
         }
 
         private void LoadCommentsSection()
