@@ -53,12 +53,12 @@ namespace EvriRen.Modules.LanraVexNews
 
                 if (toApprove)
                 {
-                    #region Comments
+                    #region Journal and notifications of the new comment
                     try
                     {
                         if (((SettingsController.NewsSettings)GetModuleSettings()).EnableJournalComment && UserId != -1)
                         {
-                            var ji = new JournalItem() 
+                            var journalItem = new JournalItem() 
                             {
                                 PortalId = PortalId,
                                 ProfileId = UserId,
@@ -73,20 +73,20 @@ namespace EvriRen.Modules.LanraVexNews
                                     Description = HttpUtility.HtmlEncode(tbAddComment.Text)
                                 }
                             };
-                            ji.ItemData.Url = Request.Url.AbsoluteUri;                        
-                            ji.DateCreated = DateTime.Now;
-                            ji.JournalTypeId = 18;
-                            ji.SecuritySet = "E";
+                            journalItem.ItemData.Url = Request.Url.AbsoluteUri;                        
+                            journalItem.DateCreated = DateTime.Now;
+                            journalItem.JournalTypeId = 18;
+                            journalItem.SecuritySet = "E";
 
-                            ServiceLocator<IJournalController, JournalController>.Instance.SaveJournalItem(ji, TabId);
+                            ServiceLocator<IJournalController, JournalController>.Instance.SaveJournalItem(journalItem, TabId);
 
                             // if the comments is in a gallery then the comment will be added to the gallery (as the profile of the gallery)
                             int socialGroupId = 0;
                             if (Request.QueryString["gid"] != null && int.TryParse(Request.QueryString["gid"], out socialGroupId))
                             {
-                                ji.ProfileId = -1;
-                                ji.SocialGroupId = socialGroupId;
-                                ServiceLocator<IJournalController, JournalController>.Instance.SaveJournalItem(ji, TabId);
+                                journalItem.ProfileId = -1;
+                                journalItem.SocialGroupId = socialGroupId;
+                                ServiceLocator<IJournalController, JournalController>.Instance.SaveJournalItem(journalItem, TabId);
                             }
                         }
 
@@ -281,11 +281,11 @@ namespace EvriRen.Modules.LanraVexNews
                             if (dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count > 0)
                             {
 
-                                int tVComments = DataAccess.GetNumberOfParentCommentsByArticle(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
+                                int totalParentComments = DataAccess.GetNumberOfParentCommentsByArticle(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
 
-                                int dataTableComments = dsComments.Tables[0].Select("ParentId IS NULL").Length;                                
+                                int loadedParentComments = dsComments.Tables[0].Select("ParentId IS NULL").Length;                                
 
-                                if (dsComments.Tables[0] != null && dataTableComments < tVComments)
+                                if (dsComments.Tables[0] != null && loadedParentComments < totalParentComments)
                                 {
                                     pnlLoadMoreComment.Visible = true;
                                 }
@@ -297,9 +297,9 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                         else
                         {
-                            int tVComments = DataAccess.GetNumberOfCommentsByArticle(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
+                            int totalComments = DataAccess.GetNumberOfCommentsByArticle(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals);
 
-                            if (dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count < tVComments)
+                            if (dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count < totalComments)
                             {
                                 pnlLoadMoreComment.Visible = true;
                             }
