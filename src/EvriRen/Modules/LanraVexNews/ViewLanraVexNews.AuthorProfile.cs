@@ -117,8 +117,8 @@ namespace EvriRen.Modules.LanraVexNews
                                     String ProfileImageResizing = "tofit";
                                     if (DataTemplateString.Contains("[author:profileimage:"))
                                     {
-                                        String fulltoken64encodedString = DataTemplateString.Substring(DataTemplateString.IndexOf("[author:profileimage:"));
-                                        fulltoken64encodedString = fulltoken64encodedString.Substring(0, fulltoken64encodedString.IndexOf(']') + 1);
+                                        String profileImageToken = DataTemplateString.Substring(DataTemplateString.IndexOf("[author:profileimage:"));
+                                        profileImageToken = profileImageToken.Substring(0, profileImageToken.IndexOf(']') + 1);
 
                                         ProfileImageResizing = "tofit";
                                         if (dsAuthor.Tables[0].Rows[0]["ProfileImage"].ToString().Length > 3)
@@ -127,23 +127,23 @@ namespace EvriRen.Modules.LanraVexNews
                                             ProfileImageWidth = 100;
                                             ProfileImageHeight = 100;
 
-                                            if (fulltoken64encodedString.Contains("width="))
+                                            if (profileImageToken.Contains("width="))
                                             {
-                                                String WidthString = fulltoken64encodedString.Substring(fulltoken64encodedString.IndexOf("width=") + 6);
+                                                String WidthString = profileImageToken.Substring(profileImageToken.IndexOf("width=") + 6);
                                                 WidthString = WidthString.Substring(0, WidthString.IndexOf(':'));
                                                 ProfileImageWidth = Convert.ToInt32(WidthString);
                                             }
 
-                                            if (fulltoken64encodedString.Contains("height="))
+                                            if (profileImageToken.Contains("height="))
                                             {
-                                                String HeightString = fulltoken64encodedString.Substring(fulltoken64encodedString.IndexOf("height=") + 7);
+                                                String HeightString = profileImageToken.Substring(profileImageToken.IndexOf("height=") + 7);
                                                 HeightString = HeightString.Substring(0, HeightString.IndexOf(':'));
                                                 ProfileImageHeight = Convert.ToInt32(HeightString);
                                             }
 
-                                            if (fulltoken64encodedString.Contains("resizing="))
+                                            if (profileImageToken.Contains("resizing="))
                                             {
-                                                ProfileImageResizing = fulltoken64encodedString.Substring(fulltoken64encodedString.IndexOf("resizing=") + 9);
+                                                ProfileImageResizing = profileImageToken.Substring(profileImageToken.IndexOf("resizing=") + 9);
                                                 ProfileImageResizing = ProfileImageResizing.Substring(0, ProfileImageResizing.IndexOf("]"));
                                             }
 
@@ -153,9 +153,9 @@ namespace EvriRen.Modules.LanraVexNews
 
                                             SourceImageRelativePath = dsAuthor.Tables[0].Rows[0]["ProfileImage"].ToString();
 
-                                            AuthorProfileImage _ImageInfo = DataAccess.GetAuthorProfileImageInfo(this.PortalId, newsAuthor.UserId, this.ModuleId, ArticleProfileImageType.profileimage);
+                                            AuthorProfileImage imageInfo = DataAccess.GetAuthorProfileImageInfo(this.PortalId, newsAuthor.UserId, this.ModuleId, ArticleProfileImageType.profileimage);
 
-                                            if (_ImageInfo == null) //Create the resized image record
+                                            if (imageInfo == null) //Create the resized image record
                                             {
                                                 //Resize the profile image into the author's folder
                                                 try
@@ -185,18 +185,18 @@ namespace EvriRen.Modules.LanraVexNews
                                                                     GetModuleSettings().CropResizeMode, false, 95);
                                                 }
                                                 catch { }
-                                                _ImageInfo = new AuthorProfileImage() { ModuleID = this.ModuleId, UserID = newsAuthor.UserId, Width = ProfileImageWidth, Height = ProfileImageHeight, Created = true, Resizing = ProfileImageResizing, ProfileImageType = ArticleProfileImageType.profileimage };
-                                                DataAccess.InsertUpdateAuthorProfileImage(_ImageInfo);
+                                                imageInfo = new AuthorProfileImage() { ModuleID = this.ModuleId, UserID = newsAuthor.UserId, Width = ProfileImageWidth, Height = ProfileImageHeight, Created = true, Resizing = ProfileImageResizing, ProfileImageType = ArticleProfileImageType.profileimage };
+                                                DataAccess.InsertUpdateAuthorProfileImage(imageInfo);
                                             }
-                                            else if (_ImageInfo.Width != ProfileImageWidth || _ImageInfo.Height != ProfileImageHeight || _ImageInfo.Resizing != ProfileImageResizing)
+                                            else if (imageInfo.Width != ProfileImageWidth || imageInfo.Height != ProfileImageHeight || imageInfo.Resizing != ProfileImageResizing)
                                             {
                                                 //Delete old file if exist
                                                 try
                                                 {
-                                                    if (_ImageInfo.Resizing == "tofit")
-                                                        File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + _ImageInfo.Width + _ImageInfo.Height + "/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
+                                                    if (imageInfo.Resizing == "tofit")
+                                                        File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + imageInfo.Width + imageInfo.Height + "/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
                                                     else
-                                                        File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + _ImageInfo.Width + _ImageInfo.Height + "_crop/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
+                                                        File.Delete(Server.MapPath(sharingInfo.HomeDirectory + @"authors/" + newsAuthor.UserId + "/" + imageInfo.Width + imageInfo.Height + "_crop/" + ModuleId.ToString() + "_jpeg/" + SourceImageRelativePath));
                                                 }
                                                 catch { }
 
@@ -210,22 +210,22 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                                 catch { }
 
-                                                _ImageInfo = new AuthorProfileImage() { ModuleID = this.ModuleId, UserID = newsAuthor.UserId, Width = ProfileImageWidth, Height = ProfileImageHeight, Created = true, Resizing = ProfileImageResizing, ProfileImageType = ArticleProfileImageType.profileimage };
-                                                DataAccess.InsertUpdateAuthorProfileImage(_ImageInfo);
+                                                imageInfo = new AuthorProfileImage() { ModuleID = this.ModuleId, UserID = newsAuthor.UserId, Width = ProfileImageWidth, Height = ProfileImageHeight, Created = true, Resizing = ProfileImageResizing, ProfileImageType = ArticleProfileImageType.profileimage };
+                                                DataAccess.InsertUpdateAuthorProfileImage(imageInfo);
                                             }
 
-                                            String fileExtention = "/";
+                                            String folderSuffix = "/";
                                             if (ProfileImageResizing == "tocrop")
-                                                fileExtention = "_crop/";
+                                                folderSuffix = "_crop/";
 
-                                            String resizedImageRelativePath = "<img alt=\"" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "\" src=\"" + sharingInfo.HomeDirectory + "/" + NewsData.ResizedImagePath("authors/" + newsAuthor.UserId, ProfileImageWidth, ProfileImageHeight, ProfileImageResizing == "tofit" ? DNNStaticStrings.ProportionalResizeMode : "", ModuleId, "authors", NewsData.RelativeToHome(sharingInfo.HomeDirectory, SourceImageRelativePath)) + "\" />";
+                                            String resizedImageHtml = "<img alt=\"" + EncodeText(dsAuthor.Tables[0].Rows[0]["UserDisplayName"].ToString()) + "\" src=\"" + sharingInfo.HomeDirectory + "/" + NewsData.ResizedImagePath("authors/" + newsAuthor.UserId, ProfileImageWidth, ProfileImageHeight, ProfileImageResizing == "tofit" ? DNNStaticStrings.ProportionalResizeMode : "", ModuleId, "authors", NewsData.RelativeToHome(sharingInfo.HomeDirectory, SourceImageRelativePath)) + "\" />";
 
-                                            DataTemplateString = DataTemplateString.Replace(fulltoken64encodedString, resizedImageRelativePath);
+                                            DataTemplateString = DataTemplateString.Replace(profileImageToken, resizedImageHtml);
                                             dsAuthor.Dispose();
                                         }
                                         else
                                         {
-                                            DataTemplateString = DataTemplateString.Replace(fulltoken64encodedString, "");
+                                            DataTemplateString = DataTemplateString.Replace(profileImageToken, "");
                                         }
                                     }
 
