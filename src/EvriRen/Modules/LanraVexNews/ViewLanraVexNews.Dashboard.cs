@@ -24,7 +24,7 @@ namespace EvriRen.Modules.LanraVexNews
 		#region Private methods
 
 		#region "SocialTokenizing"
-		private string HandleSocialTokenizing(string template, List<Article> data, string retval)
+		private string HandleSocialTokenizing(string template, List<Article> data, string html)
 		{
 			ContentStartIndex = template.IndexOf("[TSocial]");
 			if (ContentStartIndex != -1 && template.IndexOf("[/TSocial]", ContentStartIndex) > ContentStartIndex)
@@ -42,12 +42,12 @@ namespace EvriRen.Modules.LanraVexNews
 					}
 				}
 
-				var oList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetListFilter(), _ControlPath, GetPageSize(), GetCurrentLocale(), GetSocialQueryString(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
+				var articleList = new ArticleList(Request, PortalSettings, UserInfo, GetPortalSettings(), GetModuleSettings(), GetPermissions(), new UrlMeta(TabId, ModuleId), new RequestControlMeta(GetControlType(), TabId, ModuleId, ((SettingsController.NewsSettings)GetModuleSettings()).ShowAllCategories), ((SettingsController.NewsSettings)GetModuleSettings()).TokenAnalizerOptions(), GetListFilter(), _ControlPath, GetPageSize(), GetCurrentLocale(), GetSocialQueryString(), ControlResxFile, EventRegistrationResxFile, MainControlResxFile, CommentsResxFile, true, FileHelper.ReadFile(Server.MapPath(_ControlPath + "Templates/" + ((SettingsController.NewsSettings)GetModuleSettings()).TemplatesFolder + "/" + ((SettingsController.NewsSettings)GetModuleSettings()).ArticleListTheme)));
 
 				var i = 0;
-				foreach (var a in data)
+				foreach (var article in data)
 				{
-					socialTemplate.Append(oList.GetHTMLDisplayListBySettings(a, i, UserInfo, DefaultPage.Title, PortalSettings, false));
+					socialTemplate.Append(articleList.GetHTMLDisplayListBySettings(article, i, UserInfo, DefaultPage.Title, PortalSettings, false));
 					i++;
 				}
 
@@ -61,13 +61,13 @@ namespace EvriRen.Modules.LanraVexNews
 					}
 				}
 				ContentStartIndex = template.IndexOf("[TSocial]");
-				retval = retval.Replace(template.Substring(ContentStartIndex, template.IndexOf("[/TSocial]", ContentStartIndex) + "[/TSocial]".Length - ContentStartIndex), socialTemplate.ToString());
+				html = html.Replace(template.Substring(ContentStartIndex, template.IndexOf("[/TSocial]", ContentStartIndex) + "[/TSocial]".Length - ContentStartIndex), socialTemplate.ToString());
 			}
 			else
 			{
-				retval = retval.Replace("[TSocial]", string.Empty);
+				html = html.Replace("[TSocial]", string.Empty);
 			}
-			return retval;
+			return html;
 		}
 		#endregion
 
@@ -92,7 +92,7 @@ namespace EvriRen.Modules.LanraVexNews
             lbApproveComments.Visible = false;
             lbCategoryEdit.Visible = false;
             lbApproveRoles.Visible = false;
-            var dbp = PermissionsController.GetCanAddEditArticles(PortalId, GetModuleSettings().PermissionsPMSource, ModuleId, UserId, UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable, GetPermissions().AddArticleToAll, ((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles);
+            var dashBoardPermissions = PermissionsController.GetCanAddEditArticles(PortalId, GetModuleSettings().PermissionsPMSource, ModuleId, UserId, UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable, GetPermissions().AddArticleToAll, ((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles);
             if (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || IsEditable)
 			{
                 this.pnlUserDashBoard.Visible = true;
@@ -109,7 +109,7 @@ namespace EvriRen.Modules.LanraVexNews
 				this.divThemeSelection.Visible = true;
 				this.themeSelectionWrapper.Visible = true;
 
-				if (dbp.ExistsEventWithRegistration)
+				if (dashBoardPermissions.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
 					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
@@ -155,7 +155,7 @@ namespace EvriRen.Modules.LanraVexNews
 				this.lbAddArticles.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=add", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 this.lbArticleEditor.Visible = true;
                 this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
-                if (dbp.ExistsEventWithRegistration)
+                if (dashBoardPermissions.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
 					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
@@ -163,7 +163,7 @@ namespace EvriRen.Modules.LanraVexNews
 			}
 			else
 			{
-				if (dbp.HasEditCategories)
+				if (dashBoardPermissions.HasEditCategories)
 				{
                     this.pnlUserDashBoard.Visible = true;
                     this.lbAddArticles.Visible = true;
@@ -171,7 +171,7 @@ namespace EvriRen.Modules.LanraVexNews
                     this.lbArticleEditor.Visible = true;
                     this.lbArticleEditor.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=editarticles", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
                 }
-				if (dbp.ExistsEventWithRegistration)
+				if (dashBoardPermissions.ExistsEventWithRegistration)
 				{
 					this.lbEventsManager.Visible = true;
 					this.lbEventsManager.NavigateUrl = LinkManager.UrlResolve.GetUrl(this.TabId, this.ModuleId, "view=eventregistrations", GetPortalSettings().UseAdminNoSkinUrl, new List<string> { GetSocialQueryString() });
