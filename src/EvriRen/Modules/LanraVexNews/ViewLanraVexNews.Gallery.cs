@@ -41,19 +41,19 @@ namespace EvriRen.Modules.LanraVexNews
 {
     public partial class ViewLanraVexNews : NewsBase
     {
-        private void ReplaceGalleryTokens(Article result, ref string articleContent, NewsViewMode newsMode, string currentTab)
+        private void ReplaceGalleryTokens(Article article, ref string articleContent, NewsViewMode newsMode, string currentTab)
         {
             if (articleContent.Contains(StringTable.StringLookup.Get(94050)))
             {
-                if (result.ArticleGalleryID.HasValue)
+                if (article.ArticleGalleryID.HasValue)
                 {
                     try
                     {
-                        if (!sharingInfoByArticle.ContainsKey(result.PortalID))
+                        if (!sharingInfoByArticle.ContainsKey(article.PortalID))
                         {
-                            sharingInfoByArticle.Add(result.PortalID, new SharingInfo(result.PortalID, Request.ApplicationPath));
+                            sharingInfoByArticle.Add(article.PortalID, new SharingInfo(article.PortalID, Request.ApplicationPath));
                         }
-                        SharingInfo sharingInfoTemp = sharingInfoByArticle[result.PortalID];
+                        SharingInfo sharingInfo = sharingInfoByArticle[article.PortalID];
 
                         string beginString = StringTable.StringLookup.Get(94050);
                         string endString = StringTable.StringLookup.Get(4612);
@@ -80,7 +80,7 @@ namespace EvriRen.Modules.LanraVexNews
                         if (galleryItemIds.Count > 0)
                         {
                             galleryItemIdList.Remove(galleryItemIdList.Length - 1, 1);
-                            DataSet galleryItems = NewsGalleryContentController.GetArticleGaleriesForEditArticle(result.ArticleGalleryID.Value, galleryItemIdList.ToString());
+                            DataSet galleryItems = NewsGalleryContentController.GetArticleGaleriesForEditArticle(article.ArticleGalleryID.Value, galleryItemIdList.ToString());
                             if (galleryItems.Tables[0].Rows.Count > 0)
                             {
                                 foreach (DataRow galleryItem in galleryItems.Tables[0].Rows)
@@ -170,29 +170,29 @@ namespace EvriRen.Modules.LanraVexNews
                                                         settings.height = height;
                                                     }
 
-                                                    string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
+                                                    string thumbnailUrl = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfo.HomeDirectory, sharingInfo.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
                                                     if (currentTab == StringTable.StringLookup.Get(45930))
                                                     {
-                                                        minLink = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, minLink);
+                                                        thumbnailUrl = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, thumbnailUrl);
                                                     }
                                                     beginString = StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(2752);
                                                     endString = StringTable.StringLookup.Get(4612);
                                                     ContentStartIndex = articleContent.IndexOf(beginString);
                                                     ContentEndIndex = articleContent.IndexOf(endString, ContentStartIndex);
                                                     articleContent = articleContent.Remove(ContentStartIndex, ContentEndIndex + endString.Length - ContentStartIndex);
-                                                    articleContent = articleContent.Insert(ContentStartIndex, minLink);
+                                                    articleContent = articleContent.Insert(ContentStartIndex, thumbnailUrl);
                                                 }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        string minLink = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfoTemp.HomeDirectory, sharingInfoTemp.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
+                                        string thumbnailUrl = GravityGalleryController.GetGravityThumbnail(Convert.ToInt32(galleryItem[StringTable.StringLookup.Get(94304)]), false, galleryItem[StringTable.StringLookup.Get(94326)].ToString(), string.Empty, galleryItem[StringTable.StringLookup.Get(94346)].ToString(), settings.resizeImages, settings.width, settings.height, sharingInfo.HomeDirectory, sharingInfo.portalInfo.HomeDirectoryMapPath, true, ((SettingsController.NewsSettings)GetModuleSettings()).CropResizeMode, ((SettingsController.NewsSettings)GetModuleSettings()).ArticleImageJpegQuality, false, 95);
                                         if (currentTab == StringTable.StringLookup.Get(45930))
                                         {
-                                            minLink = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, minLink);
+                                            thumbnailUrl = UrlHelper.GetResourceAbsoluteUrl(HttpContext.Current, thumbnailUrl);
                                         }
-                                        articleContent = articleContent.Replace(StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(4612), minLink);
+                                        articleContent = articleContent.Replace(StringTable.StringLookup.Get(94212) + galleryItem[StringTable.StringLookup.Get(94124)].ToString() + StringTable.StringLookup.Get(4612), thumbnailUrl);
                                     }
                                 }
                             }
