@@ -30,7 +30,7 @@ namespace EvriRen.Modules.LanraVexNews
     public partial class ViewLanraVexNews : NewsBase
     {
         #region Methods
-        private string BuildRelatedArticlesHtml(Article a, string disableUserMode, string dnn7SkinPath)
+        private string BuildRelatedArticlesHtml(Article article, string templateFolder, string templateFileName)
         {
             if (!GetModuleSettings().EnableRelatedArticles)
                 return string.Empty;
@@ -40,9 +40,9 @@ namespace EvriRen.Modules.LanraVexNews
                 return string.Empty;
             try
             {
-                var tmpHTML = FileHelper.ReadFile(Server.MapPath(disableUserMode + dnn7SkinPath));
-                if (string.IsNullOrEmpty(tmpHTML))
-                    tmpHTML = Localization.GetString("103830.HTML", this.ControlResxFile);
+                var templateHtml = FileHelper.ReadFile(Server.MapPath(templateFolder + templateFileName));
+                if (string.IsNullOrEmpty(templateHtml))
+                    templateHtml = Localization.GetString("103830.HTML", this.ControlResxFile);
 
                 var headerTemplateHtml = string.Format("[{0}]{1}[{0}]", Token.News.RelatedArticle.Header, Token.News.RelatedArticle.Token.Replace(" ", "_"));
                 var detailTemplateHtml = string.Format("[{0}]{1}[{0}]", Token.News.RelatedArticle.Detail, Token.News.RelatedArticle.Token.Replace(" ", "_"));
@@ -51,48 +51,48 @@ namespace EvriRen.Modules.LanraVexNews
                 var headerTemplateHTMLBackup = string.Empty;
                 var footerTemplateHTMLBackup = string.Empty;
 
-                StringHelpers.TemplateReplaceStaticLocalizations(ref tmpHTML, this.ControlResxFile);
+                StringHelpers.TemplateReplaceStaticLocalizations(ref templateHtml, this.ControlResxFile);
 
                 var tokenIndex = 0;
 
-                if (tmpHTML.Contains(headerTemplateHtml) && tmpHTML.Contains(footerTemplateHtml))
+                if (templateHtml.Contains(headerTemplateHtml) && templateHtml.Contains(footerTemplateHtml))
                 {
                     // fill header
-                    tokenIndex = tmpHTML.IndexOf(headerTemplateHtml) + 21;
-                    headerTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(footerTemplateHtml) - tokenIndex);
+                    tokenIndex = templateHtml.IndexOf(headerTemplateHtml) + 21;
+                    headerTemplateHTMLBackup = templateHtml.Substring(tokenIndex, templateHtml.IndexOf(footerTemplateHtml) - tokenIndex);
                     if (headerTemplateHTMLBackup.Contains(detailTemplateHtml))
                         headerTemplateHTMLBackup = headerTemplateHTMLBackup.Substring(0, headerTemplateHTMLBackup.IndexOf(detailTemplateHtml));
                 }
-                if (tmpHTML.Contains(detailTemplateHtml) && tmpHTML.Contains(detailTemplateHtml))
+                if (templateHtml.Contains(detailTemplateHtml) && templateHtml.Contains(detailTemplateHtml))
                 {
                     // fill details
-                    tokenIndex = tmpHTML.IndexOf(detailTemplateHtml) + 29;
-                    detailTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(detailTemplateHtml, tokenIndex) - tokenIndex);
+                    tokenIndex = templateHtml.IndexOf(detailTemplateHtml) + 29;
+                    detailTemplateHTMLBackup = templateHtml.Substring(tokenIndex, templateHtml.IndexOf(detailTemplateHtml, tokenIndex) - tokenIndex);
                 }
 
-                if (tmpHTML.Contains(footerTemplateHtml) && tmpHTML.Contains(footerTemplateHtml))
+                if (templateHtml.Contains(footerTemplateHtml) && templateHtml.Contains(footerTemplateHtml))
                 {
                     // fill footer
-                    tokenIndex = tmpHTML.IndexOf(footerTemplateHtml) + 21;
-                    footerTemplateHTMLBackup = tmpHTML.Substring(tokenIndex, tmpHTML.IndexOf(footerTemplateHtml, tokenIndex) - tokenIndex);
+                    tokenIndex = templateHtml.IndexOf(footerTemplateHtml) + 21;
+                    footerTemplateHTMLBackup = templateHtml.Substring(tokenIndex, templateHtml.IndexOf(footerTemplateHtml, tokenIndex) - tokenIndex);
                 }
 
 
-                var searchIndex = detailTemplateHTMLBackup;
-                var startIndex = searchIndex.IndexOf("{Detail@@");
+                var remainingTemplate = detailTemplateHTMLBackup;
+                var startIndex = remainingTemplate.IndexOf("{Detail@@");
                 var endIndex = -1;
                 while (startIndex != -1)
                 {
-                    endIndex = searchIndex.IndexOf("]", startIndex + 28);
+                    endIndex = remainingTemplate.IndexOf("]", startIndex + 28);
                     if (endIndex == -1)
                         break;
-                    var tok = searchIndex.Substring(startIndex + 28, endIndex - (startIndex + 28));
-                    if (tok.Contains("-"))
-                        tok = tok.Substring(0, tok.IndexOf("-"));
-                    if (!GetTemplateTokens().Contains(tok))
-                        GetTemplateTokens().Add(tok);
-                    searchIndex = searchIndex.Remove(startIndex, endIndex - startIndex);
-                    startIndex = searchIndex.IndexOf("{Detail@@", startIndex);
+                    var token = remainingTemplate.Substring(startIndex + 28, endIndex - (startIndex + 28));
+                    if (token.Contains("-"))
+                        token = token.Substring(0, token.IndexOf("-"));
+                    if (!GetTemplateTokens().Contains(token))
+                        GetTemplateTokens().Add(token);
+                    remainingTemplate = remainingTemplate.Remove(startIndex, endIndex - startIndex);
+                    startIndex = remainingTemplate.IndexOf("{Detail@@", startIndex);
                 }
 
                 var RelatedNewsHTML = new StringBuilder();
@@ -111,10 +111,10 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         sharingInfoByArticle.Add(relatedArticle.PortalID, new SharingInfo(relatedArticle.PortalID, Request.ApplicationPath));
                     }
-                    var local_sharingInfo = sharingInfoByArticle[relatedArticle.PortalID];
+                    var sharingInfo = sharingInfoByArticle[relatedArticle.PortalID];
                     var relatedArtHTML = detailTemplateHTMLBackup;
-                    relatedArtHTML = cfTokenReplacer.ArticleTokenReplace(relatedArtHTML, relatedArticle.ArticleID, relatedArticle.CFGroupeID, local_sharingInfo, "");
-                    var imgSrcLink = Tokens.TokenReplace.ReplaceImageToken(GetModuleSettings(), ref relatedArtHTML, "{Detail@@", ModuleId, relatedArticle.ArticleID, relatedArticle.ArticleImage, GetThumbImageSuffix(), local_sharingInfo.HomeDirectory, local_sharingInfo.portalInfo.HomeDirectoryMapPath);
+                    relatedArtHTML = cfTokenReplacer.ArticleTokenReplace(relatedArtHTML, relatedArticle.ArticleID, relatedArticle.CFGroupeID, sharingInfo, "");
+                    var imgSrcLink = Tokens.TokenReplace.ReplaceImageToken(GetModuleSettings(), ref relatedArtHTML, "{Detail@@", ModuleId, relatedArticle.ArticleID, relatedArticle.ArticleImage, GetThumbImageSuffix(), sharingInfo.HomeDirectory, sharingInfo.portalInfo.HomeDirectoryMapPath);
 
                     if (
                         relatedArtHTML.Contains("<{LinkRelatedEvent}>") ||
@@ -185,9 +185,9 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     }
 
-                    foreach (var dToken in GetTemplateTokens())
+                    foreach (var templateToken in GetTemplateTokens())
                     {
-                        switch (dToken)
+                        switch (templateToken)
                         {
                             case "Title":
                                 var tokenTitle = "<{TitleRelatedArticle@@";
@@ -261,16 +261,16 @@ namespace EvriRen.Modules.LanraVexNews
 
 
 
-                                var deatilToken = "<{DetailRelatedArticle@@";
-                                if (relatedArtHTML.Contains(deatilToken))
+                                var detailToken = "<{DetailRelatedArticle@@";
+                                if (relatedArtHTML.Contains(detailToken))
                                 {
-                                    var detailLength = relatedArtHTML.Substring(relatedArtHTML.IndexOf(deatilToken) + deatilToken.Length);
+                                    var detailLength = relatedArtHTML.Substring(relatedArtHTML.IndexOf(detailToken) + detailToken.Length);
                                     detailLength = detailLength.Substring(0, detailLength.IndexOf("]"));
                                     var detailMaxLength = 0;
                                     if (int.TryParse(detailLength, out detailMaxLength) && detailsText.Length > detailMaxLength)
-                                        relatedArtHTML = relatedArtHTML.Replace(deatilToken + detailLength + "]", StringHelpers.StringCut(detailsText, detailMaxLength));
+                                        relatedArtHTML = relatedArtHTML.Replace(detailToken + detailLength + "]", StringHelpers.StringCut(detailsText, detailMaxLength));
                                     else
-                                        relatedArtHTML = relatedArtHTML.Replace(deatilToken + detailLength + "]", detailsText);
+                                        relatedArtHTML = relatedArtHTML.Replace(detailToken + detailLength + "]", detailsText);
                                 }
                                 relatedArtHTML = relatedArtHTML.Replace("<{DetailRelatedArticle}>", detailsText);
                                 break;
