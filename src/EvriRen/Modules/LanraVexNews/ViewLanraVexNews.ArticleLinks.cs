@@ -27,20 +27,20 @@ namespace EvriRen.Modules.LanraVexNews
     using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
- 		private string RenderArticleContent(Article article, string TemplateFolder, string SelectedTemplate, bool ForceDefaultTemplate)
+ 		private string RenderArticleLinks(Article article, string TemplateFolder, string SelectedTemplate, bool ForceDefaultTemplate)
         {
             string cachekey = DNNStaticStrings._cacheKey + PortalId.ToString() + "_links_" + GetCurrentArticle().ArticleID.ToString() + "_" + ModuleId.ToString() + "_" + GetCurrentLocale();
 
-            List<LinkView> ALinks = DotNetNuke.Common.Utilities.DataCache.GetCache(cachekey) as List<LinkView>;
-            if (ALinks == null)
+            List<LinkView> links = DotNetNuke.Common.Utilities.DataCache.GetCache(cachekey) as List<LinkView>;
+            if (links == null)
             {
-                ALinks = NewsLinksDB.GetArticleLinks(article.ArticleID, article.PortalID, ModuleId, UserId,
+                links = NewsLinksDB.GetArticleLinks(article.ArticleID, article.PortalID, ModuleId, UserId,
                                                     GetPermissions().ShowAllCategories,
                                  (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName)),
                                  GetModuleSettings().PermissionsPMSource, GetCurrentLocale(), GetModuleSettings().ShowAllCategories, GetModuleSettings().ArticlePMSource);
-                edsCacheManager.SetCache(cachekey, ALinks);
+                edsCacheManager.SetCache(cachekey, links);
             }
-            if (ALinks.Count == 0) return string.Empty;
+            if (links.Count == 0) return string.Empty;
             try
             {
                 string StrResultHtml = string.Empty;
@@ -80,18 +80,18 @@ namespace EvriRen.Modules.LanraVexNews
                     StrPageTemplatePart1Html = StrResultHtml.Substring(strStart, StrResultHtml.IndexOf(TokenStrings.STOP_FRIENDLYURL_PAGE_LOOP_TEMPLATE_Token) - strStart);
                 }
                 StrResultHtml = StrDocumentTemplatePart2Html;
-                List<string> StrResutHtmIssueFilterParts = new List<string>();
+                List<string> linkTokenNames = new List<string>();
                 strStart = StrResultHtml.IndexOf(TokenStrings.LINK_FIELD_TOKEN_START);
                 int strEnd = -1;
                 while (strStart != -1)
                 {
                     strEnd = StrResultHtml.IndexOf(DNNStaticStrings.CommaSeparator, strStart + 18);
                     if (strEnd == -1) break;
-                    StrResutHtmIssueFilterParts.Add(StrResultHtml.Substring(strStart + 18, strEnd - (strStart + 18)));
+                    linkTokenNames.Add(StrResultHtml.Substring(strStart + 18, strEnd - (strStart + 18)));
                     StrResultHtml = StrResultHtml.Remove(strStart, strEnd - strStart);
                     strStart = StrResultHtml.IndexOf(TokenStrings.LINK_FIELD_TOKEN_START, strStart);
                 }
-                List<string> linkissuefilterparts = new List<string>();
+                List<string> documentTokenNames = new List<string>();
                 if (!string.IsNullOrEmpty(StrImageTemplatePart1Html))
                 {
                     StrResultHtml = StrImageTemplatePart1Html;
@@ -101,14 +101,14 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         strEnd = StrResultHtml.IndexOf(DNNStaticStrings.CommaSeparator, strStart + 13);
                         if (strEnd == -1) break;
-                        linkissuefilterparts.Add(StrResultHtml.Substring(strStart + 13, strEnd - (strStart + 13)));
+                        documentTokenNames.Add(StrResultHtml.Substring(strStart + 13, strEnd - (strStart + 13)));
                         StrResultHtml = StrResultHtml.Remove(strStart, strEnd - strStart);
                         strStart = StrResultHtml.IndexOf(TokenStrings.DOCUMENT_FIELD_TOKEN_START, strStart);
                     }
                 }
                 StringBuilder StrResult = new StringBuilder();
                 StrResult.AppendLine(StrDocumentTemplatePart1Html);
-                foreach (LinkView link in ALinks)
+                foreach (LinkView link in links)
                 {
                     if (!string.IsNullOrEmpty(StrImageTemplatePart1Html) && link.Type == LinkType.Document)
                     {
@@ -122,7 +122,7 @@ namespace EvriRen.Modules.LanraVexNews
                             XmlNode NodeToProcess = xmlNode.SelectSingleNode(DNNStaticStrings.ArticleNodePath);
                             if (NodeToProcess != null)
                             {
-                                string FriendlyURL = string.Empty;
+                                string imageUrl = string.Empty;
                                 string imgsrc = string.Empty;
                                 if (NodeToProcess.Attributes[DNNStaticStrings.ImgAttrib_Src] != null) imgsrc = NodeToProcess.Attributes[DNNStaticStrings.ImgAttrib_Src].Value;
                                 if (string.IsNullOrEmpty(imgsrc))
@@ -153,18 +153,18 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.IMAGE_IN_DOCUMENT_WRAPPER_OPEN_TAG, string.Empty);
                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.IMAGE_IN_DOCUMENT_WRAPPER_CLOSE_TAG, string.Empty);
-                                    string sizeddocopenttag = string.Concat(DNNStaticStrings.DocumentImagesFolderPrefix, NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value, DNNStaticStrings.ForwardSlash);
+                                    string documentImagesFolder = string.Concat(DNNStaticStrings.DocumentImagesFolderPrefix, NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_ArticleID].Value, DNNStaticStrings.ForwardSlash);
                                     startTag = TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_START_Token;
                                     endTag = DNNStaticStrings.CommaSeparator;
                                     strStart = StrResultHtml.IndexOf(startTag);
                                     strEnd = -1;
-                                    int sizedImageDocumentTokenLength = Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value);
+                                    int sourcePortalId = Convert.ToInt32(NodeToProcess.Attributes[DNNStaticStrings.DocumentTokenAttrib_Source_PortalID].Value);
                                     SharingInfo portalInfo = null;
-                                    if (!sharingInfoByArticle.ContainsKey(sizedImageDocumentTokenLength))
+                                    if (!sharingInfoByArticle.ContainsKey(sourcePortalId))
                                     {
-                                        sharingInfoByArticle.Add(sizedImageDocumentTokenLength, new Common.View.SharingInfo(sizedImageDocumentTokenLength, Request.ApplicationPath));
+                                        sharingInfoByArticle.Add(sourcePortalId, new Common.View.SharingInfo(sourcePortalId, Request.ApplicationPath));
                                     }
-                                    portalInfo  = sharingInfoByArticle[sizedImageDocumentTokenLength];
+                                    portalInfo  = sharingInfoByArticle[sourcePortalId];
                                     if (strStart != -1)
                                     {
                                         strEnd = StrResultHtml.IndexOf(endTag, strStart + startTag.Length);
@@ -179,8 +179,8 @@ namespace EvriRen.Modules.LanraVexNews
                                                 int ImageHeight = 0;
                                                 if (int.TryParse(tokenparts[3], out ImageWidth) && int.TryParse(tokenparts[5], out ImageHeight))
                                                 {
-                                                    FriendlyURL = ResolveUrl(string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, ImageWidth, ImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc));
-                                                    if (!File.Exists(Server.MapPath(FriendlyURL)))
+                                                    imageUrl = ResolveUrl(string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, documentImagesFolder, ImageWidth, ImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc));
+                                                    if (!File.Exists(Server.MapPath(imageUrl)))
                                                     {
                                                         try
                                                         {
@@ -194,7 +194,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 HttpUtility.HtmlDecode(imgsrc),
                                                                 ImageWidth,
                                                                 ImageHeight,
-                                                                sizeddocopenttag,
+                                                                documentImagesFolder,
                                                                 ModuleId,
                                                                 GetModuleSettings().ArticleImageJpegQuality,
                                                                 DNNStaticStrings.ArticleImagesFolderName,
@@ -211,7 +211,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                                 HttpUtility.HtmlDecode(imgsrc),
                                                                 ImageWidth,
                                                                 ImageHeight,
-                                                                sizeddocopenttag,
+                                                                documentImagesFolder,
                                                                 ModuleId,
                                                                 GetModuleSettings().ArticleImageJpegQuality,
                                                                 DNNStaticStrings.ArticleImagesFolderName,
@@ -224,16 +224,16 @@ namespace EvriRen.Modules.LanraVexNews
                                                         {
                                                         }
                                                     }
-                                                    StrResultHtml = StrResultHtml.Replace(thistoken, FriendlyURL);
+                                                    StrResultHtml = StrResultHtml.Replace(thistoken, imageUrl);
                                                 }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        string thisarticleimageURL = string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, sizeddocopenttag, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc);
-                                        FriendlyURL = ResolveUrl(thisarticleimageURL);
-                                        if (!File.Exists(Server.MapPath(FriendlyURL)))
+                                        string thisarticleimageURL = string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, documentImagesFolder, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc);
+                                        imageUrl = ResolveUrl(thisarticleimageURL);
+                                        if (!File.Exists(Server.MapPath(imageUrl)))
                                         {
                                             try
                                             {
@@ -247,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     HttpUtility.HtmlDecode(imgsrc),
                                                     GetModuleSettings().ThumbImageWidth,
                                                     GetModuleSettings().ThumbImageHeight,
-                                                    sizeddocopenttag,
+                                                    documentImagesFolder,
                                                      ModuleId,
                                                     GetModuleSettings().ArticleImageJpegQuality,
                                                      DNNStaticStrings.ArticleImagesFolderName,
@@ -264,7 +264,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                     HttpUtility.HtmlDecode(imgsrc),
                                                     GetModuleSettings().ThumbImageWidth,
                                                     GetModuleSettings().ThumbImageHeight,
-                                                    sizeddocopenttag,
+                                                    documentImagesFolder,
                                                      ModuleId,
                                                     GetModuleSettings().ArticleImageJpegQuality,
                                                      DNNStaticStrings.ArticleImagesFolderName,
@@ -278,9 +278,9 @@ namespace EvriRen.Modules.LanraVexNews
                                             }
                                         }
                                     }
-                                    StrResultHtml = StrResultHtml.Replace(TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_0_Token, FriendlyURL);
+                                    StrResultHtml = StrResultHtml.Replace(TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_0_Token, imageUrl);
                                 }
-                                foreach (string token in linkissuefilterparts)
+                                foreach (string token in documentTokenNames)
                                 {
                                     switch (token)
                                     {
@@ -376,7 +376,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             StrResultHtml = StrResultHtml.Replace(TokenStrings.DOCUMENT_CONTENT_START_Token, ContentOfArticle);
                                             break;
                                         case DNNStaticStrings.DocumentTokenAttrib_ImageInDocument:
-                                            StrResultHtml = StrResultHtml.Replace(TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_0_Token, FriendlyURL);
+                                            StrResultHtml = StrResultHtml.Replace(TokenStrings.EDD_IMAGE_IN_DOCUMENT_SIZED_0_Token, imageUrl);
                                             break;
                                         case DNNStaticStrings.TimeZoneToken:
                                             StrResultHtml = StrResultHtml.Replace(DNNStaticStrings.ModuleTimezoneToken, PortalSettings.TimeZone.StandardName);
@@ -485,8 +485,8 @@ namespace EvriRen.Modules.LanraVexNews
                     else
                     {
                         StrResultHtml = StrDocumentTemplatePart2Html;
-                        TokenExpressions LinkPartloopHtmlTokenParts = new TokenExpressions(StrResultHtml, TokenStrings.START_DIRECTIVE_TOKEN, TokenStrings.STOP_DIRECTIVE_ALTERNATE_TOKEN);
-                        foreach (string token in StrResutHtmIssueFilterParts)
+                        TokenExpressions linkExpressions = new TokenExpressions(StrResultHtml, TokenStrings.START_DIRECTIVE_TOKEN, TokenStrings.STOP_DIRECTIVE_ALTERNATE_TOKEN);
+                        foreach (string token in linkTokenNames)
                         {
                             switch (token)
                             {
@@ -584,11 +584,11 @@ namespace EvriRen.Modules.LanraVexNews
                                     StrResultHtml = StrResultHtml.Replace(TokenStrings.LINK_TARGET_START_Token, link.Target.ToString()); break;
                             }
                         }
-                        if (LinkPartloopHtmlTokenParts.ExpressionTokenList.Count > 0)
+                        if (linkExpressions.ExpressionTokenList.Count > 0)
                         {
-                            if (LinkPartloopHtmlTokenParts.ExpressionTokenList.Any(T => T.Token.Contains(TokenStrings.LinkTargetToken)))
+                            if (linkExpressions.ExpressionTokenList.Any(T => T.Token.Contains(TokenStrings.LinkTargetToken)))
                             {
-                                foreach (ExpressionInfo ExpressionToken in LinkPartloopHtmlTokenParts.ExpressionTokenList.Where(T => T.Token.Contains(TokenStrings.LinkTargetToken)).ToList())
+                                foreach (ExpressionInfo ExpressionToken in linkExpressions.ExpressionTokenList.Where(T => T.Token.Contains(TokenStrings.LinkTargetToken)).ToList())
                                 {
                                     if (ExpressionToken.Operator == DNNStaticStrings.NotEqualOperator)
                                     {

@@ -197,7 +197,7 @@ namespace EvriRen.Modules.LanraVexNews
             }
             if (html.Contains("[ARTICLELINKS]"))
             {
-                html = html.Replace("[ARTICLELINKS]", RenderArticleContent(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));
+                html = html.Replace("[ARTICLELINKS]", RenderArticleLinks(GetCurrentArticle(), partsFolder, "ArticleLinks.html", false));
             }
             if (html.Contains("[ARTICLEVOTING]"))
             {
