@@ -231,8 +231,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                     else
                                     {
-                                        string thisarticleimageURL = string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, documentImagesFolder, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc);
-                                        imageUrl = ResolveUrl(thisarticleimageURL);
+                                        imageUrl = ResolveUrl(string.Concat(portalInfo.HomeDirectory, DNNStaticStrings.ForwardSlash, documentImagesFolder, GetModuleSettings().ThumbImageWidth, GetModuleSettings().ThumbImageHeight, GetThumbImageSuffix(), ModuleId.ToString(), DNNStaticStrings.ArticleImagesFolderName, imgsrc));
                                         if (!File.Exists(Server.MapPath(imageUrl)))
                                         {
                                             try
