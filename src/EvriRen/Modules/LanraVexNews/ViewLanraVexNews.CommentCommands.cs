@@ -147,16 +147,16 @@ namespace EvriRen.Modules.LanraVexNews
             cbShowCommentsGDPRComplianceAgreementRules.Checked = false;
 
             // bind
-            int pageSize = 0;
+            int commentCount = 0;
             
             DataSet dsComments = new DataSet();
             if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments)
             {
-                dsComments = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                dsComments = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
             }
             else
             {
-                dsComments = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                dsComments = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
             }
             
             if (dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count == 0)
@@ -241,18 +241,18 @@ namespace EvriRen.Modules.LanraVexNews
                     DataAccess.DeleteComment(commentId);
 
                     
-                    int pageSize = 0;
-                    if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) { pageSize = int.Parse(hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize; }
+                    int commentCount = 0;
+                    if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) { commentCount = int.Parse(hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize; }
 
                     //bind
                     DataSet dsComments = new DataSet();
                     if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments)
                     {
-                        dsComments = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                        dsComments = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                     }
                     else
                     {
-                        dsComments = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                        dsComments = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                     }                    
 
                     if (dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count == 0)
@@ -352,7 +352,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             DataAccess.UpdateComment(commentId, HttpUtility.HtmlEncode(comment));
 
-                            int pageSize = 0;
+                            int commentCount = 0;
 
                             if (((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize > 0) 
                             {
@@ -360,21 +360,21 @@ namespace EvriRen.Modules.LanraVexNews
                                 if (postBackControl != null && postBackControl.ID == "lbLoadMoreComments")
                                 {
                                     string pageIndex = Request.Form[hfCommentsPage.UniqueID].ToString();
-                                    pageSize = (int.Parse(pageIndex) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
+                                    commentCount = (int.Parse(pageIndex) + 1) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
                                 }
                                 else
                                 {
-                                    pageSize = int.Parse(hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
+                                    commentCount = int.Parse(hfCommentsPage.Value) * ((SettingsController.NewsSettings)GetModuleSettings()).CommentsPageSize;
                                 }
                             }
                             // re bind comments
                             if (((SettingsController.NewsSettings)GetModuleSettings()).ShowThreadedComments)
                             {
-                                dlComments.DataSource = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                                dlComments.DataSource = DataAccess.GetCommentsbyArticleID(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                             }
                             else
                             {
-                                dlComments.DataSource = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, pageSize);
+                                dlComments.DataSource = DataAccess.GetComments(PortalId, GetCurrentArticle().ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).ShowCommentsFromAllPortals, ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSortingOrder, commentCount);
                             }
                             
                             dlComments.DataBind();
