@@ -67,8 +67,8 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (output.Contains("[DATE]"))
             {
-                DateTime upd = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours());
-                output = output.Replace("[DATE]", upd.ToShortDateString() + " " + upd.ToShortTimeString());
+                DateTime commentDate = DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours());
+                output = output.Replace("[DATE]", commentDate.ToShortDateString() + " " + commentDate.ToShortTimeString());
             }
 
             StringHelpers.ReplaceTokenWithDateFormat("[DATE:", "]", ref output, DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(DateAdded), PortalSettings, GetDisplayDaylightSavingHours()));
@@ -76,20 +76,20 @@ namespace EvriRen.Modules.LanraVexNews
 
             if (output.Contains("[TEXT]"))
             {
-                string CommnetData = string.Empty;
+                string commentHtml = string.Empty;
                 if (Convert.ToBoolean(IsDeleted))
                 {
-                    CommnetData = Localization.GetString("lblCommentDelete", CommentsResxFile);
+                    commentHtml = Localization.GetString("lblCommentDelete", CommentsResxFile);
                 }
                 else
                 {
-                    CommnetData = "<p>" + EncodeText(Comment.ToString()) + "</p>";
-                    CommnetData = CommnetData.Replace(Environment.NewLine, "</br>");
-                    CommnetData = CommnetData.Replace("\r", "</br>").Replace("\n", "</br>").Replace("\r\n", "</br>");
+                    commentHtml = "<p>" + EncodeText(Comment.ToString()) + "</p>";
+                    commentHtml = commentHtml.Replace(Environment.NewLine, "</br>");
+                    commentHtml = commentHtml.Replace("\r", "</br>").Replace("\n", "</br>").Replace("\r\n", "</br>");
 
                 }
 
-                output = output.Replace("[TEXT]", CommnetData);
+                output = output.Replace("[TEXT]", commentHtml);
             }
             if (output.Contains("[IMAGE:LESSTHAN70]"))
             {
@@ -144,7 +144,7 @@ namespace EvriRen.Modules.LanraVexNews
             return new UserController().GetUser(portalID, userID);
         }
 
-        private string BuildEmailHtml(string title, string message, string linkText, string link)
+        private string BuildFacebookCommentsHtml(string appId, string url, string numberOfPosts, string colorScheme)
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
@@ -159,15 +159,15 @@ namespace EvriRen.Modules.LanraVexNews
             sb.Append(StringTable.StringLookup.Get(6528));
             sb.Append(StringTable.StringLookup.Get(6620));
             sb.Append(StringTable.StringLookup.Get(6692));
-            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + appId + StringTable.StringLookup.Get(6890));
             sb.Append(StringTable.StringLookup.Get(6898));
             sb.Append(StringTable.StringLookup.Get(6978));
             sb.Append(StringTable.StringLookup.Get(7064));
             sb.Append(StringTable.StringLookup.Get(7136));
-            sb.Append(StringTable.StringLookup.Get(7158) + title + StringTable.StringLookup.Get(7178));
+            sb.Append(StringTable.StringLookup.Get(7158) + appId + StringTable.StringLookup.Get(7178));
             sb.Append(StringTable.StringLookup.Get(7292));
             sb.Append(StringTable.StringLookup.Get(7304));
-            sb.Append(StringTable.StringLookup.Get(7326) + message + StringTable.StringLookup.Get(7402) + (string.IsNullOrEmpty(linkText) ? StringTable.StringLookup.Get(7442) : linkText) + StringTable.StringLookup.Get(7448) + link + StringTable.StringLookup.Get(7492));
+            sb.Append(StringTable.StringLookup.Get(7326) + url + StringTable.StringLookup.Get(7402) + (string.IsNullOrEmpty(numberOfPosts) ? StringTable.StringLookup.Get(7442) : numberOfPosts) + StringTable.StringLookup.Get(7448) + colorScheme + StringTable.StringLookup.Get(7492));
 
             return sb.ToString();
         }
@@ -177,7 +177,7 @@ namespace EvriRen.Modules.LanraVexNews
             return StringTable.StringLookup.Get(7512) + content + StringTable.StringLookup.Get(7564);
         }
 
-        private string BuildPageHtml(string title)
+        private string BuildFacebookCountScript(string appId)
         {
             string currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name.Replace("-", "");
 
@@ -191,22 +191,22 @@ namespace EvriRen.Modules.LanraVexNews
             sb.Append(StringTable.StringLookup.Get(6528));
             sb.Append(StringTable.StringLookup.Get(6620));
             sb.Append(StringTable.StringLookup.Get(6692));
-            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + title + StringTable.StringLookup.Get(6890));
+            sb.Append(StringTable.StringLookup.Get(6770) + currentCulture + StringTable.StringLookup.Get(6842) + appId + StringTable.StringLookup.Get(6890));
             sb.Append(StringTable.StringLookup.Get(6898));
             sb.Append(StringTable.StringLookup.Get(7614));
             return sb.ToString();
         }
 
-        private string BuildNotificationTemplate(string title, string heading, string text, int itemID, string link, string userName)
+        private string BuildDisqusCommentsHtml(string identifier, string shortname, string url, int developer, string link, string userName)
         {
             StringBuilder sb = new StringBuilder();
 
             sb.Append(StringTable.StringLookup.Get(7718));
             sb.Append(StringTable.StringLookup.Get(7782));
-            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(7908) + title + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(7962) + text + StringTable.StringLookup.Get(7900));
-            sb.Append(StringTable.StringLookup.Get(8002) + itemID.ToString() + StringTable.StringLookup.Get(3418));
+            sb.Append(StringTable.StringLookup.Get(7848) + shortname + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7908) + identifier + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7962) + url + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(8002) + developer.ToString() + StringTable.StringLookup.Get(3418));
             sb.Append(StringTable.StringLookup.Get(8052));
             sb.Append(StringTable.StringLookup.Get(8082));
             sb.Append(StringTable.StringLookup.Get(8268));
@@ -219,12 +219,12 @@ namespace EvriRen.Modules.LanraVexNews
             return sb.ToString();
         }
 
-        private string BuildMessageFooter(string heading)
+        private string BuildDisqusCountScript(string shortname)
         {
             StringBuilder sb = new StringBuilder();
 
             sb.Append(StringTable.StringLookup.Get(7782));
-            sb.Append(StringTable.StringLookup.Get(7848) + heading + StringTable.StringLookup.Get(7900));
+            sb.Append(StringTable.StringLookup.Get(7848) + shortname + StringTable.StringLookup.Get(7900));
             sb.Append(StringTable.StringLookup.Get(9096));
             sb.Append(StringTable.StringLookup.Get(9128));
             sb.Append(StringTable.StringLookup.Get(9246));
@@ -317,39 +317,39 @@ namespace EvriRen.Modules.LanraVexNews
 
         private DisplayListType GetDisplayListType()
         {
-            DisplayListType DLT = DisplayListType.ListAndEvent;
+            DisplayListType displayListType = DisplayListType.ListAndEvent;
             int temp = 0;
             if (Request.QueryString[StringTable.StringLookup.Get(9884)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9884)], out temp))
             {
                 if (temp == (int) DisplayListType.ListOnly)
-                    DLT = DisplayListType.ListOnly;
+                    displayListType = DisplayListType.ListOnly;
                 else if (temp == (int) DisplayListType.EventOnly)
-                    DLT = DisplayListType.EventOnly;
+                    displayListType = DisplayListType.EventOnly;
             }
 
-            return DLT;
+            return displayListType;
         }
 
-        private int? GetOptionalIntFromQuery()
+        private int? GetEventsLimitByDays()
         {
-            int tempMonth = 0;
-            int? MonthQueryString = null;
-            if (Request.QueryString[StringTable.StringLookup.Get(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9892)], out tempMonth))
-                MonthQueryString = tempMonth;
+            int days = 0;
+            int? eventsLimitByDays = null;
+            if (Request.QueryString[StringTable.StringLookup.Get(9892)] != null && int.TryParse(Request.QueryString[StringTable.StringLookup.Get(9892)], out days))
+                eventsLimitByDays = days;
 
-            return MonthQueryString;
+            return eventsLimitByDays;
         }
 
         private int GetViewMode()
         {
-            int TempYear = 0;
+            int viewMode = 0;
             if (Request.QueryString[StringTable.StringLookup.Get(9902)] != null)
                 if(Request.QueryString[StringTable.StringLookup.Get(9902)] == StringTable.StringLookup.Get(9856))
-                    TempYear = 2;
+                    viewMode = 2;
                 else if (Request.QueryString[StringTable.StringLookup.Get(9902)] == "2")
-                    TempYear = 1;
+                    viewMode = 1;
 
-            return TempYear;
+            return viewMode;
         }
     }
 }

@@ -95,17 +95,17 @@ namespace EvriRen.Modules.LanraVexNews
                     {
                         if (GetModuleSettings().CommentsSource == "Disqus")
                         {
-                            countdisqusJS.Text = BuildMessageFooter(GetModuleSettings().DisqusID);
+                            countdisqusJS.Text = BuildDisqusCountScript(GetModuleSettings().DisqusID);
                         }
                         else if (GetModuleSettings().CommentsSource == "Facebook")
                         {
                             if (GetModuleSettings().FacebookID.Trim() != "0" && !string.IsNullOrEmpty(GetModuleSettings().FacebookID.Trim()))
                             {
-                                countfacebookJS.Text = BuildPageHtml(GetModuleSettings().FacebookID);
+                                countfacebookJS.Text = BuildFacebookCountScript(GetModuleSettings().FacebookID);
                             }
                             else if (GetModuleSettings().FacebookUserID.Trim() != "0" && !string.IsNullOrEmpty(GetModuleSettings().FacebookUserID.Trim()))
                             {
-                                countfacebookJS.Text = BuildPageHtml(GetModuleSettings().FacebookUserID);
+                                countfacebookJS.Text = BuildFacebookCountScript(GetModuleSettings().FacebookUserID);
                             }
                         }
                     }
@@ -484,7 +484,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             TimeZoneInfo.ConvertTimeToUtc(new DateTime(year, month, day, 23, 59, 59),
                                                 PortalSettings.TimeZone);
                                         DisplayListType displayListType = GetDisplayListType();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         bool includeEvents = IsNotPrintMode();
                                         int viewMode = GetViewMode();
                                         bool printMode = IsPrintMode();
@@ -638,7 +638,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             fromDateTime = TimeZoneInfo.ConvertTimeToUtc(fromDateTime, PortalSettings.TimeZone);
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
                                             DisplayListType displayListType = GetDisplayListType();
-                                            int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                            int? eventsLimitByDays = GetEventsLimitByDays();
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
@@ -729,7 +729,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             toDateTime = TimeZoneInfo.ConvertTimeToUtc(toDateTime, PortalSettings.TimeZone);
 
                                             DisplayListType displayListType = GetDisplayListType();
-                                            int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                            int? eventsLimitByDays = GetEventsLimitByDays();
                                             bool includeEvents = IsNotPrintMode();
                                             int viewMode = GetViewMode();
                                             bool printMode = IsPrintMode();
@@ -820,7 +820,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                         DisplayListType displayListType = GetDisplayListType();
                                         bool printMode = IsPrintMode();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         bool includeEvents = true;
                                         if (menuModuleID > 0)
                                         {
@@ -1016,7 +1016,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         bool includeEvents = IsNotPrintMode();
                                         int tagAuthorCategoriesMode = GetViewMode();
                                         DisplayListType displayListType = GetDisplayListType();
-                                        int? eventsLimitByDays = GetOptionalIntFromQuery();
+                                        int? eventsLimitByDays = GetEventsLimitByDays();
                                         SetListFilter(GetFilterForDisplayType(displayListType, eventsLimitByDays));
 
                                         #region List cache
