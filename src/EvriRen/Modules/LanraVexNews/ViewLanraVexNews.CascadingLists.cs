@@ -14,7 +14,7 @@ namespace EvriRen.Modules.LanraVexNews
     public partial class ViewLanraVexNews : Library.Core.NewsBase
     {
         #region Methods
-        private void ResetDependentControls(int parentElementID, int parentPlaceHolderID, int cfType)
+        private void ResetDependentControls(int parentElementID, int templateGroupID, int cfType)
         {
             DataRow[] childsOFParentElement = customFieldsData.Tables[0].Select("ParentCFElementID=" + parentElementID.ToString() + " AND CustomFieldID<>" + parentElementID.ToString() + " AND IsElement=1");
             if (childsOFParentElement.Length > 0)
@@ -24,15 +24,15 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     switch (cfType)
                     {
-                        case 20:
-                            DropDownList ddl = (DropDownList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                        case (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList:
+                            DropDownList ddl = (DropDownList)phCustomFields.FindControl(templateGroupID + "_" +
                                                           childsOFParentElement[i][CFConstants.CustomFieldIDColumn].ToString() +
                                                           "_ddl");
                             if (ddl != null)
                             {
                                 ResetDependentControls(
                                     Convert.ToInt32(childsOFParentElement[i][CFConstants.CustomFieldIDColumn]),
-                                    parentPlaceHolderID,
+                                    templateGroupID,
                                     (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList
                                     );
 
@@ -62,15 +62,15 @@ namespace EvriRen.Modules.LanraVexNews
                             }
                             break;
 
-                        case 23:
-                            CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                        case (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList:
+                            CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(templateGroupID + "_" +
                                                           childsOFParentElement[i][CFConstants.CustomFieldIDColumn].ToString() +
                                                           "_cbl");
                             if (cbl != null)
                             {
                                 ResetDependentControls(
                                     Convert.ToInt32(childsOFParentElement[i][CFConstants.CustomFieldIDColumn]),
-                                    parentPlaceHolderID,
+                                    templateGroupID,
                                     (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList
                                     );
 
@@ -109,10 +109,10 @@ namespace EvriRen.Modules.LanraVexNews
                 DropDownList selectedDdl = (DropDownList)sender;
                 if (selectedDdl != null)
                 {
-                    int parentPlaceHolderID = 0;
+                    int templateGroupID = 0;
                     int selectedCustomFieldId = 0;
-                    string[] modifiedId = selectedDdl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    if (modifiedId.Length > 1 && int.TryParse(modifiedId[0], out parentPlaceHolderID) && int.TryParse(modifiedId[1], out selectedCustomFieldId) &&
+                    string[] idParts = selectedDdl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    if (idParts.Length > 1 && int.TryParse(idParts[0], out templateGroupID) && int.TryParse(idParts[1], out selectedCustomFieldId) &&
                         hfLastSelectedIndexChanged.Value != "" && Convert.ToInt32(hfLastSelectedIndexChanged.Value) == selectedCustomFieldId)
                     {
                         // hide the current controls
@@ -124,14 +124,14 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 foreach (DataRow row in childsOFParentDropDown)
                                 {
-                                    DropDownList childDdl = (DropDownList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                    DropDownList childDdl = (DropDownList)phCustomFields.FindControl(templateGroupID + "_" +
                                                 // Child Chice ID
                                                 row[CFConstants.CustomFieldIDColumn].ToString() + "_ddl");
                                     if (childDdl != null)
                                     {
                                         ResetDependentControls(
                                             Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]),
-                                            parentPlaceHolderID,
+                                            templateGroupID,
                                             (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList
                                         );
 
@@ -155,20 +155,20 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             // If the triggerd by control is not the first chice, show the child container
                             List<CFMultiElementInfo> childsOFParent = CustomFieldsDB.GetMultiControlsElementsByParent(selectedCustomFieldId, Convert.ToInt32(selectedDdl.SelectedValue),
-                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList, parentPlaceHolderID, string.Empty, GetCurrentLocale());
+                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList, templateGroupID, string.Empty, GetCurrentLocale());
                             if (childsOFParent.Any())
                             {
-                                string oldtValue = string.Empty;
+                                string oldValue = string.Empty;
                                 for (int i = 0; i < childsOFParent.Count; i++)
                                 {
                                     CFMultiElementInfo item = childsOFParent[i];
 
-                                    DropDownList ddl = (DropDownList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                    DropDownList ddl = (DropDownList)phCustomFields.FindControl(templateGroupID + "_" +
                                                               // Child Chice ID
                                                               item.CustomFieldID + "_ddl");
                                     if (ddl != null)
                                     {
-                                        oldtValue = ddl.SelectedValue;
+                                        oldValue = ddl.SelectedValue;
                                         ListItem defaultItem;
                                         if (ddl.Items.FindByValue(CFConstants.CustomFieldsDefaultValue) != null)
                                         {
@@ -204,9 +204,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                             }
 
-                                            if (ddl.Items.FindByValue(oldtValue) != null)
+                                            if (ddl.Items.FindByValue(oldValue) != null)
                                             {
-                                                ddl.SelectedValue = oldtValue;
+                                                ddl.SelectedValue = oldValue;
                                             }
                                         }
 
@@ -224,16 +224,16 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
 
                                         // Add all data to last list to enable Child updates, triggerd by this control.
-                                        CFLastTriggerdByList CFLTBL = new CFLastTriggerdByList()
+                                        CFLastTriggerdByList trigger = new CFLastTriggerdByList()
                                         {
                                             TriggerdByCustomFieldID = selectedCustomFieldId,
                                             TriggerdBySelectedValue = Convert.ToInt32(selectedDdl.SelectedValue),
                                             TriggeredCustomFieldID = item.CustomFieldID,
                                             CustomFieldTypeID = (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList
                                         };
-                                        if (!this.customFieldTriggers.Contains(CFLTBL))
+                                        if (!this.customFieldTriggers.Contains(trigger))
                                         {
-                                            this.customFieldTriggers.Add(CFLTBL);
+                                            this.customFieldTriggers.Add(trigger);
                                         }
 
                                         if (string.IsNullOrEmpty(ddl.SelectedValue) || ddl.SelectedValue == CFConstants.CustomFieldsDefaultValue)
@@ -244,14 +244,14 @@ namespace EvriRen.Modules.LanraVexNews
                                             {
                                                 foreach (DataRow row in childsOFParentChild)
                                                 {
-                                                    DropDownList childDdl = (DropDownList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                                    DropDownList childDdl = (DropDownList)phCustomFields.FindControl(templateGroupID + "_" +
                                                                 // Child Chice ID
                                                                 row[CFConstants.CustomFieldIDColumn].ToString() + "_ddl");
                                                     if (childDdl != null)
                                                     {
                                                         ResetDependentControls(
                                                             Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]),
-                                                            parentPlaceHolderID,
+                                                            templateGroupID,
                                                             (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList
                                                         );
 
@@ -294,14 +294,14 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     foreach (DataRow row in childsOFParentElement)
                                     {
-                                        DropDownList childDdl = (DropDownList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                        DropDownList childDdl = (DropDownList)phCustomFields.FindControl(templateGroupID + "_" +
                                                     // Child Chice ID
                                                     row[CFConstants.CustomFieldIDColumn].ToString() + "_ddl");
                                         if (childDdl != null)
                                         {
                                             ResetDependentControls(
                                                 Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]),
-                                                parentPlaceHolderID,
+                                                templateGroupID,
                                                 (int)CFConstants.CustomFieldsChoiceElementEnum.DropDownList
                                             );
 
@@ -333,46 +333,46 @@ namespace EvriRen.Modules.LanraVexNews
                 CheckBoxList selectedCbl = (CheckBoxList)sender;
                 if (selectedCbl != null)
                 {
-                    int parentPlaceHolderID = 0;
+                    int templateGroupID = 0;
                     int selectedCustomFieldId = 0;
-                    string[] modifiedId = selectedCbl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    if (modifiedId.Length > 1 && int.TryParse(modifiedId[0], out parentPlaceHolderID) && int.TryParse(modifiedId[1], out selectedCustomFieldId))
+                    string[] idParts = selectedCbl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    if (idParts.Length > 1 && int.TryParse(idParts[0], out templateGroupID) && int.TryParse(idParts[1], out selectedCustomFieldId))
                     {
                         int tempValue = 0;
-                        string selectedChicesID = "";
+                        string selectedChoicesIDs = "";
                         List<string> allSelectedInt = new List<string>();
                         for (int l = 0; l < selectedCbl.Items.Count; l++)
                         {
                             if (selectedCbl.Items[l].Selected && int.TryParse(selectedCbl.Items[l].Value, out tempValue) && !allSelectedInt.Contains(selectedCbl.Items[l].Value))
                             {
                                 allSelectedInt.Add(selectedCbl.Items[l].Value);
-                                selectedChicesID += selectedCbl.Items[l].Value + CFConstants.CustomFieldsCheckBoxListIDSeparator;
+                                selectedChoicesIDs += selectedCbl.Items[l].Value + CFConstants.CustomFieldsCheckBoxListIDSeparator;
                             }
                         }
 
                         if (allSelectedInt.Count > 0)
                         {
                             // If the triggerd by control is not the first chice, show the child container
-                            selectedChicesID = selectedChicesID.Remove(selectedChicesID.Length - 1, 1);
+                            selectedChoicesIDs = selectedChoicesIDs.Remove(selectedChoicesIDs.Length - 1, 1);
                             List<CFMultiElementInfo> childsOFParent = CustomFieldsDB.GetMultiControlsElementsByParent(selectedCustomFieldId, 0,
-                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList, parentPlaceHolderID, selectedChicesID, GetCurrentLocale());
+                                                        (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList, templateGroupID, selectedChoicesIDs, GetCurrentLocale());
                             if (childsOFParent.Any())
                             {
                                 for (int i = 0; i < childsOFParent.Count; i++)
                                 {
                                     CFMultiElementInfo child = childsOFParent[i];
 
-                                    CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                    CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(templateGroupID + "_" +
                                                               // Child Chice ID
                                                               child.CustomFieldID + "_cbl");
                                     if (cbl != null)
                                     {
-                                        List<string> oldtValues = new List<string>();
+                                        List<string> oldValues = new List<string>();
                                         for (int k = 0; k < cbl.Items.Count; k++)
                                         {
-                                            if (cbl.Items[k].Selected && int.TryParse(cbl.Items[k].Value, out tempValue) && !oldtValues.Contains(cbl.Items[k].Value))
+                                            if (cbl.Items[k].Selected && int.TryParse(cbl.Items[k].Value, out tempValue) && !oldValues.Contains(cbl.Items[k].Value))
                                             {
-                                                oldtValues.Add(cbl.Items[k].Value);
+                                                oldValues.Add(cbl.Items[k].Value);
                                             }
                                         }
                                         cbl.Items.Clear();
@@ -411,9 +411,9 @@ namespace EvriRen.Modules.LanraVexNews
                                                 }
                                             }
 
-                                            if (oldtValues.Count > 0)
+                                            if (oldValues.Count > 0)
                                             {
-                                                foreach (string val in oldtValues)
+                                                foreach (string val in oldValues)
                                                 {
                                                     foreach (ListItem item in cbl.Items)
                                                     {
@@ -449,16 +449,16 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
 
                                         // Add all data to last list to enable Child updates, triggerd by this control.
-                                        CFLastTriggerdByList CFLTBL = new CFLastTriggerdByList()
+                                        CFLastTriggerdByList trigger = new CFLastTriggerdByList()
                                         {
                                             TriggerdByCustomFieldID = selectedCustomFieldId,
-                                            TriggerdBySelectedValues = selectedChicesID,
+                                            TriggerdBySelectedValues = selectedChoicesIDs,
                                             TriggeredCustomFieldID = child.CustomFieldID,
                                             CustomFieldTypeID = (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList
                                         };
-                                        if (!this.customFieldTriggers.Contains(CFLTBL))
+                                        if (!this.customFieldTriggers.Contains(trigger))
                                         {
-                                            this.customFieldTriggers.Add(CFLTBL);
+                                            this.customFieldTriggers.Add(trigger);
                                         }
                                     }
                                 }
@@ -471,14 +471,14 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     foreach (DataRow row in childsOFCG)
                                     {
-                                        CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                        CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(templateGroupID + "_" +
                                                     // Child Chice ID
                                                     row[CFConstants.CustomFieldIDColumn].ToString() + "_cbl");
                                         if (cbl != null)
                                         {
                                             ResetDependentControls(
                                                 Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]),
-                                                parentPlaceHolderID,
+                                                templateGroupID,
                                                 (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList
                                             );
 
@@ -505,14 +505,14 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 foreach (DataRow row in childsOFCG)
                                 {
-                                    CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(parentPlaceHolderID + "_" +
+                                    CheckBoxList cbl = (CheckBoxList)phCustomFields.FindControl(templateGroupID + "_" +
                                                 // Child Chice ID
                                                 row[CFConstants.CustomFieldIDColumn].ToString() + "_cbl");
                                     if (cbl != null)
                                     {
                                         ResetDependentControls(
                                             Convert.ToInt32(row[CFConstants.CustomFieldIDColumn]),
-                                            parentPlaceHolderID,
+                                            templateGroupID,
                                             (int)CFConstants.CustomFieldsChoiceElementEnum.CheckBoxList
                                         );
 
