@@ -34,11 +34,11 @@ namespace EvriRen.Modules.LanraVexNews
     using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
-        private void SaveCustomFieldValues(int? ArticleEventRegistrationID, int ModuleID, int nEventRegistrationID)
+        private void SaveCustomFieldValues(int? articleEventRegistrationID, int templateGroupID, int eventRegistrationID)
         {
             if (phCustomFields.Controls.Count < 1) { return; }
 
-            if (customFieldsData.Tables.Count == 0 || customFieldsData.Tables[0].Rows.Count == 0 || nEventRegistrationID < 1)
+            if (customFieldsData.Tables.Count == 0 || customFieldsData.Tables[0].Rows.Count == 0 || eventRegistrationID < 1)
                 return;
 
             //Iterate throught the datatable contating custom fields to save accordingly!
@@ -49,106 +49,106 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     case CFControlType.TextArea:
                     case CFControlType.TEXTBOX_SL:
-                        TextBox txtTextLine = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtTextLine = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTextLine != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtTextLine.Text);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtTextLine.Text);
                         }
                         break;
                     case CFControlType.TEXTAREA_RICHTEXT:
-                        DotNetNuke.UI.WebControls.DNNRichTextEditControl rteTextArea = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_txtRichTextArea");
+                        DotNetNuke.UI.WebControls.DNNRichTextEditControl rteTextArea = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_txtRichTextArea");
                         if (rteTextArea != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldRText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, rteTextArea.Value == null ? "" : rteTextArea.Value.ToString());
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldRText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, rteTextArea.Value == null ? "" : rteTextArea.Value.ToString());
                         }
                         break;
                     case CFControlType.TEXTAREA_TEXTBOX:
-                        TextBox txtTxtAreaInt = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtTxtAreaInt = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTxtAreaInt != null && !string.IsNullOrEmpty(txtTxtAreaInt.Text))
                         {
                             //Text Area Integer is a Int
                             int txtVal;
                             if (Int32.TryParse(txtTxtAreaInt.Text.Trim(), out txtVal))
                             {
-                                CustomFieldsDB.InsertEventRegistrationCustomFieldInt(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtVal);
+                                CustomFieldsDB.InsertEventRegistrationCustomFieldInt(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtVal);
                             }
                         }
                         break;
                     case CFControlType.TEXTAREA_TEXTBOX_D:
-                        TextBox txtTxtAreaDec = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtTxtAreaDec = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTxtAreaDec != null && !string.IsNullOrEmpty(txtTxtAreaDec.Text))
                         {
                             decimal txtVal;
                             if (decimal.TryParse(txtTxtAreaDec.Text.Trim(), NumberStyles.Any, CultureInfo.CurrentCulture, out txtVal))
                             {
-                                CustomFieldsDB.InsertEventRegistrationCustomFieldDecimal(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtVal);
+                                CustomFieldsDB.InsertEventRegistrationCustomFieldDecimal(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtVal);
                             }
                         }
                         break;
                     case CFControlType.TEXTAREA_TEXTBOX_CURRENCY:
-                        TextBox txtTxtAreaCur = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtTxtAreaCur = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTxtAreaCur != null && !string.IsNullOrEmpty(txtTxtAreaCur.Text))
                         {
                             decimal curVal;
                             if (decimal.TryParse(txtTxtAreaCur.Text.Trim(), NumberStyles.Any, CultureInfo.CurrentCulture, out curVal))
                             {
-                                CustomFieldsDB.InsertEventRegistrationCustomFieldDecimal(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, curVal);
+                                CustomFieldsDB.InsertEventRegistrationCustomFieldDecimal(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, curVal);
                             }
                         }
                         break;
                     case CFControlType.TEXTAREA_TEXTBOX_C:
-                        TextBox txtColor = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtColor = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtColor != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtColor.Text);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtColor.Text);
                         }
                         break;
                     case CFControlType.LABEL_VAL_EMAIL:
-                        TextBox txtEmail = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtEmail = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtEmail != null)
                         {
                             txtEmail.Text = txtEmail.Text.Trim();
                             if (Convert.ToBoolean(dr[NewsDB.tblFields.isMANDATORY]) == false && string.IsNullOrEmpty(txtEmail.Text))
                             {
-                                CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, string.Empty);
+                                CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, string.Empty);
                             }
                             else
                             {
-                                string email_val;
+                                string emailValue;
                                 if (txtEmail.Text.Contains("mailto:"))
                                 {
-                                    email_val = txtEmail.Text;
+                                    emailValue = txtEmail.Text;
                                 }
                                 else
                                 {
-                                    email_val = "mailto:" + txtEmail.Text;
+                                    emailValue = "mailto:" + txtEmail.Text;
                                 }
-                                CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, email_val);
+                                CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, emailValue);
                             }
                         }
                         break;
                     case CFControlType.TEXT_VAL_URL:
-                        TextBox txtVal_URL = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
-                        if (txtVal_URL != null)
+                        TextBox txtUrl = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        if (txtUrl != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtVal_URL.Text);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtUrl.Text);
                         }
                         break;
                     case CFControlType.LABEL_VAL_TEL:
-                        TextBox txtTel = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
+                        TextBox txtTel = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTextLine");
                         if (txtTel != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, txtTel.Text);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, txtTel.Text);
                         }
                         break;
                     case CFControlType.LABEL_VAL_DATE:
-                        TextBox txtDatePicker = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbDatePicker");
+                        TextBox txtDatePicker = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbDatePicker");
                         if (txtDatePicker != null)
                         {
                             txtDatePicker.Text = txtDatePicker.Text.Trim();
                             if (Convert.ToBoolean(dr[NewsDB.tblFields.isMANDATORY]) == false && string.IsNullOrEmpty(txtDatePicker.Text))
                             {
-                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, null);
+                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, null);
                             }
                             else if (DateTime.TryParse(txtDatePicker.Text, out DateTime dt))
                             {
@@ -158,10 +158,10 @@ namespace EvriRen.Modules.LanraVexNews
 
                                 if (!string.IsNullOrEmpty(dr[NewsDB.tblFields.JSON_DATA].ToString()))
                                 {
-                                    XDocument jsonData = XDocument.Parse(dr[NewsDB.tblFields.JSON_DATA].ToString());
-                                    if (jsonData.Root.Element("enableTime") != null && Convert.ToBoolean(jsonData.Root.Element("enableTime").Value))
+                                    XDocument xmlData = XDocument.Parse(dr[NewsDB.tblFields.JSON_DATA].ToString());
+                                    if (xmlData.Root.Element("enableTime") != null && Convert.ToBoolean(xmlData.Root.Element("enableTime").Value))
                                     {
-                                        TextBox txtTimePicker = (TextBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTimePicker");
+                                        TextBox txtTimePicker = (TextBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_tbTimePicker");
                                         if (txtTimePicker != null && txtTimePicker.Text.Contains(":"))
                                         {
                                             var timeVal = (txtTimePicker.Text).Split(':');
@@ -177,55 +177,55 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
 
-                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, DateTimeHelper.ConvertDateTimeToUTC(new DateTime(dt.Year, dt.Month, dt.Day, contentHour, contentMinute, 0), PortalSettings, GetDaylightSavingHours()));
+                                CustomFieldsDB.InsertUpdateDeleteEventRegistrationCustomFieldDateTime(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, DateTimeHelper.ConvertDateTimeToUTC(new DateTime(dt.Year, dt.Month, dt.Day, contentHour, contentMinute, 0), PortalSettings, GetDaylightSavingHours()));
 
 
                             }
                         }
                         break;
                     case CFControlType.LABEL_VAL_CHECKBOX:
-                        CheckBox chkBox = (CheckBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_ckboxVal");
+                        CheckBox chkBox = (CheckBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_ckboxVal");
                         if (chkBox != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldBit(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, chkBox.Checked);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldBit(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, chkBox.Checked);
                         }
                         break;
                     case CFControlType.DROPDOWNLIST:
-                        DropDownList ddlDropdownList = (DropDownList)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_dllDropdown");
+                        DropDownList ddlDropdownList = (DropDownList)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_dllDropdown");
                         if (ddlDropdownList != null && ddlDropdownList.SelectedValue != null)
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(ddlDropdownList.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(ddlDropdownList.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID);
                         }
                         break;
                     case CFControlType.RADIOBUTTONLIST:
-                        RadioButtonList rbRadioButtonList = (RadioButtonList)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_rbtnlRadioButton");
+                        RadioButtonList rbRadioButtonList = (RadioButtonList)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_rbtnlRadioButton");
                         if (rbRadioButtonList != null && !string.IsNullOrEmpty(rbRadioButtonList.SelectedValue))
                         {
-                            CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(rbRadioButtonList.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                            CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(rbRadioButtonList.SelectedValue), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID);
                         }
                         break;
                     case CFControlType.MULTIDROPDOWN:
-                        ListBox dllMultiDropdown = (ListBox)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_dllMultiDropdown");
+                        ListBox dllMultiDropdown = (ListBox)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_dllMultiDropdown");
                         if (dllMultiDropdown != null)
                         {
                             foreach (ListItem li in dllMultiDropdown.Items)
                             {
                                 if (li.Selected)
                                 {
-                                    CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(li.Value), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                                    CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(li.Value), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID);
                                 }
                             }
                         }
                         break;
                     case CFControlType.CHECKBOXLIST:
-                        CheckBoxList cblCheckBoxList = (CheckBoxList)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_cblCheckBoxes");
+                        CheckBoxList cblCheckBoxList = (CheckBoxList)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_cblCheckBoxes");
                         if (cblCheckBoxList != null && cblCheckBoxList.SelectedValue != null)
                         {
                             foreach (ListItem li in cblCheckBoxList.Items)
                             {
                                 if (li.Selected)
                                 {
-                                    CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(li.Value), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                                    CustomFieldsDB.InsertEventRegistrationCustomFieldDdlSelectedVal(Convert.ToInt32(li.Value), Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID);
                                 }
                             }
                         }
@@ -242,11 +242,11 @@ namespace EvriRen.Modules.LanraVexNews
                             }
                         }
 
-                        string folderToUpload = PortalSettings.HomeDirectory + "/EventRegistrationData/ArticleID/" + GetCurrentArticle().ArticleID + "/EventRegID/" + nEventRegistrationID + "/";
-                        FileUpload fui = (FileUpload)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_fuFileUploader");
-                        if (fui == null || (!fui.HasFile && existingFileName == "DeleteThisFile"))
+                        string folderToUpload = PortalSettings.HomeDirectory + "/EventRegistrationData/ArticleID/" + GetCurrentArticle().ArticleID + "/EventRegID/" + eventRegistrationID + "/";
+                        FileUpload fileUpload = (FileUpload)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_fuFileUploader");
+                        if (fileUpload == null || (!fileUpload.HasFile && existingFileName == "DeleteThisFile"))
                         {
-                            string existingFileNameDB = CustomFieldsDB.GetEventRegistrationCustomFieldTextValue(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID);
+                            string existingFileNameDB = CustomFieldsDB.GetEventRegistrationCustomFieldTextValue(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID);
                             if (!string.IsNullOrEmpty(existingFileNameDB) && File.Exists(Server.MapPath(folderToUpload + existingFileNameDB)))
                             {
                                 //Delete File from Folder.
@@ -254,18 +254,18 @@ namespace EvriRen.Modules.LanraVexNews
                                 catch { }
                             }
                             //No file was uploaded....
-                            CustomFieldsDB.InsertUpdateEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, string.Empty);
-                            HtmlInputButton uploader = (HtmlInputButton)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_uploader");
+                            CustomFieldsDB.InsertUpdateEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, string.Empty);
+                            HtmlInputButton uploader = (HtmlInputButton)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_uploader");
                             if (uploader != null)
                             {
                                 uploader.Style["display"] = "inline-block";
                             }
                         }
-                        else if (fui.HasFile && DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(Path.GetExtension(fui.FileName)))
+                        else if (fileUpload.HasFile && DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(Path.GetExtension(fileUpload.FileName)))
                         {
                             //Prepare the uploaded file for saving!
-                            string extension = Path.GetExtension(fui.FileName);
-                            string fileName = StringHelpers.RemoveInvalidFileNameCharacters(HttpUtility.UrlDecode(Path.GetFileNameWithoutExtension(fui.FileName)));
+                            string extension = Path.GetExtension(fileUpload.FileName);
+                            string fileName = StringHelpers.RemoveInvalidFileNameCharacters(HttpUtility.UrlDecode(Path.GetFileNameWithoutExtension(fileUpload.FileName)));
 
                             if (!Directory.Exists(Server.MapPath(folderToUpload)))
                             {
@@ -276,12 +276,12 @@ namespace EvriRen.Modules.LanraVexNews
                             fileName = StringHelpers.GetAvailableFileName(Server.MapPath(folderToUpload), fileName, extension);
 
                             //Save file!
-                            fui.SaveAs(Server.MapPath(folderToUpload + fileName));
+                            fileUpload.SaveAs(Server.MapPath(folderToUpload + fileName));
 
                             //Save Data in DataBase for later use!
-                            CustomFieldsDB.InsertUpdateEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), nEventRegistrationID, fileName);
+                            CustomFieldsDB.InsertUpdateEventRegistrationCustomFieldText(Convert.ToInt32(dr[NewsDB.tblFields.FIELD_ID]), eventRegistrationID, fileName);
 
-                            Panel pnlFileTxt = (Panel)phCustomFields.FindControl(ModuleID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_pnlFileTxt");
+                            Panel pnlFileTxt = (Panel)phCustomFields.FindControl(templateGroupID.ToString() + "_CfId" + dr[NewsDB.tblFields.FIELD_ID].ToString() + "_pnlFileTxt");
                             if (pnlFileTxt != null)
                             {
                                 pnlFileTxt.Controls.Clear();
