@@ -198,9 +198,8 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtDecimal.CssClass = 
 						StringTable.StringLookup.Get(1436);
-                        TextBox txtMoney = txtDecimal;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMoney.ID));
-                        myDiv.Controls.Add(txtMoney);
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtDecimal.ID));
+                        myDiv.Controls.Add(txtDecimal);
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
@@ -208,13 +207,13 @@ namespace EvriRen.Modules.LanraVexNews
                             if (decimal.TryParse(field[
 							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
                             {
-                                txtMoney.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtDecimal.Text = _result.ToString(CultureInfo.CurrentCulture);
                             }
                             else
-                                txtMoney.Text = "";
+                                txtDecimal.Text = "";
                         }
                         else
-                            txtMoney.Text = "";
+                            txtDecimal.Text = "";
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -227,7 +226,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1024);
-                            reqfieldValidator.ControlToValidate = txtMoney.ID;
+                            reqfieldValidator.ControlToValidate = txtDecimal.ID;
                             reqfieldValidator.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidator.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -248,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1346);
-                        compareValidatorDouble.ControlToValidate = txtMoney.ID;
+                        compareValidatorDouble.ControlToValidate = txtDecimal.ID;
                         compareValidatorDouble.Display = ValidatorDisplay.Dynamic;
                         compareValidatorDouble.Type = ValidationDataType.Double;
                         compareValidatorDouble.Operator = ValidationCompareOperator.DataTypeCheck;
@@ -274,8 +273,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtCurrency.CssClass = 
 						StringTable.StringLookup.Get(1556);
-                        TextBox txtCurrencyValue = txtCurrency;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtCurrencyValue.ID));
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtCurrency.ID));
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
@@ -283,16 +281,16 @@ namespace EvriRen.Modules.LanraVexNews
                             if (decimal.TryParse(field[
 							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
                             {
-                                txtCurrencyValue.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtCurrency.Text = _result.ToString(CultureInfo.CurrentCulture);
                             }
                             else
-                                txtCurrencyValue.Text = "";
+                                txtCurrency.Text = "";
                         }
                         else
-                            txtCurrencyValue.Text = "";
+                            txtCurrency.Text = "";
                         field[
 						StringTable.StringLookup.Get(1592)].ToString();
-                        myDiv.Controls.Add(txtCurrencyValue);
+                        myDiv.Controls.Add(txtCurrency);
                         myDiv.Controls.Add(new LiteralControl(
 						StringTable.StringLookup.Get(1606) + field[
 					StringTable.StringLookup.Get(1592)].ToString()));
@@ -308,7 +306,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidator.ControlToValidate = txtCurrencyValue.ID;
+                            reqfieldValidator.ControlToValidate = txtCurrency.ID;
                             reqfieldValidator.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidator.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -329,7 +327,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1346);
-                        compareValidatorCurrency.ControlToValidate = txtCurrencyValue.ID;
+                        compareValidatorCurrency.ControlToValidate = txtCurrency.ID;
                         compareValidatorCurrency.Display = ValidatorDisplay.Dynamic;
                         compareValidatorCurrency.Type = ValidationDataType.Currency;
                         compareValidatorCurrency.CssClass = 
@@ -353,15 +351,14 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        TextBox textBox = txtEmail;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox.ID));
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtEmail.ID));
                         if (!IsPostBack)
                         {
-                            textBox.Text = field[
+                            txtEmail.Text = field[
 							StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(954)].ToString() : "";
                         }
-                        myDiv.Controls.Add(textBox);
+                        myDiv.Controls.Add(txtEmail);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -374,7 +371,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorEmail.ControlToValidate = textBox.ID;
+                            reqfieldValidatorEmail.ControlToValidate = txtEmail.ID;
                             reqfieldValidatorEmail.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorEmail.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -395,7 +392,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1698);
-                        regularExpressionValidatorEmail.ControlToValidate = textBox.ID;
+                        regularExpressionValidatorEmail.ControlToValidate = txtEmail.ID;
                         regularExpressionValidatorEmail.Display = ValidatorDisplay.Dynamic;
                         regularExpressionValidatorEmail.ValidationExpression = 
 						StringTable.StringLookup.Get(1730);
@@ -418,15 +415,14 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        TextBox textBox2 = txtURL;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox2.ID));
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtURL.ID));
                         if (!IsPostBack)
                         {
-                            textBox2.Text = field[
+                            txtURL.Text = field[
 							StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(954)].ToString() : "";
                         }
-                        myDiv.Controls.Add(textBox2);
+                        myDiv.Controls.Add(txtURL);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -439,7 +435,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorURL.ControlToValidate = textBox2.ID;
+                            reqfieldValidatorURL.ControlToValidate = txtURL.ID;
                             reqfieldValidatorURL.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorURL.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -460,7 +456,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1866);
-                        regularExpressionValidatorURL.ControlToValidate = textBox2.ID;
+                        regularExpressionValidatorURL.ControlToValidate = txtURL.ID;
                         regularExpressionValidatorURL.Display = ValidatorDisplay.Dynamic;
                         regularExpressionValidatorURL.ValidationExpression = 
 						StringTable.StringLookup.Get(1894);
@@ -486,9 +482,8 @@ namespace EvriRen.Modules.LanraVexNews
                         txtPhoneNumber.Text = field[
 						StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 						StringTable.StringLookup.Get(954)].ToString() : "";
-                        TextBox textBox3 = txtPhoneNumber;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox3.ID));
-                        myDiv.Controls.Add(textBox3);
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtPhoneNumber.ID));
+                        myDiv.Controls.Add(txtPhoneNumber);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -501,7 +496,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorPhoneNumber.ControlToValidate = textBox3.ID;
+                            reqfieldValidatorPhoneNumber.ControlToValidate = txtPhoneNumber.ID;
                             reqfieldValidatorPhoneNumber.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorPhoneNumber.ErrorMessage = field[
 							StringTable.StringLookup.Get(1084)].ToString();
@@ -528,9 +523,8 @@ namespace EvriRen.Modules.LanraVexNews
                         txtMultiLine.TextMode = TextBoxMode.MultiLine;
                         txtMultiLine.ValidationGroup = 
 						StringTable.StringLookup.Get(1172);
-                        TextBox txtMultiLine2 = txtMultiLine;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine2.ID));
-                        myDiv.Controls.Add(txtMultiLine2);
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine.ID));
+                        myDiv.Controls.Add(txtMultiLine);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -543,7 +537,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorMultiLine.ControlToValidate = txtMultiLine2.ID;
+                            reqfieldValidatorMultiLine.ControlToValidate = txtMultiLine.ID;
                             reqfieldValidatorMultiLine.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorMultiLine.ErrorMessage = field[
 							StringTable.StringLookup.Get(1084)].ToString();
@@ -564,36 +558,35 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(2408);
-                        TextBox textDate = txtDate;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textDate.ID));
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtDate.ID));
                         DateTime? dtDate = null;
                         if (!IsPostBack)
                         {
-                            textDate.Text = field[
+                            txtDate.Text = field[
 							StringTable.StringLookup.Get(2440)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(2440)].ToString() : string.Empty;
-                            if (!string.IsNullOrEmpty(textDate.Text))
+                            if (!string.IsNullOrEmpty(txtDate.Text))
                             {
                                 DateTime dtD;
-                                if (DateTime.TryParse(textDate.Text, out dtD))
+                                if (DateTime.TryParse(txtDate.Text, out dtD))
                                 {
                                     dtDate = DateTimeHelper.ConvertDateTimeFromUTC(dtD, PortalSettings, GetDaylightSavingHours());
-                                    textDate.Text = dtDate.Value.ToShortDateString();
+                                    txtDate.Text = dtDate.Value.ToShortDateString();
                                 }
                                 else
-                                    textDate.Text = string.Empty;
+                                    txtDate.Text = string.Empty;
                             }
                         }
-                        textDate.CssClass = 
+                        txtDate.CssClass = 
 						StringTable.StringLookup.Get(2460);
-                        textDate.Style.Add(
+                        txtDate.Style.Add(
 						StringTable.StringLookup.Get(2502), 
 						StringTable.StringLookup.Get(2524));
-                        textDate.Style.Add(
+                        txtDate.Style.Add(
 						StringTable.StringLookup.Get(2536), 
 						StringTable.StringLookup.Get(2550));
-                        myDiv.Controls.Add(textDate);
-                        dynamicControls.Add(textDate);
+                        myDiv.Controls.Add(txtDate);
+                        dynamicControls.Add(txtDate);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -606,7 +599,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(2562);
-                            reqfieldValidatorDate.ControlToValidate = textDate.ID;
+                            reqfieldValidatorDate.ControlToValidate = txtDate.ID;
                             reqfieldValidatorDate.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorDate.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -636,34 +629,33 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(2614);
-                                TextBox textTime = txtTime;
-                                textTime.Attributes.Add(
+                                txtTime.Attributes.Add(
 								StringTable.StringLookup.Get(2646), 
 								StringTable.StringLookup.Get(2660));
-                                textTime.Attributes.Add(
+                                txtTime.Attributes.Add(
 								StringTable.StringLookup.Get(2672), 
 								StringTable.StringLookup.Get(2660));
-                                textTime.CssClass = 
+                                txtTime.CssClass = 
 								StringTable.StringLookup.Get(2460);
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2502), 
 								StringTable.StringLookup.Get(2524));
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2536), 
 								StringTable.StringLookup.Get(2696));
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2708), 
 								StringTable.StringLookup.Get(2734));
                                 if (dtDate.HasValue)
                                 {
                                     if (dtDate.Value.Minute.ToString().Length == 1)
-                                        textTime.Text = dtDate.Value.Hour + 
+                                        txtTime.Text = dtDate.Value.Hour + 
 									StringTable.StringLookup.Get(2744) + dtDate.Value.Minute;
                                     else
-                                        textTime.Text = dtDate.Value.Hour + 
+                                        txtTime.Text = dtDate.Value.Hour + 
 									StringTable.StringLookup.Get(2752) + dtDate.Value.Minute;
                                 }
-                                myDiv.Controls.Add(textTime);
+                                myDiv.Controls.Add(txtTime);
                                 RegularExpressionValidator regularExpressionValidatorTime = new RegularExpressionValidator();
                                 regularExpressionValidatorTime.ID = _TemplateGroupID 
 								+ 
@@ -673,7 +665,7 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(2758);
-                                regularExpressionValidatorTime.ControlToValidate = textTime.ID;
+                                regularExpressionValidatorTime.ControlToValidate = txtTime.ID;
                                 regularExpressionValidatorTime.Display = ValidatorDisplay.Dynamic;
                                 regularExpressionValidatorTime.ValidationExpression = 
 								StringTable.StringLookup.Get(2796);
@@ -701,13 +693,12 @@ namespace EvriRen.Modules.LanraVexNews
                         chkCheckBox.Checked = field[
 						StringTable.StringLookup.Get(2900)] != DBNull.Value ? Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(2900)]) : false;
-                        CheckBox ch = chkCheckBox;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, ch.ID));
-                        myDiv.Controls.Add(ch);
+                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, chkCheckBox.ID));
+                        myDiv.Controls.Add(chkCheckBox);
                         break;
                     case CFControlType.DropDownList:
-                        DropDownList ddlDropDownList = new DropDownList();
-                        ddlDropDownList.ID = _TemplateGroupID 
+                        DropDownList ddl = new DropDownList();
+                        ddl.ID = _TemplateGroupID 
 						+ 
 						StringTable.StringLookup.Get(790) 
 						+ 
@@ -715,7 +706,6 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(2918);
-                        DropDownList ddl = ddlDropDownList;
                         ddl.Items.Add(new ListItem(Convert.ToBoolean(field[
                             StringTable.StringLookup.Get(2940)]) ? field[
                         StringTable.StringLookup.Get(2998)].ToString() : Localization.GetString(
@@ -1052,13 +1042,12 @@ namespace EvriRen.Modules.LanraVexNews
                                 rbtnRadioButtonList.RepeatDirection = RepeatDirection.Horizontal;
                                 rbtnRadioButtonList.RepeatLayout = RepeatLayout.Table;
                                 rbtnRadioButtonList.RepeatColumns = 2;
-                                RadioButtonList rbtnCB = rbtnRadioButtonList;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, rbtnCB.ID));
+                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, rbtnRadioButtonList.ID));
                                 foreach (CFMultiElementInfo item4 in cfMultiElementInfo)
                                 {
-                                    rbtnCB.Items.Add(new ListItem(item4.Text, item4.FieldElementID.ToString()));
+                                    rbtnRadioButtonList.Items.Add(new ListItem(item4.Text, item4.FieldElementID.ToString()));
                                 }
-                                myDiv.Controls.Add(rbtnCB);
+                                myDiv.Controls.Add(rbtnRadioButtonList);
                                 if (Convert.ToBoolean(field[
 								StringTable.StringLookup.Get(1000)]))
                                 {
@@ -1071,7 +1060,7 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(796)].ToString()
 									+ 
 									StringTable.StringLookup.Get(1612);
-                                    reqfieldValidatorRBTN.ControlToValidate = rbtnCB.ID;
+                                    reqfieldValidatorRBTN.ControlToValidate = rbtnRadioButtonList.ID;
                                     reqfieldValidatorRBTN.Display = ValidatorDisplay.Dynamic;
                                     reqfieldValidatorRBTN.CssClass = 
 									StringTable.StringLookup.Get(1054);
@@ -1108,13 +1097,12 @@ namespace EvriRen.Modules.LanraVexNews
 								+ 
 								StringTable.StringLookup.Get(3494);
                                 lstListBox.SelectionMode = ListSelectionMode.Single;
-                                ListBox lstListB = lstListBox;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, lstListB.ID));
+                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, lstListBox.ID));
                                 foreach (CFMultiElementInfo item5 in cfMultiElementInfo2)
                                 {
-                                    lstListB.Items.Add(new ListItem(item5.Text, item5.FieldElementID.ToString()));
+                                    lstListBox.Items.Add(new ListItem(item5.Text, item5.FieldElementID.ToString()));
                                 }
-                                myDiv.Controls.Add(lstListB);
+                                myDiv.Controls.Add(lstListBox);
                             }
                             else
                             {
@@ -1138,8 +1126,7 @@ namespace EvriRen.Modules.LanraVexNews
                             cblCheckBoxList.RepeatDirection = RepeatDirection.Horizontal;
                             cblCheckBoxList.RepeatLayout = RepeatLayout.Table;
                             cblCheckBoxList.RepeatColumns = 2;
-                            CheckBoxList cblCB = cblCheckBoxList;
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, cblCB.ID));
+                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, cblCheckBoxList.ID));
                             if (Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3030)]))
                             {
@@ -1223,14 +1210,14 @@ namespace EvriRen.Modules.LanraVexNews
                                             li.Attributes.Add(
 											StringTable.StringLookup.Get(3574), 
 											StringTable.StringLookup.Get(3588));
-                                            cblCB.Items.Add(li);
+                                            cblCheckBoxList.Items.Add(li);
                                             i++;
                                         }
                                         if (recall2)
                                         {
-                                            cblCB.AutoPostBack = true;
-                                            cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                            cblCB.Attributes.Add(
+                                            cblCheckBoxList.AutoPostBack = true;
+                                            cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                            cblCheckBoxList.Attributes.Add(
 											StringTable.StringLookup.Get(3302), 
 											StringTable.StringLookup.Get(3620) + field[
 											StringTable.StringLookup.Get(796)].ToString() 
@@ -1299,14 +1286,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                     li2.Attributes.Add(
 													StringTable.StringLookup.Get(3574), 
 													StringTable.StringLookup.Get(3588));
-                                                    cblCB.Items.Add(li2);
+                                                    cblCheckBoxList.Items.Add(li2);
                                                 }
                                                 if (recall2)
                                                 {
-                                                    cblCB.AutoPostBack = true;
-                                                    cblCB.SelectedIndexChanged += 
+                                                    cblCheckBoxList.AutoPostBack = true;
+                                                    cblCheckBoxList.SelectedIndexChanged += 
 												CblSelectedIndexChangedCF;
-                                                    cblCB.Attributes.Add(
+                                                    cblCheckBoxList.Attributes.Add(
 													StringTable.StringLookup.Get(3302), 
 													StringTable.StringLookup.Get(3620) + field[
 													StringTable.StringLookup.Get(796)].ToString()
@@ -1320,10 +1307,10 @@ namespace EvriRen.Modules.LanraVexNews
                                 }
                                 if (recall2)
                                 {
-                                    cblCB.AutoPostBack = true;
-                                    cblCB.SelectedIndexChanged -= CblSelectedIndexChangedCF;
-                                    cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                    cblCB.Attributes.Add(
+                                    cblCheckBoxList.AutoPostBack = true;
+                                    cblCheckBoxList.SelectedIndexChanged -= CblSelectedIndexChangedCF;
+                                    cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                    cblCheckBoxList.Attributes.Add(
 									StringTable.StringLookup.Get(3302), 
 									StringTable.StringLookup.Get(3620) + field[
 									StringTable.StringLookup.Get(796)].ToString() + 
@@ -1340,13 +1327,13 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     foreach (CFMultiElementInfo item9 in cblvalues_add)
                                     {
-                                        cblCB.Items.Add(new ListItem(item9.Text, item9.FieldElementID.ToString()));
+                                        cblCheckBoxList.Items.Add(new ListItem(item9.Text, item9.FieldElementID.ToString()));
                                     }
                                     if (recall2)
                                     {
-                                        cblCB.AutoPostBack = true;
-                                        cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                        cblCB.Attributes.Add(
+                                        cblCheckBoxList.AutoPostBack = true;
+                                        cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                        cblCheckBoxList.Attributes.Add(
 										StringTable.StringLookup.Get(
 										3302), StringTable.StringLookup.Get(3620) + field[
 										StringTable.StringLookup.Get(796)].ToString()
@@ -1374,9 +1361,9 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(3738)] = 
 								StringTable.StringLookup.Get(3756);
                                 }
-                                scriptDiv.Controls.Add(cblCB);
+                                scriptDiv.Controls.Add(cblCheckBoxList);
                                 myDiv.Controls.Add(scriptDiv);
-                                if (cblCB.Items.Count == 0)
+                                if (cblCheckBoxList.Items.Count == 0)
                                 {
                                     myDiv.Controls.Add(new LiteralControl(
 									StringTable.StringLookup.Get(3768)));
@@ -1405,16 +1392,14 @@ namespace EvriRen.Modules.LanraVexNews
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3842);
-                            FileUpload fu = fuFile;
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, fu.ID));
+                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, fuFile.ID));
                             string _tf = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3862);
                             Panel pnlFiles = new Panel();
                             pnlFiles.ID = _pf;
-                            Panel pnlF = pnlFiles;
-                            pnlF.Controls.Add(fu);
+                            pnlFiles.Controls.Add(fuFile);
                             HtmlInputButton btnUpload = new HtmlInputButton();
                             btnUpload.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1422,8 +1407,7 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3886);
                             btnUpload.Value = 
 						StringTable.StringLookup.Get(3902);
-                            HtmlInputButton hib = btnUpload;
-                            pnlF.Controls.Add(hib);
+                            pnlFiles.Controls.Add(btnUpload);
                             string cf = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
@@ -1435,12 +1419,10 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3916);
                             btnRemove.Value = 
 						StringTable.StringLookup.Get(3934);
-                            HtmlInputButton _remBtn = btnRemove;
-                            pnlF.Controls.Add(_remBtn);
-                            myDiv.Controls.Add(pnlF);
+                            pnlFiles.Controls.Add(btnRemove);
+                            myDiv.Controls.Add(pnlFiles);
                             Panel pnlImages = new Panel();
                             pnlImages.ID = _tf;
-                            Panel pnlI = pnlImages;
                             HtmlInputButton btnRemoveImages = new HtmlInputButton();
                             btnRemoveImages.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1448,17 +1430,15 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3950);
                             btnRemoveImages.Value = 
 						StringTable.StringLookup.Get(3968);
-                            HtmlInputButton _remBtnImgs = btnRemoveImages;
-                            pnlI.Controls.Add(_remBtnImgs);
+                            pnlImages.Controls.Add(btnRemoveImages);
                             CommentItem _importCF = new CommentItem();
                             _importCF.CustomFieldID = field[
 							StringTable.StringLookup.Get(796)].ToString();
                             _importCF.CustomFieldValue = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            CommentItem _icf = _importCF;
-                            commentItems.Add(_icf);
-                            myDiv.Controls.Add(pnlI);
+                            commentItems.Add(_importCF);
+                            myDiv.Controls.Add(pnlImages);
                             break;
                         }
                 }
@@ -1470,9 +1450,8 @@ namespace EvriRen.Modules.LanraVexNews
 			+ StringTable.StringLookup.Get(790) 
 			+ ModuleId;
             pnlCMPane.Visible = !IsPreview;
-            Panel pnllMain = pnlCMPane;
-            pnllMain.Controls.Add(_Holder);
-            phCustomFields.Controls.Add(pnllMain);
+            pnlCMPane.Controls.Add(_Holder);
+            phCustomFields.Controls.Add(pnlCMPane);
             foreach (DataRow label in customFieldsData.Tables[0].Rows)
             {
                 Func<ArticleTitleSource, bool> selector = null;
@@ -1485,13 +1464,12 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     labelControl.Text = label[
 					StringTable.StringLookup.Get(2998)].ToString();
-                    LabelControl labelControl2 = labelControl;
                     IEnumerable<ArticleTitleSource> source = Prerequisites.Where(
                         selector ?? 
 						(selector = (ArticleTitleSource a) => a.Id == labelControl.ID));
                     Func<ArticleTitleSource, string> selector2 = 
 					titleSelector ?? (titleSelector = ((ArticleTitleSource a) => a.Label));
-                    labelControl2.ControlName = source.Select(selector2).FirstOrDefault();
+                    labelControl.ControlName = source.Select(selector2).FirstOrDefault();
                     labelControl.HelpText = label[
 					StringTable.StringLookup.Get(3984)].ToString();
                 }
