@@ -19,15 +19,15 @@ namespace EvriRen.Modules.LanraVexNews
 {
     public partial class ViewLanraVexNews : NewsBase
     {
-        private void BuildCustomFields(Int32 _TemplateGroupID, bool IsPreview)
+        private void BuildCustomFields(Int32 _TemplateGroupID, bool isPreview)
         {
             if (_TemplateGroupID < 1) return;
             commentsPageSize = _TemplateGroupID;
             customFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLoc(_TemplateGroupID, GetCurrentLocale());
             if (customFieldsData.Tables[0].Rows.Count < 1) return;
             phCustomFields.Visible = true;
-            PlaceHolder _Holder = new PlaceHolder();
-            List<ArticleTitleSource> Prerequisites = new List<ArticleTitleSource>();
+            PlaceHolder fieldsHolder = new PlaceHolder();
+            List<ArticleTitleSource> labelledControls = new List<ArticleTitleSource>();
             foreach (DataRow field in customFieldsData.Tables[0].Rows)
             {
                 Panel myDiv = new Panel();
@@ -77,7 +77,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(954)].ToString() : "";
                         txtSingleLine.CssClass = 
 						StringTable.StringLookup.Get(972);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtSingleLine.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtSingleLine.ID));
                         myDiv.Controls.Add(txtSingleLine);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -119,7 +119,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(1238)].ToString() : "";
                         txtEditor.CssClass = 
 						StringTable.StringLookup.Get(1264);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtEditor.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtEditor.ID));
                         myDiv.Controls.Add(txtEditor);
                         break;
                     case CFControlType.Number:
@@ -137,7 +137,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(1288)].ToString() : "";
                         txtNumber.CssClass = 
 						StringTable.StringLookup.Get(1312);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtNumber.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtNumber.ID));
                         myDiv.Controls.Add(txtNumber);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -198,16 +198,16 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtDecimal.CssClass = 
 						StringTable.StringLookup.Get(1436);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtDecimal.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtDecimal.ID));
                         myDiv.Controls.Add(txtDecimal);
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
-                            decimal _result = 0;
+                            decimal parsedValue = 0;
                             if (decimal.TryParse(field[
-							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
+							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue))
                             {
-                                txtDecimal.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtDecimal.Text = parsedValue.ToString(CultureInfo.CurrentCulture);
                             }
                             else
                                 txtDecimal.Text = "";
@@ -273,15 +273,15 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtCurrency.CssClass = 
 						StringTable.StringLookup.Get(1556);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtCurrency.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtCurrency.ID));
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
-                            decimal _result = 0;
+                            decimal parsedValue = 0;
                             if (decimal.TryParse(field[
-							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
+							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue))
                             {
-                                txtCurrency.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtCurrency.Text = parsedValue.ToString(CultureInfo.CurrentCulture);
                             }
                             else
                                 txtCurrency.Text = "";
@@ -351,7 +351,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtEmail.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtEmail.ID));
                         if (!IsPostBack)
                         {
                             txtEmail.Text = field[
@@ -415,7 +415,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtURL.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtURL.ID));
                         if (!IsPostBack)
                         {
                             txtURL.Text = field[
@@ -482,7 +482,7 @@ namespace EvriRen.Modules.LanraVexNews
                         txtPhoneNumber.Text = field[
 						StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 						StringTable.StringLookup.Get(954)].ToString() : "";
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtPhoneNumber.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtPhoneNumber.ID));
                         myDiv.Controls.Add(txtPhoneNumber);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -523,7 +523,7 @@ namespace EvriRen.Modules.LanraVexNews
                         txtMultiLine.TextMode = TextBoxMode.MultiLine;
                         txtMultiLine.ValidationGroup = 
 						StringTable.StringLookup.Get(1172);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine.ID));
                         myDiv.Controls.Add(txtMultiLine);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -558,7 +558,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(2408);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtDate.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtDate.ID));
                         DateTime? dtDate = null;
                         if (!IsPostBack)
                         {
@@ -693,7 +693,7 @@ namespace EvriRen.Modules.LanraVexNews
                         chkCheckBox.Checked = field[
 						StringTable.StringLookup.Get(2900)] != DBNull.Value ? Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(2900)]) : false;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, chkCheckBox.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, chkCheckBox.ID));
                         myDiv.Controls.Add(chkCheckBox);
                         break;
                     case CFControlType.DropDownList:
@@ -711,7 +711,7 @@ namespace EvriRen.Modules.LanraVexNews
                         StringTable.StringLookup.Get(2998)].ToString() : Localization.GetString(
                         StringTable.StringLookup.Get(2962), ControlResxFile), 
 						StringTable.StringLookup.Get(3022)));
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, ddl.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, ddl.ID));
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3030)]))
                         {
@@ -769,13 +769,13 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(3204)] = StringTable.StringLookup.Get(3190);
                             }
                         }
-                        bool recall = Convert.ToBoolean(field[
+                        bool ddlTriggersOthers = Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3030)]);
-                        bool complete = Convert.ToBoolean(field[
+                        bool ddlIsTriggered = Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3204)]);
                         if (!IsPostBack)
                         {
-                            if (complete)
+                            if (ddlIsTriggered)
                             {
                                 ddl.Enabled = false;
                                 if (Convert.ToBoolean(field[
@@ -803,7 +803,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         ddl.Items.Add(new ListItem(item.Text, item.FieldElementID.ToString()));
                                     }
-                                    if (recall)
+                                    if (ddlTriggersOthers)
                                     {
                                         ddl.AutoPostBack = true;
                                         ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -835,46 +835,46 @@ namespace EvriRen.Modules.LanraVexNews
                                 }
                             }
                         }
-                        else if (complete)
+                        else if (ddlIsTriggered)
                         {
                             if (Request.Form[hfCFLastTriggerdByList.UniqueID] != null)
                             {
-                                string _id = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
-                                if (_id.Contains(_TemplateGroupID + 
+                                string lastTriggeredBy = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
+                                if (lastTriggeredBy.Contains(_TemplateGroupID + 
 								StringTable.StringLookup.Get(790) + field[
 							StringTable.StringLookup.Get(796)].ToString() 
 							+ StringTable.StringLookup.Get(3402)))
                                 {
-                                    int _Rparent = 0;
-                                    string[] _IdParts = _id.Split(
+                                    int parentElementID = 0;
+                                    string[] idParts = lastTriggeredBy.Split(
 									StringTable.StringLookup.Get(3412).ToCharArray(), 
 									StringSplitOptions.RemoveEmptyEntries);
-                                    string[] _selParts = Array.FindAll(_IdParts, 
-                                        (string a) => a.Contains(
+                                    string[] selectedParts = Array.FindAll(idParts, 
+                                        (string part) => part.Contains(
 									StringTable.StringLookup.Get(3418)));
-                                    if (_selParts.Length > 0)
+                                    if (selectedParts.Length > 0)
                                     {
-                                        string[] _parts = _selParts[_selParts.Length - 1].Split(
+                                        string[] parts = selectedParts[selectedParts.Length - 1].Split(
 										StringTable.StringLookup.Get(3418).ToCharArray(), 
 										StringSplitOptions.RemoveEmptyEntries);
-                                        if (_parts.Length == 2)
+                                        if (parts.Length == 2)
                                         {
-                                            int.TryParse(_parts[1], out _Rparent);
+                                            int.TryParse(parts[1], out parentElementID);
                                         }
                                     }
-                                    if (_Rparent != 0)
+                                    if (parentElementID != 0)
                                     {
                                         List<CFMultiElementInfo> dropdownlistvalues = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementID(
                                             0, Convert.ToInt32(field[
 											StringTable.StringLookup.Get(796)]), GetCurrentLocale(), 
-										_Rparent);
+										parentElementID);
                                         if (dropdownlistvalues.Count > 0)
                                         {
                                             foreach (CFMultiElementInfo item2 in dropdownlistvalues)
                                             {
                                                 ddl.Items.Add(new ListItem(item2.Text, item2.FieldElementID.ToString()));
                                             }
-                                            if (recall)
+                                            if (ddlTriggersOthers)
                                             {
                                                 ddl.AutoPostBack = true;
                                                 ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -941,7 +941,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
                             }
-                            if (recall)
+                            if (ddlTriggersOthers)
                             {
                                 ddl.AutoPostBack = true;
                                 ddl.SelectedIndexChanged -= DdlSelectedIndexChangedCF;
@@ -965,7 +965,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     ddl.Items.Add(new ListItem(item3.Text, item3.FieldElementID.ToString()));
                                 }
-                                if (recall)
+                                if (ddlTriggersOthers)
                                 {
                                     ddl.AutoPostBack = true;
                                     ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -1042,7 +1042,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 rbtnRadioButtonList.RepeatDirection = RepeatDirection.Horizontal;
                                 rbtnRadioButtonList.RepeatLayout = RepeatLayout.Table;
                                 rbtnRadioButtonList.RepeatColumns = 2;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, rbtnRadioButtonList.ID));
+                                labelledControls.Add(new ArticleTitleSource(myLabel.ID, rbtnRadioButtonList.ID));
                                 foreach (CFMultiElementInfo item4 in cfMultiElementInfo)
                                 {
                                     rbtnRadioButtonList.Items.Add(new ListItem(item4.Text, item4.FieldElementID.ToString()));
@@ -1097,7 +1097,7 @@ namespace EvriRen.Modules.LanraVexNews
 								+ 
 								StringTable.StringLookup.Get(3494);
                                 lstListBox.SelectionMode = ListSelectionMode.Single;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, lstListBox.ID));
+                                labelledControls.Add(new ArticleTitleSource(myLabel.ID, lstListBox.ID));
                                 foreach (CFMultiElementInfo item5 in cfMultiElementInfo2)
                                 {
                                     lstListBox.Items.Add(new ListItem(item5.Text, item5.FieldElementID.ToString()));
@@ -1126,12 +1126,12 @@ namespace EvriRen.Modules.LanraVexNews
                             cblCheckBoxList.RepeatDirection = RepeatDirection.Horizontal;
                             cblCheckBoxList.RepeatLayout = RepeatLayout.Table;
                             cblCheckBoxList.RepeatColumns = 2;
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, cblCheckBoxList.ID));
+                            labelledControls.Add(new ArticleTitleSource(myLabel.ID, cblCheckBoxList.ID));
                             if (Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3030)]))
                             {
                                 DataTable dt2 = customFieldsData.Tables[0];
-                                DataRow[] drTemp = dt2.Select(
+                                DataRow[] childRows = dt2.Select(
 								StringTable.StringLookup.Get(3050)
 								+ field[
 								StringTable.StringLookup.Get(796)].ToString()
@@ -1141,7 +1141,7 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(3180));
-                                if (drTemp.Length == 0)
+                                if (childRows.Length == 0)
                                 {
                                     field[
 									StringTable.StringLookup.Get(3030)] = 
@@ -1167,8 +1167,8 @@ namespace EvriRen.Modules.LanraVexNews
                                     sQuery2 = 
 									sQuery2.Remove(sQuery2.Length - 
 									4, 4);
-                                    DataRow[] _drs = customFieldsData.Tables[0].Select(sQuery2);
-                                    if (_drs.Length == 0)
+                                    DataRow[] parentRows = customFieldsData.Tables[0].Select(sQuery2);
+                                    if (parentRows.Length == 0)
                                     {
                                         field[
 										StringTable.StringLookup.Get(
@@ -1186,13 +1186,13 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(3204)] = StringTable.StringLookup.Get(3190);
                                 }
                             }
-                            bool recall2 = Convert.ToBoolean(field[
+                            bool cblTriggersOthers = Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3030)]);
-                            bool complete2 = Convert.ToBoolean(field[
+                            bool cblIsTriggered = Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3204)]);
                             if (!IsPostBack)
                             {
-                                if (!complete2)
+                                if (!cblIsTriggered)
                                 {
                                     List<CFMultiElementInfo> cblvalues_add_a = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValues(
                                         0, Convert.ToInt32(field[
@@ -1213,7 +1213,7 @@ namespace EvriRen.Modules.LanraVexNews
                                             cblCheckBoxList.Items.Add(li);
                                             i++;
                                         }
-                                        if (recall2)
+                                        if (cblTriggersOthers)
                                         {
                                             cblCheckBoxList.AutoPostBack = true;
                                             cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
@@ -1228,52 +1228,52 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
                             }
-                            else if (complete2)
+                            else if (cblIsTriggered)
                             {
                                 if (Request.Form[hfCFLastTriggerdByList.UniqueID] != null)
                                 {
-                                    string _id2 = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
-                                    if (_id2.Contains(_TemplateGroupID 
+                                    string lastTriggeredBy = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
+                                    if (lastTriggeredBy.Contains(_TemplateGroupID 
 									+ StringTable.StringLookup.Get(790) + field[
 								StringTable.StringLookup.Get(796)].ToString() + 
 							StringTable.StringLookup.Get(3402)))
                                     {
-                                        int _Rparent2 = 0;
-                                        string _pString = string.Empty;
-                                        string[] _IdParts2 = _id2.Split(
+                                        int parentElementID = 0;
+                                        string parentElementIDs = string.Empty;
+                                        string[] idParts = lastTriggeredBy.Split(
 										StringTable.StringLookup.Get(3412).ToCharArray(), 
 										StringSplitOptions.RemoveEmptyEntries);
-                                        string[] _selParts2 = Array.FindAll(_IdParts2, 
-                                            (string a) => a.Contains(
+                                        string[] selectedParts = Array.FindAll(idParts, 
+                                            (string part) => part.Contains(
 										StringTable.StringLookup.Get(3418)));
-                                        if (_selParts2.Length > 0)
+                                        if (selectedParts.Length > 0)
                                         {
-                                            string[] _parts2 = _selParts2[_selParts2.Length - 1].Split(
+                                            string[] parts = selectedParts[selectedParts.Length - 1].Split(
 											StringTable.StringLookup.Get(3418).ToCharArray(), 
 											StringSplitOptions.RemoveEmptyEntries);
-                                            if (_parts2.Length == 2)
+                                            if (parts.Length == 2)
                                             {
-                                                string[] ids = _parts2[1].Split(
+                                                string[] ids = parts[1].Split(
 												StringTable.StringLookup.Get(3248).ToCharArray(), 
 												StringSplitOptions.RemoveEmptyEntries);
                                                 string[] array = ids;
                                                 foreach (string val in array)
                                                 {
-                                                    if (int.TryParse(val, out _Rparent2))
+                                                    if (int.TryParse(val, out parentElementID))
                                                     {
-                                                        _pString = _pString + _Rparent2.ToString() + 
+                                                        parentElementIDs = parentElementIDs + parentElementID.ToString() + 
 														StringTable.StringLookup.Get(3248);
                                                     }
                                                 }
                                             }
                                         }
-                                        if (_pString.Length > 0)
+                                        if (parentElementIDs.Length > 0)
                                         {
                                             List<CFMultiElementInfo> cblvalues_addCompleteList = 
 											CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementIDs(
                                                 0, Convert.ToInt32(field[
 												StringTable.StringLookup.Get(796)]), 
-											GetCurrentLocale(), _pString);
+											GetCurrentLocale(), parentElementIDs);
                                             if (cblvalues_addCompleteList.Any())
                                             {
                                                 foreach (CFMultiElementInfo item8 in cblvalues_addCompleteList)
@@ -1288,7 +1288,7 @@ namespace EvriRen.Modules.LanraVexNews
 													StringTable.StringLookup.Get(3588));
                                                     cblCheckBoxList.Items.Add(li2);
                                                 }
-                                                if (recall2)
+                                                if (cblTriggersOthers)
                                                 {
                                                     cblCheckBoxList.AutoPostBack = true;
                                                     cblCheckBoxList.SelectedIndexChanged += 
@@ -1305,7 +1305,7 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                     }
                                 }
-                                if (recall2)
+                                if (cblTriggersOthers)
                                 {
                                     cblCheckBoxList.AutoPostBack = true;
                                     cblCheckBoxList.SelectedIndexChanged -= CblSelectedIndexChangedCF;
@@ -1329,7 +1329,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         cblCheckBoxList.Items.Add(new ListItem(item9.Text, item9.FieldElementID.ToString()));
                                     }
-                                    if (recall2)
+                                    if (cblTriggersOthers)
                                     {
                                         cblCheckBoxList.AutoPostBack = true;
                                         cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
@@ -1343,26 +1343,26 @@ namespace EvriRen.Modules.LanraVexNews
                                     done = true;
                                 }
                             }
-                            Control _panCB = myDiv.FindControl(_TemplateGroupID 
+                            Control existingChevronDiv = myDiv.FindControl(_TemplateGroupID 
 							+ StringTable.StringLookup.Get(3692) + field[
 						StringTable.StringLookup.Get(796)].ToString() + 
 					StringTable.StringLookup.Get(3704) + ModuleId);
-                            if (_panCB == null)
+                            if (existingChevronDiv == null)
                             {
-                                HtmlGenericControl scriptDiv = new HtmlGenericControl(
+                                HtmlGenericControl chevronDiv = new HtmlGenericControl(
 								StringTable.StringLookup.Get(3728));
-                                scriptDiv.ID = _TemplateGroupID 
+                                chevronDiv.ID = _TemplateGroupID 
 								+ StringTable.StringLookup.Get(3692) + field[
 								StringTable.StringLookup.Get(796)].ToString() 
 								+ StringTable.StringLookup.Get(3704) + ModuleId;
                                 if (!done)
                                 {
-                                    scriptDiv.Style[
+                                    chevronDiv.Style[
 									StringTable.StringLookup.Get(3738)] = 
 								StringTable.StringLookup.Get(3756);
                                 }
-                                scriptDiv.Controls.Add(cblCheckBoxList);
-                                myDiv.Controls.Add(scriptDiv);
+                                chevronDiv.Controls.Add(cblCheckBoxList);
+                                myDiv.Controls.Add(chevronDiv);
                                 if (cblCheckBoxList.Items.Count == 0)
                                 {
                                     myDiv.Controls.Add(new LiteralControl(
@@ -1371,10 +1371,10 @@ namespace EvriRen.Modules.LanraVexNews
                             }
                             else
                             {
-                                HtmlGenericControl _h = (HtmlGenericControl)_panCB;
+                                HtmlGenericControl foundChevronDiv = (HtmlGenericControl)existingChevronDiv;
                                 if (!done)
                                 {
-                                    _h.Style[
+                                    foundChevronDiv.Style[
 									StringTable.StringLookup.Get(3738)] = 
 								StringTable.StringLookup.Get(3756);
                                 }
@@ -1383,7 +1383,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     case CFControlType.File:
                         {
-                            string _pf = _TemplateGroupID 
+                            string filesPanelId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3826);
@@ -1392,13 +1392,13 @@ namespace EvriRen.Modules.LanraVexNews
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3842);
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, fuFile.ID));
-                            string _tf = _TemplateGroupID 
+                            labelledControls.Add(new ArticleTitleSource(myLabel.ID, fuFile.ID));
+                            string imagesPanelId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3862);
                             Panel pnlFiles = new Panel();
-                            pnlFiles.ID = _pf;
+                            pnlFiles.ID = filesPanelId;
                             pnlFiles.Controls.Add(fuFile);
                             HtmlInputButton btnUpload = new HtmlInputButton();
                             btnUpload.ID = _TemplateGroupID 
@@ -1408,10 +1408,10 @@ namespace EvriRen.Modules.LanraVexNews
                             btnUpload.Value = 
 						StringTable.StringLookup.Get(3902);
                             pnlFiles.Controls.Add(btnUpload);
-                            string cf = _TemplateGroupID 
+                            string uploadFieldId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            contactFormErrors.Add(cf);
+                            contactFormErrors.Add(uploadFieldId);
                             HtmlInputButton btnRemove = new HtmlInputButton();
                             btnRemove.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1422,7 +1422,7 @@ namespace EvriRen.Modules.LanraVexNews
                             pnlFiles.Controls.Add(btnRemove);
                             myDiv.Controls.Add(pnlFiles);
                             Panel pnlImages = new Panel();
-                            pnlImages.ID = _tf;
+                            pnlImages.ID = imagesPanelId;
                             HtmlInputButton btnRemoveImages = new HtmlInputButton();
                             btnRemoveImages.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1431,26 +1431,26 @@ namespace EvriRen.Modules.LanraVexNews
                             btnRemoveImages.Value = 
 						StringTable.StringLookup.Get(3968);
                             pnlImages.Controls.Add(btnRemoveImages);
-                            CommentItem _importCF = new CommentItem();
-                            _importCF.CustomFieldID = field[
+                            CommentItem uploadField = new CommentItem();
+                            uploadField.CustomFieldID = field[
 							StringTable.StringLookup.Get(796)].ToString();
-                            _importCF.CustomFieldValue = _TemplateGroupID 
+                            uploadField.CustomFieldValue = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            commentItems.Add(_importCF);
+                            commentItems.Add(uploadField);
                             myDiv.Controls.Add(pnlImages);
                             break;
                         }
                 }
-                _Holder.Controls.Add(myDiv);
+                fieldsHolder.Controls.Add(myDiv);
             }
             Panel pnlCMPane = new Panel();
             pnlCMPane.ID = 
 			_TemplateGroupID 
 			+ StringTable.StringLookup.Get(790) 
 			+ ModuleId;
-            pnlCMPane.Visible = !IsPreview;
-            pnlCMPane.Controls.Add(_Holder);
+            pnlCMPane.Visible = !isPreview;
+            pnlCMPane.Controls.Add(fieldsHolder);
             phCustomFields.Controls.Add(pnlCMPane);
             foreach (DataRow label in customFieldsData.Tables[0].Rows)
             {
@@ -1464,11 +1464,11 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     labelControl.Text = label[
 					StringTable.StringLookup.Get(2998)].ToString();
-                    IEnumerable<ArticleTitleSource> source = Prerequisites.Where(
+                    IEnumerable<ArticleTitleSource> source = labelledControls.Where(
                         selector ?? 
-						(selector = (ArticleTitleSource a) => a.Id == labelControl.ID));
+						(selector = (ArticleTitleSource pair) => pair.Id == labelControl.ID));
                     Func<ArticleTitleSource, string> selector2 = 
-					titleSelector ?? (titleSelector = ((ArticleTitleSource a) => a.Label));
+					titleSelector ?? (titleSelector = ((ArticleTitleSource pair) => pair.Label));
                     labelControl.ControlName = source.Select(selector2).FirstOrDefault();
                     labelControl.HelpText = label[
 					StringTable.StringLookup.Get(3984)].ToString();
