@@ -1256,8 +1256,7 @@ namespace EvriRen.Modules.LanraVexNews
                                                 string[] ids = parts[1].Split(
 												StringTable.StringLookup.Get(3248).ToCharArray(), 
 												StringSplitOptions.RemoveEmptyEntries);
-                                                string[] array = ids;
-                                                foreach (string val in array)
+                                                foreach (string val in ids)
                                                 {
                                                     if (int.TryParse(val, out parentElementID))
                                                     {
