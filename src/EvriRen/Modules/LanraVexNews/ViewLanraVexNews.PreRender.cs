@@ -37,10 +37,10 @@ namespace EvriRen.Modules.LanraVexNews
             try
             {
                 #region Load Contact Form Js 
-                bool ShouldIncludeGoogleCaptchJs = false;
+                bool IsCaptchaContactFormEnabled = false;
                 if (this.GetInitContactForm())
                 {
-                    ShouldIncludeGoogleCaptchJs = (((SettingsController.NewsSettings)this.GetModuleSettings()).ContactFormEnableCaptcha
+                    IsCaptchaContactFormEnabled = (((SettingsController.NewsSettings)this.GetModuleSettings()).ContactFormEnableCaptcha
                                                         && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSiteKey) && !string.IsNullOrEmpty(this.GetPortalSettings().GoogleRecaptchaSecretKey));
                     pnlContactForm.Visible = true;
                     pnlContactForm.CssClass = "lanravexnews-contactForm " + this.ModuleId;
@@ -72,11 +72,11 @@ namespace EvriRen.Modules.LanraVexNews
                     IsCaptchaEventRegistrationEnabled = true;
                 }
 
-                if (ShouldIncludeGoogleCaptchJs || IsCaptchaPageComment || IsCaptchaEventRegistrationEnabled)
+                if (IsCaptchaContactFormEnabled || IsCaptchaPageComment || IsCaptchaEventRegistrationEnabled)
                 {
                     string captchaToken = "";
 
-                    if (ShouldIncludeGoogleCaptchJs)
+                    if (IsCaptchaContactFormEnabled)
                     {
                         this.includeGoogleRecaptchJs +=
                                                         @"
@@ -102,7 +102,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     this.includeGoogleRecaptchJs += StringTable.StringLookup.Get(21708)
                         + (IsCaptchaEventRegistrationEnabled ? StringTable.StringLookup.Get(21938) + captchaToken + StringTable.StringLookup.Get(22362) : "")
-                        + (ShouldIncludeGoogleCaptchJs ? StringTable.StringLookup.Get(22682) + captchaToken + StringTable.StringLookup.Get(22928) : "")
+                        + (IsCaptchaContactFormEnabled ? StringTable.StringLookup.Get(22682) + captchaToken + StringTable.StringLookup.Get(22928) : "")
                         + (IsCaptchaPageComment
                             ? (this.GetInitListComments()
                                 ? StringTable.StringLookup.Get(23280) + captchaToken + StringTable.StringLookup.Get(23862)
@@ -215,8 +215,8 @@ namespace EvriRen.Modules.LanraVexNews
 
                 if (this.GetCurrentArticle() != null)
                 {
-                    int replayTiD = -1;
-                    if (int.TryParse(this.hfReplayToComment.Value, out replayTiD))
+                    int replyToCommentId = -1;
+                    if (int.TryParse(this.hfReplayToComment.Value, out replyToCommentId))
                     {
                         try
                         {
@@ -264,7 +264,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                     if (usingDefaultTheme || !File.Exists(this.GetNewsUIHelper().ThemeServerBaseDirectory + this.GetNewsUIHelper().ThemeName + StringTable.StringLookup.Get(26406)))
                     {
-                        var ifFoundDevTheme = false;
+                        var foundDevTheme = false;
                         Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
                         foreach (Assembly assembly in assemblies)
                         {
@@ -278,7 +278,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     MethodInfo methodInfo = type.GetMethod("GetThemeForDeveloper");
                                     methodInfo.Invoke(obj, null);
 
-                                    ifFoundDevTheme = true;
+                                    foundDevTheme = true;
                                     break;
                                 }
                             }
@@ -286,7 +286,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                         if (usingDefaultTheme)
                         {
-                            if (ifFoundDevTheme)
+                            if (foundDevTheme)
                             {
                                 // add only for admins
                                 if (this.UserInfo.IsSuperUser || this.UserInfo.IsInRole(this.PortalSettings.AdministratorRoleName))
@@ -478,28 +478,28 @@ namespace EvriRen.Modules.LanraVexNews
                                                 + StringTable.StringLookup.Get(34262) + this.hfUploadFieldState.ClientID
                                                 + StringTable.StringLookup.Get(35202);
 
-                                    foreach (CommentItem eventRegistartionCustomField in commentItems)
+                                    foreach (CommentItem eventRegistrationCustomField in commentItems)
                                     {
-                                        var btnClear = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnClear");
-                                        var btnAdd = (HtmlInputButton)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_btnAdd");
-                                        var pnlAttachment = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_pnlAttachment");
-                                        var pnlSelectedFile = (Panel)phCustomFields.FindControl(eventRegistartionCustomField.CustomFieldValue + "_pnlSelectedFile");
+                                        var btnClear = (HtmlInputButton)phCustomFields.FindControl(eventRegistrationCustomField.CustomFieldValue + "_btnClear");
+                                        var btnAdd = (HtmlInputButton)phCustomFields.FindControl(eventRegistrationCustomField.CustomFieldValue + "_btnAdd");
+                                        var pnlAttachment = (Panel)phCustomFields.FindControl(eventRegistrationCustomField.CustomFieldValue + "_pnlAttachment");
+                                        var pnlSelectedFile = (Panel)phCustomFields.FindControl(eventRegistrationCustomField.CustomFieldValue + "_pnlSelectedFile");
 
                                         if (btnClear != null && btnAdd != null && pnlAttachment != null && pnlSelectedFile != null)
                                         {
-                                            btnClear.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistartionCustomField.CustomFieldID
+                                            btnClear.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistrationCustomField.CustomFieldID
                                                 + StringTable.StringLookup.Get(35538) + pnlSelectedFile.ClientID
                                                 + StringTable.StringLookup.Get(35538) + pnlAttachment.ClientID
                                                 + StringTable.StringLookup.Get(35548));
 
-                                            btnAdd.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistartionCustomField.CustomFieldID
+                                            btnAdd.Attributes.Add("onclick", "var lanraVexnewsTryFileVar=document.getElementById('lanravexnews_uploadAttachment_" + eventRegistrationCustomField.CustomFieldID
                                                 + StringTable.StringLookup.Get(35538) + pnlAttachment.ClientID
                                                 + StringTable.StringLookup.Get(35538) + pnlSelectedFile.ClientID
                                                 + StringTable.StringLookup.Get(35576));
 
-                                            if (this.hfUploadFieldState.Value.Contains(StringTable.StringLookup.Get(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)))
+                                            if (this.hfUploadFieldState.Value.Contains(StringTable.StringLookup.Get(3412) + eventRegistrationCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)))
                                             {
-                                                var uploadFileState = this.hfUploadFieldState.Value.Substring(this.hfUploadFieldState.Value.IndexOf(StringTable.StringLookup.Get(3412) + eventRegistartionCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)) + 2 + eventRegistartionCustomField.CustomFieldID.ToString().Length);
+                                                var uploadFileState = this.hfUploadFieldState.Value.Substring(this.hfUploadFieldState.Value.IndexOf(StringTable.StringLookup.Get(3412) + eventRegistrationCustomField.CustomFieldID + StringTable.StringLookup.Get(2752)) + 2 + eventRegistrationCustomField.CustomFieldID.ToString().Length);
                                                 if (uploadFileState.Contains(StringTable.StringLookup.Get(3412)))
                                                 {
                                                     uploadFileState = uploadFileState.Substring(0, uploadFileState.IndexOf(StringTable.StringLookup.Get(3412)));
