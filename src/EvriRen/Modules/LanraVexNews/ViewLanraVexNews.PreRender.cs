@@ -123,7 +123,7 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     if (!this.GetPortalSettings().DisableApplicationCookies)
                     {
-                        this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + "/js/lanravexnewsverifynoscripts.js");
+                        this.GetNewsUIHelper().RegisterScript(this.TemplateSourceDirectory + "/js/lanravexnewsverifynoscripts.js");
                     }
 
                     #region Load JS for Payment Method online
@@ -185,7 +185,7 @@ namespace EvriRen.Modules.LanraVexNews
 
                 if (this.GetCanManage() || this.GetCurrentArticle() != null)
                 {
-                    this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + "/js/fortaromautil-validator-1.0.3.js");
+                    this.GetNewsUIHelper().RegisterScript(this.TemplateSourceDirectory + "/js/fortaromautil-validator-1.0.3.js");
 
                     if (this.GetCanManage() || this.isModerationRequired || this.GetCurrentArticle().DetailMediaType == StringTable.StringLookup.Get(25872))
                     {
@@ -193,7 +193,7 @@ namespace EvriRen.Modules.LanraVexNews
                         {
                             if (Request.Browser.MajorVersion <= 10)
                             {
-                                this.GetNewsUIHelper().RegisterScript((this).TemplateSourceDirectory + StringTable.StringLookup.Get(25932));
+                                this.GetNewsUIHelper().RegisterScript(this.TemplateSourceDirectory + StringTable.StringLookup.Get(25932));
                             }
                         }
                         this.GetNewsUIHelper().RegisterStyleSheet(this._ControlPath + "css/fortaromautil-validator-1.0.3.css");
@@ -560,7 +560,7 @@ namespace EvriRen.Modules.LanraVexNews
                     }
                     #endregion
 
-                    #region Article Voting Single Article on Page Js
+                    #region One Page Js
                     if (this.GetInitOnePage())
                     {
                         this.GetNewsUIHelper().RegisterScript(this._ControlPath + "js/autocomplete_groups.jquery-ui.min.js");
