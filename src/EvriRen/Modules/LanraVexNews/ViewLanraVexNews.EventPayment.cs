@@ -26,7 +26,7 @@ namespace EvriRen.Modules.LanraVexNews
     using StringHelpers = EvriRen.StringHelpers.StringHelpers;
     public partial class ViewLanraVexNews : NewsBase
     {
-        private void EventPayment(ref string suffix, ref string registrationMessage, int lowestRegistrationPrice, int highestRegistrationPrice)
+        private void EventPayment(ref string suffix, ref string registrationMessage, int minimumTickets, int maximumTickets)
         {
             if (GetPortalSettings().PaymentEnabled && GetCurrentArticle().EventInfo.PaymentEnabled)
             {
@@ -185,9 +185,9 @@ namespace EvriRen.Modules.LanraVexNews
 
                         IEnumerable<XElement> attendees = GetCurrentArticle().EventInfo.CostsPerAttendeeXML.Elements();
 
-                        int _count = 0;
+                        int attendeeIndex = 0;
                         string attendeeInputs = @"<div id=""attendeecostnumber" + ModuleId + @""">";
-                        decimal _amount1 = 0;
+                        decimal firstAttendeeAmount = 0;
                         decimal totalTaxValue = 0;
 
                         string attendeeCostsString = @"<table width=""100%"" cellpadding=""0"" border=""0"">";
@@ -197,28 +197,28 @@ namespace EvriRen.Modules.LanraVexNews
                         foreach (XElement attendee in attendees)
                         {
                             content.Append(@"<div class=""registrationattendeecost"">");
-                            content.Append(@"<span class=""attendeecostname"" id=""attendeecostname" + ModuleId + "-" + _count + @""">");
+                            content.Append(@"<span class=""attendeecostname"" id=""attendeecostname" + ModuleId + "-" + attendeeIndex + @""">");
                             content.Append(attendee.Element("Name").Value + @"</span><span class=""attendeecostamount"">");
                             costs.Add(Convert.ToDecimal(attendee.Element("Amount").Value, CultureInfo.InvariantCulture));
 
                             content.Append(String.Format(cultureInfo, "{0:C}", Convert.ToDecimal(attendee.Element("Amount").Value, CultureInfo.InvariantCulture)));
                             content.Append(@"</span></div>");
 
-                            content.Append(@"<div id=""attendeecostnumbercontainer" + ModuleId + "-" + _count + @""" data-amount=""" + (_count == 0 ? "" : @""" style=""display: none;") +
+                            content.Append(@"<div id=""attendeecostnumbercontainer" + ModuleId + "-" + attendeeIndex + @""" data-amount=""" + (attendeeIndex == 0 ? "" : @""" style=""display: none;") +
                                            @""" class=""attendeecostnumbercontainer""><div class=""attendeecostremove"" id=""attendeecostremoveContainer" + ModuleId +
-                                           @"""><img id=""attendeecostremove" + ModuleId + "-" + _count + @""" src=""images/remove-icon.png"" /></div>");
+                                           @"""><img id=""attendeecostremove" + ModuleId + "-" + attendeeIndex + @""" src=""images/remove-icon.png"" /></div>");
 
-                            attendeeCostsString += "<tr id=\"attendeecostrow" + _count + "\" data-amount=\"" + attendee.Element("Amount").Value + "\" class=\"attendeecostrow" +
-                                                   (_count == 0 ? "" : "\" style=\"display: none;") + "\"></tr>";
+                            attendeeCostsString += "<tr id=\"attendeecostrow" + attendeeIndex + "\" data-amount=\"" + attendee.Element("Amount").Value + "\" class=\"attendeecostrow" +
+                                                   (attendeeIndex == 0 ? "" : "\" style=\"display: none;") + "\"></tr>";
 
-                            attendeeInputs += @"<input id=""attendeeCost" + ModuleId + "-" + _count + @""" type=""hidden"" value=""" + attendee.Element("Amount").Value + @""" /> ";
+                            attendeeInputs += @"<input id=""attendeeCost" + ModuleId + "-" + attendeeIndex + @""" type=""hidden"" value=""" + attendee.Element("Amount").Value + @""" /> ";
 
-                            if (_count == 0)
+                            if (attendeeIndex == 0)
                             {
-                                _amount1 = Convert.ToDecimal(attendee.Element("Amount").Value, CultureInfo.InvariantCulture);
+                                firstAttendeeAmount = Convert.ToDecimal(attendee.Element("Amount").Value, CultureInfo.InvariantCulture);
                             }
 
-                            _count++;
+                            attendeeIndex++;
                             content.Append(@"</div>");
                         }
 
@@ -230,12 +230,12 @@ namespace EvriRen.Modules.LanraVexNews
                         content.Append(@"</div>");
                         content.Append(@"<div id=""registrationcostattendee" + ModuleId + @"""><table width=""100%"" cellpadding=""0"" border=""0"">");
                         content.Append(@"<tr><td class=""registrationRequiredField"">" + Localization.GetString("EventPrice", EventRegistrationResxFile) + "</td><td id=\"priceData" + ModuleId + "\">" +
-                                       String.Format(cultureInfo, "{0:C}", _amount1) + "</td></tr>");
+                                       String.Format(cultureInfo, "{0:C}", firstAttendeeAmount) + "</td></tr>");
 
                         if (suffix.Contains("{LowestRegistrationPriceData}"))
                         {
-                            int _countCosts = costs.Count;
-                            if (_countCosts == 1)
+                            int costCount = costs.Count;
+                            if (costCount == 1)
                             {
                                 suffix = suffix.Replace("{LowestRegistrationPriceData}", String.Format(cultureInfo, "{0:C}", costs[0], CultureInfo.InvariantCulture));
                             }
@@ -243,14 +243,14 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 costs = costs.OrderBy(c => c).ToList();
                                 suffix = suffix.Replace("{LowestRegistrationPriceData}", String.Format(cultureInfo, "{0:C}", costs[0], CultureInfo.InvariantCulture) + "-" +
-                                                                                         String.Format(cultureInfo, "{0:C}", costs[_countCosts - 1], CultureInfo.InvariantCulture));
+                                                                                         String.Format(cultureInfo, "{0:C}", costs[costCount - 1], CultureInfo.InvariantCulture));
                             }
                         }
                         
                         if (suffix.Contains("{RegistrationPriceData}"))
                         {
-                            int _countCosts = costs.Count;
-                            if (_countCosts == 1)
+                            int costCount = costs.Count;
+                            if (costCount == 1)
                             {
                                 suffix = suffix.Replace("{RegistrationPriceData}", String.Format(cultureInfo, "{0:C}", costs[0] + (taxInfo.TaxExists ? Math.Round(costs[0] * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero) : 0), CultureInfo.InvariantCulture));
                             }
@@ -258,7 +258,7 @@ namespace EvriRen.Modules.LanraVexNews
                             {
                                 costs = costs.OrderBy(c => c).ToList();
                                 suffix = suffix.Replace("{RegistrationPriceData}", String.Format(cultureInfo, "{0:C}", costs[0] + (taxInfo.TaxExists ? Math.Round(costs[0] * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero) : 0), CultureInfo.InvariantCulture) + "-" +
-                                                                                         String.Format(cultureInfo, "{0:C}", costs[_countCosts - 1] + (taxInfo.TaxExists ? Math.Round(costs[_countCosts - 1] * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero) : 0), CultureInfo.InvariantCulture));
+                                                                                         String.Format(cultureInfo, "{0:C}", costs[costCount - 1] + (taxInfo.TaxExists ? Math.Round(costs[costCount - 1] * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero) : 0), CultureInfo.InvariantCulture));
                             }
                         }
 
@@ -288,17 +288,17 @@ namespace EvriRen.Modules.LanraVexNews
 
                         if (taxInfo.TaxExists)
                         {
-                            totalTaxValue = Math.Round(_amount1 * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero);
+                            totalTaxValue = Math.Round(firstAttendeeAmount * taxInfo.TaxValue, 2, MidpointRounding.AwayFromZero);
                         }
 
                         content.Append(@"<tr><td class=""registrationRequiredField"">" + Localization.GetString("EventTax", EventRegistrationResxFile) + "</td><td id=\"totalTaxData" + ModuleId + "\">" +
                                        String.Format(cultureInfo, "{0:C}", totalTaxValue) + "</td></tr>");
 
                         content.Append(@"<tr><td class=""registrationRequiredField"">" + Localization.GetString("EventPriceSum", EventRegistrationResxFile) + "</td><td id=\"totalCost" + ModuleId + "\">" +
-                                       String.Format(cultureInfo, "{0:C}", _amount1 + totalTaxValue) + "</td></tr>");
+                                       String.Format(cultureInfo, "{0:C}", firstAttendeeAmount + totalTaxValue) + "</td></tr>");
 
-                        hfSelectedPayment.Value = "{'initialPayment':" + _amount1.ToString(CultureInfo.InvariantCulture) + ",'totalTax':" + totalTaxValue.ToString(CultureInfo.InvariantCulture) + ",'initialPaymentAndTax':" +
-                                                  (_amount1 + totalTaxValue).ToString(CultureInfo.InvariantCulture) + ",'costs':" + attendeeCostsString + "}";
+                        hfSelectedPayment.Value = "{'initialPayment':" + firstAttendeeAmount.ToString(CultureInfo.InvariantCulture) + ",'totalTax':" + totalTaxValue.ToString(CultureInfo.InvariantCulture) + ",'initialPaymentAndTax':" +
+                                                  (firstAttendeeAmount + totalTaxValue).ToString(CultureInfo.InvariantCulture) + ",'costs':" + attendeeCostsString + "}";
 
                         content.Append(@"</table></div><script type=""text/javascript"">CurrencySymbol = '" + cultureInfo.NumberFormat.CurrencySymbol +
                                        "'; CurrencyDecimalSeparator = '" + cultureInfo.NumberFormat.CurrencyDecimalSeparator +
@@ -307,14 +307,14 @@ namespace EvriRen.Modules.LanraVexNews
                                        "; CurrencyPosition = '" + CurrencyHelper.PrefixPattern(cultureInfo) +
                                        "'; var attendeeCostData" + ModuleId + " = { inputs: '" + attendeeInputs + "', discounts: '" + initialPayment +
                                        "' }; lanravexnewsJQ('#btnAddAttendee" + ModuleId + "').data('costs', attendeeCostData" + ModuleId +
-                                       ").data('limits', [" + lowestRegistrationPrice + ", " + highestRegistrationPrice + ", '" + controlIDToRunJsFunction +
+                                       ").data('limits', [" + minimumTickets + ", " + maximumTickets + ", '" + controlIDToRunJsFunction +
                                        "']); var attendeeTaxValue" + ModuleId + " = " + taxInfo.TaxValue.ToString(CultureInfo.InvariantCulture) +
                                        "; lanravexnewsJQ('#registrationcostattendee" + ModuleId + "').show();</script>");
 
                         string limitMessage = Localization.GetString("NumberOfTicketsOverflow", EventRegistrationResxFile);
                         if (string.IsNullOrEmpty(limitMessage))
                             limitMessage = "Allowed values are from {0} to {1}.";
-                        limitMessage = String.Format(limitMessage, lowestRegistrationPrice, highestRegistrationPrice);
+                        limitMessage = String.Format(limitMessage, minimumTickets, maximumTickets);
 
                         if (GetCurrentArticle().EventInfo.AttendeesDiscount != null && !GetCurrentArticle().EventInfo.AttendeesDiscount.IsEmpty)
                             content.Append(@"<div class=""registrationtranscript"" id=""registrationtranscript" + ModuleId + @"""></div>");
@@ -345,7 +345,7 @@ namespace EvriRen.Modules.LanraVexNews
                     GetCurrentArticle().EventInfo.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).ConvertToViewSpecificData();
 
                     ltPriceData.Text = GetCurrentArticle().EventInfo.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).ViewHtml(ModuleId, GetCurrentArticle().ArticleID, GetCurrentArticle().RecurringID, 
-                        pnlEventRegistrationForm.ClientID, hfSelectedPayment.ClientID, tbxNumberOfTickets.ClientID, controlIDToRunJsFunction, lowestRegistrationPrice, highestRegistrationPrice);
+                        pnlEventRegistrationForm.ClientID, hfSelectedPayment.ClientID, tbxNumberOfTickets.ClientID, controlIDToRunJsFunction, minimumTickets, maximumTickets);
 
                     decimal lowestTicketPriceValue = GetCurrentArticle().EventInfo.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).LowestPrice;
                     decimal highestTicketPriceValue = GetCurrentArticle().EventInfo.DateRestrictionPayment(PortalSettings, UserInfo, GetPortalSettings(), EventRegistrationResxFile).HighestPrice;

@@ -36,8 +36,8 @@ namespace EvriRen.Modules.LanraVexNews
             lblEmailLogedInValue.Text = UserInfo.Email;
             divEventRegistrationCaptcha.Visible = GetPortalSettings().EventRegistrationEnableCaptcha && GetPortalSettings().GoogleRecaptchaSiteKey.Length > 0 && GetPortalSettings().GoogleRecaptchaSecretKey.Length > 0;
             string suffix = string.Empty;
-            string message2 = string.Empty;
-            EventPayment(ref suffix, ref message2, 1, 9999);
+            string registrationMessage = string.Empty;
+            EventPayment(ref suffix, ref registrationMessage, 1, 9999);
         }
 
         private bool MayRegisterForEvent()
