@@ -266,7 +266,7 @@ namespace EvriRen.Modules.LanraVexNews
                         if (GetCurrentArticle().EventInfo.AttendeesDiscount != null && !GetCurrentArticle().EventInfo.AttendeesDiscount.IsEmpty)
                         {
                             initialPayment = @"<div class=""registrationtranscriptregister"" id=""registrationtranscriptregister" + ModuleId + @""">";
-                            IEnumerable<XElement> discounts = GetCurrentArticle().EventInfo.AttendeesDiscount.Elements("discount").OrderBy(d => Convert.ToInt32(d.Attribute("starFromAttendees").Value, CultureInfo.InvariantCulture)); ;
+                            IEnumerable<XElement> discounts = GetCurrentArticle().EventInfo.AttendeesDiscount.Elements("discount").OrderBy(d => Convert.ToInt32(d.Attribute("starFromAttendees").Value, CultureInfo.InvariantCulture));
                             foreach (XElement discount in discounts)
                             {
                                 initialPayment = initialPayment + "<span class=\"registrationtranscriptstart\">" + discount.Attribute("starFromAttendees").Value + "</span>" +
