@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
                     if (!IsPostBack)
                     {
                         //get the users state for this event from the database
-                        short registrationStatus = EventsDataDB.GetEventRegistratedUserStatus(ArticleID, RecurringID, UserId);
+                        short registrationStatus = EventsDataDB.GetEventRegisteredUserStatus(ArticleID, RecurringID, UserId);
                         if (registrationStatus != -1)
                         {
                             //user has already registered for this event.

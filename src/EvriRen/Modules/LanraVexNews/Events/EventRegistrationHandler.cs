@@ -35,7 +35,7 @@ namespace EvriRen.Modules.LanraVexNews.Events
                 context.Response.StatusCode = 403;
                 return;
             }
-            EventsDataDB.SetEventRegistratedUserStatus(articleId, date, user.UserID, status);
+            EventsDataDB.SetEventRegisteredUserStatus(articleId, date, user.UserID, status);
             context.Response.ContentType = "application/json";
             context.Response.Write("{\"status\":" + status + "}");
         }

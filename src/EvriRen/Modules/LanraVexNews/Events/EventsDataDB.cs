@@ -36,7 +36,7 @@ namespace EvriRen.Modules.LanraVexNews.Events
         }
 
         /// <summary>The user's answer for the event occurrence: 1 attending, 0 not attending, 2 maybe, -1 none.</summary>
-        public static short GetEventRegistratedUserStatus(int articleID, int? recurringID, int userID)
+        public static short GetEventRegisteredUserStatus(int articleID, int? recurringID, int userID)
         {
             object status = DataConnection.ExecuteScalar("SELECT [Status] FROM [LanraVexNews_EventRegistrations] WHERE [ArticleID] = @ArticleID AND [RecurringID] = @RecurringID AND [UserID] = @UserID ORDER BY [EventRegistrationID] DESC LIMIT 1",
                 "@ArticleID", articleID, "@RecurringID", DateOf(articleID, recurringID), "@UserID", userID);
@@ -44,7 +44,7 @@ namespace EvriRen.Modules.LanraVexNews.Events
         }
 
         /// <summary>Stores the signed-in user's answer for the event occurrence (replacing an earlier one).</summary>
-        public static void SetEventRegistratedUserStatus(int articleID, int? recurringID, int userID, short status)
+        public static void SetEventRegisteredUserStatus(int articleID, int? recurringID, int userID, short status)
         {
             int date = DateOf(articleID, recurringID);
             if (DataConnection.ExecuteNonQuery("UPDATE [LanraVexNews_EventRegistrations] SET [Status] = @Status WHERE [ArticleID] = @ArticleID AND [RecurringID] = @RecurringID AND [UserID] = @UserID",
