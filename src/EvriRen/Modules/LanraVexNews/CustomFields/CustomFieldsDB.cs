@@ -13,8 +13,6 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
     /// </summary>
     public static class CustomFieldsDB
     {
-        private const string RegistrationJob = "Event registration form (tickets, custom fields)";
-
         /// <summary>
         /// Options of a search that may filter by custom-field values (ArticlesQuery: SQL selecting article ids).
         /// </summary>
