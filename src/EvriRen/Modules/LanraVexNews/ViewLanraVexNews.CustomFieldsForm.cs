@@ -19,15 +19,15 @@ namespace EvriRen.Modules.LanraVexNews
 {
     public partial class ViewLanraVexNews : NewsBase
     {
-        private void BuildCustomFields(Int32 _TemplateGroupID, bool IsPreview)
+        private void BuildCustomFields(Int32 _TemplateGroupID, bool isPreview)
         {
             if (_TemplateGroupID < 1) return;
             customFieldsTemplateGroupId = _TemplateGroupID;
             customFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLoc(_TemplateGroupID, GetCurrentLocale());
             if (customFieldsData.Tables[0].Rows.Count < 1) return;
             phCustomFields.Visible = true;
-            PlaceHolder _Holder = new PlaceHolder();
-            List<ArticleTitleSource> Prerequisites = new List<ArticleTitleSource>();
+            PlaceHolder fieldsHolder = new PlaceHolder();
+            List<ArticleTitleSource> labelledControls = new List<ArticleTitleSource>();
             foreach (DataRow field in customFieldsData.Tables[0].Rows)
             {
                 Panel myDiv = new Panel();
@@ -77,7 +77,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(954)].ToString() : "";
                         txtSingleLine.CssClass = 
 						StringTable.StringLookup.Get(972);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtSingleLine.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtSingleLine.ID));
                         myDiv.Controls.Add(txtSingleLine);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -119,7 +119,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(1238)].ToString() : "";
                         txtEditor.CssClass = 
 						StringTable.StringLookup.Get(1264);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtEditor.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtEditor.ID));
                         myDiv.Controls.Add(txtEditor);
                         break;
                     case CFControlType.Number:
@@ -137,7 +137,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(1288)].ToString() : "";
                         txtNumber.CssClass = 
 						StringTable.StringLookup.Get(1312);
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtNumber.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtNumber.ID));
                         myDiv.Controls.Add(txtNumber);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
@@ -198,23 +198,22 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtDecimal.CssClass = 
 						StringTable.StringLookup.Get(1436);
-                        TextBox txtMoney = txtDecimal;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMoney.ID));
-                        myDiv.Controls.Add(txtMoney);
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtDecimal.ID));
+                        myDiv.Controls.Add(txtDecimal);
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
-                            decimal _result = 0;
+                            decimal parsedValue = 0;
                             if (decimal.TryParse(field[
-							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
+							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue))
                             {
-                                txtMoney.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtDecimal.Text = parsedValue.ToString(CultureInfo.CurrentCulture);
                             }
                             else
-                                txtMoney.Text = "";
+                                txtDecimal.Text = "";
                         }
                         else
-                            txtMoney.Text = "";
+                            txtDecimal.Text = "";
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -227,7 +226,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1024);
-                            reqfieldValidator.ControlToValidate = txtMoney.ID;
+                            reqfieldValidator.ControlToValidate = txtDecimal.ID;
                             reqfieldValidator.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidator.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -248,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1346);
-                        compareValidatorDouble.ControlToValidate = txtMoney.ID;
+                        compareValidatorDouble.ControlToValidate = txtDecimal.ID;
                         compareValidatorDouble.Display = ValidatorDisplay.Dynamic;
                         compareValidatorDouble.Type = ValidationDataType.Double;
                         compareValidatorDouble.Operator = ValidationCompareOperator.DataTypeCheck;
@@ -274,25 +273,24 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(932);
                         txtCurrency.CssClass = 
 						StringTable.StringLookup.Get(1556);
-                        TextBox txtCurrencyValue = txtCurrency;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtCurrencyValue.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtCurrency.ID));
                         if (field[
 						StringTable.StringLookup.Get(1470)] != DBNull.Value)
                         {
-                            decimal _result = 0;
+                            decimal parsedValue = 0;
                             if (decimal.TryParse(field[
-							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out _result))
+							StringTable.StringLookup.Get(1470)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue))
                             {
-                                txtCurrencyValue.Text = _result.ToString(CultureInfo.CurrentCulture);
+                                txtCurrency.Text = parsedValue.ToString(CultureInfo.CurrentCulture);
                             }
                             else
-                                txtCurrencyValue.Text = "";
+                                txtCurrency.Text = "";
                         }
                         else
-                            txtCurrencyValue.Text = "";
+                            txtCurrency.Text = "";
                         field[
 						StringTable.StringLookup.Get(1592)].ToString();
-                        myDiv.Controls.Add(txtCurrencyValue);
+                        myDiv.Controls.Add(txtCurrency);
                         myDiv.Controls.Add(new LiteralControl(
 						StringTable.StringLookup.Get(1606) + field[
 					StringTable.StringLookup.Get(1592)].ToString()));
@@ -308,7 +306,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidator.ControlToValidate = txtCurrencyValue.ID;
+                            reqfieldValidator.ControlToValidate = txtCurrency.ID;
                             reqfieldValidator.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidator.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -329,7 +327,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1346);
-                        compareValidatorCurrency.ControlToValidate = txtCurrencyValue.ID;
+                        compareValidatorCurrency.ControlToValidate = txtCurrency.ID;
                         compareValidatorCurrency.Display = ValidatorDisplay.Dynamic;
                         compareValidatorCurrency.Type = ValidationDataType.Currency;
                         compareValidatorCurrency.CssClass = 
@@ -353,15 +351,14 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        TextBox textBox = txtEmail;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtEmail.ID));
                         if (!IsPostBack)
                         {
-                            textBox.Text = field[
+                            txtEmail.Text = field[
 							StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(954)].ToString() : "";
                         }
-                        myDiv.Controls.Add(textBox);
+                        myDiv.Controls.Add(txtEmail);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -374,7 +371,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorEmail.ControlToValidate = textBox.ID;
+                            reqfieldValidatorEmail.ControlToValidate = txtEmail.ID;
                             reqfieldValidatorEmail.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorEmail.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -395,7 +392,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1698);
-                        regularExpressionValidatorEmail.ControlToValidate = textBox.ID;
+                        regularExpressionValidatorEmail.ControlToValidate = txtEmail.ID;
                         regularExpressionValidatorEmail.Display = ValidatorDisplay.Dynamic;
                         regularExpressionValidatorEmail.ValidationExpression = 
 						StringTable.StringLookup.Get(1730);
@@ -418,15 +415,14 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(932);
-                        TextBox textBox2 = txtURL;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox2.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtURL.ID));
                         if (!IsPostBack)
                         {
-                            textBox2.Text = field[
+                            txtURL.Text = field[
 							StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(954)].ToString() : "";
                         }
-                        myDiv.Controls.Add(textBox2);
+                        myDiv.Controls.Add(txtURL);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -439,7 +435,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorURL.ControlToValidate = textBox2.ID;
+                            reqfieldValidatorURL.ControlToValidate = txtURL.ID;
                             reqfieldValidatorURL.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorURL.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -460,7 +456,7 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(1866);
-                        regularExpressionValidatorURL.ControlToValidate = textBox2.ID;
+                        regularExpressionValidatorURL.ControlToValidate = txtURL.ID;
                         regularExpressionValidatorURL.Display = ValidatorDisplay.Dynamic;
                         regularExpressionValidatorURL.ValidationExpression = 
 						StringTable.StringLookup.Get(1894);
@@ -486,9 +482,8 @@ namespace EvriRen.Modules.LanraVexNews
                         txtPhoneNumber.Text = field[
 						StringTable.StringLookup.Get(954)] != DBNull.Value ? field[
 						StringTable.StringLookup.Get(954)].ToString() : "";
-                        TextBox textBox3 = txtPhoneNumber;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textBox3.ID));
-                        myDiv.Controls.Add(textBox3);
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtPhoneNumber.ID));
+                        myDiv.Controls.Add(txtPhoneNumber);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -501,7 +496,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorPhoneNumber.ControlToValidate = textBox3.ID;
+                            reqfieldValidatorPhoneNumber.ControlToValidate = txtPhoneNumber.ID;
                             reqfieldValidatorPhoneNumber.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorPhoneNumber.ErrorMessage = field[
 							StringTable.StringLookup.Get(1084)].ToString();
@@ -528,9 +523,8 @@ namespace EvriRen.Modules.LanraVexNews
                         txtMultiLine.TextMode = TextBoxMode.MultiLine;
                         txtMultiLine.ValidationGroup = 
 						StringTable.StringLookup.Get(1172);
-                        TextBox txtMultiLine2 = txtMultiLine;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine2.ID));
-                        myDiv.Controls.Add(txtMultiLine2);
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtMultiLine.ID));
+                        myDiv.Controls.Add(txtMultiLine);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -543,7 +537,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(1612);
-                            reqfieldValidatorMultiLine.ControlToValidate = txtMultiLine2.ID;
+                            reqfieldValidatorMultiLine.ControlToValidate = txtMultiLine.ID;
                             reqfieldValidatorMultiLine.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorMultiLine.ErrorMessage = field[
 							StringTable.StringLookup.Get(1084)].ToString();
@@ -564,36 +558,35 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(2408);
-                        TextBox textDate = txtDate;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, textDate.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, txtDate.ID));
                         DateTime? dtDate = null;
                         if (!IsPostBack)
                         {
-                            textDate.Text = field[
+                            txtDate.Text = field[
 							StringTable.StringLookup.Get(2440)] != DBNull.Value ? field[
 							StringTable.StringLookup.Get(2440)].ToString() : string.Empty;
-                            if (!string.IsNullOrEmpty(textDate.Text))
+                            if (!string.IsNullOrEmpty(txtDate.Text))
                             {
                                 DateTime dtD;
-                                if (DateTime.TryParse(textDate.Text, out dtD))
+                                if (DateTime.TryParse(txtDate.Text, out dtD))
                                 {
                                     dtDate = DateTimeHelper.ConvertDateTimeFromUTC(dtD, PortalSettings, GetDaylightSavingHours());
-                                    textDate.Text = dtDate.Value.ToShortDateString();
+                                    txtDate.Text = dtDate.Value.ToShortDateString();
                                 }
                                 else
-                                    textDate.Text = string.Empty;
+                                    txtDate.Text = string.Empty;
                             }
                         }
-                        textDate.CssClass = 
+                        txtDate.CssClass = 
 						StringTable.StringLookup.Get(2460);
-                        textDate.Style.Add(
+                        txtDate.Style.Add(
 						StringTable.StringLookup.Get(2502), 
 						StringTable.StringLookup.Get(2524));
-                        textDate.Style.Add(
+                        txtDate.Style.Add(
 						StringTable.StringLookup.Get(2536), 
 						StringTable.StringLookup.Get(2550));
-                        myDiv.Controls.Add(textDate);
-                        dynamicControls.Add(textDate);
+                        myDiv.Controls.Add(txtDate);
+                        dynamicControls.Add(txtDate);
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(1000)]))
                         {
@@ -606,7 +599,7 @@ namespace EvriRen.Modules.LanraVexNews
 							StringTable.StringLookup.Get(796)].ToString()
 							+ 
 							StringTable.StringLookup.Get(2562);
-                            reqfieldValidatorDate.ControlToValidate = textDate.ID;
+                            reqfieldValidatorDate.ControlToValidate = txtDate.ID;
                             reqfieldValidatorDate.Display = ValidatorDisplay.Dynamic;
                             reqfieldValidatorDate.CssClass = 
 							StringTable.StringLookup.Get(1054);
@@ -636,34 +629,33 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(2614);
-                                TextBox textTime = txtTime;
-                                textTime.Attributes.Add(
+                                txtTime.Attributes.Add(
 								StringTable.StringLookup.Get(2646), 
 								StringTable.StringLookup.Get(2660));
-                                textTime.Attributes.Add(
+                                txtTime.Attributes.Add(
 								StringTable.StringLookup.Get(2672), 
 								StringTable.StringLookup.Get(2660));
-                                textTime.CssClass = 
+                                txtTime.CssClass = 
 								StringTable.StringLookup.Get(2460);
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2502), 
 								StringTable.StringLookup.Get(2524));
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2536), 
 								StringTable.StringLookup.Get(2696));
-                                textTime.Style.Add(
+                                txtTime.Style.Add(
 								StringTable.StringLookup.Get(2708), 
 								StringTable.StringLookup.Get(2734));
                                 if (dtDate.HasValue)
                                 {
                                     if (dtDate.Value.Minute.ToString().Length == 1)
-                                        textTime.Text = dtDate.Value.Hour + 
+                                        txtTime.Text = dtDate.Value.Hour + 
 									StringTable.StringLookup.Get(2744) + dtDate.Value.Minute;
                                     else
-                                        textTime.Text = dtDate.Value.Hour + 
+                                        txtTime.Text = dtDate.Value.Hour + 
 									StringTable.StringLookup.Get(2752) + dtDate.Value.Minute;
                                 }
-                                myDiv.Controls.Add(textTime);
+                                myDiv.Controls.Add(txtTime);
                                 RegularExpressionValidator regularExpressionValidatorTime = new RegularExpressionValidator();
                                 regularExpressionValidatorTime.ID = _TemplateGroupID 
 								+ 
@@ -673,7 +665,7 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(2758);
-                                regularExpressionValidatorTime.ControlToValidate = textTime.ID;
+                                regularExpressionValidatorTime.ControlToValidate = txtTime.ID;
                                 regularExpressionValidatorTime.Display = ValidatorDisplay.Dynamic;
                                 regularExpressionValidatorTime.ValidationExpression = 
 								StringTable.StringLookup.Get(2796);
@@ -701,13 +693,12 @@ namespace EvriRen.Modules.LanraVexNews
                         chkCheckBox.Checked = field[
 						StringTable.StringLookup.Get(2900)] != DBNull.Value ? Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(2900)]) : false;
-                        CheckBox ch = chkCheckBox;
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, ch.ID));
-                        myDiv.Controls.Add(ch);
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, chkCheckBox.ID));
+                        myDiv.Controls.Add(chkCheckBox);
                         break;
                     case CFControlType.DropDownList:
-                        DropDownList ddlDropDownList = new DropDownList();
-                        ddlDropDownList.ID = _TemplateGroupID 
+                        DropDownList ddl = new DropDownList();
+                        ddl.ID = _TemplateGroupID 
 						+ 
 						StringTable.StringLookup.Get(790) 
 						+ 
@@ -715,13 +706,12 @@ namespace EvriRen.Modules.LanraVexNews
 						StringTable.StringLookup.Get(796)].ToString()
 						+ 
 						StringTable.StringLookup.Get(2918);
-                        DropDownList ddl = ddlDropDownList;
                         ddl.Items.Add(new ListItem(Convert.ToBoolean(field[
                             StringTable.StringLookup.Get(2940)]) ? field[
                         StringTable.StringLookup.Get(2998)].ToString() : Localization.GetString(
                         StringTable.StringLookup.Get(2962), ControlResxFile), 
 						StringTable.StringLookup.Get(3022)));
-                        Prerequisites.Add(new ArticleTitleSource(myLabel.ID, ddl.ID));
+                        labelledControls.Add(new ArticleTitleSource(myLabel.ID, ddl.ID));
                         if (Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3030)]))
                         {
@@ -779,13 +769,13 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(3204)] = StringTable.StringLookup.Get(3190);
                             }
                         }
-                        bool recall = Convert.ToBoolean(field[
+                        bool ddlTriggersOthers = Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3030)]);
-                        bool complete = Convert.ToBoolean(field[
+                        bool ddlIsTriggered = Convert.ToBoolean(field[
 						StringTable.StringLookup.Get(3204)]);
                         if (!IsPostBack)
                         {
-                            if (complete)
+                            if (ddlIsTriggered)
                             {
                                 ddl.Enabled = false;
                                 if (Convert.ToBoolean(field[
@@ -813,7 +803,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     {
                                         ddl.Items.Add(new ListItem(item.Text, item.FieldElementID.ToString()));
                                     }
-                                    if (recall)
+                                    if (ddlTriggersOthers)
                                     {
                                         ddl.AutoPostBack = true;
                                         ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -845,46 +835,46 @@ namespace EvriRen.Modules.LanraVexNews
                                 }
                             }
                         }
-                        else if (complete)
+                        else if (ddlIsTriggered)
                         {
                             if (Request.Form[hfCFLastTriggerdByList.UniqueID] != null)
                             {
-                                string _id = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
-                                if (_id.Contains(_TemplateGroupID + 
+                                string lastTriggeredBy = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
+                                if (lastTriggeredBy.Contains(_TemplateGroupID + 
 								StringTable.StringLookup.Get(790) + field[
 							StringTable.StringLookup.Get(796)].ToString() 
 							+ StringTable.StringLookup.Get(3402)))
                                 {
-                                    int _Rparent = 0;
-                                    string[] _IdParts = _id.Split(
+                                    int parentElementID = 0;
+                                    string[] idParts = lastTriggeredBy.Split(
 									StringTable.StringLookup.Get(3412).ToCharArray(), 
 									StringSplitOptions.RemoveEmptyEntries);
-                                    string[] _selParts = Array.FindAll(_IdParts, 
-                                        (string a) => a.Contains(
+                                    string[] selectedParts = Array.FindAll(idParts, 
+                                        (string part) => part.Contains(
 									StringTable.StringLookup.Get(3418)));
-                                    if (_selParts.Length > 0)
+                                    if (selectedParts.Length > 0)
                                     {
-                                        string[] _parts = _selParts[_selParts.Length - 1].Split(
+                                        string[] parts = selectedParts[selectedParts.Length - 1].Split(
 										StringTable.StringLookup.Get(3418).ToCharArray(), 
 										StringSplitOptions.RemoveEmptyEntries);
-                                        if (_parts.Length == 2)
+                                        if (parts.Length == 2)
                                         {
-                                            int.TryParse(_parts[1], out _Rparent);
+                                            int.TryParse(parts[1], out parentElementID);
                                         }
                                     }
-                                    if (_Rparent != 0)
+                                    if (parentElementID != 0)
                                     {
                                         List<CFMultiElementInfo> dropdownlistvalues = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementID(
                                             0, Convert.ToInt32(field[
 											StringTable.StringLookup.Get(796)]), GetCurrentLocale(), 
-										_Rparent);
+										parentElementID);
                                         if (dropdownlistvalues.Count > 0)
                                         {
                                             foreach (CFMultiElementInfo item2 in dropdownlistvalues)
                                             {
                                                 ddl.Items.Add(new ListItem(item2.Text, item2.FieldElementID.ToString()));
                                             }
-                                            if (recall)
+                                            if (ddlTriggersOthers)
                                             {
                                                 ddl.AutoPostBack = true;
                                                 ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -951,7 +941,7 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
                             }
-                            if (recall)
+                            if (ddlTriggersOthers)
                             {
                                 ddl.AutoPostBack = true;
                                 ddl.SelectedIndexChanged -= DdlSelectedIndexChangedCF;
@@ -975,7 +965,7 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     ddl.Items.Add(new ListItem(item3.Text, item3.FieldElementID.ToString()));
                                 }
-                                if (recall)
+                                if (ddlTriggersOthers)
                                 {
                                     ddl.AutoPostBack = true;
                                     ddl.SelectedIndexChanged += DdlSelectedIndexChangedCF;
@@ -1052,13 +1042,12 @@ namespace EvriRen.Modules.LanraVexNews
                                 rbtnRadioButtonList.RepeatDirection = RepeatDirection.Horizontal;
                                 rbtnRadioButtonList.RepeatLayout = RepeatLayout.Table;
                                 rbtnRadioButtonList.RepeatColumns = 2;
-                                RadioButtonList rbtnCB = rbtnRadioButtonList;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, rbtnCB.ID));
+                                labelledControls.Add(new ArticleTitleSource(myLabel.ID, rbtnRadioButtonList.ID));
                                 foreach (CFMultiElementInfo item4 in cfMultiElementInfo)
                                 {
-                                    rbtnCB.Items.Add(new ListItem(item4.Text, item4.FieldElementID.ToString()));
+                                    rbtnRadioButtonList.Items.Add(new ListItem(item4.Text, item4.FieldElementID.ToString()));
                                 }
-                                myDiv.Controls.Add(rbtnCB);
+                                myDiv.Controls.Add(rbtnRadioButtonList);
                                 if (Convert.ToBoolean(field[
 								StringTable.StringLookup.Get(1000)]))
                                 {
@@ -1071,7 +1060,7 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(796)].ToString()
 									+ 
 									StringTable.StringLookup.Get(1612);
-                                    reqfieldValidatorRBTN.ControlToValidate = rbtnCB.ID;
+                                    reqfieldValidatorRBTN.ControlToValidate = rbtnRadioButtonList.ID;
                                     reqfieldValidatorRBTN.Display = ValidatorDisplay.Dynamic;
                                     reqfieldValidatorRBTN.CssClass = 
 									StringTable.StringLookup.Get(1054);
@@ -1108,13 +1097,12 @@ namespace EvriRen.Modules.LanraVexNews
 								+ 
 								StringTable.StringLookup.Get(3494);
                                 lstListBox.SelectionMode = ListSelectionMode.Single;
-                                ListBox lstListB = lstListBox;
-                                Prerequisites.Add(new ArticleTitleSource(myLabel.ID, lstListB.ID));
+                                labelledControls.Add(new ArticleTitleSource(myLabel.ID, lstListBox.ID));
                                 foreach (CFMultiElementInfo item5 in cfMultiElementInfo2)
                                 {
-                                    lstListB.Items.Add(new ListItem(item5.Text, item5.FieldElementID.ToString()));
+                                    lstListBox.Items.Add(new ListItem(item5.Text, item5.FieldElementID.ToString()));
                                 }
-                                myDiv.Controls.Add(lstListB);
+                                myDiv.Controls.Add(lstListBox);
                             }
                             else
                             {
@@ -1138,13 +1126,12 @@ namespace EvriRen.Modules.LanraVexNews
                             cblCheckBoxList.RepeatDirection = RepeatDirection.Horizontal;
                             cblCheckBoxList.RepeatLayout = RepeatLayout.Table;
                             cblCheckBoxList.RepeatColumns = 2;
-                            CheckBoxList cblCB = cblCheckBoxList;
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, cblCB.ID));
+                            labelledControls.Add(new ArticleTitleSource(myLabel.ID, cblCheckBoxList.ID));
                             if (Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3030)]))
                             {
                                 DataTable dt2 = customFieldsData.Tables[0];
-                                DataRow[] drTemp = dt2.Select(
+                                DataRow[] childRows = dt2.Select(
 								StringTable.StringLookup.Get(3050)
 								+ field[
 								StringTable.StringLookup.Get(796)].ToString()
@@ -1154,7 +1141,7 @@ namespace EvriRen.Modules.LanraVexNews
 								StringTable.StringLookup.Get(796)].ToString()
 								+ 
 								StringTable.StringLookup.Get(3180));
-                                if (drTemp.Length == 0)
+                                if (childRows.Length == 0)
                                 {
                                     field[
 									StringTable.StringLookup.Get(3030)] = 
@@ -1180,8 +1167,8 @@ namespace EvriRen.Modules.LanraVexNews
                                     sQuery2 = 
 									sQuery2.Remove(sQuery2.Length - 
 									4, 4);
-                                    DataRow[] _drs = customFieldsData.Tables[0].Select(sQuery2);
-                                    if (_drs.Length == 0)
+                                    DataRow[] parentRows = customFieldsData.Tables[0].Select(sQuery2);
+                                    if (parentRows.Length == 0)
                                     {
                                         field[
 										StringTable.StringLookup.Get(
@@ -1199,13 +1186,13 @@ namespace EvriRen.Modules.LanraVexNews
 									StringTable.StringLookup.Get(3204)] = StringTable.StringLookup.Get(3190);
                                 }
                             }
-                            bool recall2 = Convert.ToBoolean(field[
+                            bool cblTriggersOthers = Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3030)]);
-                            bool complete2 = Convert.ToBoolean(field[
+                            bool cblIsTriggered = Convert.ToBoolean(field[
 							StringTable.StringLookup.Get(3204)]);
                             if (!IsPostBack)
                             {
-                                if (!complete2)
+                                if (!cblIsTriggered)
                                 {
                                     List<CFMultiElementInfo> cblvalues_add_a = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValues(
                                         0, Convert.ToInt32(field[
@@ -1223,14 +1210,14 @@ namespace EvriRen.Modules.LanraVexNews
                                             li.Attributes.Add(
 											StringTable.StringLookup.Get(3574), 
 											StringTable.StringLookup.Get(3588));
-                                            cblCB.Items.Add(li);
+                                            cblCheckBoxList.Items.Add(li);
                                             i++;
                                         }
-                                        if (recall2)
+                                        if (cblTriggersOthers)
                                         {
-                                            cblCB.AutoPostBack = true;
-                                            cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                            cblCB.Attributes.Add(
+                                            cblCheckBoxList.AutoPostBack = true;
+                                            cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                            cblCheckBoxList.Attributes.Add(
 											StringTable.StringLookup.Get(3302), 
 											StringTable.StringLookup.Get(3620) + field[
 											StringTable.StringLookup.Get(796)].ToString() 
@@ -1241,52 +1228,51 @@ namespace EvriRen.Modules.LanraVexNews
                                     }
                                 }
                             }
-                            else if (complete2)
+                            else if (cblIsTriggered)
                             {
                                 if (Request.Form[hfCFLastTriggerdByList.UniqueID] != null)
                                 {
-                                    string _id2 = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
-                                    if (_id2.Contains(_TemplateGroupID 
+                                    string lastTriggeredBy = Request.Form[hfCFLastTriggerdByList.UniqueID].ToString();
+                                    if (lastTriggeredBy.Contains(_TemplateGroupID 
 									+ StringTable.StringLookup.Get(790) + field[
 								StringTable.StringLookup.Get(796)].ToString() + 
 							StringTable.StringLookup.Get(3402)))
                                     {
-                                        int _Rparent2 = 0;
-                                        string _pString = string.Empty;
-                                        string[] _IdParts2 = _id2.Split(
+                                        int parentElementID = 0;
+                                        string parentElementIDs = string.Empty;
+                                        string[] idParts = lastTriggeredBy.Split(
 										StringTable.StringLookup.Get(3412).ToCharArray(), 
 										StringSplitOptions.RemoveEmptyEntries);
-                                        string[] _selParts2 = Array.FindAll(_IdParts2, 
-                                            (string a) => a.Contains(
+                                        string[] selectedParts = Array.FindAll(idParts, 
+                                            (string part) => part.Contains(
 										StringTable.StringLookup.Get(3418)));
-                                        if (_selParts2.Length > 0)
+                                        if (selectedParts.Length > 0)
                                         {
-                                            string[] _parts2 = _selParts2[_selParts2.Length - 1].Split(
+                                            string[] parts = selectedParts[selectedParts.Length - 1].Split(
 											StringTable.StringLookup.Get(3418).ToCharArray(), 
 											StringSplitOptions.RemoveEmptyEntries);
-                                            if (_parts2.Length == 2)
+                                            if (parts.Length == 2)
                                             {
-                                                string[] ids = _parts2[1].Split(
+                                                string[] ids = parts[1].Split(
 												StringTable.StringLookup.Get(3248).ToCharArray(), 
 												StringSplitOptions.RemoveEmptyEntries);
-                                                string[] array = ids;
-                                                foreach (string val in array)
+                                                foreach (string val in ids)
                                                 {
-                                                    if (int.TryParse(val, out _Rparent2))
+                                                    if (int.TryParse(val, out parentElementID))
                                                     {
-                                                        _pString = _pString + _Rparent2.ToString() + 
+                                                        parentElementIDs = parentElementIDs + parentElementID.ToString() + 
 														StringTable.StringLookup.Get(3248);
                                                     }
                                                 }
                                             }
                                         }
-                                        if (_pString.Length > 0)
+                                        if (parentElementIDs.Length > 0)
                                         {
                                             List<CFMultiElementInfo> cblvalues_addCompleteList = 
 											CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementIDs(
                                                 0, Convert.ToInt32(field[
 												StringTable.StringLookup.Get(796)]), 
-											GetCurrentLocale(), _pString);
+											GetCurrentLocale(), parentElementIDs);
                                             if (cblvalues_addCompleteList.Any())
                                             {
                                                 foreach (CFMultiElementInfo item8 in cblvalues_addCompleteList)
@@ -1299,14 +1285,14 @@ namespace EvriRen.Modules.LanraVexNews
                                                     li2.Attributes.Add(
 													StringTable.StringLookup.Get(3574), 
 													StringTable.StringLookup.Get(3588));
-                                                    cblCB.Items.Add(li2);
+                                                    cblCheckBoxList.Items.Add(li2);
                                                 }
-                                                if (recall2)
+                                                if (cblTriggersOthers)
                                                 {
-                                                    cblCB.AutoPostBack = true;
-                                                    cblCB.SelectedIndexChanged += 
+                                                    cblCheckBoxList.AutoPostBack = true;
+                                                    cblCheckBoxList.SelectedIndexChanged += 
 												CblSelectedIndexChangedCF;
-                                                    cblCB.Attributes.Add(
+                                                    cblCheckBoxList.Attributes.Add(
 													StringTable.StringLookup.Get(3302), 
 													StringTable.StringLookup.Get(3620) + field[
 													StringTable.StringLookup.Get(796)].ToString()
@@ -1318,12 +1304,12 @@ namespace EvriRen.Modules.LanraVexNews
                                         }
                                     }
                                 }
-                                if (recall2)
+                                if (cblTriggersOthers)
                                 {
-                                    cblCB.AutoPostBack = true;
-                                    cblCB.SelectedIndexChanged -= CblSelectedIndexChangedCF;
-                                    cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                    cblCB.Attributes.Add(
+                                    cblCheckBoxList.AutoPostBack = true;
+                                    cblCheckBoxList.SelectedIndexChanged -= CblSelectedIndexChangedCF;
+                                    cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                    cblCheckBoxList.Attributes.Add(
 									StringTable.StringLookup.Get(3302), 
 									StringTable.StringLookup.Get(3620) + field[
 									StringTable.StringLookup.Get(796)].ToString() + 
@@ -1340,13 +1326,13 @@ namespace EvriRen.Modules.LanraVexNews
                                 {
                                     foreach (CFMultiElementInfo item9 in cblvalues_add)
                                     {
-                                        cblCB.Items.Add(new ListItem(item9.Text, item9.FieldElementID.ToString()));
+                                        cblCheckBoxList.Items.Add(new ListItem(item9.Text, item9.FieldElementID.ToString()));
                                     }
-                                    if (recall2)
+                                    if (cblTriggersOthers)
                                     {
-                                        cblCB.AutoPostBack = true;
-                                        cblCB.SelectedIndexChanged += CblSelectedIndexChangedCF;
-                                        cblCB.Attributes.Add(
+                                        cblCheckBoxList.AutoPostBack = true;
+                                        cblCheckBoxList.SelectedIndexChanged += CblSelectedIndexChangedCF;
+                                        cblCheckBoxList.Attributes.Add(
 										StringTable.StringLookup.Get(
 										3302), StringTable.StringLookup.Get(3620) + field[
 										StringTable.StringLookup.Get(796)].ToString()
@@ -1356,27 +1342,27 @@ namespace EvriRen.Modules.LanraVexNews
                                     done = true;
                                 }
                             }
-                            Control _panCB = myDiv.FindControl(_TemplateGroupID 
+                            Control existingChevronDiv = myDiv.FindControl(_TemplateGroupID 
 							+ StringTable.StringLookup.Get(3692) + field[
 						StringTable.StringLookup.Get(796)].ToString() + 
 					StringTable.StringLookup.Get(3704) + ModuleId);
-                            if (_panCB == null)
+                            if (existingChevronDiv == null)
                             {
-                                HtmlGenericControl scriptDiv = new HtmlGenericControl(
+                                HtmlGenericControl chevronDiv = new HtmlGenericControl(
 								StringTable.StringLookup.Get(3728));
-                                scriptDiv.ID = _TemplateGroupID 
+                                chevronDiv.ID = _TemplateGroupID 
 								+ StringTable.StringLookup.Get(3692) + field[
 								StringTable.StringLookup.Get(796)].ToString() 
 								+ StringTable.StringLookup.Get(3704) + ModuleId;
                                 if (!done)
                                 {
-                                    scriptDiv.Style[
+                                    chevronDiv.Style[
 									StringTable.StringLookup.Get(3738)] = 
 								StringTable.StringLookup.Get(3756);
                                 }
-                                scriptDiv.Controls.Add(cblCB);
-                                myDiv.Controls.Add(scriptDiv);
-                                if (cblCB.Items.Count == 0)
+                                chevronDiv.Controls.Add(cblCheckBoxList);
+                                myDiv.Controls.Add(chevronDiv);
+                                if (cblCheckBoxList.Items.Count == 0)
                                 {
                                     myDiv.Controls.Add(new LiteralControl(
 									StringTable.StringLookup.Get(3768)));
@@ -1384,10 +1370,10 @@ namespace EvriRen.Modules.LanraVexNews
                             }
                             else
                             {
-                                HtmlGenericControl _h = (HtmlGenericControl)_panCB;
+                                HtmlGenericControl foundChevronDiv = (HtmlGenericControl)existingChevronDiv;
                                 if (!done)
                                 {
-                                    _h.Style[
+                                    foundChevronDiv.Style[
 									StringTable.StringLookup.Get(3738)] = 
 								StringTable.StringLookup.Get(3756);
                                 }
@@ -1396,7 +1382,7 @@ namespace EvriRen.Modules.LanraVexNews
                         }
                     case CFControlType.File:
                         {
-                            string _pf = _TemplateGroupID 
+                            string filesPanelId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3826);
@@ -1405,16 +1391,14 @@ namespace EvriRen.Modules.LanraVexNews
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3842);
-                            FileUpload fu = fuFile;
-                            Prerequisites.Add(new ArticleTitleSource(myLabel.ID, fu.ID));
-                            string _tf = _TemplateGroupID 
+                            labelledControls.Add(new ArticleTitleSource(myLabel.ID, fuFile.ID));
+                            string imagesPanelId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString()
 						+ StringTable.StringLookup.Get(3862);
                             Panel pnlFiles = new Panel();
-                            pnlFiles.ID = _pf;
-                            Panel pnlF = pnlFiles;
-                            pnlF.Controls.Add(fu);
+                            pnlFiles.ID = filesPanelId;
+                            pnlFiles.Controls.Add(fuFile);
                             HtmlInputButton btnUpload = new HtmlInputButton();
                             btnUpload.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1422,12 +1406,11 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3886);
                             btnUpload.Value = 
 						StringTable.StringLookup.Get(3902);
-                            HtmlInputButton hib = btnUpload;
-                            pnlF.Controls.Add(hib);
-                            string cf = _TemplateGroupID 
+                            pnlFiles.Controls.Add(btnUpload);
+                            string uploadFieldId = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            uploadFieldIds.Add(cf);
+                            uploadFieldIds.Add(uploadFieldId);
                             HtmlInputButton btnRemove = new HtmlInputButton();
                             btnRemove.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1435,12 +1418,10 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3916);
                             btnRemove.Value = 
 						StringTable.StringLookup.Get(3934);
-                            HtmlInputButton _remBtn = btnRemove;
-                            pnlF.Controls.Add(_remBtn);
-                            myDiv.Controls.Add(pnlF);
+                            pnlFiles.Controls.Add(btnRemove);
+                            myDiv.Controls.Add(pnlFiles);
                             Panel pnlImages = new Panel();
-                            pnlImages.ID = _tf;
-                            Panel pnlI = pnlImages;
+                            pnlImages.ID = imagesPanelId;
                             HtmlInputButton btnRemoveImages = new HtmlInputButton();
                             btnRemoveImages.ID = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
@@ -1448,31 +1429,28 @@ namespace EvriRen.Modules.LanraVexNews
 						+ StringTable.StringLookup.Get(3950);
                             btnRemoveImages.Value = 
 						StringTable.StringLookup.Get(3968);
-                            HtmlInputButton _remBtnImgs = btnRemoveImages;
-                            pnlI.Controls.Add(_remBtnImgs);
-                            CommentItem _importCF = new CommentItem();
-                            _importCF.CustomFieldID = field[
+                            pnlImages.Controls.Add(btnRemoveImages);
+                            CommentItem uploadField = new CommentItem();
+                            uploadField.CustomFieldID = field[
 							StringTable.StringLookup.Get(796)].ToString();
-                            _importCF.CustomFieldValue = _TemplateGroupID 
+                            uploadField.CustomFieldValue = _TemplateGroupID 
 							+ StringTable.StringLookup.Get(790) + field[
 						StringTable.StringLookup.Get(796)].ToString();
-                            CommentItem _icf = _importCF;
-                            uploadFields.Add(_icf);
-                            myDiv.Controls.Add(pnlI);
+                            uploadFields.Add(uploadField);
+                            myDiv.Controls.Add(pnlImages);
                             break;
                         }
                 }
-                _Holder.Controls.Add(myDiv);
+                fieldsHolder.Controls.Add(myDiv);
             }
             Panel pnlCMPane = new Panel();
             pnlCMPane.ID = 
 			_TemplateGroupID 
 			+ StringTable.StringLookup.Get(790) 
 			+ ModuleId;
-            pnlCMPane.Visible = !IsPreview;
-            Panel pnllMain = pnlCMPane;
-            pnllMain.Controls.Add(_Holder);
-            phCustomFields.Controls.Add(pnllMain);
+            pnlCMPane.Visible = !isPreview;
+            pnlCMPane.Controls.Add(fieldsHolder);
+            phCustomFields.Controls.Add(pnlCMPane);
             foreach (DataRow label in customFieldsData.Tables[0].Rows)
             {
                 Func<ArticleTitleSource, bool> selector = null;
@@ -1485,13 +1463,12 @@ namespace EvriRen.Modules.LanraVexNews
                 {
                     labelControl.Text = label[
 					StringTable.StringLookup.Get(2998)].ToString();
-                    LabelControl labelControl2 = labelControl;
-                    IEnumerable<ArticleTitleSource> source = Prerequisites.Where(
+                    IEnumerable<ArticleTitleSource> source = labelledControls.Where(
                         selector ?? 
-						(selector = (ArticleTitleSource a) => a.Id == labelControl.ID));
+						(selector = (ArticleTitleSource pair) => pair.Id == labelControl.ID));
                     Func<ArticleTitleSource, string> selector2 = 
-					titleSelector ?? (titleSelector = ((ArticleTitleSource a) => a.Label));
-                    labelControl2.ControlName = source.Select(selector2).FirstOrDefault();
+					titleSelector ?? (titleSelector = ((ArticleTitleSource pair) => pair.Label));
+                    labelControl.ControlName = source.Select(selector2).FirstOrDefault();
                     labelControl.HelpText = label[
 					StringTable.StringLookup.Get(3984)].ToString();
                 }

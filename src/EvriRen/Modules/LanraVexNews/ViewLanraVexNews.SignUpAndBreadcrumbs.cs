@@ -49,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews
                     if (!IsPostBack)
                     {
                         //get the users state for this event from the database
-                        short registrationStatus = EventsDataDB.GetEventRegistratedUserStatus(articleId, recurringId, UserId);
+                        short registrationStatus = EventsDataDB.GetEventRegisteredUserStatus(articleId, recurringId, UserId);
                         if (registrationStatus != -1)
                         {
                             //user has already registered for this event.
