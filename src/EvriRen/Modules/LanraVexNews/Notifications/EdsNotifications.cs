@@ -43,7 +43,7 @@ namespace EvriRen.Modules.LanraVexNews.Notifications
         /// <summary>Tells the article's author and editors that the article was approved or unapproved.</summary>
         public static void SendNotificationAfterArticleApproveToggle(Page page, PortalSettings portalSettings, UserInfo sender, SettingsController.NewsPortalSettings newsPortalSettings, SettingsController.NewsModuleSettings moduleSettings, PermissionsController.Permissions permissions, int portalID, int tabID, int moduleID, int articleID, string resourceFile, string socialQueryString, bool useFriendlyUrls)
         {
-            throw new NotImplementedException("Editor/admin toolbar");
+            throw new NotImplementedException();
         }
     }
 }

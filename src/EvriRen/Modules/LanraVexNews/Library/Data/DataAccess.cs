@@ -85,12 +85,12 @@ namespace EvriRen.Modules.LanraVexNews.Library.Data
 
         public static int EditArticleApproveState(ModerateApproved moderateApproved)
         {
-            throw new NotImplementedException("Editor/admin toolbar");
+            throw new NotImplementedException();
         }
 
         public static void UpdateAuthorArticleCountByArticleID(int articleId, int portalId)
         {
-            throw new NotImplementedException("Editor/admin toolbar");
+            throw new NotImplementedException();
         }
 
         public static string SelectAuthorDisplayName(int userId)
